@@ -1,0 +1,10 @@
+using Assets.Scripts.Core.Guide;
+using Assets.Scripts.General;
+using UnityEngine;
+
+namespace Assets.Scripts.Cutscene
+{
+    public class CaptionEvent : MonoBehaviour
+    {
+    }
+}

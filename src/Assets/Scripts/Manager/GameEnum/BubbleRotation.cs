@@ -1,0 +1,9 @@
+public enum BubbleRotation
+{
+    TopLeft,
+    TopRight,
+    Left,
+    Right,
+    BottomLeft,
+    BottomRight,
+}

@@ -1,0 +1,7 @@
+public enum BubbleStatus
+{
+    Lock,
+    Active,
+    Show,
+    CoolDown,
+}

@@ -1,0 +1,8 @@
+public enum CateGory
+{
+    Normal = 0,
+    Reward,
+    PK,
+    Arena,
+    Tower,
+}

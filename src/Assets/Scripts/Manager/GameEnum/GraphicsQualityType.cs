@@ -1,0 +1,6 @@
+public enum GraphicsQualityType
+{
+    Low = 0,
+    Mid = 1,
+    High = 2,
+}

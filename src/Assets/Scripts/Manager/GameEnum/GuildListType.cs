@@ -1,0 +1,6 @@
+public enum GuildListType 
+{
+    GuildMember = 0,
+    GuildApply,
+    GuildBattleScoreRank,
+}

@@ -1,0 +1,9 @@
+public enum TransportCarQuality
+{
+    None =0,
+    Low,
+    Mid,
+    High,
+    Super,
+    Rich,
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using LitJson;
+using UnityEngine;
+
+namespace Assets.Scripts.NetWork
+{
+    public abstract class BaseNetRequest : INetRequest
+    {
+        protected int RequestTimes;
+        protected int ResponseTimes;
+        protected string Url;
+        protected Action<int, JsonData> CallBack;
+        protected Dictionary<string, string> Headers;
+        protected bool _isSending;
+
+        public abstract void Send();
+        public abstract void BackRequest(string backData);
+        public abstract void Recycle();
+
+        protected BaseNetRequest()
+        {
+        }
+
+        public bool IsSending
+        {
+            get { return _isSending; }
+        }
+
+        public void Reset()
+        {
+            RequestTimes = ResponseTimes = 0;
+            Url = null;
+            CallBack = null;
+            Headers = null;
+        }
+
+        public bool IsClean()
+        {
+            return RequestTimes == ResponseTimes;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Scripts.UI.PopUp.Arena
+{
+    public class ArenaRankBar : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.UI.PopUp.Rift
+{
+    using UnityEngine;
+
+    public class RiftEquipToggle : MonoBehaviour
+    {
+    }
+}

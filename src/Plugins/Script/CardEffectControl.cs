@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CardEffectControl : MonoBehaviour
+{
+
+	public void EndEffect()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using Assets.Scripts.Core.Manager;
+
+public class EnemyTypeShow : MonoBehaviour {
+
+    public EnemyType Type;
+
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.UI.TitleBar
+{
+    public class EnemyTitleBar : BaseTitleBar
+    {
+    }
+}

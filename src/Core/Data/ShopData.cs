@@ -7,7 +7,6 @@ using Assets.Scripts.Core.Pools;
 using Assets.Scripts.Core.Units;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Forms.Shop;
-using Assets.Scripts.Utils;
 using LitJson;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Utils;
 using Assets.Scripts.General;
 //该代码为工具自动生成的,请不要手动修改
 

@@ -13,7 +13,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
 using LitJson;
 using UnityEngine;
-using UnityEngine.Sprites;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.PopUp.Tower

@@ -7,7 +7,6 @@ using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Forms.Intensity;
 using Assets.Scripts.UI.RedDotTip;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.PopUp

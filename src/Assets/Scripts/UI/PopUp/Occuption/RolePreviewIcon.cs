@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Utils;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Tables;

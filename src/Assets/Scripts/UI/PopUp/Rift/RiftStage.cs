@@ -9,7 +9,6 @@ using Assets.Scripts.Core.Network;
 using LitJson;
 using Assets.Scripts.UI.Base;
 using DG.Tweening;
-using Spine.Unity;
 using Assets.Scripts.General.Table;
 using Assets.Scripts.Data.Static;
 

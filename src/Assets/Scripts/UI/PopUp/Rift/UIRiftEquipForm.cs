@@ -12,7 +12,6 @@ using LitJson;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Event;
 using DG.Tweening;
-using Spine.Unity;
 using Assets.Scripts.General.Table;
 using Assets.Scripts.Data.Static;
 

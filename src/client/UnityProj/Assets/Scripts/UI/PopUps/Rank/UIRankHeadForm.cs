@@ -5,7 +5,6 @@ using Assets.Scripts.Core.Player;
 using Assets.Scripts.UI.Base;
 using System.Collections.Generic;
 using LitJson;
-using UnityEngine.Serialization;
 using Assets.Scripts.UI.PopUp.Rank;
 
 namespace Assets.Scripts.UI.PopUp.Rank

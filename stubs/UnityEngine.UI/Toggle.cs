@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off switch; each change of isOn (set by code or by a click on
+// the active, interactable toggle, which flips it) invokes onValueChanged with the new value.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        private bool _isOn;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public bool isOn
+        {
+            get { return _isOn; }
+            set
+            {
+                if (_isOn == value) return;
+                _isOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActiveAndInteractable()) isOn = !isOn;
+        }
+    }
+}

@@ -86,6 +86,17 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+        // As Unity's serializer leaves them: public arrays and strings start empty, not null.
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            var asset = (T)Activator.CreateInstance(typeof(T), true);
+            foreach (var f in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+            {
+                if (f.GetValue(asset) != null) continue;
+                if (f.FieldType.IsArray) f.SetValue(asset, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType == typeof(string)) f.SetValue(asset, string.Empty);
+            }
+            return asset;
+        }
     }
 }

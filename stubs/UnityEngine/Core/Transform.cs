@@ -69,7 +69,7 @@ namespace UnityEngine
 
         private Vector3 PointToWorld(Vector3 p) { return position + rotation * Mul(lossyScale, p); }
 
-        private Vector3 PointToLocal(Vector3 w)
+        internal Vector3 PointToLocal(Vector3 w)
         {
             var v = Quaternion.Inverse(rotation) * (w - position);
             var s = lossyScale;

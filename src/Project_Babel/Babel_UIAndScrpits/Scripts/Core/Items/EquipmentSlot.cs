@@ -1,4 +1,3 @@
-using ACTk.Datas;
 using Assets.Scripts.Core.Combat;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Pools;

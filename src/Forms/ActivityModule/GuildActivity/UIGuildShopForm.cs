@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using Assets.Scripts.Core.Manager;
+using Assets.Scripts.General;
+using Assets.Scripts.UI.Base;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.UI.PopUp.Guild
+{
+    /// <summary>
+    /// 公会商店：用公会声望购买商品，每件商品限购一次
+    /// </summary>
+    public class UIGuildShopForm : BaseForm
+    {
+        [SerializeField]
+        private GuildShop _shopItem;
+
+        [SerializeField]
+        private Text _reputationText;
+
+        private readonly List<GuildShop> _shopItems = new List<GuildShop>();
+
+        public override void Init()
+        {
+            base.Init();
+            _shopItems.Add(_shopItem);
+        }
+
+        public override void OnFormShow(params object[] param)
+        {
+            base.OnFormShow(param);
+            RefreshReputation();
+            DisableFormTouch();
+            ConnectServer.Instance.GetGuildShop(GuildShopBack);
+        }
+
+        public override void OnFormHide()
+        {
+            base.OnFormHide();
+            for (int i = 0; i < _shopItems.Count; i++)
+            {
+                _shopItems[i].RecyleItem();
+            }
+        }
+
+        /// <summary>
+        /// 商店列表：每项[商店表ID, 状态(0可购买,1已售出)]
+        /// </summary>
+        private void GuildShopBack(int code, JsonData jsonData)
+        {
+            EnableFormTouch();
+            if (code != 0)
+            {
+                ErrorCode.GuildOperateErrorTips(code);
+                CloseForm();
+                return;
+            }
+            Transform parent = _shopItem.transform.parent;
+            for (int i = _shopItems.Count; i < jsonData.Count; i++)
+            {
+                _shopItems.Add(Instantiate(_shopItem, parent));
+            }
+            for (int i = 0; i < _shopItems.Count; i++)
+            {
+                if (i < jsonData.Count)
+                {
+                    _shopItems[i].gameObject.SetActive(true);
+                    _shopItems[i].Init(i, (int)jsonData[i][0], (int)jsonData[i][1]);
+                }
+                else
+                {
+                    _shopItems[i].gameObject.SetActive(false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 刷新公会声望
+        /// </summary>
+        public void RefreshReputation()
+        {
+            _reputationText.text = MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenAmount(9004).ToString();
+        }
+
+        public override void OnClick(GameObject button)
+        {
+            base.OnClick(button);
+            switch (button.name)
+            {
+                case "Close":
+                    CloseForm();
+                    break;
+            }
+        }
+    }
+}

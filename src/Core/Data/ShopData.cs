@@ -47,7 +47,7 @@ namespace Assets.Scripts.Core.Data
             temp = new List<ShopItemData>(gc);
             for (int i = 0; i < gc; ++i)
             {
-                temp.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem((int)gemKeys[i], 1), i, ShopGemConfig.Get((int)gemKeys[i]).Price, (int)ItemType.Gem, 10));
+                temp.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem((int)gemKeys[i], 1), i, ShopGemConfig.Get((int)gemKeys[i]).Price, (int)ShopTabs.Stone, 10));
             }
             ShopItemDatas.Add(ShopTabs.Stone, temp);
             #endregion
@@ -57,7 +57,7 @@ namespace Assets.Scripts.Core.Data
             temp = new List<ShopItemData>(gc);
             for (int i = 0; i < gc; ++i)
             {
-                temp.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(petKeys[i], 1), i, ShopPetConfig.Get(petKeys[i]).Price, (int)ItemType.Pet, 10));
+                temp.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(petKeys[i], 1), i, ShopPetConfig.Get(petKeys[i]).Price, (int)ShopTabs.Pet, 10));
             }
             ShopItemDatas.Add(ShopTabs.Pet, temp);
             #endregion
@@ -67,7 +67,7 @@ namespace Assets.Scripts.Core.Data
             temp = new List<ShopItemData>(gc);
             for (int i = 0; i < gc; ++i)
             {
-                temp.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(trumpKeys[i], 1), i, ShopTrumpConfig.Get(trumpKeys[i]).Price, (int)ItemType.Trump, 10));
+                temp.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(trumpKeys[i], 1), i, ShopTrumpConfig.Get(trumpKeys[i]).Price, (int)ShopTabs.Trump, 10));
             }
             ShopItemDatas.Add(ShopTabs.Trump, temp);
             #endregion
@@ -179,13 +179,13 @@ namespace Assets.Scripts.Core.Data
                 {
                     for (int i = leastRefreshData.Count; i < idKeys.Length; ++i)
                     {
-                        leastRefreshData.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ItemType.Pet, (int)petData[i]));
+                        leastRefreshData.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ShopTabs.Pet, (int)petData[i]));
                     }
                 }
 
                 for (int i = 0; i < idKeys.Length; ++i)
                 {
-                    leastRefreshData[i].Reset(i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ItemType.Pet, (int)petData[i]);
+                    leastRefreshData[i].Reset(i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ShopTabs.Pet, (int)petData[i]);
                 }
             }
             else
@@ -205,7 +205,7 @@ namespace Assets.Scripts.Core.Data
                     petData.Keys.CopyTo(idKeys, 0);
                     for (int i = leastRefreshData.Count; i < idKeys.Length; ++i)
                     {
-                        leastRefreshData.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ItemType.Pet, (int)petData[i]));
+                        leastRefreshData.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ShopTabs.Pet, (int)petData[i]));
                     }
                 }
                 ShopItemDatas.Add(ShopTabs.Pet, leastRefreshData);
@@ -244,7 +244,7 @@ namespace Assets.Scripts.Core.Data
             {
                 for (int i = itemDatas.Count; i < trumpData.Count; ++i)
                 {
-                    itemDatas.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)trumpData[i] / 10.0f), (int)ItemType.Trump, (int)trumpData[i]));
+                    itemDatas.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)trumpData[i] / 10.0f), (int)ShopTabs.Trump, (int)trumpData[i]));
                 }
             }
             for (int i = 0; i < itemDatas.Count; ++i)
@@ -255,7 +255,7 @@ namespace Assets.Scripts.Core.Data
                     if (int.Parse(key) == itemDatas[i].Item.ItemId)
                     {
                         count = (int)trumpData[key];
-                        itemDatas[i].Reset(i, ShopTrumpConfig.Get(itemDatas[i].Item.ItemId).Price[0], (long)Math.Floor(ShopTrumpConfig.Get(itemDatas[i].Item.ItemId).Price[1] * count / 10.0f), (int)ItemType.Trump, count);
+                        itemDatas[i].Reset(i, ShopTrumpConfig.Get(itemDatas[i].Item.ItemId).Price[0], (long)Math.Floor(ShopTrumpConfig.Get(itemDatas[i].Item.ItemId).Price[1] * count / 10.0f), (int)ShopTabs.Trump, count);
                         break;
                     }
                 }

@@ -173,7 +173,7 @@ namespace Assets.Scripts.Core.Skill
                     }
                     break;
                 case PlayerSkillType.HunterShadowCloak:
-                    Transform buffTransform = ParticleManager.Instance.ShowParticle(IsEvoPartActive ? ParticleType.HunterShadowCloakEvoBuff : ParticleType.HunterShadowCloakBuff, _player.GeTransform().position, _player.GeTransform());
+                    Transform buffTransform = ParticleManager.Instance.ShowParticle(IsEvoPartActive ? ParticleType.HunterShadowBuffEvo : ParticleType.HunterShadowBuff, _player.GeTransform().position, _player.GeTransform());
 
                     int num = Mathf.FloorToInt(MainValue);
                     CombatAttribute ca = CombatAttributePool.Instance.GetCombatAttribute(0L, num, 0, 0, 0, num, 0);
@@ -184,11 +184,11 @@ namespace Assets.Scripts.Core.Skill
                     _player.AddBuff(attributeAndAgiCrtAdditionBuff);
                     break;
                 case PlayerSkillType.HunterShockArrow:
-                    Transform arrow = ParticleManager.Instance.ShowParticle(IsEvoPartActive ? ParticleType.HunterShockArrowEvoAttack : ParticleType.HunterShockArrowAttack, _player.CacheTransform.position);
+                    Transform arrow = ParticleManager.Instance.ShowParticle(IsEvoPartActive ? ParticleType.HunterShArrPartEvo : ParticleType.HunterShArrPart, _player.CacheTransform.position);
                     arrow.GetComponent<HunterShockArrow>().Init(_player, enemy, AttackRange, DeputyPersent, DurationTime, 5, SkillName, MainPersent, LeechRate);
                     break;
                 case PlayerSkillType.HunterSpirited:
-                    ParticleManager.Instance.ShowParticle(IsEvoPartActive ? ParticleType.HunterSpiritedEvoAttack : ParticleType.HunterSpiritedAttack, _player.CacheTransform.position, _player.CacheTransform);
+                    ParticleManager.Instance.ShowParticle(IsEvoPartActive ? ParticleType.HunterSpiritedBuffEvo : ParticleType.HunterSpiritedBuff, _player.CacheTransform.position, _player.CacheTransform);
                     var allHumans = LevelManager.Instance.GetAllMate(_player.FightingCamp);
                     for (int i = 0; i < allHumans.Count; i++)
                     {
@@ -215,7 +215,7 @@ namespace Assets.Scripts.Core.Skill
                         }
                     }
 
-                    Transform storm = ParticleManager.Instance.ShowParticle(IsEvoPartActive? ParticleType.HunterArrowStormEvoAttack : ParticleType.HunterArrowStormAttack, pos);
+                    Transform storm = ParticleManager.Instance.ShowParticle(IsEvoPartActive? ParticleType.HunterArrowUpEvo : ParticleType.HunterArrowUp, pos);
                     storm.GetComponent<HunterArrowStorm>().Init(_player, SkillName, AttackRange, DurationTime, MainPersent, LeechRate);
                     break;
                 default:

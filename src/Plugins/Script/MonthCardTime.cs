@@ -61,7 +61,7 @@ public class MonthCardTime : MonoBehaviour {
     private void GetPayMonthBack(int code, JsonData jsonStr)
     {
 
-        if (code != ErrorCode.Success)
+        if (code != ErrorCode.ERROR_SUCCESS)
         {
             ErrorCode.PayErrorTips(code);
             PayControl.CANCLICK = true;

@@ -552,7 +552,7 @@ public class UseJsonData : MonoBehaviour
         {
             MonoBehaviourSingleton<ScriptVersionChecker>.Instance.DeleteScript();
         }
-        string apkName = ServerData.channelType == ChannelType.Default ? ("sycq") : (string.Format("sycq_{0}", ServerData.channelType.ToString()));
+        string apkName = ServerData.channelType == ChannelType.None ? ("sycq") : (string.Format("sycq_{0}", ServerData.channelType.ToString()));
         string apkNewPath = string.Format("/{0}{1}.apk", apkName, _serverVersion);
         string apkAllPath = string.Format("{0}{1}", urlPath, apkNewPath);
 

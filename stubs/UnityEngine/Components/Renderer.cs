@@ -7,6 +7,7 @@ namespace UnityEngine
         private Material _material;
 
         public bool enabled { get; set; } = true;
+        public int sortingLayerID { get; set; }
 
         // The renderer's own material, made blank on first use.
         public Material material

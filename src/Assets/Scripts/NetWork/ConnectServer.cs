@@ -329,6 +329,11 @@ public class ConnectServer
         Request(UrlData.url_RoleEquipS + "?r=" + roleId + "&i=" + Join(equipIds) + "&s=" + Join(slots), callBack);
     }
 
+    public void GetRoleRecruit(int occupation, int suitId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_RoleRecruit + "?o=" + occupation + "&s=" + suitId, callBack);
+    }
+
     public void GetRoleLevelUp(int roleId, int slot, Action<int, JsonData> callBack)
     {
         Request(UrlData.url_RoleLevelUp + "?r=" + roleId + "&s=" + slot, callBack);
@@ -415,6 +420,16 @@ public class ConnectServer
     public void GetGodProcess(Action<int, JsonData> callBack)
     {
         Request(UrlData.GetGodProcessUrl(), callBack);
+    }
+
+    public void GetGodInfo(int type, int id, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_GodInFo + "?t=" + type + "&i=" + id, callBack);
+    }
+
+    public void GetGodActivate(int type, int id, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_GodActivate + "?t=" + type + "&i=" + id, callBack);
     }
 
     #endregion
@@ -521,6 +536,11 @@ public class ConnectServer
     #endregion
 
     #region 签到、任务、成就
+
+    public void GetResourcesRecoveryInfo(Action<int, JsonData> callBack)
+    {
+        Request(UrlData.ResourcesRecoveryInfo, callBack);
+    }
 
     public void GetSignList(int type, Action<int, JsonData> callBack)
     {
@@ -730,6 +750,21 @@ public class ConnectServer
     #endregion
 
     #region 竞技(PK)、擂台
+
+    public void GetArenaList(Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_ArenaList, callBack);
+    }
+
+    public void GetArenaEnter(long playerId, int rank, int costType, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetArenaEnterUrl(playerId, rank, costType), callBack);
+    }
+
+    public void GetArenaShopBuy(int index, int amount, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_ArenaBuy + "?i=" + index + "&n=" + amount, callBack);
+    }
 
     public void GetPKInFo(Action<int, JsonData> callBack)
     {
@@ -971,6 +1006,11 @@ public class ConnectServer
 
     #region 罢黜争霸赛
 
+    public void GetKingBattleInfo(Action<int, JsonData> callBack)
+    {
+        Request(UrlData.KingBattleInfoUrl, callBack);
+    }
+
     public void GetKingBattleEnter(Action<int, JsonData> callBack)
     {
         Request(UrlData.KingBattleEnterUrl, callBack);
@@ -1030,9 +1070,24 @@ public class ConnectServer
         Request(UrlData.GetRedPacketHistoryUrl(), callBack);
     }
 
+    public void GetRedPacketInfo(long id, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetRedPacketInfoUrl(id), callBack);
+    }
+
+    public void GetRedPacketRecieve(long id, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetRedPacketRecieveUrl(id), callBack);
+    }
+
     #endregion
 
     #region 军团
+
+    public void GetGuildShop(Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetGuildShop(), callBack);
+    }
 
     public void GetGuildList(Action<int, JsonData> callBack)
     {

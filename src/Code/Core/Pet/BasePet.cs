@@ -54,15 +54,15 @@ namespace Assets.Scripts.Core.Pet
         /// <summary>
         /// 最小跟随距离
         /// </summary>
-        [SerializeField, Header("最小跟随距离")] float _minFollowDistance = GameConst.One;
+        [SerializeField, Header("最小跟随距离")] float _minFollowDistance = GameConst.IntOne;
         /// <summary>
         /// 最大跟随距离
         /// </summary>
-        [SerializeField, Header("最大跟随距离")] float MaxFollowDistance = GameConst.Two;
+        [SerializeField, Header("最大跟随距离")] float MaxFollowDistance = GameConst.IntTwo;
         /// <summary>
         /// 移动速度
         /// </summary>
-        [SerializeField, Header("移动速度")] float MoveSpeed = GameConst.One;
+        [SerializeField, Header("移动速度")] float MoveSpeed = GameConst.IntOne;
         private int _idleTimes;
         private int _attackTimes;
         /// <summary>
@@ -320,10 +320,10 @@ namespace Assets.Scripts.Core.Pet
                             buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Crt: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().CrtNum * _skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerDamageRate:
-                            buff = SingletonObject<BuffPool>.Instance.GetDamageBaseAdditionBuff(_skillDuration, GameConst.One + _skillValue * 0.01f);
+                            buff = SingletonObject<BuffPool>.Instance.GetDamageBaseAdditionBuff(_skillDuration, GameConst.IntOne + _skillValue * 0.01f);
                             break;
                         case PetSkillType.PlayerReductionRate:
-                            buff = SingletonObject<BuffPool>.Instance.GetReductionBaseAdditionBuff(_skillDuration, GameConst.One - _skillValue * 0.01f);
+                            buff = SingletonObject<BuffPool>.Instance.GetReductionBaseAdditionBuff(_skillDuration, GameConst.IntOne - _skillValue * 0.01f);
                             break;
                         default:
                             Debug.LogError("New Buff Type!Please Write!");

@@ -14,12 +14,12 @@ namespace Assets.Scripts.UI.PopUp.Guild
     public class UIGuildShopForm : BaseForm
     {
         [SerializeField]
-        private GuildShop _shopItem;
+        private GuildShopItem _shopItem;
 
         [SerializeField]
         private Text _reputationText;
 
-        private readonly List<GuildShop> _shopItems = new List<GuildShop>();
+        private readonly List<GuildShopItem> _shopItems = new List<GuildShopItem>();
 
         public override void Init()
         {

@@ -46,7 +46,7 @@ namespace Assets.Scripts.UI.PopUp.Tower
         public override void OnFormShow(params object[] param)
         {
             base.OnFormShow();
-            ConnectServer.Instance.GetRankList(CommonRankType.TowerRank, CateGory.Tower, RankBack);
+            ConnectServer.Instance.GetRankList(CommonRankType.RankTower, CateGory.Tower, RankBack);
         }
 
         public override void OnFormHide()

@@ -129,7 +129,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 			EnableFormTouch();
 			switch (code)
 			{
-				case ErrorCode.OK:
+				case ErrorCode.ERROR_SUCCESS:
 					if (jsonData.Keys.Contains("z"))
 						MonoBehaviourSingleton<InventoryManager>.Instance.RefreshServerToken(jsonData["z"]);
 					CloseForm();

@@ -392,7 +392,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 		{
 			if (_currentForm != null)
 				_currentForm.EnableFormTouch();
-			if (code == ErrorCode.OK)
+			if (code == ErrorCode.ERROR_SUCCESS)
 			{
 				AsynicsBattleLogs(data);
 				if (_logAction != null)

@@ -123,7 +123,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 		private void GetGuildIconBack(int code, LitJson.JsonData jsonData)
 		{
 			EnableFormTouch();
-			if (code != ErrorCode.OK)
+			if (code != ErrorCode.ERROR_SUCCESS)
 			{
 				Debug.LogError(code);
 			}

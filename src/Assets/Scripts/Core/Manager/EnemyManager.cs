@@ -868,7 +868,7 @@ namespace Assets.Scripts.Core.Manager
         /// <param name="onLoadBack"></param>
         public void SpawnDefenceEnemy(int monterId, BasePlayerData owner, System.Action<int, BasePlayerData> onLoadBack)
         {
-            DefenceMonsterType monsterType = monterId > 100 ? DefenceMonsterType.PvpBoss : DefenceMonsterType.Normal;
+            DefenceMonsterType monsterType = monterId > 100 ? DefenceMonsterType.Boss : DefenceMonsterType.Normal;
             
             if (_defenceMonsters.ContainsKey(monterId))
             {

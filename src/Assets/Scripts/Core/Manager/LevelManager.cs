@@ -201,7 +201,7 @@ namespace Assets.Scripts.Core.Manager
             MonoBehaviourSingleton<GameManager>.Instance.RequestFightBack();
             switch (code)
             {
-                case (int) ErrorCode.Success:
+                case (int) ErrorCode.ERROR_SUCCESS:
                     ConnectServer.Instance.SetFightHeaders(jsonData["t"].ToString());
 
                     MonoBehaviourSingleton<GameManager>.Instance.SetGameMode(GameMode.LevelBoss);
@@ -295,7 +295,7 @@ namespace Assets.Scripts.Core.Manager
             IsRequestData = false;
             switch (code)
             {
-                case (int) ErrorCode.Success:
+                case (int) ErrorCode.ERROR_SUCCESS:
                     IsLevelDataReady = true;
                     if (jsonData.Keys.Contains("c"))
                     {

@@ -633,7 +633,7 @@ namespace Assets.Scripts.UI.ModelStage
             }
 
             var id = UnityEngine.Random.Range(0, 2);
-            _animationState = id == 0 ? DarkAnimationState.RunPose : DarkAnimationState.ShowPose2;
+            _animationState = id == 0 ? DarkAnimationState.ShowPose : DarkAnimationState.ShowPose2;
             Invoke("ShowSuitAnim", 10f);
         }
 
@@ -1104,7 +1104,7 @@ namespace Assets.Scripts.UI.ModelStage
                 var id = UnityEngine.Random.Range(0, 2);
 
                 _mysteryDetailModel.GetComponentInChildren<Animator>().SetTrigger(PlayerAnimationController.AnimStateStr[(int)_animationState]); ;
-                _animationState = id == 0 ? DarkAnimationState.RunPose : DarkAnimationState.ShowPose2;
+                _animationState = id == 0 ? DarkAnimationState.ShowPose : DarkAnimationState.ShowPose2;
                 CancelInvoke("ShowMysteryDetailAnim");
                 Invoke("ShowMysteryDetailAnim", 10f);
             }

@@ -146,7 +146,7 @@ namespace Assets.Scripts.UI.Notice
         {
             switch (code)
             {
-                case ErrorCode.Success:
+                case ErrorCode.ERROR_SUCCESS:
                     if (jsonStr != null)
                     {
                         InitNoticeList(jsonStr);
@@ -272,7 +272,7 @@ namespace Assets.Scripts.UI.Notice
         {
             switch (code)
             {
-                case ErrorCode.Success:
+                case ErrorCode.ERROR_SUCCESS:
                     if (jsonStr != null && jsonStr.Count > 0)
                     {
                         InitNoticePlayer(jsonStr);

@@ -304,7 +304,7 @@ namespace Assets.Scripts.Core.Player
             {
                 animator.SetBool(PlayerAnimationController._isAttackString, false);
 
-                animator.SetTrigger(PlayerAnimationController.AnimStateStr[(int)PlayerState.Run]);
+                animator.SetTrigger(PlayerAnimationController.AnimStateStr[(int)DarkAnimationState.Run]);
             }
         }
 

@@ -103,7 +103,7 @@ namespace Assets.Scripts.Core.Player
                     PlayerSkills.ActiveSkillParicle(skillId, true);
                     break;
                 case PlayerSkillType.WarriorThump:
-                    MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(PlayerSkill.GetSkill(skillId).IsEvoParticleActive ? ParticleType.WarriorEvoThump : ParticleType.WarriorThump, CacheTransform.position, CacheTransform.rotation);
+                    MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(PlayerSkill.GetSkill(skillId).IsEvoParticleActive ? ParticleType.WarriorThumpEvo : ParticleType.WarriorThump, CacheTransform.position, CacheTransform.rotation);
                     break;
                 case PlayerSkillType.WarriorCleave:
                 case PlayerSkillType.WarriorThirstyOfBlade:
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Core.Player
                     }
                     else
                     {
-                        SetState(LastState == PlayerState.Dizzy ? PlayerState.Run : LastState, TempSkillId);
+                        SetState(LastState == PlayerState.Dizzy ? PlayerState.Move : LastState, TempSkillId);
                     }
                 }
             }

@@ -362,7 +362,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 					_bossGetReward.SetActive(false);
 					guildData.BossRewardFlag = jsonData["y"];
 					InventoryManager.Instance.AddItemByJson(jsonData["d"], false);
-					UIManager.Instance.ShowForm(UIFormId.UIRewardItemsForm, DropManager.Instance.GetItemsFromJson(jsonData["d"], false, (int)ItemType.Equip));
+					UIManager.Instance.ShowForm(UIFormId.UIRewardItemsForm, DropManager.Instance.GetItemsFromJson(jsonData["d"], false, 5));
 					break;
 				default:
 					UIManager.Instance.HideForm(UIFormId.UIGuildBossForm);

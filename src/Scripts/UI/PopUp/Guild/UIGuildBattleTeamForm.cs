@@ -238,7 +238,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
                     else if (_frezzMates.ContainsKey(members[i].Uid))
                     {
                         members[i].FrezzTime = _frezzMates[members[i].Uid];
-                        members[i].State = members[i].FrezzTime > 0 ? MateBattleState.Freeze : MateBattleState.Normal;
+                        members[i].State = members[i].FrezzTime > 0 ? MateBattleState.Frezz : MateBattleState.Normal;
                     }
                     else
                     {

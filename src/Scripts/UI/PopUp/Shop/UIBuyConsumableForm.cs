@@ -82,7 +82,7 @@ namespace Assets.Scripts.UI.PopUp.Shop
         private void OnBuyBack(int code, JsonData jsonData)
         {
             OnFormDiscover();
-            if (code != ErrorCode.Success)
+            if (code != ErrorCode.ERROR_SUCCESS)
             {
                 Debug.Log("Error" + code);
                 return;

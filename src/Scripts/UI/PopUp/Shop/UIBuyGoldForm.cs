@@ -67,7 +67,7 @@ namespace Assets.Scripts.UI.PopUp.Shop
         private void ServerBack(int code, JsonData data)
         {
             EnableFormTouch();
-            if (code != ErrorCode.Success)
+            if (code != ErrorCode.ERROR_SUCCESS)
             {
                 Debug.LogError("Buy Gold Error,code = " + code);
                 return;

@@ -187,7 +187,7 @@ public class SignPanel : MonoBehaviour
     private void GetSignBoxBack(int Code, JsonData jsonStr)
     {
         _parentForm.EnableFormTouch();
-        if (Code != ErrorCode.Success)
+        if (Code != ErrorCode.ERROR_SUCCESS)
         {
             Debug.LogError("GetSignBoxBack : " + Code);
             return;
@@ -212,7 +212,7 @@ public class SignPanel : MonoBehaviour
     private void SignListBack(int Code, JsonData jsonStr)
     {
         _parentForm.EnableFormTouch();
-        if (Code != ErrorCode.Success)
+        if (Code != ErrorCode.ERROR_SUCCESS)
         {
             _parentForm.CloseSelf();
             Debug.Log("SignListBack Error : " + Code);
@@ -345,7 +345,7 @@ public class SignPanel : MonoBehaviour
         _parentForm.EnableFormTouch();
         switch (code)
         {
-            case ErrorCode.Success:
+            case ErrorCode.ERROR_SUCCESS:
                 SignCount++;
                 fillcheckCount++;
                 if (SignCount > SignBoxCount)

@@ -71,7 +71,7 @@ namespace Assets.Scripts.UI.Forms.Role
 
                 HideParticle();
 
-                if (showParticle && slot.EquipedEquipment.Quality >= ItemQuality.Gold)
+                if (showParticle && slot.EquipedEquipment.Quality >= ItemQuality.Artifact)
                 {
                     if (_particleTransform == null)
                     {

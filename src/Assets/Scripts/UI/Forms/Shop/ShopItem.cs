@@ -59,7 +59,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 				DiscountText.gameObject.SetActive(false);
 			}
 
-			if (itemData.Item.Quality >= Quality.God)
+			if (itemData.Item.Quality >= ItemQuality.Artifact)
 			{
 				if (_effect==null)
 				{

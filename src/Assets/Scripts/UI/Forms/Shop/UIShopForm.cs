@@ -65,7 +65,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 			EnableFormTouch();
 			switch (errorCode)
 			{
-				case ErrorCode.SUCCESS:
+				case ErrorCode.ERROR_SUCCESS:
 					MonoBehaviourSingleton<DataManager>.Instance.PlayerShopData.RefreshShopData(jsonData);
 					ShowForm();
 					break;
@@ -278,7 +278,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 			OnFormDiscover();
 			switch (code)
 			{
-				case ErrorCode.SUCCESS:
+				case ErrorCode.ERROR_SUCCESS:
 					MonoBehaviourSingleton<DataManager>.Instance.PlayerShopData.ShopRefreshTimes++;
 					MonoBehaviourSingleton<InventoryManager>.Instance.RefreshServerToken(jsonData["z"]);
 
@@ -289,7 +289,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 					CheckShopRedDot();
 					RefreshCurrency();
 					break;
-				case ErrorCode.Error_809:
+				case ErrorCode.ERROR_CODE_GOLD_NOT_ENOUGH:
 					ShowForm(UIFormId.UITokenNotEnoughForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9001));
 					break;
 			}
@@ -435,7 +435,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 			OnFormDiscover();
 			switch (code)
 			{
-				case ErrorCode.SUCCESS:
+				case ErrorCode.ERROR_SUCCESS:
 					MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(SoundList.BuyItem);
 					switch (CurrenShopTab)
 					{
@@ -484,10 +484,10 @@ namespace Assets.Scripts.UI.Forms.Shop
 					RefreshItems();
 					CheckShopRedDot();
 					break;
-				case ErrorCode.Error_809:
+				case ErrorCode.ERROR_CODE_GOLD_NOT_ENOUGH:
 					ShowForm(UIFormId.UITokenNotEnoughForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9001));
 					break;
-				case ErrorCode.Error_810:
+				case ErrorCode.ERROR_CODE_DIAMOND_NOT_ENOUGH:
 					MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIItemObtainForm, MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9002));
 					break;
 				default:

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Manager;
+using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs.RoleBar;

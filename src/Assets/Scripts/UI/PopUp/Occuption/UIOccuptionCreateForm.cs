@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core.Manager;
+using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.ModelStage;

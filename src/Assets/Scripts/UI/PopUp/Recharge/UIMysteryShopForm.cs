@@ -165,7 +165,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
         private void GetItemInfoBack(int code, JsonData data)
         {
             EnableFormTouch();
-            if (code != (int)ErrorCode.ERROR_CODE_SUCCESS)
+            if (code != (int)ErrorCode.ERROR_SUCCESS)
             {
                 Debug.LogError("Get Item info is error,code = " + code);
                 return;
@@ -215,7 +215,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
             EnableFormTouch();
             switch (code)
             {
-                case (int)ErrorCode.ERROR_CODE_SUCCESS:
+                case (int)ErrorCode.ERROR_SUCCESS:
                     _allItemSoldOut = true;
                     _allMysterDatas.Clear();
                     var keys = data.Keys;
@@ -297,7 +297,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
             EnableFormTouch();
             switch (code)
             {
-                case (int)ErrorCode.ERROR_CODE_SUCCESS:
+                case (int)ErrorCode.ERROR_SUCCESS:
                     MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(SoundList.BuyDiamonds);
                     PayControl.PayOrderID = jsonStr[0].ToString();
                     MonoBehaviourSingleton<PayControl>.Instance.GoToPay(jsonStr,

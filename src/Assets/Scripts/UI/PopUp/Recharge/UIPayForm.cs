@@ -150,7 +150,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
         private void GetPayBack(int code, JsonData jsonStr)
         {
             EnableFormTouch();
-            if (code != (int)ErrorCode.ERROR_CODE_SUCCESS)
+            if (code != (int)ErrorCode.ERROR_SUCCESS)
             {
                 ErrorCode.PayErrorTips(code);
                 PayObserver.PayClose();
@@ -164,7 +164,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
         private void GetPayInFo(int code, JsonData jsonStr)
         {
             EnableFormTouch();
-            if (code != (int)ErrorCode.ERROR_CODE_SUCCESS)
+            if (code != (int)ErrorCode.ERROR_SUCCESS)
             {
                 CloseForm();
                 ShowForm(UIFormId.UIRechargeForm);

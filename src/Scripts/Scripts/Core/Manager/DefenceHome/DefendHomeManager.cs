@@ -313,7 +313,7 @@ namespace Assets.Scripts.Core.Manager
             switch (code)
             {
                 case 0:
-                    if (PlayerDefenceResult == DefenceResult.Failed) //失败不掉落道具
+                    if (PlayerDefenceResult == DefenceResult.Defeat) //失败不掉落道具
                     {
                         return;
                     }

@@ -33,23 +33,23 @@ namespace Assets.Scripts.Core.Skill
             switch (SkillType)
             {
                 case PlayerSkillType.CrusaderSheildBash:
-                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderSheildBash2 : ParticleType.CrusaderSheildBash, PlayerSkillType.CrusaderSheildBash);
+                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderSheildBashEvo : ParticleType.CrusaderSheildBash, PlayerSkillType.CrusaderSheildBash);
                     DeputyPersent = skillConfig.ParaB * 0.01f;
                     DurationTime = skillConfig.ParaC;
                     break;
                 case PlayerSkillType.CrusaderThunderClap:
-                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderThunderClap2 : ParticleType.CrusaderThunderClap, PlayerSkillType.CrusaderThunderClap);
+                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderThunderClapEvo : ParticleType.CrusaderThunderClap, PlayerSkillType.CrusaderThunderClap);
                     AttackRange = skillConfig.ParaB * SettingManager.Instance.YardScale;
                     DurationTime = skillConfig.ParaC;
                     DeputyPersent = skillConfig.ParaD * 0.01f;
                     break;
                 case PlayerSkillType.CrusaderSheildWall:
-                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderSheildWall2 : ParticleType.CrusaderSheildWall, PlayerSkillType.CrusaderSheildWall);
+                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderSheildWallEvo : ParticleType.CrusaderSheildWall, PlayerSkillType.CrusaderSheildWall);
                     DeputyPersent = skillConfig.ParaB * 0.01f;
                     DurationTime = skillConfig.ParaC;
                     break;
                 case PlayerSkillType.CrusaderDivineBlessing:
-                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderDivineBlessing2 : ParticleType.CrusaderDivineBlessing, PlayerSkillType.CrusaderDivineBlessing);
+                    _player.PlayerSkills.BindingSkillParticle(IsEvoPartActive ? ParticleType.CrusaderDivineBlessingEvo : ParticleType.CrusaderDivineBlessing, PlayerSkillType.CrusaderDivineBlessing);
                     DeputyPersent = skillConfig.ParaB * 0.01f;
                     DurationTime = skillConfig.ParaC;
                     break;
@@ -120,7 +120,7 @@ namespace Assets.Scripts.Core.Skill
 
                     break;
                 case PlayerSkillType.CrusaderSheildWall:
-                    var particleTransform = MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(IsEvoPartActive?ParticleType.CrusaderSheildWallBuff2:ParticleType.CrusaderSheildWallBuff, _player.CacheTransform.position, _player.CacheTransform);
+                    var particleTransform = MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(IsEvoPartActive?ParticleType.CrusaderSheildEvo:ParticleType.CrusaderSheild, _player.CacheTransform.position, _player.CacheTransform);
                     
                     var attribute = CombatAttributePool.Instance.GetCombatAttribute(0L, 0,
                         Mathf.FloorToInt((int) _player.GetCombateAttribute().Def*MainPersent + MainValue),
@@ -140,7 +140,7 @@ namespace Assets.Scripts.Core.Skill
                     for (int i = 0; i < ems.Count; i++)
                     {
                         if (!ems[i].IsAlive()) continue;
-                        var buffTransform = MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(IsEvoPartActive ? ParticleType.CrusaderDivineBlessingBuff2 : ParticleType.CrusaderDivineBlessingBuff, ems[i].GeTransform().position, ems[i].GeTransform());
+                        var buffTransform = MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(IsEvoPartActive ? ParticleType.CrusaderBlessingEvo : ParticleType.CrusaderBlessing, ems[i].GeTransform().position, ems[i].GeTransform());
                         var attributeDiv = CombatAttributePool.Instance.GetCombatAttribute(ems[i].GetCombateAttribute());                        
                         attributeDiv *= MainPersent;
                         var defBuff1 = BuffPool.Instance.GetAttributeBuff(DurationTime, attributeDiv);
@@ -154,7 +154,7 @@ namespace Assets.Scripts.Core.Skill
 
                     break;
                 case PlayerSkillType.CrusaderDivineStorm:
-                    var infiniteTransform = MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(IsEvoPartActive ? ParticleType.CrusaderDivineStorm2 : ParticleType.CrusaderDivineStorm, _player.CacheTransform.position, _player.CacheTransform);
+                    var infiniteTransform = MonoBehaviourSingleton<ParticleManager>.Instance.ShowParticle(IsEvoPartActive ? ParticleType.CrusaderDivineStormEvo : ParticleType.CrusaderDivineStorm, _player.CacheTransform.position, _player.CacheTransform);
                     var infiniteBullet = infiniteTransform.GetComponent<CrusaderDivineStorm>();
                     infiniteBullet.Init(_player, SkillName, AttackRange, DurationTime, MainPersent, DeputyPersent);
                     break;

@@ -239,7 +239,7 @@ namespace Assets.Scripts.UI.Forms.Skill
             uiRoleSelectBar.EnableFormTouch();
             switch (code)
             {
-                case ErrorCode.NONE:
+                case ErrorCode.ERROR_SUCCESS:
                     skillArray = jsonStr["y"];
                     MonoBehaviourSingleton<InventoryManager>.Instance.RefreshServerToken(jsonStr["z"]);
                     for (int i = 0; i < SkillList.childCount; i++)

@@ -372,7 +372,7 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
             }
             for (int i = 0; i < keys.Length; i++)
             {
-                if(!exsitKeys.Contains(keys[i]) && ItemTitleConfig.Get(keys[i]).ItemType == (int)ItemType.Tittle)
+                if(!exsitKeys.Contains(keys[i]) && ItemTitleConfig.Get(keys[i]).ItemType == ItemTransformer.TitleItemIndex)
                 {
                     _showKeys.Add(keys[i]);
                 }                

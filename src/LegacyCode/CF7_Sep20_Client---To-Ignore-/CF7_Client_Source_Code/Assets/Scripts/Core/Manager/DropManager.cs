@@ -119,7 +119,7 @@ namespace Assets.Scripts.Core.Manager
                 {
                     var itemType = (int)dropData[i][0];
 
-                    if (itemType == (int)ItemType.ConsumableItem
+                    if (itemType == ItemTransformer.ConsumableItemIndex
                         && dropData[i].Count > 3
                         && !dropData[i][3].IsArray)
                     {

@@ -1,0 +1,82 @@
+// Stand-in for the game servers' storage: the accounts, sessions and players that the client creates, kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public class Account
+    {
+        public long Id;
+        public string UserName;
+        public string PassWord;
+        public bool Guest;
+        public string DeviceCode;
+        public int Status; // AccountStatus: 0 default (no white or green list)
+    }
+
+    public class Session
+    {
+        public string Id;
+        public Account Account;
+        public int ServerId; // chosen at /auth/login
+        public string Secret; // handed out at /user/enter, signs the tower result
+    }
+
+    public class Player
+    {
+        public long Uid;
+        public int ServerId;
+        public bool Created; // false until /user/init made the role
+        public string Name = string.Empty;
+        public int Career;
+        public int Gender;
+        public int Avatar;
+        public int Level = 1;
+        public long Exp;
+        public long Gold;
+        public long Money;
+        public long VipMoney;
+        public int StageId = 1;
+        public int Wave;
+        public int TowerLevel = 1;
+        public string FightToken;
+        public readonly List<int> Guides = new List<int>();
+
+        // The shape PlayerServerData.Load reads: "u" the 35 player fields, "r" one row per role, the item lists, "l" overlord.
+        public JsonObject ToJson(long now)
+        {
+            var u = new JsonArray(
+                Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, 0,
+                100, Avatar, 0, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
+                null, 0, Career, new JsonArray(), 0, 0, 0, 0, 0, null,
+                0, 0, StageId, 0, now);
+            var skills = new JsonArray(new JsonArray(1, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0));
+            var role = new JsonArray(1, Career, Gender, null, null, null, null, skills, 0, 0, 0, 0, 0, null, null, null, 0, 0, 0);
+            return new JsonObject
+            {
+                ["u"] = u,
+                ["r"] = new JsonArray(role),
+                ["e"] = new JsonArray(),
+                ["i"] = new JsonArray(),
+                ["b"] = new JsonArray(),
+                ["m"] = new JsonArray(),
+                ["p"] = new JsonArray(),
+                ["l"] = 0,
+            };
+        }
+
+        // /infinite/info: [level, [challenge, sweep] times, [bought challenge, sweep] times] (null: none).
+        public JsonArray TowerJson()
+        {
+            return new JsonArray(TowerLevel, null, null);
+        }
+
+        public static JsonArray Ints(IEnumerable<int> values)
+        {
+            var array = new JsonArray();
+            foreach (var value in values) array.Add(value);
+            return array;
+        }
+    }
+}

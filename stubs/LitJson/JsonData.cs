@@ -9,11 +9,11 @@ using System.Text.Json;
 
 namespace LitJson
 {
-    internal enum JsonType { Object, Array, String, Int, Long, Double, Boolean }
+    public enum JsonType { None, Object, Array, String, Int, Long, Double, Boolean }
 
     public class JsonData
     {
-        private readonly JsonType type;
+        private JsonType type;
         private string strValue;
         private int intValue;
         private long longValue;
@@ -23,9 +23,14 @@ namespace LitJson
         private List<string> keys;
         private Dictionary<string, JsonData> dict;
 
-        private JsonData(JsonType type)
+        // A value with no type yet: setting a key makes it an object, Add makes it an array.
+        public JsonData() { }
+
+        private JsonData(JsonType type) { SetType(type); }
+
+        private void SetType(JsonType newType)
         {
-            this.type = type;
+            type = newType;
             if (type == JsonType.Array) list = new List<JsonData>();
             if (type == JsonType.Object) { keys = new List<string>(); dict = new Dictionary<string, JsonData>(); }
         }
@@ -62,6 +67,26 @@ namespace LitJson
                 if (!dict.TryGetValue(key, out value)) throw new KeyNotFoundException("The key '" + key + "' is not in the JsonData object");
                 return value;
             }
+            set
+            {
+                if (type == JsonType.None) SetType(JsonType.Object);
+                CheckObject();
+                if (!dict.ContainsKey(key)) keys.Add(key);
+                dict[key] = value;
+            }
+        }
+
+        public void SetJsonType(JsonType newType)
+        {
+            if (type != newType) SetType(newType);
+        }
+
+        public int Add(JsonData value)
+        {
+            if (type == JsonType.None) SetType(JsonType.Array);
+            CheckArray();
+            list.Add(value);
+            return list.Count - 1;
         }
 
         // An object's entries can be reached by position too, in the order they were read.
@@ -98,6 +123,10 @@ namespace LitJson
         }
 
         public static implicit operator JsonData(int value) { return new JsonData(value); }
+        public static implicit operator JsonData(long value) { return new JsonData(value); }
+        public static implicit operator JsonData(double value) { return new JsonData(value); }
+        public static implicit operator JsonData(bool value) { return new JsonData(value); }
+        public static implicit operator JsonData(string value) { return new JsonData(value); }
 
         public static explicit operator int(JsonData data)
         {

@@ -236,6 +236,11 @@ public class ConnectServer
         Request(UrlData.GetRebornExpByLvUrl, callBack);
     }
 
+    public void GetUserGuide(int section, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_UserGuide + "?i=" + section, callBack);
+    }
+
     #endregion
 
     #region 关卡
@@ -937,6 +942,11 @@ public class ConnectServer
     #endregion
 
     #region 世界Boss
+
+    public void GetBossDamage(int bossId, long damage, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetBossDamageUrl(bossId, damage), callBack);
+    }
 
     public void GetBossEnter(int bossId, BossEnterType type, Action<int, JsonData> callBack)
     {

@@ -146,13 +146,13 @@ namespace Assets.Scripts.UI.PopUp.LimitGift
             {
                 case ChannelType.Preloaded:
                 case ChannelType.GuardAliWx:
-                    ShowForm(UIFormId.UITreasureChest, flag ? PayType.PayChanceTowimpLimitGift : PayType.PayChanceTowLimitGift, BoxID);
+                    ShowForm(UIFormId.UITreasureChest, flag ? PayType.GiftBoxVip : PayType.GiftBox, BoxID);
                     break;
                 default:
                 {
                     PayObserver.PayStart();
                     MonoBehaviourSingleton<PayControl>.Instance.CheckPayForUseType(
-                        flag ? PayType.PayChanceTowimpLimitGift : PayType.PayChanceTowLimitGift, BoxID, GetPayBack, string.Format(GameConst.StringPayTip, nowPiece.text), _priceNum);
+                        flag ? PayType.GiftBoxVip : PayType.GiftBox, BoxID, GetPayBack, string.Format(GameConst.StringPayTip, nowPiece.text), _priceNum);
                     break;
                 }
             }

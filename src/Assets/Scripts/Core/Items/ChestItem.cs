@@ -3,6 +3,7 @@ using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Pools;
 using Assets.Scripts.General;
 using Assets.Scripts.UI;
+using Assets.Scripts.UI.Customs;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 

@@ -2,6 +2,7 @@ using System;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI;
+using Assets.Scripts.UI.Customs;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 

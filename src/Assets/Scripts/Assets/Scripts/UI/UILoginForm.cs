@@ -800,7 +800,7 @@ class UILoginForm : MonoBehaviourSingleton<UILoginForm>
     /// <param name="button"></param>
     public void OnClick(GameObject button)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(button.name.Equals("Button_Login") ? SoundList.Login : SoundList.Click);
+        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(button.name.Equals("Button_Login") ? SoundList.StartGame : SoundList.Click);
         if (PayControl.CANCLICK)
         {
             switch (button.name)

@@ -10,14 +10,13 @@ using Assets.Scripts.Channel;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Custom;
+using Assets.Scripts.General;
 using Assets.Scripts.Net;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Tips;
 using Assets.Scripts.UI.Effect.TextLinkage;
 
-using Ghost.EasyDevice.Security;
 
-using Channel;
 using Assets.Scripts.UI.PopUp.Set;
 
 public class PayControl : MonoBehaviourSingleton<PayControl>

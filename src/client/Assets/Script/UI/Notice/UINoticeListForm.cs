@@ -4,7 +4,6 @@ using Assets.Scripts.Core.Settings;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Tips;
 using DG.Tweening;
-using Ghost.Utils;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

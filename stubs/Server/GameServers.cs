@@ -1,0 +1,454 @@
+// Stand-in for the game's servers: the account server, the game server, the cross-server arena host and the resource host,
+// all on one HttpListener at http://127.0.0.1:<port>/, answering {"err":int,"ret":...} in the shapes the client reads.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+    public class GameServers
+    {
+        public const string Version = "1.9.0"; // the client's Application.version: no new apk
+        public const int CodeVersion = 68; // ScriptVersionChecker.CurrentVersion: no script download
+        public const int ResourceVersion = 1;
+        public const int ServerId = 1;
+        private const string ResourcePrefix = "/res/";
+        private static readonly JsonSerializerOptions Plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        private readonly string _dataDir;
+        private readonly Crypto _crypto;
+        private readonly Dictionary<string, Func<Request, JsonObject>> _routes;
+        private readonly object _lock = new object();
+        private readonly List<Account> _accounts = new List<Account>();
+        private readonly Dictionary<string, Session> _sessions = new Dictionary<string, Session>();
+        private readonly Dictionary<(long, int), Player> _players = new Dictionary<(long, int), Player>();
+        private readonly DateTime _openDay = DateTime.UtcNow.Date;
+        private long _nextUid = 10001;
+        private HttpListener _listener;
+        private int _port;
+
+        // root: the repository root, holding Resources/BuildSetting.json (the private key) and data/ (the resource host's files).
+        public GameServers(string root)
+        {
+            var setting = JsonNode.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json")));
+            _crypto = new Crypto((string)setting["RsaPrivateKey"]);
+            _dataDir = Path.Combine(root, "data");
+            _routes = new Dictionary<string, Func<Request, JsonObject>>
+            {
+                ["/auth/guest"] = Guest,
+                ["/auth/offical"] = Offical,
+                ["/bind/reg"] = Register,
+                ["/bind/guest"] = BindGuest,
+                ["/auth/login"] = Login,
+                ["/server/data"] = ServerData,
+                ["/server/list"] = ServerList,
+                ["/server/notice"] = r => Ok(new JsonArray()),
+                ["/server/board"] = r => Ok(new JsonArray()),
+                ["/server/day"] = r => Ok((int)(DateTime.UtcNow.Date - _openDay).TotalDays + 1),
+                ["/server/timestamp"] = r => Ok(new JsonArray(Now())),
+                ["/server/version"] = r => Ok(new JsonArray(CodeVersion)),
+                ["/server/arena"] = r => Ok(new JsonArray("127.0.0.1", _port, 1)),
+                ["/user/enter"] = Enter,
+                ["/user/init"] = Init,
+                ["/user/info"] = r => WithPlayer(r, p => p.Created ? Ok(p.ToJson(Now())) : Err(803)),
+                ["/user/guide"] = Guide,
+                ["/user/badge"] = Badge,
+                ["/bag/timebox"] = r => WithPlayer(r, p => Ok(new JsonArray())),
+                ["/infinite/info"] = r => WithPlayer(r, p => Ok(p.TowerJson())),
+                ["/infinite/enter"] = TowerEnter,
+                ["/infinite/result"] = TowerResult,
+                ["/shop/data"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = 0, ["d"] = new JsonArray() })),
+                ["/god/process"] = r => WithPlayer(r, p => Ok(new JsonArray(new JsonArray(0, 0), new JsonArray(0, 0), new JsonArray(0, 0)))),
+                ["/pay/pay"] = r => Err(895), // payments: the order is never made, nothing is ever paid
+                ["/pay/result"] = r => Err(882),
+            };
+        }
+
+        public void Start(int port)
+        {
+            _port = port;
+            _listener = new HttpListener();
+            _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            _listener.Start();
+            new Thread(Listen) { IsBackground = true, Name = "GameServers" }.Start();
+        }
+
+        public void Stop()
+        {
+            _listener.Close();
+        }
+
+        private void Listen()
+        {
+            var listener = _listener;
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Handle(context));
+            }
+        }
+
+        #region Requests
+
+        private class Request
+        {
+            public string Path;
+            public NameValueCollection Query;
+            public NameValueCollection Headers;
+            public string Body;
+            public Session Session;
+        }
+
+        private void Handle(HttpListenerContext context)
+        {
+            var response = context.Response;
+            try
+            {
+                var path = context.Request.Url.AbsolutePath;
+                if (path.StartsWith(ResourcePrefix))
+                {
+                    ServeResource(path.Substring(ResourcePrefix.Length), response);
+                    return;
+                }
+                Func<Request, JsonObject> route;
+                if (!_routes.TryGetValue(path, out route))
+                {
+                    NotFound(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery, response);
+                    return;
+                }
+                string body;
+                using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+                JsonObject answer;
+                lock (_lock)
+                {
+                    var request = new Request { Path = path, Query = context.Request.QueryString, Headers = context.Request.Headers, Body = body };
+                    var sessionId = request.Headers["session"];
+                    if (sessionId != null) _sessions.TryGetValue(sessionId, out request.Session);
+                    answer = route(request);
+                }
+                Send(response, 200, "application/json", Encoding.UTF8.GetBytes(answer.ToJsonString(Plain)));
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("500 " + context.Request.Url.PathAndQuery + ": " + e);
+                Send(response, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
+            }
+        }
+
+        // <res>/<version>/data/<platform>/<file>: files of data/; any asset bundle (<dir>/<id>.data) an empty 200.
+        private void ServeResource(string path, HttpListenerResponse response)
+        {
+            var parts = path.Split('/');
+            if (parts.Length < 4 || parts[1] != "data")
+            {
+                NotFound("resource " + path, response);
+                return;
+            }
+            var file = string.Join("/", parts.Skip(3));
+            if (file.EndsWith(".data"))
+            {
+                Send(response, 200, "application/octet-stream", new byte[0]);
+                return;
+            }
+            var full = Path.GetFullPath(Path.Combine(_dataDir, file));
+            if (!full.StartsWith(Path.GetFullPath(_dataDir) + Path.DirectorySeparatorChar) || !File.Exists(full))
+            {
+                NotFound("resource " + path, response);
+                return;
+            }
+            Send(response, 200, "application/json", File.ReadAllBytes(full));
+        }
+
+        private static void NotFound(string what, HttpListenerResponse response)
+        {
+            Console.Error.WriteLine("404 " + what);
+            Send(response, 404, "text/plain", Encoding.UTF8.GetBytes("not found"));
+        }
+
+        private static void Send(HttpListenerResponse response, int status, string type, byte[] body)
+        {
+            response.StatusCode = status;
+            response.ContentType = type;
+            response.ContentLength64 = body.Length;
+            response.OutputStream.Write(body, 0, body.Length);
+            response.Close();
+        }
+
+        private static JsonObject Ok(JsonNode ret)
+        {
+            return new JsonObject { ["err"] = 0, ["ret"] = ret };
+        }
+
+        private static JsonObject Err(int code)
+        {
+            return new JsonObject { ["err"] = code };
+        }
+
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        // Auth bodies: {"data": RSA-encrypted JSON}.
+        private JsonNode Secured(Request request)
+        {
+            try
+            {
+                return JsonNode.Parse(_crypto.Decrypt((string)JsonNode.Parse(request.Body)["data"]));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private static string Text(JsonNode json, string key)
+        {
+            return json == null || json[key] == null ? string.Empty : json[key].ToString();
+        }
+
+        #endregion
+
+        #region Account server
+
+        private Session NewSession(Account account)
+        {
+            var session = new Session { Id = Guid.NewGuid().ToString("N"), Account = account };
+            _sessions[session.Id] = session;
+            return session;
+        }
+
+        private JsonObject SessionAnswer(Account account)
+        {
+            return Ok(new JsonObject { ["session"] = NewSession(account).Id, ["status"] = account.Status });
+        }
+
+        // A device code is one guest account; the first request makes it, with a generated name and the password it brings.
+        private JsonObject Guest(Request request)
+        {
+            var json = Secured(request);
+            var device = Text(json, "deviceCode");
+            if (device.Length == 0) return Err(618);
+            var account = _accounts.FirstOrDefault(a => a.Guest && a.DeviceCode == device);
+            if (account == null)
+            {
+                account = new Account { Id = _accounts.Count + 1, Guest = true, DeviceCode = device, PassWord = Text(json, "password") };
+                account.UserName = "guest" + account.Id;
+                _accounts.Add(account);
+            }
+            else if (account.PassWord != Text(json, "password"))
+            {
+                return Err(617);
+            }
+            return SessionAnswer(account);
+        }
+
+        // 607: no such account, 617: wrong password, 618: bad input (the codes UILoginForm.CheckAccountLogin shows).
+        private JsonObject Offical(Request request)
+        {
+            var json = Secured(request);
+            var name = Text(json, "username");
+            var password = Text(json, "password");
+            if (name.Length == 0 || password.Length == 0) return Err(618);
+            var account = _accounts.FirstOrDefault(a => !a.Guest && a.UserName == name);
+            if (account == null) return Err(607);
+            if (account.PassWord != password) return Err(617);
+            return SessionAnswer(account);
+        }
+
+        // 606: the name is taken, 618: bad input.
+        private JsonObject Register(Request request)
+        {
+            var json = Secured(request);
+            var name = Text(json, "username");
+            var password = Text(json, "password");
+            if (name.Length == 0 || password.Length == 0) return Err(618);
+            if (_accounts.Any(a => !a.Guest && a.UserName == name)) return Err(606);
+            var account = new Account { Id = _accounts.Count + 1, UserName = name, PassWord = password, DeviceCode = Text(json, "deviceCode") };
+            _accounts.Add(account);
+            return SessionAnswer(account);
+        }
+
+        // The session's guest account becomes an official one under the name and password given.
+        private JsonObject BindGuest(Request request)
+        {
+            if (request.Session == null) return Err(801);
+            var json = Secured(request);
+            var name = Text(json, "username");
+            var password = Text(json, "password");
+            if (name.Length == 0 || password.Length == 0) return Err(618);
+            if (_accounts.Any(a => !a.Guest && a.UserName == name)) return Err(606);
+            var account = request.Session.Account;
+            account.Guest = false;
+            account.UserName = name;
+            account.PassWord = password;
+            return Ok(new JsonObject());
+        }
+
+        // Body {gameId, serverId, deviceCode, clientVersion}: picks the game server for the session. 601: no session.
+        private JsonObject Login(Request request)
+        {
+            if (request.Session == null) return Err(601);
+            var json = JsonNode.Parse(request.Body);
+            if ((int)json["serverId"] != ServerId) return Err(894);
+            request.Session.ServerId = ServerId;
+            return Ok(new JsonObject());
+        }
+
+        // Hosts and versions: apk and resource hosts are "host:port/path" (the client puts "http://" before them).
+        private JsonObject ServerData(Request request)
+        {
+            if (request.Session == null) return Err(801);
+            var host = "127.0.0.1:" + _port;
+            return Ok(new JsonObject
+            {
+                ["apk"] = new JsonObject { ["master"] = host + "/apk", ["backup"] = host + "/apk" },
+                ["resource"] = new JsonObject { ["master"] = host + "/res", ["backup"] = host + "/res" },
+                ["resourceVersion"] = ResourceVersion,
+                ["codeVersion"] = CodeVersion,
+                ["version"] = Version,
+            });
+        }
+
+        // One zone with one open server, the game server on this port; "h" the servers the account played on, latest first.
+        private JsonObject ServerList(Request request)
+        {
+            var server = new JsonObject
+            {
+                ["zoneId"] = 1, ["serverId"] = ServerId, ["name"] = "本地1服", ["ip"] = "127.0.0.1", ["port"] = _port,
+                ["status"] = 0, ["title"] = 1, ["realId"] = 0,
+            };
+            var ret = new JsonObject
+            {
+                ["z"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "本地区" }),
+                ["l"] = new JsonArray(server),
+            };
+            if (request.Session != null && _players.Keys.Any(k => k.Item1 == request.Session.Account.Id))
+            {
+                ret["h"] = Player.Ints(_players.Keys.Where(k => k.Item1 == request.Session.Account.Id).Select(k => k.Item2));
+            }
+            return Ok(ret);
+        }
+
+        #endregion
+
+        #region Game server
+
+        private JsonObject WithPlayer(Request request, Func<Player, JsonObject> answer)
+        {
+            if (request.Session == null || request.Session.ServerId == 0) return Err(801);
+            Player player;
+            if (!_players.TryGetValue((request.Session.Account.Id, request.Session.ServerId), out player)) return Err(803);
+            return answer(player);
+        }
+
+        // ret.u = [level, 1 if the role is still to be made, uid]; ret.c = 0: no offline reward;
+        // data = the session's secret, encrypted for RSAControl.Decrypt.
+        private JsonObject Enter(Request request)
+        {
+            var session = request.Session;
+            if (session == null || session.ServerId == 0) return Err(801);
+            var key = (session.Account.Id, session.ServerId);
+            Player player;
+            if (!_players.TryGetValue(key, out player))
+            {
+                player = new Player { Uid = _nextUid++, ServerId = session.ServerId };
+                _players[key] = player;
+            }
+            session.Secret = Guid.NewGuid().ToString("N");
+            var answer = Ok(new JsonObject { ["u"] = new JsonArray(player.Level, player.Created ? 0 : 1, player.Uid), ["c"] = 0 });
+            answer["data"] = _crypto.Encrypt(new JsonObject { ["secret"] = session.Secret }.ToJsonString(Plain));
+            return answer;
+        }
+
+        // Body {nickname, career, gender, avatar}. 804: name taken on this server, 887/888: name too long/invalid, 800: bad class.
+        private JsonObject Init(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var json = JsonNode.Parse(request.Body);
+                var name = Text(json, "nickname");
+                var career = (int)json["career"];
+                if (player.Created || career < 1 || career > 3) return Err(800);
+                if (name.Length < 2 || name.All(char.IsDigit) || !name.All(char.IsLetterOrDigit)) return Err(888);
+                if (name.Length > 12) return Err(887);
+                if (_players.Values.Any(p => p.ServerId == player.ServerId && p.Created && p.Name == name)) return Err(804);
+                player.Name = name;
+                player.Career = career;
+                player.Gender = (int)json["gender"];
+                player.Avatar = (int)json["avatar"];
+                player.Created = true;
+                return Ok(new JsonObject());
+            });
+        }
+
+        // ?t=<section>: the tutorial section is done; ret: all done sections.
+        private JsonObject Guide(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                int section;
+                if (int.TryParse(request.Query["t"], out section) && !player.Guides.Contains(section)) player.Guides.Add(section);
+                return Ok(Player.Ints(player.Guides));
+            });
+        }
+
+        // ?t=a,b,...: {"a":0,...}: nothing new for any red dot.
+        private JsonObject Badge(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var ret = new JsonObject();
+                foreach (var type in (request.Query["t"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (type != "-1") ret[type] = 0;
+                }
+                return Ok(ret);
+            });
+        }
+
+        // ?l=<level>&t=<0 free, 1 diamonds>: ret {t: fight token (sent back in the "token" header), y: tower info}.
+        private JsonObject TowerEnter(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                int level;
+                if (!int.TryParse(request.Query["l"], out level) || level < 1 || level > player.TowerLevel) return Err(800);
+                player.FightToken = Guid.NewGuid().ToString("N");
+                return Ok(new JsonObject { ["t"] = player.FightToken, ["y"] = player.TowerJson() });
+            });
+        }
+
+        // ?w=<1 won>&t=<time>&token=<HMAC-SHA1 of "w=..&t=.." with the secret>; 847: bad signature or fight token.
+        private JsonObject TowerResult(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var signed = "w=" + request.Query["w"] + "&t=" + request.Query["t"];
+                if (request.Session.Secret == null || request.Query["token"] != Crypto.Sign(request.Session.Secret, signed)) return Err(847);
+                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+                player.FightToken = null;
+                if (request.Query["w"] == "1") player.TowerLevel++;
+                return Ok(new JsonObject { ["y"] = player.TowerJson(), ["d"] = new JsonArray() });
+            });
+        }
+
+        #endregion
+    }
+}

@@ -404,7 +404,7 @@ namespace GameServer
             return WithPlayer(request, player =>
             {
                 int section;
-                if (int.TryParse(request.Query["t"], out section) && !player.Guides.Contains(section)) player.Guides.Add(section);
+                if (int.TryParse(request.Query["i"], out section) && !player.Guides.Contains(section)) player.Guides.Add(section);
                 return Ok(Player.Ints(player.Guides));
             });
         }

@@ -298,26 +298,26 @@ namespace Assets.Scripts.Core.Pet
                     switch (_petSkillType)
                     {
                         case PetSkillType.PlayerAttackBuff:
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Atk: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().Atk*_skillValue * 0.01f)));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(0L, atk: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().Atk*_skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerDefanceBuff:
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Def: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().Def * _skillValue * 0.01f)));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(0L, def: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().Def * _skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerHpBuff:
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Hp: System.Convert.ToInt64(Mathf.Floor(castCampHeroList[i].GetCombateAttribute().MaxHp * _skillValue * 0.01f))));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(System.Convert.ToInt64(Mathf.Floor(castCampHeroList[i].GetCombateAttribute().MaxHp * _skillValue * 0.01f))));
                             break;
                         case PetSkillType.PlayerCriticalDefenceBuff:                            
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(CrtDef: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().CrtDefNum * _skillValue * 0.01f)));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(0L, crtDefNum: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().CrtDefNum * _skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerAgiBuff:
 
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Agi: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().AgiNum * _skillValue * 0.01f)));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(0L, agiNum: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().AgiNum * _skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerDexBuff:
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Dex: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().DexNum * _skillValue * 0.01f)));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(0L, dexNum: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().DexNum * _skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerCriticalBuff:
-                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(Crt: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().CrtNum * _skillValue * 0.01f)));
+                            buff = SingletonObject<BuffPool>.Instance.GetAttributeBuff(_skillDuration, SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute(0L, crtNum: Mathf.FloorToInt((int)castCampHeroList[i].GetCombateAttribute().CrtNum * _skillValue * 0.01f)));
                             break;
                         case PetSkillType.PlayerDamageRate:
                             buff = SingletonObject<BuffPool>.Instance.GetDamageBaseAdditionBuff(_skillDuration, GameConst.IntOne + _skillValue * 0.01f);

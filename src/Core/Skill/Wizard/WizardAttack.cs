@@ -54,7 +54,7 @@ namespace Assets.Scripts.Core.Skill.Wizzard
 
             if (_player.IsAlive() && _enemy != null && _enemy.GeTransform() != null && _enemy.IsAlive())
             {
-                _player.SkillAttackEnemy(_enemy);
+                _player.SkillAttackEnemy(_enemy, null, 1);
             }
 
             Recycle();

@@ -1,4 +1,5 @@
 using Assets.Scripts.Core.ActivityBoss;
+using Assets.Scripts.General;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Core.Manager;
+using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Customs;

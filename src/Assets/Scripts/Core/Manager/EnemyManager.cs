@@ -170,7 +170,7 @@ namespace Assets.Scripts.Core.Manager
                 if (baseEnemy != null)
                 {
                     baseEnemy.Status.SetInvicible(false);
-                    baseEnemy.AttackPlayer();
+                    baseEnemy.AttackPlayer(null);
                 }
             }
         }

@@ -345,7 +345,7 @@ namespace Assets.Scripts.Core.Manager
 
             _nextRequestLevelTime = Time.time + 1.0f;
             _gameMode.EntryGameMode();
-            MonoBehaviourSingleton<PlayerController>.Instance.StartOver();
+            MonoBehaviourSingleton<PlayerController>.Instance.StartOver(true);
             MonoBehaviourSingleton<PlayerController>.Instance.TransferIn();
             MonoBehaviourSingleton<DropManager>.Instance.ResetItemNum();
 
@@ -388,7 +388,7 @@ namespace Assets.Scripts.Core.Manager
             yield return GameConst.TransInDelay;
             ClearLevel();
             MonoBehaviourSingleton<DamageManager>.Instance.StartBattle();
-            MonoBehaviourSingleton<PlayerController>.Instance.StartOver();
+            MonoBehaviourSingleton<PlayerController>.Instance.StartOver(false);
             EnterMode();
 
             if (!(_gameMode is GuildBattleMode || _gameMode is KingBattleMode))

@@ -1021,7 +1021,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                 if (!TutorialManager.Instance.IsTutorialComplete(TutorialSection.ActiveArtifactSuit)
                     && TutorialManager.Instance.IsTutorialComplete(TutorialSection.Intensity) && GameManager.Instance.CanChangeMode(false)
                     && UIManager.Instance.GetNormalShowFormCount() == 2 && DataManager.Instance.PlayerData.PlayerLevelId > 3) { 
-                    if (!DataManager.Instance.PlayerData.RolesData[0].IsSuitActive(RoleClassConfig.Get(DataManager.Instance.PlayerData.RolesData[0].RoleOccupation).SuitID[0])) {
+                    if (!DataManager.Instance.PlayerData.RolesData[0].IsSuitActive(RoleClassConfig.Get((int)DataManager.Instance.PlayerData.RolesData[0].RoleOccupation).SuitID[0])) {
                         UIManager.Instance.ClearPopUpForm();
                         TutorialManager.Instance.LoadTutorial(TutorialSection.ActiveArtifactSuit, 1, () => {
                             _playerData.OnPlayerWaveChanged -= CheckTutorial;

@@ -110,7 +110,7 @@ namespace Assets.Scripts.UI.PopUp.Trump
         private IEnumerator LoadTrump(int trumpId)
         {
             _isLoading = true;
-            Transform trumpTransform = MonoBehaviourSingleton<ResourcesManager>.Instance.LoadResource<Transform>("TrumpEffect/" + trumpId);
+            Transform trumpTransform = MonoBehaviourSingleton<ResourcesManager>.Instance.LoadResource<Transform>("TrumpEffect/" + trumpId, false);
             if (trumpTransform == null)
             {
                 SetDefaultTrump();

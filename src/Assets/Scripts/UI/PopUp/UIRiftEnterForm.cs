@@ -12,7 +12,6 @@ using Assets.Scripts.Core.Manager.AudioManager;
 using Assets.Scripts.Core.Network;
 using Assets.Scripts.UI.Manager.SpriteChange;
 using Assets.Scripts.UI.Tips;
-using Util;
 
 namespace Assets.Scripts.UI.PopUp
 {

@@ -87,7 +87,7 @@ namespace Assets.Scripts.Core.Player
             if (null != TartgetEnemy && TartgetEnemy.IsAlive())
             {
                 BaseDamage damage = GetDamage();
-                damage.Reset(MainPlayerStatus, MainPlayerStatus.MainAttribute, (int)PlayerData.PlayerLevel);
+                damage.Reset(MainPlayerStatus, MainPlayerStatus.MainAttribute, (int)PlayerData.PlayerLevel, null, 1);
                 TartgetEnemy.TakeDamage(damage);
                 damage.Recycle();
             }

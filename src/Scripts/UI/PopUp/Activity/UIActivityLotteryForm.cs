@@ -463,7 +463,7 @@ namespace Assets.Scripts.UI.PopUp.Activity
                 _rewardIndexList.Add((int) jsonData["c"][i]);
             }
 
-            InventoryManager.Instance.AddItemByJson(jsonData["d"], addToDisplayBar: false);
+            InventoryManager.Instance.AddItemByJson(jsonData["d"], false);
 
             StartCoroutine(StartLottery(jsonData));
         }

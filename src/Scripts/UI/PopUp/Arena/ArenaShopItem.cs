@@ -52,7 +52,7 @@ namespace Assets.Scripts.UI.PopUp.Arena
                 MonoBehaviourSingleton<TipControl>.Instance.Tip_One(GameConst.StringNeedToken);
                 return;
             }
-            MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBuyItemForm, new ShopItemData(_item, _index, _shopArenaConfig.Price), new Action<int>(OnShopBuy));
+            MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBuyItemForm, new ShopItemData(_item, _index, _shopArenaConfig.Price, 0), new Action<int>(OnShopBuy));
         }
 
         private void OnShopBuy(int count)

@@ -113,8 +113,8 @@ namespace Assets.Scripts.UI.PopUp.Boss
             {
                 case BossHPType.Infinity:
                     _bossProgress.OnBossHpChange += _bossHpBar.ReduceHp;
-                    long playerBaseHp = MonoBehaviourSingleton<PlayerController>.Instance.GetPlayer().MainPlayerStatus.MainAttribute.MaxHp*10;
-                    _bossHpBar.Init(HpType.Infinity, 5, playerBaseHp, playerBaseHp);
+                    long playerBaseHp = MonoBehaviourSingleton<PlayerController>.Instance.MainPlayer.MainPlayerStatus.MainAttribute.MaxHp*10;
+                    _bossHpBar.Init(HpType.Infinity, 5, playerBaseHp, playerBaseHp, true);
                     break;
                 case BossHPType.Limited:
                     if (_bossProgress.CurrentBossData.Status == BossStatus.Alive)

@@ -68,7 +68,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
             if (MonoBehaviourSingleton<InventoryManager>.Instance.IsTokenEnough(_priceItem.ItemId, (ulong)itemPrice))
             {
                 MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBuyItemForm,
-                    new ShopItemData(_item, currentIndex, _priceItem.ItemId, itemPrice), new Action<int>(Buy), currentInventory);
+                    new ShopItemData(_item, currentIndex, _priceItem.ItemId, itemPrice, 0), new Action<int>(Buy), currentInventory);
             }
             else
             {

@@ -109,7 +109,7 @@ namespace Assets.Scripts.UI.PopUp.Transport
         void InitCarInformation()
         {
             _carName.sprite = MonoBehaviourSingleton<SpriteManager>.Instance.GetTransportCarName(_currentConfig.CarLv);
-            MonoBehaviourSingleton<ModelMaker>.Instance.ShowChoiceTransportCar(_currentConfig.Model);
+            MonoBehaviourSingleton<ModelMaker>.Instance.ShowChoiceTransportCar(_currentConfig.Model, true);
             _transportTime.text = _currentConfig.CostTime + GameConstInFo.GetInFo(3212);
             _insurancePrice.text = _currentConfig.Insurance.ToString();
             if(_currentConfig.CostItem > 0)

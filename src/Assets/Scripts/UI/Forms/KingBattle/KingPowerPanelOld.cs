@@ -1,3 +1,4 @@
+using Assets.Scripts.General;
 using Assets.Scripts.UI.Tips;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Core.Manager;
+using Assets.Scripts.General;
 
 namespace Assets.Scripts.UI.PopUp.Guild
 {

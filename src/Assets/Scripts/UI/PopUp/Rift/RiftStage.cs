@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Manager.AudioManager;

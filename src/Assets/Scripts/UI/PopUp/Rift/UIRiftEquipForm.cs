@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
+using Assets.Scripts.UI.Tips;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Manager.AudioManager;

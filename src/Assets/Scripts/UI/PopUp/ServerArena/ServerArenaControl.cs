@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Guide;

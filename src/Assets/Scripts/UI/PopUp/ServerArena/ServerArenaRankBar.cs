@@ -187,7 +187,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
 			{
 				if (SuperCardPartical == null)
 				{
-					SuperCardPartical = Instantiate(MonoBehaviourSingleton<ResourcesManager>.Instance.LoadResource<GameObject>("Effects/SuperCardBanner"), transform) as GameObject;
+					SuperCardPartical = Instantiate(MonoBehaviourSingleton<ResourcesManager>.Instance.LoadResource<GameObject>("Effects/SuperCardBanner", false), transform) as GameObject;
 					SuperCardPartical.transform.localPosition = GameConst.Vector3Zero;
 					SuperCardPartical.transform.localScale = GameConst.Vector3One;
 				}

@@ -744,7 +744,7 @@ namespace Assets.Scripts.Core.Manager
                 battleBasePlayers.Add(basePlayer);
                 basePlayer.OnRoleDead += RemoveFromActivityList;
                 Players.Add(basePlayer);
-                basePlayer.AddBuff(SingletonObject<BuffPool>.Instance.GetInvincibleBuff());
+                basePlayer.AddBuff(SingletonObject<BuffPool>.Instance.GetInvincibleBuff(2.2f));
             }
             battleBasePlayers[0].MainPlayerStatus.ShowNameTitle();
             battleBasePlayers[0].MainPlayerStatus.SetTitle((int)playerData.MainTitleId, (int)battleBasePlayers[0].PlayerData.PlayerLevel);

@@ -8,6 +8,7 @@ using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Data;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.UI.Tips;
+using Assets.Scripts.General;
 
 namespace Assets.Scripts.UI.PopUp.Recovery
 {

@@ -4,7 +4,6 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.Units;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Forms.Shop;
 using LitJson;

@@ -1,8 +1,6 @@
-using Assets.Scripts.Config;
 using Assets.Scripts.Core.Buffs.Base;
 using Assets.Scripts.Core.Combat;
 using Assets.Scripts.Core.Damage;
-using Assets.Scripts.Core.Enums;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Move;
 using Assets.Scripts.Core.Player;

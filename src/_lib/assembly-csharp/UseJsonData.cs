@@ -8,7 +8,6 @@ using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Login;
-using Assets.Scripts.UI.Server;
 using Assets.Scripts.UI.Forms.Main;
 using Assets.Scripts.AssetBundle;
 using Assets.Scripts.UI.PopUp;

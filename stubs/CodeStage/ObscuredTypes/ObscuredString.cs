@@ -25,6 +25,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         }
 
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
+        public static implicit operator string(ObscuredString value) { return value == null ? null : value.ToString(); }
 
         public override bool Equals(object obj)
         {

@@ -6,9 +6,7 @@ using Assets.Scripts.Core;
 using UnityEngine;
 using System;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Data;
 using Assets.Scripts.Core.Data;
-using Assets.Scripts.UI.Bag;
 using System.Linq;
 using System.Collections.Generic;
 

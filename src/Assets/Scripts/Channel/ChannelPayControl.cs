@@ -4,7 +4,6 @@ using Assets.Scripts.UI.Tips;
 using LitJson;
 using System;
 using UnityEngine;
-using Assets.Scripts.Model;
 
 namespace Assets.Scripts.Channel
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Core.Guide;
 using Assets.Scripts.General;
 using UnityEngine;
 

@@ -943,6 +943,11 @@ public class ConnectServer
 
     #region 世界Boss
 
+    public void GetBossInfo(int bossId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_BossInFo + "?b=" + bossId, callBack);
+    }
+
     public void GetBossDamage(int bossId, long damage, Action<int, JsonData> callBack)
     {
         Request(UrlData.GetBossDamageUrl(bossId, damage), callBack);

@@ -26,5 +26,10 @@ namespace Assets.Scripts.Tools
             }
             return (number / (double)HundredBillion).ToString("0.##") + GameConst.StringHundredBillion;
         }
+
+        public static string FormatNumber(ulong number)
+        {
+            return FormatNumber((long)number);
+        }
     }
 }

@@ -240,6 +240,10 @@ namespace Assets.Scripts.UI
         UIVipReturnDropForm,
         UIWingForm,
         UInsufficientForm,
-        UiGuildSkillForm
+        UiGuildSkillForm,
+        UIBossFailedForm,
+        UIBossGrowthRewardForm,
+        UIBossDamageRankRewardForm,
+        UIBossDamageRewardForm
     }
 }

@@ -1,13 +1,11 @@
 using UnityEngine;
 using Assets.Scripts.General;
 using System.Collections.Generic;
-using Assets.Scripts.Core.Pets;
 using LitJson;
 using Assets.Scripts.Core.Buffs.Base;
 using Assets.Scripts.Core.Damage;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.Projectiles;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

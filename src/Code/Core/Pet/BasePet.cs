@@ -1,6 +1,5 @@
 using Assets.Scripts.Core.Buffs.Base;
 using Assets.Scripts.Core.Damage;
-using Assets.Scripts.Core.Human;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Pools;

@@ -11,7 +11,6 @@ using Assets.Scripts.Core.Pet;
 using Assets.Scripts.Core.Pools;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Core.Skill;
-using Assets.Scripts.Core.Skill.Targeting;
 using Assets.Scripts.General;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.PopUpAction;
 using LitJson;
 using UnityEngine;
 using Assets.Scripts.Tutorial;

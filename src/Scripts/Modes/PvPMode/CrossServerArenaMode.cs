@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.PopUpAction;
 using LitJson;
 using UnityEngine;
 using Assets.Scripts.General;

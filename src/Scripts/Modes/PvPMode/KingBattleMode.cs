@@ -1,7 +1,6 @@
 using Assets.Scripts.Audio;
 using Assets.Scripts.Core.Damage;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.PopUpAction;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.UI;

@@ -1,13 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Common;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.ModelStage;
-using Assets.Scripts.UI.ObjInfo;
 using Assets.Scripts.UI.Tips;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;

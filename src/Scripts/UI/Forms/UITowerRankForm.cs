@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using Assets.Scripts.Common;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
-using Assets.Scripts.UI.Friends;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Common;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;

@@ -4,7 +4,6 @@ using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Base;
-using Assets.Scripts.UI.Modules;
 using Assets.Scripts.UI.Tips;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.General;
-using Assets.Scripts.UI.ConfigHandle;
 
 namespace Assets.Scripts.Core.Combat
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Core.Attr;
 using Assets.Scripts.Core.Buffs.Base;
 using Assets.Scripts.Core.Combat;
 using Assets.Scripts.Core.Damage;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Misc;
 using Assets.Scripts.Core.Move;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
-using Assets.Scripts.Record;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

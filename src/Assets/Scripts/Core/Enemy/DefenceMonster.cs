@@ -5,7 +5,6 @@ using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Move;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.Skills;
 using Assets.Scripts.General;
 using UnityEngine;
 using Random = UnityEngine.Random;

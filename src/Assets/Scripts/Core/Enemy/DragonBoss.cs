@@ -3,8 +3,6 @@ using Assets.Scripts.Core.Damage;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.Skills;
-using Assets.Scripts.Core.UI.TopBar;
 using Assets.Scripts.Audio;
 using Assets.Scripts.General;
 using UnityEngine;

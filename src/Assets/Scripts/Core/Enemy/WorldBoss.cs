@@ -5,7 +5,6 @@ using Assets.Scripts.Core.Combat;
 using Assets.Scripts.Core.Damage;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.Skills;
 using Assets.Scripts.General;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;

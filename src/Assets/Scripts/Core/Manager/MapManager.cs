@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Assets.Scripts.AssetBundle;
 using Assets.Scripts.General;
-using Assets.Scripts.Item;
 using Assets.Scripts.UI;
 using UnityEngine;
 

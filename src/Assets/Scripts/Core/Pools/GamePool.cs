@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Core.Base;
 using Assets.Scripts.Core.Enemy;
 
 namespace Assets.Scripts.Core.Pools

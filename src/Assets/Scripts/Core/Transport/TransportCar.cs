@@ -1,7 +1,5 @@
-using Assets.Scripts.Core.Material.TransportCar;
 using Assets.Scripts.Core.Pools;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Extend;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.PopUp.Transport;
 using UnityEngine;

@@ -2,8 +2,6 @@ using Assets.Scripts.Audio;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Const;
-using Assets.Scripts.General.Extend;
 using Assets.Scripts.UI.PopUp;
 using Assets.Scripts.UI.Tips;
 using UnityEngine;

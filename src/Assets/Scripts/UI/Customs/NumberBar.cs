@@ -1,4 +1,3 @@
-using Assets.Scripts.Core.Role;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

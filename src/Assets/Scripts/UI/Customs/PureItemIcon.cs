@@ -1,7 +1,6 @@
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Manager;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.Customs

@@ -8,9 +8,6 @@ using Assets.Scripts.UI.PopUp.Rift;
 using Assets.Scripts.UI.RedDotTip;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Manager.AudioManager;
-using Assets.Scripts.Core.Network;
-using Assets.Scripts.UI.Manager.SpriteChange;
 using Assets.Scripts.UI.Tips;
 
 namespace Assets.Scripts.UI.PopUp

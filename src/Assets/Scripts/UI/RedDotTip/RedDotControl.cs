@@ -6,15 +6,10 @@ using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI.Forms.Intensity;
-using Assets.Scripts.UI.Forms.InventoryForm;
 using Assets.Scripts.UI.Forms.Role;
-using Assets.Scripts.UI.Windows.Role;
 using DG.Tweening;
 using LitJson;
-using Assets.Scripts.UI.Widgets.Sign;
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.UI.Controls;
-using Assets.Scripts.UI.Windows.Intensity;
 using UnityEngine;
 
 

@@ -2,7 +2,6 @@ using Assets.Scripts.Core;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Forms;
-using Assets.Scripts.UI.Forms.Bag;
 using Assets.Scripts.UI.Forms.Main;
 using System;
 using UnityEngine;

@@ -2,11 +2,8 @@
 
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Core.Attr;
 using Assets.Scripts.Core.Data;
-using Assets.Scripts.Core.DropItem;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.Role;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Core.Statistic;
 using Assets.Scripts.Core.Weapon;
@@ -16,22 +13,13 @@ using Assets.Scripts.General;
 using Assets.Scripts.Security;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.Control;
 using Assets.Scripts.UI.Forms;
-using Assets.Scripts.UI.Forms.Arrow;
-using Assets.Scripts.UI.Forms.BossTip;
-using Assets.Scripts.UI.Forms.Common;
-using Assets.Scripts.UI.Forms.Dialog;
-using Assets.Scripts.UI.Forms.KingBattle;
 using Assets.Scripts.UI.Forms.Main;
-using Assets.Scripts.UI.Forms.Start;
 using Assets.Scripts.UI.RedDotTip;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Tips.ArtifactTip;
 using Assets.Scripts.Core.ActivityBoss;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Core.Player;
-using DefendHome.Manager;
 using UnityEngine;
 #endregion
 namespace Assets.Scripts.Core.Manager

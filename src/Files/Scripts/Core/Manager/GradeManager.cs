@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Core.Combat;
 using Assets.Scripts.Core.Data;
-using Assets.Scripts.Core.Role;
 using Assets.Scripts.General;
 using LitJson;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.UI.Base;
-using Assets.Scripts.UI.Controls;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;
-using Assets.Scripts.UI.PopUpForm;
 
 namespace Assets.Scripts.Core.GameModes.ActivityBoss
 {

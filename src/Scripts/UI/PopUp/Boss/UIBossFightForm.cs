@@ -9,7 +9,6 @@ using Assets.Scripts.UI.Forms.Main;
 using Assets.Scripts.UI.Tips;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Asynchronous;
-using Assets.Scripts.UI.Items;
 using UnityEngine;
 using UnityEngine.UI;
 using GridLayoutGroup = UnityEngine.UI.GridLayoutGroup;

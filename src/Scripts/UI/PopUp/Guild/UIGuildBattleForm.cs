@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Operations;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
-using Assets.Scripts.UI.PersonalInfo;
 using Assets.Scripts.UI.Tips;
 using LitJson;
 using UnityEngine;

@@ -6,7 +6,6 @@ using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.Forms.Shop;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.UpperLower;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

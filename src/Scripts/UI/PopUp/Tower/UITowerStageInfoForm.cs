@@ -4,7 +4,6 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Pools;
 using Assets.Scripts.General;
-using Assets.Scripts.Net;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;

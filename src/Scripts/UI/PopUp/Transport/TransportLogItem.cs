@@ -3,7 +3,6 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Customs;
-using Assets.Scripts.UI.Customs.DelegateObject;
 using Assets.Scripts.UI.Tips;
 using LitJson;
 using UnityEngine;

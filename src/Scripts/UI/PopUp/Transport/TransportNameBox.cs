@@ -1,6 +1,5 @@
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.UI.Customs.DelegateObject;
 using Assets.Scripts.UI.Tips;
 using LitJson;
 using UnityEngine;

@@ -7,7 +7,6 @@ using Assets.Scripts.UI.Base;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.UI.Customs;
-using Assets.Scripts.Net;
 
 namespace Assets.Scripts.UI.PopUp.Transport
 {

@@ -6,7 +6,6 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.General;
-using Assets.Scripts.General.JsonHelp;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.ModelStage;
 using Assets.Scripts.UI.Tips;

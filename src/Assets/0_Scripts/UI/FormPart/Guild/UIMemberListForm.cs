@@ -1,8 +1,5 @@
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Policy;
-using Assets.Scripts.Event;
 using Assets.Scripts.General;
-using Assets.Scripts.UI.Animation;
 using Assets.Scripts.UI.Base;
 using LitJson;
 using System.Collections.Generic;
@@ -10,9 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.UI.Event;
 using System;
-using Assets.Scripts.UI.Button;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.Model;
 
 namespace Assets.Scripts.UI.PopUp.Guild
 {

@@ -10,18 +10,13 @@ using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Event;
 using Assets.Scripts.UI.Forms.Main;
 using Assets.Scripts.UI.Login;
-using Assets.Scripts.UI.PopUp.UIBuy;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Window;
-using Assets.Scripts.UI.Window.UIWindowTabMain;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Player;
-using Assets.Scripts.Pay;
 using LitJson;
-using Assets.Scripts.UI.Member;
 
 namespace Assets.Scripts.UI.PopUp.Set
 {

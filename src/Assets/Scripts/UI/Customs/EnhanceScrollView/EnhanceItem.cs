@@ -1,7 +1,5 @@
 using Assets.Scripts.Audio;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Const;
-using Assets.Scripts.General.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

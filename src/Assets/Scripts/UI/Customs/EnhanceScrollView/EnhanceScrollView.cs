@@ -1,6 +1,4 @@
 using Assets.Scripts.General;
-using Assets.Scripts.General.Const;
-using Assets.Scripts.Tweener;
 using UnityEngine;
 using UnityEngine.UI;
 

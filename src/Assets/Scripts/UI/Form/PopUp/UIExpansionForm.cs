@@ -1,8 +1,6 @@
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.Core.Items.Inventory;
-using Assets.Scripts.Core.UI;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Base;

@@ -1,7 +1,5 @@
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.UI;
 using Assets.Scripts.General;
-using Assets.Scripts.Guide;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Forms.Intensity;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Base;
-using Assets.Scripts.UI.Forms.Recharge;
 using Assets.Scripts.UI.PopUp.Recharge;
 using LitJson;
 using UnityEngine;

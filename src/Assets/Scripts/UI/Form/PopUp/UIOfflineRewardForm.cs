@@ -2,7 +2,6 @@ using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Base;
-using Assets.Scripts.UI.Forms.Recharge;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

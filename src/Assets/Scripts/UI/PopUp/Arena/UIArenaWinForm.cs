@@ -1,8 +1,6 @@
 using Assets.Scripts.Audio;
-using Assets.Scripts.Core.Hero;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Utils;
 using Assets.Scripts.UI.Base;
 using LitJson;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Audio;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

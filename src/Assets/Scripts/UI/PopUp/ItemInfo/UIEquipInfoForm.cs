@@ -3,7 +3,6 @@ using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
-using Assets.Scripts.Tools.Expression;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.Forms.Inventory;

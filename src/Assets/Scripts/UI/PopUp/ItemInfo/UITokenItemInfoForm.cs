@@ -1,7 +1,6 @@
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Settings;
-using Assets.Scripts.HotUpdate;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using LitJson;

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Settings;
-using Assets.Scripts.Core.Tables;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;

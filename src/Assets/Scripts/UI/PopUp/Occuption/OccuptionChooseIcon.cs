@@ -1,8 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Audio;
 using Assets.Scripts.UI.Forms.Inventory;
-using Assets.Scripts.Core.Pool;
-using Assets.Scripts.Core.Tables;
 using Assets.Scripts.Core.Items;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,12 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Assets.Scripts.Core.Pool;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Tables;
 using Assets.Scripts.Audio;
 using Assets.Scripts.General;
-using Assets.Scripts.UI.Forms.Occupation;
 
 namespace Assets.Scripts.UI.PopUp.Occuption
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Tables;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 

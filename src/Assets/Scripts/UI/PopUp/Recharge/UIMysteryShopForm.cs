@@ -10,7 +10,6 @@ using Assets.Scripts.General;
 using Assets.Scripts.UI.Asynchronous;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.ModelStage;
-using Assets.Scripts.UI.PopUp.Royal;
 using Assets.Scripts.UI.PopUp.Trump;
 using Assets.Scripts.UI.Tips;
 using LitJson;

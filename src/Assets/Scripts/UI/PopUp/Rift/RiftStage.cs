@@ -2,14 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Manager.AudioManager;
 using Assets.Scripts.Core.Data;
-using Assets.Scripts.Core.Network;
 using LitJson;
 using Assets.Scripts.UI.Base;
 using DG.Tweening;
-using Assets.Scripts.General.Table;
-using Assets.Scripts.Data.Static;
 
 namespace Assets.Scripts.UI.PopUp.Rift
 {

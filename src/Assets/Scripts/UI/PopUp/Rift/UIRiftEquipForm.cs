@@ -5,15 +5,11 @@ using UnityEngine.UI;
 using Assets.Scripts.UI.Tips;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Manager.AudioManager;
 using Assets.Scripts.Core.Data;
-using Assets.Scripts.Core.Network;
 using LitJson;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Event;
 using DG.Tweening;
-using Assets.Scripts.General.Table;
-using Assets.Scripts.Data.Static;
 
 namespace Assets.Scripts.UI.PopUp.Rift
 {

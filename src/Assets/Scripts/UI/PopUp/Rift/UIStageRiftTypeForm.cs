@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Core.Effects;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Role;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;

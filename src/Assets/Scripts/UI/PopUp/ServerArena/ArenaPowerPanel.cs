@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.Core.Message;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Manager;

@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
-using Assets.Scripts.UI.Guide;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

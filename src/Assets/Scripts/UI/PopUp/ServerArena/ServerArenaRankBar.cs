@@ -7,7 +7,6 @@ using Assets.Scripts.UI.PopUp.Recharge;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Core.DataSynchronize;
 using Assets.Scripts.Core.Items;
 
 namespace Assets.Scripts.UI.PopUp.ServerArena

@@ -1,7 +1,6 @@
 using Assets.Scripts.Audio;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.Plot;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.ModelStage;
 using UnityEngine;

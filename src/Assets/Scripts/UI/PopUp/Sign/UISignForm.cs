@@ -6,7 +6,6 @@ using Assets.Scripts.UI.Event;
 using Assets.Scripts.UI.Tips;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.UI.PopUp.ItemObtain;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.RedDotTip;
 using UnityEngine;

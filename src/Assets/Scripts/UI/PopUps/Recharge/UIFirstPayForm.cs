@@ -7,7 +7,6 @@ using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.Event;
-using Assets.Scripts.UI.Note;
 using Assets.Scripts.UI.RedDotTip;
 using Assets.Scripts.UI.Tips;
 using LitJson;

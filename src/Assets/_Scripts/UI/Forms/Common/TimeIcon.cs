@@ -1,8 +1,6 @@
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.UI.Adapt;
-using Assets.Scripts.Core.Rewards;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,11 +1,7 @@
 using Assets.Scripts.Core.Combat;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.UI;
 using Assets.Scripts.General;
-using Assets.Scripts.Net;
-using Assets.Scripts.Net.GameProtocol;
-using Assets.Scripts.Net.PlayerData;
 using Assets.Scripts.Tutorial;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;

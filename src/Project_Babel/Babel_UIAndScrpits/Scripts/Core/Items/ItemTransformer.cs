@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Core.Components.Quickseries;
 using Assets.Scripts.Core.Pools;
 
 namespace Assets.Scripts.Core.Items

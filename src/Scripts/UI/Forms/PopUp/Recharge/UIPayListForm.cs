@@ -7,7 +7,6 @@ using Assets.Scripts.UI.Asynchronous;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Viewport;
 using Assets.Scripts.Core.Items;
 using UnityEngine;
 using UnityEngine.UI;

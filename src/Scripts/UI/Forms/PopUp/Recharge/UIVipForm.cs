@@ -1,15 +1,11 @@
 using System.Collections.Generic;
-using Assets.Scripts.Common.Data;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.UI.Asynchronous;
 using Assets.Scripts.UI.Base;
-using Assets.Scripts.UI.Management;
-using Assets.Scripts.UI.Viewport.Common;
 using Assets.Scripts.UI.Tips;
 using Assets.Scripts.Audio;
-using Assets.Scripts.UI.Viewport;
 using Assets.Scripts.General;
 using UnityEngine;
 using UnityEngine.UI;

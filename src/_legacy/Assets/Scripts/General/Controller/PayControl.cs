@@ -9,12 +9,9 @@ using System.Text;
 using Assets.Scripts.Channel;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Settings;
-using Assets.Scripts.Custom;
 using Assets.Scripts.General;
-using Assets.Scripts.Net;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Effect.TextLinkage;
 
 
 using Assets.Scripts.UI.PopUp.Set;

@@ -9,8 +9,6 @@ using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Pools;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.General;
-using Assets.Scripts.General.Assist;
-using Assets.Scripts.General.Media;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Forms;
 using Assets.Scripts.UI.RedDotTip;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core.Damage;
-using Assets.Scripts.Core.Systems;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;

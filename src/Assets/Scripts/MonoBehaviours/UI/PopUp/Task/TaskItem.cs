@@ -3,7 +3,6 @@ using Assets.Scripts.Tools;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.UI.PopUp.Task;
-using Assets.Scripts.UI.PopUp.ItemDetailInfo;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;

@@ -6,7 +6,6 @@ using Assets.Scripts.UI;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Player;
-using Assets.Scripts.LevelComponent;
 using Assets.Scripts.Core.Manager;
 using LitJson;
 using Assets.Scripts.UI.Forms.Skill;

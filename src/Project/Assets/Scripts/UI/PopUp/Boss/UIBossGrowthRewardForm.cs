@@ -1,7 +1,6 @@
 using Assets.Scripts.Core.ActivityBoss;
 using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Manager.AliYunLog;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Asynchronous;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Module;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;

@@ -1,4 +1,3 @@
-using Assets.Script.Common.Plugins.DigitalCode;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.Tools;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Audio;
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Core.Pve;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Forms.Main;

@@ -1,7 +1,5 @@
 using Assets.Scripts.Core.Manager;
-using Assets.Scripts.Effect;
 using Assets.Scripts.General;
-using Assets.Scripts.Red;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Base;
@@ -13,7 +11,6 @@ using Assets.Scripts.UI.PopUp.Artifact;
 using Assets.Scripts.UI.PopUp.Guild;
 using Assets.Scripts.UI.PopUp.Recharge;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Utility;
 using LitJson;
 using UnityEngine;
 using Assets.Scripts.Core;

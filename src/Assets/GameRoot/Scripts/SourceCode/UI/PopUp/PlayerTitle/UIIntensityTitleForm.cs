@@ -3,7 +3,6 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Pools;
 using Assets.Scripts.General;
-using Assets.Scripts.Initialize;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.RedDotTip;

@@ -4,7 +4,6 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
-using Assets.Scripts.Initialize;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.ModelStage;
 using Assets.Scripts.UI.RedDotTip;

@@ -1,13 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.Core.Base;
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.Core.Map;
 using Assets.Scripts.Core.Pools;
-using Assets.Scripts.Core.NGUI.Dialogs;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Data;
-using Assets.Scripts.Core.Player.Bullets;
 using Assets.Scripts.General;
 
 using LitJson;

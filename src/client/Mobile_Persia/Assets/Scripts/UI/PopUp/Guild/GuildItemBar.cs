@@ -7,7 +7,6 @@ using LitJson;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GameStructs;
 
 namespace Assets.Scripts.UI.PopUp.Guild
 {

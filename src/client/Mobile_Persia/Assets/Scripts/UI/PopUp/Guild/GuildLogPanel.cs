@@ -1,7 +1,6 @@
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Tips;
-using GameStructs;
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Assets.Scripts.UI.Asynchronous;
 using UnityEngine;
 using UnityEngine.UI;
-using GameStructs;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using LitJson;

@@ -7,7 +7,6 @@ using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.Core.Settings;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Effect;
 using Assets.Scripts.UI.Event;
 using Assets.Scripts.UI.Base;
 using System.Collections.Generic;

@@ -26,6 +26,7 @@ namespace GameServer
         private readonly string _dataDir;
         private readonly Crypto _crypto;
         private readonly Dictionary<string, Func<Request, JsonObject>> _routes;
+        private readonly Dictionary<int, JsonNode> _stages = new Dictionary<int, JsonNode>();
         private readonly object _lock = new object();
         private readonly List<Account> _accounts = new List<Account>();
         private readonly Dictionary<string, Session> _sessions = new Dictionary<string, Session>();
@@ -41,6 +42,7 @@ namespace GameServer
             var setting = JsonNode.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json")));
             _crypto = new Crypto((string)setting["RsaPrivateKey"]);
             _dataDir = Path.Combine(root, "data");
+            foreach (var stage in JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "setting.json")))["Stages"].AsArray()) _stages[(int)stage["Id"]] = stage;
             _routes = new Dictionary<string, Func<Request, JsonObject>>
             {
                 ["/auth/guest"] = Guest,
@@ -67,6 +69,12 @@ namespace GameServer
                 ["/infinite/result"] = TowerResult,
                 ["/shop/data"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = 0, ["d"] = new JsonArray() })),
                 ["/god/process"] = r => WithPlayer(r, p => Ok(new JsonArray(new JsonArray(0, 0), new JsonArray(0, 0), new JsonArray(0, 0)))),
+                ["/pk/info"] = r => WithPlayer(r, p => Ok(new JsonObject { ["y"] = new JsonArray(5, 0, 0), ["d"] = new JsonArray() })),
+                ["/stage/fight"] = StageFight,
+                ["/stage/enter"] = StageEnter,
+                ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
+                // [0] first pay (t=1), [6] first pay, [7] limit-gift rewards, [8] fund month, [9] fund rewards: never paid.
+                ["/pay/info"] = r => WithPlayer(r, p => Ok(new JsonArray(0, 0, 0, 0, 0, 0, 0, null, 0, null))),
                 ["/pay/pay"] = r => Err(895), // payments: the order is never made, nothing is ever paid
                 ["/pay/result"] = r => Err(882),
             };
@@ -420,6 +428,32 @@ namespace GameServer
                     if (type != "-1") ret[type] = 0;
                 }
                 return Ok(ret);
+            });
+        }
+
+        // ?sid=<stage>: the client cleared a wave of its current stage; the wave count rises up to the stage's NeedKill.
+        // ret {c: enemies in the next wave (the stage's "wave")}; no drops ("d" left out). 800: not the player's stage.
+        private JsonObject StageFight(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                JsonNode stage;
+                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
+                player.Wave = Math.Min(player.Wave + 1, (int)stage["NeedKill"]);
+                return Ok(new JsonObject { ["c"] = (int)stage["wave"] });
+            });
+        }
+
+        // ?sid=<stage>: the boss fight of the current stage, once its waves are done; ret {t: fight token}.
+        private JsonObject StageEnter(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                JsonNode stage;
+                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
+                if (player.Wave < (int)stage["NeedKill"]) return Err(800);
+                player.FightToken = Guid.NewGuid().ToString("N");
+                return Ok(new JsonObject { ["t"] = player.FightToken });
             });
         }
 

@@ -4,11 +4,9 @@ using UnityEngine;
 using Assets.Scripts.General;
 using System.Collections;
 using Assets.Scripts.Core.Enemy;
-using Assets.Scripts.Core.Guide;
 using Assets.Scripts.Core.Move;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.UI;
-using Attribute = Assets.Scripts.Core.Combat.Attribute;
 
 namespace Assets.Scripts.Cutscene
 {

@@ -4,11 +4,9 @@ using Assets.Scripts.Core.Player;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.ModelStage;
-using Assets.Scripts.UI.PopUp.FactionPackage;
 using Assets.Scripts.UI.Tips;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.Asynchronous;
-using Assets.Scripts.UI.Items;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,4 @@
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.Core.Unit;
-using Assets.Scripts.Core.Unit.Base;
-using Assets.Scripts.Event;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using JetBrains.Annotations;
@@ -12,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Tools;
 using Assets.Scripts.UI.PopUp.Arena;
-using Assets.Scripts.Model;
 using Assets.Scripts.UI.PopUp.Boss;
 
 namespace Assets.Scripts.UI.PopUp.Guild

@@ -1,7 +1,4 @@
 using Assets.Scripts.Core.Items;
-using Assets.Scripts.Core.Unit;
-using Assets.Scripts.Core.Unit.Base;
-using Assets.Scripts.Event;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using JetBrains.Annotations;

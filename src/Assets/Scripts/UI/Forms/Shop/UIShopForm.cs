@@ -9,7 +9,6 @@ using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.RedDotTip;
 using Assets.Scripts.UI.Tips;
-using Assets.Scripts.UI.Forms.SystemForms;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

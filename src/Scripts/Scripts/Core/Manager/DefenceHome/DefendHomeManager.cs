@@ -829,7 +829,7 @@ namespace Assets.Scripts.Core.Manager
                     {
                         OtherPlayerMonsters[i].Init(GetCombatAttributes(_cacheMonsterType), playerData,
                             DefendConfig.Get(GetDefenceProgress().Level).Level,
-                            DefendConfig.Get(GetDefenceProgress().Level).Skill[GetDefenceProgress().PlayerData.Process - 1]);
+                            DefendConfig.Get(GetDefenceProgress().Level).Skill[GetDefenceProgress().PlayerData.Process - 1], PlayerController.Instance.GetLcc());
                         return;
                     }
                 }
@@ -847,7 +847,7 @@ namespace Assets.Scripts.Core.Manager
             if (GetCombatAttributes(GetDefenceProgress().PlayerData.Process) != null)
             {
                 defenceMonster.Init(GetCombatAttributes(GetDefenceProgress().PlayerData.Process), owner, DefendConfig.Get(GetDefenceProgress().Level).Level,
-                    DefendConfig.Get(GetDefenceProgress().Level).Skill[GetDefenceProgress().PlayerData.Process - 1]);
+                    DefendConfig.Get(GetDefenceProgress().Level).Skill[GetDefenceProgress().PlayerData.Process - 1], PlayerController.Instance.GetLcc());
                 DefenceMonster monster = defenceMonster.GetComponent<DefenceMonster>();
                 if (monster.OwnerPlayer != PlayerController.Instance.MainPlayer.PlayerData)
                 {

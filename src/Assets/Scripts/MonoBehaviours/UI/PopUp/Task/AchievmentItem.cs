@@ -6,8 +6,6 @@ using Assets.Scripts.Tools;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using Assets.Scripts.UI.PopUp.GotoClick;
-using Assets.Scripts.UI.PopUp.ItemDetailInfo;
 
 namespace Assets.Scripts.UI.PopUp.Task
 {

@@ -81,7 +81,7 @@ namespace Assets.Scripts.UI.UserInFo
 
         void RefreshSlot()
         {
-            PlayerEquipmentSlots playerEquipmentSlots = roleSelectBar.CurrentPlayer.MainPlayerStatus.EquipmentSlots;
+            PlayerEquipmentSlot playerEquipmentSlots = roleSelectBar.CurrentPlayer.MainPlayerStatus.EquipmentSlots;
             for (int i = 0; i < 8; i++)
             {
                 _equipmentIcons[i].Init(playerEquipmentSlots.Slots[i],true);

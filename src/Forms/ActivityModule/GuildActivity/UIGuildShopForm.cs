@@ -56,23 +56,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
                 CloseForm();
                 return;
             }
-            Transform parent = _shopItem.transform.parent;
-            for (int i = _shopItems.Count; i < jsonData.Count; i++)
-            {
-                _shopItems.Add(Instantiate(_shopItem, parent));
-            }
-            for (int i = 0; i < _shopItems.Count; i++)
-            {
-                if (i < jsonData.Count)
-                {
-                    _shopItems[i].gameObject.SetActive(true);
-                    _shopItems[i].Init(i, (int)jsonData[i][0], (int)jsonData[i][1]);
-                }
-                else
-                {
-                    _shopItems[i].gameObject.SetActive(false);
-                }
-            }
+            ShowListItems(_shopItems, _shopItem, jsonData.Count, (item, i) => item.Init(i, (int)jsonData[i][0], (int)jsonData[i][1]));
         }
 
         /// <summary>

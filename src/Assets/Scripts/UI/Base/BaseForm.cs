@@ -175,5 +175,37 @@ namespace Assets.Scripts.UI.Base
         {
             UIManager.Instance.ShowForm(formId, param);
         }
+
+        /// <summary>
+        /// 列表不足count项时复制模板补足，复制品挂在模板的父物体下
+        /// </summary>
+        protected void AddListItems<T>(System.Collections.Generic.List<T> items, T template, int count) where T : Component
+        {
+            Transform parent = template.transform.parent;
+            for (int i = items.Count; i < count; i++)
+            {
+                items.Add(Instantiate(template, parent));
+            }
+        }
+
+        /// <summary>
+        /// 列表显示count项：不足时复制模板补足，前count项依次显示并由init(项, 序号)初始化，其余隐藏
+        /// </summary>
+        protected void ShowListItems<T>(System.Collections.Generic.List<T> items, T template, int count, System.Action<T, int> init) where T : Component
+        {
+            AddListItems(items, template, count);
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (i < count)
+                {
+                    items[i].gameObject.SetActive(true);
+                    init(items[i], i);
+                }
+                else
+                {
+                    items[i].gameObject.SetActive(false);
+                }
+            }
+        }
     }
 }

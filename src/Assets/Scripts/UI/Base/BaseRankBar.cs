@@ -63,16 +63,10 @@ namespace Assets.Scripts.UI.Base
             PlayerId = playerId;
             Rank = rank;
 
-            var playerData = MonoBehaviourSingleton<DataManager>.Instance.PlayerData;
-            if (avatar < 10000)
-            {
-                avatar = 110011;
-            }
-            _avatarImage.SetImage(SetHeadConfig.Get(playerData.GetPlayerAvatarId(avatar)).Icon);
-            _frameImage.SetImage(SetHeadBoxConfig.Get(playerData.GetPlayerFrameId(avatar)).Icon);
+            SetPlayerAvatar(_avatarImage, _frameImage, avatar);
 
             _nameText.text = playerName;
-            _levelText.text = playerData.GetPlayerLevelText(level);
+            _levelText.text = MonoBehaviourSingleton<DataManager>.Instance.PlayerData.GetPlayerLevelText(level);
             _vipText.text = GameConst.GetVipText(vip);
             _valueText.text = value.ToString();
 
@@ -93,6 +87,20 @@ namespace Assets.Scripts.UI.Base
             {
                 _guildNameText.text = guildName;
             }
+        }
+
+        /// <summary>
+        /// 显示玩家头像及头像框（avatar为头像与头像框合成的ID，无效时用默认头像）；其他显示玩家的条也用它
+        /// </summary>
+        public static void SetPlayerAvatar(AsynchronousImage avatarImage, AsynchronousImage frameImage, int avatar)
+        {
+            var playerData = MonoBehaviourSingleton<DataManager>.Instance.PlayerData;
+            if (avatar < 10000)
+            {
+                avatar = 110011;
+            }
+            avatarImage.SetImage(SetHeadConfig.Get(playerData.GetPlayerAvatarId(avatar)).Icon);
+            frameImage.SetImage(SetHeadBoxConfig.Get(playerData.GetPlayerFrameId(avatar)).Icon);
         }
 
         /// <summary>

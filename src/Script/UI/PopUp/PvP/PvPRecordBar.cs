@@ -1,7 +1,7 @@
 using System;
-using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Asynchronous;
+using Assets.Scripts.UI.Base;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,18 +33,11 @@ namespace Assets.Scripts.UI.PopUp.PvP
 
         public void Init(JsonData jsonData)
         {
-            var playerData = MonoBehaviourSingleton<DataManager>.Instance.PlayerData;
             bool win = (int)jsonData[0] == 1;
             bool attack = (int)jsonData[1] == 1;
             string rivalName = jsonData[2].ToString();
-            int avatar = (int)jsonData[3];
-            if (avatar < 10000)
-            {
-                avatar = 110011;
-            }
 
-            _avatarImage.SetImage(SetHeadConfig.Get(playerData.GetPlayerAvatarId(avatar)).Icon);
-            _playerFrameImage.SetImage(SetHeadBoxConfig.Get(playerData.GetPlayerFrameId(avatar)).Icon);
+            BaseRankBar.SetPlayerAvatar(_avatarImage, _playerFrameImage, (int)jsonData[3]);
             _winGameObject.SetActive(win);
             _failedGameObject.SetActive(!win);
 

@@ -61,25 +61,12 @@ namespace Assets.Scripts.UI.PopUp.Arena
             _myRankText.text = ((int)MonoBehaviourSingleton<PkManager>.Instance.ArenaRank).ToString();
 
             JsonData rivals = jsonData["l"];
-            Transform parent = _rivalBar.transform.parent;
-            for (int i = _rivalBars.Count; i < rivals.Count; i++)
+            ShowListItems(_rivalBars, _rivalBar, rivals.Count, (bar, i) =>
             {
-                _rivalBars.Add(Instantiate(_rivalBar, parent));
-            }
-            for (int i = 0; i < _rivalBars.Count; i++)
-            {
-                if (i < rivals.Count)
-                {
-                    JsonData rival = rivals[i];
-                    _rivalBars[i].gameObject.SetActive(true);
-                    _rivalBars[i].Init(rival[3].ToString(), (int)rival[2], (int)rival[4], long.Parse(rival[0].ToJson()), (int)rival[5], long.Parse(rival[1].ToJson()), (int)rival[6], rival[8].ToString());
-                    _rivalBars[i].CheckMonthCard(rival[7]);
-                }
-                else
-                {
-                    _rivalBars[i].gameObject.SetActive(false);
-                }
-            }
+                JsonData rival = rivals[i];
+                bar.Init(rival[3].ToString(), (int)rival[2], (int)rival[4], long.Parse(rival[0].ToJson()), (int)rival[5], long.Parse(rival[1].ToJson()), (int)rival[6], rival[8].ToString());
+                bar.CheckMonthCard(rival[7]);
+            });
         }
 
         /// <summary>

@@ -26,11 +26,7 @@ namespace Assets.Scripts.UI.PopUp.Arena
             base.Init();
             _shopItems.Add(_shopItem);
             ShopArenaConfig[] configs = ShopArenaConfig.GetValues();
-            Transform parent = _shopItem.transform.parent;
-            for (int i = _shopItems.Count; i < configs.Length; i++)
-            {
-                _shopItems.Add(Instantiate(_shopItem, parent));
-            }
+            AddListItems(_shopItems, _shopItem, configs.Length);
             for (int i = 0; i < configs.Length; i++)
             {
                 _shopItems[i].Init(configs[i].Id, configs[i]);

@@ -1,6 +1,7 @@
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Asynchronous;
+using Assets.Scripts.UI.Base;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -35,15 +36,9 @@ namespace Assets.Scripts.UI.PopUp.PvP
         public void Init(string playerName, int level, int vip, long combatPower, int avatar, long playerId)
         {
             _playerId = playerId;
-            var playerData = MonoBehaviourSingleton<DataManager>.Instance.PlayerData;
-            if (avatar < 10000)
-            {
-                avatar = 110011;
-            }
-            _avatarImage.SetImage(SetHeadConfig.Get(playerData.GetPlayerAvatarId(avatar)).Icon);
-            _frameImage.SetImage(SetHeadBoxConfig.Get(playerData.GetPlayerFrameId(avatar)).Icon);
+            BaseRankBar.SetPlayerAvatar(_avatarImage, _frameImage, avatar);
             _nameText.text = playerName;
-            _levelText.text = playerData.GetPlayerLevelText(level);
+            _levelText.text = MonoBehaviourSingleton<DataManager>.Instance.PlayerData.GetPlayerLevelText(level);
             _vipText.text = GameConst.GetVipText(vip);
             _combatPowerText.text = combatPower.ToString();
         }

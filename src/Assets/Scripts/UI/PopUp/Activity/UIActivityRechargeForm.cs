@@ -109,31 +109,17 @@ namespace Assets.Scripts.UI.PopUp.Activity
         private void RefreshBars()
         {
             JsonData rewards = JsonMapper.ToObject(_config.StandardBonus);
-            Transform parent = _activityRechargeBar.transform.parent;
-            for (int i = _activityRechargeBars.Count; i < rewards.Count; i++)
-            {
-                _activityRechargeBars.Add(Instantiate(_activityRechargeBar, parent));
-            }
-
             float height = 0;
-            for (int i = 0; i < _activityRechargeBars.Count; i++)
+            ShowListItems(_activityRechargeBars, _activityRechargeBar, rewards.Count, (bar, i) =>
             {
-                if (i < rewards.Count)
+                List<BaseItem> items = new List<BaseItem>(rewards[i].Count);
+                for (int j = 0; j < rewards[i].Count; j++)
                 {
-                    _activityRechargeBars[i].gameObject.SetActive(true);
-                    List<BaseItem> items = new List<BaseItem>(rewards[i].Count);
-                    for (int j = 0; j < rewards[i].Count; j++)
-                    {
-                        items.Add(ItemTransformer.TransformItem((int)rewards[i][j][0], (int)rewards[i][j][1], (int)rewards[i][j][2]));
-                    }
-                    height += _activityRechargeBars[i].Init(i, _received[i], _config.Standard[i], items, _myRecharge, _myRecharge >= _config.Standard[i]);
+                    items.Add(ItemTransformer.TransformItem((int)rewards[i][j][0], (int)rewards[i][j][1], (int)rewards[i][j][2]));
                 }
-                else
-                {
-                    _activityRechargeBars[i].gameObject.SetActive(false);
-                }
-            }
-            parent.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+                height += bar.Init(i, _received[i], _config.Standard[i], items, _myRecharge, _myRecharge >= _config.Standard[i]);
+            });
+            _activityRechargeBar.transform.parent.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
         }
 
         /// <summary>

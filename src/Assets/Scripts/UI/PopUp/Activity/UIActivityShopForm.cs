@@ -79,24 +79,11 @@ namespace Assets.Scripts.UI.PopUp.Activity
             }
             JsonData bought = jsonData[4];
             JsonData shopList = JsonMapper.ToObject(_config.ShopList);
-            Transform parent = _shopItem.transform.parent;
-            for (int i = _shopItems.Count; i < shopList.Count; i++)
+            ShowListItems(_shopItems, _shopItem, shopList.Count, (item, i) =>
             {
-                _shopItems.Add(Instantiate(_shopItem, parent));
-            }
-            for (int i = 0; i < _shopItems.Count; i++)
-            {
-                if (i < shopList.Count)
-                {
-                    _shopItems[i].gameObject.SetActive(true);
-                    int count = bought != null && i < bought.Count && bought[i] != null ? (int)bought[i] : 0;
-                    _shopItems[i].Init(shopList[i], i + 1, count, this);
-                }
-                else
-                {
-                    _shopItems[i].gameObject.SetActive(false);
-                }
-            }
+                int count = bought != null && i < bought.Count && bought[i] != null ? (int)bought[i] : 0;
+                item.Init(shopList[i], i + 1, count, this);
+            });
         }
 
         /// <summary>

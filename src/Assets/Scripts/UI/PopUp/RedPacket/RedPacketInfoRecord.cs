@@ -34,7 +34,7 @@ namespace Assets.Scripts.UI.PopUp.RedPacket
             gameObject.SetActive(true);
             _avatarImage.SetImage(SetHeadConfig.Get(MonoBehaviourSingleton<DataManager>.Instance.PlayerData.GetPlayerAvatarId(avatarId)).Icon);
             _nameText.text = playerName;
-            _vipText.text = vip > 0 ? GameConst.StringVipTextPre + vip : string.Empty;
+            _vipText.text = GameConst.GetVipText(vip);
             _moneyText.text = money.ToString();
             _luckyGameObject.SetActive(isLucky);
         }

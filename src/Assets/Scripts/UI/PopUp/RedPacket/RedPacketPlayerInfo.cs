@@ -31,7 +31,7 @@ namespace Assets.Scripts.UI.PopUp.RedPacket
             var playerData = MonoBehaviourSingleton<DataManager>.Instance.PlayerData;
             _avatarImage.SetImage(SetHeadConfig.Get(playerData.GetPlayerAvatarId(data.AvatarId)).Icon);
             _nameText.text = data.Name;
-            _vipText.text = data.PlayerVip > 0 ? GameConst.StringVipTextPre + data.PlayerVip : string.Empty;
+            _vipText.text = GameConst.GetVipText(data.PlayerVip);
             _levelText.text = playerData.GetPlayerLevelText(data.PlayerLevel);
             _guildNameText.text = data.GuildName;
         }

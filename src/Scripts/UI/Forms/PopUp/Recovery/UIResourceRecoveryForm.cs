@@ -74,11 +74,7 @@ namespace Assets.Scripts.UI.PopUp.Recovery
                 }
             }
 
-            Transform parent = _recoveryItem.transform.parent;
-            for (int i = _recoveryItems.Count; i < datas.Count; i++)
-            {
-                _recoveryItems.Add(Instantiate(_recoveryItem, parent));
-            }
+            AddListItems(_recoveryItems, _recoveryItem, datas.Count);
             for (int i = 0; i < _recoveryItems.Count; i++)
             {
                 if (i < datas.Count)

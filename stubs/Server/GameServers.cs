@@ -21,6 +21,8 @@ namespace GameServer
         public const int ResourceVersion = 1;
         public const int ServerId = 1;
         private const string ResourcePrefix = "/res/";
+        private const string NoticeTitle = "本地服公告";
+        private const string NoticeContent = "欢迎来到本地服。这里的账号和角色只保存在本机服务器的内存里，服务器关闭后即清空。";
         private static readonly JsonSerializerOptions Plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         private readonly string _dataDir;
@@ -52,7 +54,7 @@ namespace GameServer
                 ["/auth/login"] = Login,
                 ["/server/data"] = ServerData,
                 ["/server/list"] = ServerList,
-                ["/server/notice"] = r => Ok(new JsonArray()),
+                ["/server/notice"] = r => Ok(new JsonArray(new JsonObject { ["title"] = NoticeTitle, ["content"] = NoticeContent, ["linkShow"] = 0 })),
                 ["/server/board"] = r => Ok(new JsonArray()),
                 ["/server/day"] = r => Ok((int)(DateTime.UtcNow.Date - _openDay).TotalDays + 1),
                 ["/server/timestamp"] = r => Ok(new JsonArray(Now())),
@@ -67,6 +69,7 @@ namespace GameServer
                 ["/infinite/info"] = r => WithPlayer(r, p => Ok(p.TowerJson())),
                 ["/infinite/enter"] = TowerEnter,
                 ["/infinite/result"] = TowerResult,
+                ["/activity/list"] = r => WithPlayer(r, p => Ok(new JsonArray())), // no activity is on
                 ["/shop/data"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = 0, ["d"] = new JsonArray() })),
                 ["/god/process"] = r => WithPlayer(r, p => Ok(new JsonArray(new JsonArray(0, 0), new JsonArray(0, 0), new JsonArray(0, 0)))),
                 ["/pk/info"] = r => WithPlayer(r, p => Ok(new JsonObject { ["y"] = new JsonArray(5, 0, 0), ["d"] = new JsonArray() })),

@@ -25,7 +25,11 @@ namespace UnityEngine.EventSystems
                 }
                 if (handlers.Count == 0) continue;
                 var data = new PointerEventData(EventSystem.current);
-                foreach (var handler in handlers) handler.OnPointerClick(data);
+                foreach (var handler in handlers)
+                {
+                    try { handler.OnPointerClick(data); }
+                    catch (System.Exception e) { Debug.LogException(e); }   // as the EventSystem does
+                }
                 return true;
             }
             return false;

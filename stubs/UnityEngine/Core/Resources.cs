@@ -59,8 +59,10 @@ namespace UnityEngine
             var view = Placeholder.ReadView(path);
             go = new GameObject(LastSegment(path), true, true);
             var cls = Placeholder.FindClass(view != null && view.Class != null ? view.Class : go.name, wanted ?? typeof(Component));
-            if (cls != null) Placeholder.AddFilled(go, cls, view, 0);
-            Placeholder.AddPaths(go, view);
+            Placeholder.AddPaths(go, view, true);   // the root's own components first: one may meet the script's RequireComponent
+            var script = cls != null ? Placeholder.AddFilled(go, cls, view, 0) : null;
+            Placeholder.AddPaths(go, view, false);
+            Placeholder.AddClicks(go, script, view);
             s_Templates[path] = go;
             return go;
         }

@@ -1,5 +1,5 @@
 // The start program: boots the game in real time and reads commands from standard input, one a line, while the
-// frames run: press <name>, type <field> <text>, wait <seconds>, show, quit. End of input quits too.
+// frames run: press <name>[#n], type <field> <text>, wait <seconds>, show, quit. End of input quits too.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -54,7 +54,7 @@ namespace Start
                     case "quit":
                         return;
                     default:
-                        error = "commands: press <name>, type <field> <text>, wait <seconds>, show, quit";
+                        error = "commands: press <name>[#n], type <field> <text>, wait <seconds>, show, quit";
                         break;
                 }
                 if (error != null) Console.Write("> " + line.Trim() + ": " + error + "\n");

@@ -7,8 +7,10 @@ using Start;
 using Xunit;
 
 // The boot as a player plays it, against the game servers' stand-in on the port Resources/BuildSetting.json names.
-// The engine is one per process: these run alone.
-[CollectionDefinition("Boot", DisableParallelization = true)]
+// The engine and the config tables are one per process: no two tests run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+[CollectionDefinition("Boot")]
 public class BootCollection { }
 
 [Collection("Boot")]
@@ -39,15 +41,33 @@ public class BootTests
     {
         Run(game =>
         {
-            Until(game, "[PlayGameUI]");
-            Assert.True(game.Press("SwitchAccount") && game.Press("GoRegister"));
-            Assert.True(game.Type("RegisterName", "tester") && game.Type("EnterPass", "secret123") && game.Type("ConfirmPass", "secret123")
-                && game.Type("TelPhoneNumber", "13800138000") && game.Press("Button_Register"));
-            Until(game, "tester</color>");
+            Register(game);
             Assert.True(game.Press("SwitchAccount") && game.Type("Text_UsePassWord", "wrong999") && game.Press("GoLogin"));
             Until(game, "[TipText_Login]\n  \"" + ErrorCode.TIP_PASSERROR + "\"");
             Assert.Equal("密码错误", ErrorCode.TIP_PASSERROR);
         });
+    }
+
+    [Fact]
+    public void SavedAccountLogsInAtTheNextStart()
+    {
+        Run(game =>
+        {
+            Register(game);
+            var again = new Game();
+            again.Boot();
+            Until(again, "tester</color>");
+        });
+    }
+
+    // Registers the account tester/secret123 from the login screen.
+    private static void Register(Game game)
+    {
+        Until(game, "[PlayGameUI]");
+        Assert.True(game.Press("SwitchAccount") && game.Press("GoRegister"));
+        Assert.True(game.Type("RegisterName", "tester") && game.Type("EnterPass", "secret123") && game.Type("ConfirmPass", "secret123")
+            && game.Type("TelPhoneNumber", "13800138000") && game.Press("Button_Register"));
+        Until(game, "tester</color>");
     }
 
     private static void Run(Action<Game> play)

@@ -29,6 +29,9 @@ namespace GameServer
         private readonly Crypto _crypto;
         private readonly Dictionary<string, Func<Request, JsonObject>> _routes;
         private readonly Dictionary<int, JsonNode> _stages = new Dictionary<int, JsonNode>();
+        private readonly Dictionary<int, JsonNode> _stageDrops = new Dictionary<int, JsonNode>();
+        private readonly Dictionary<int, long> _levelExp = new Dictionary<int, long>(); // RoleUpgrades: exp to the next level
+        private readonly Random _random = new Random();
         private readonly object _lock = new object();
         private readonly List<Account> _accounts = new List<Account>();
         private readonly Dictionary<string, Session> _sessions = new Dictionary<string, Session>();
@@ -44,7 +47,10 @@ namespace GameServer
             var setting = JsonNode.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json")));
             _crypto = new Crypto((string)setting["RsaPrivateKey"]);
             _dataDir = Path.Combine(root, "data");
-            foreach (var stage in JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "setting.json")))["Stages"].AsArray()) _stages[(int)stage["Id"]] = stage;
+            var tables = JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "setting.json")));
+            foreach (var stage in tables["Stages"].AsArray()) _stages[(int)stage["Id"]] = stage;
+            foreach (var drop in tables["StageDrops"].AsArray()) _stageDrops[(int)drop["Id"]] = drop;
+            foreach (var row in tables["RoleUpgrades"].AsArray()) _levelExp[(int)row["Id"]] = (long)row["Exp"];
             _routes = new Dictionary<string, Func<Request, JsonObject>>
             {
                 ["/auth/guest"] = Guest,
@@ -75,6 +81,7 @@ namespace GameServer
                 ["/pk/info"] = r => WithPlayer(r, p => Ok(new JsonObject { ["y"] = new JsonArray(5, 0, 0), ["d"] = new JsonArray() })),
                 ["/stage/fight"] = StageFight,
                 ["/stage/enter"] = StageEnter,
+                ["/stage/boss"] = StageBoss,
                 ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
                 // [0] first pay (t=1), [6] first pay, [7] limit-gift rewards, [8] fund month, [9] fund rewards: never paid.
                 ["/pay/info"] = r => WithPlayer(r, p => Ok(new JsonArray(0, 0, 0, 0, 0, 0, 0, null, 0, null))),
@@ -435,7 +442,8 @@ namespace GameServer
         }
 
         // ?sid=<stage>: the client cleared a wave of its current stage; the wave count rises up to the stage's NeedKill.
-        // ret {c: enemies in the next wave (the stage's "wave")}; no drops ("d" left out). 800: not the player's stage.
+        // ret {c: enemies in the next wave (the stage's "wave"), d: the wave's drops, by the stage's StageDrops row: Exp per
+        // enemy, and for each enemy at the chance DropCoinProp gold between DropCoinMin and DropCoinMax}. 800: not the player's stage.
         private JsonObject StageFight(Request request)
         {
             return WithPlayer(request, player =>
@@ -443,20 +451,85 @@ namespace GameServer
                 JsonNode stage;
                 if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
                 player.Wave = Math.Min(player.Wave + 1, (int)stage["NeedKill"]);
-                return Ok(new JsonObject { ["c"] = (int)stage["wave"] });
+                var ret = new JsonObject { ["c"] = (int)stage["wave"] };
+                JsonNode drop;
+                if (_stageDrops.TryGetValue(player.StageId, out drop))
+                {
+                    var coins = new JsonArray();
+                    for (int i = 0; i < (int)stage["wave"]; i++)
+                        if (_random.NextDouble() < (double)drop["DropCoinProp"]) coins.Add(new JsonArray(9001, _random.Next((int)drop["DropCoinMin"], (int)drop["DropCoinMax"] + 1)));
+                    ret["d"] = Drops(player, (long)drop["Exp"] * (int)stage["wave"], coins);
+                }
+                return Ok(ret);
             });
         }
 
-        // ?sid=<stage>: the boss fight of the current stage, once its waves are done; ret {t: fight token}.
+        // Gives the player the exp and the [token id, amount] pairs; the drop list the client reads: [0] gold, diamonds and
+        // [exp, level] after it, [1] consumables, [2] equipment, [3] chests (none), [4] the tokens dropped.
+        private JsonArray Drops(Player player, long exp, JsonArray tokens)
+        {
+            foreach (var token in tokens)
+            {
+                if ((int)token[0] == 9001) player.Gold += (int)token[1];
+                if ((int)token[0] == 9002) player.Money += (int)token[1];
+            }
+            player.Exp += exp;
+            while (_levelExp.ContainsKey(player.Level) && _levelExp.ContainsKey(player.Level + 1) && player.Exp >= _levelExp[player.Level])
+            {
+                player.Exp -= _levelExp[player.Level];
+                player.Level++;
+            }
+            return new JsonArray(new JsonArray(player.Gold, player.Money, new JsonArray(player.Exp, player.Level)), new JsonArray(), new JsonArray(), new JsonArray(), tokens);
+        }
+
+        // ?sid=<stage>: the boss fight of the current stage, once its waves are done (all but the last counted by /stage/fight);
+        // ret {t: fight token}.
         private JsonObject StageEnter(Request request)
         {
             return WithPlayer(request, player =>
             {
                 JsonNode stage;
                 if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
-                if (player.Wave < (int)stage["NeedKill"]) return Err(800);
+                if (player.Wave < (int)stage["NeedKill"] - 1) return Err(800);   // the last wave sends no /stage/fight (LevelManager)
                 player.FightToken = Guid.NewGuid().ToString("N");
                 return Ok(new JsonObject { ["t"] = player.FightToken });
+            });
+        }
+
+        // ?sid=<stage>&w=<1 won, 0 lost>, the fight token of /stage/enter in the "token" header (847 without it); a win brings
+        // the battle log {t, d, l: [{t: target, h: hit, ld: damage}...]}: one target must have taken the boss's BossHp in hits,
+        // else 1037 (an invalid battle). A win moves the player to the next stage, wave 0, with the StageDrops boss drops:
+        // ret {d: drops}; a loss keeps the stage: ret {}.
+        private JsonObject StageBoss(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                JsonNode stage;
+                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
+                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+                player.FightToken = null;
+                if (request.Query["w"] != "1") return Ok(new JsonObject());
+                var damage = new Dictionary<string, double>();
+                try
+                {
+                    foreach (var log in JsonNode.Parse(request.Body)["l"].AsArray())
+                    {
+                        if (log["h"] == null || !(bool)log["h"] || log["ld"] == null) continue;
+                        var target = log["t"].ToJsonString();
+                        damage[target] = (damage.TryGetValue(target, out var sum) ? sum : 0) + (double)log["ld"];
+                    }
+                }
+                catch (Exception)
+                {
+                    return Err(1037);
+                }
+                if (damage.Count == 0 || damage.Values.Max() < (double)stage["BossHp"]) return Err(1037);
+                JsonNode drop;
+                _stageDrops.TryGetValue(player.StageId, out drop);
+                if (_stages.ContainsKey(player.StageId + 1)) player.StageId++;
+                player.Wave = 0;
+                var tokens = drop == null ? new JsonArray() : new JsonArray(new JsonArray(9001, (int)drop["BossDropCoin"]), new JsonArray(9002, (int)drop["BossDropDiamond"]));
+                return Ok(new JsonObject { ["d"] = Drops(player, drop == null ? 0 : (long)drop["BossExp"], tokens) });
             });
         }
 

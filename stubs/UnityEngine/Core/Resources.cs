@@ -26,7 +26,7 @@ namespace UnityEngine
             if (type == typeof(Object) || type == typeof(GameObject)) return Template(path, null);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                var go = Template(path, type);
+                var go = Template(path, type == typeof(Transform) ? null : type);   // a prefab loaded by its Transform keeps its scripts
                 return go.GetComponent(type) ?? (type.IsAbstract ? null : Placeholder.AddFilled(go, type, null, 0));
             }
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
@@ -63,6 +63,7 @@ namespace UnityEngine
             var script = cls != null ? Placeholder.AddFilled(go, cls, view, 0) : null;
             Placeholder.AddPaths(go, view, false);
             Placeholder.AddClicks(go, script, view);
+            if (view != null && view.Controller != null) foreach (var a in go.GetComponentsInChildren<Animator>(true)) a.m_Controller = view.Controller;
             s_Templates[path] = go;
             return go;
         }

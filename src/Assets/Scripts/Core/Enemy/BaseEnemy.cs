@@ -6,6 +6,7 @@ using Assets.Scripts.Core.Damage;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.Core.Move;
 using Assets.Scripts.Core.Player;
+using Assets.Scripts.Core.Settings;
 using Assets.Scripts.General;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -370,5 +371,177 @@ namespace Assets.Scripts.Core.Enemy
                 SetState(EnemyState.Move, 1);
             }
         }
+
+        #region Damage intake (shared by the monsters and the bosses)
+
+        /// <summary>
+        /// 一次攻击的命中判定、扣血与死亡/眩晕（log为null时不记战斗日志）
+        /// </summary>
+        protected void TakeHit(BaseDamage damage, DamageLog log, bool dizzy)
+        {
+            if (Status.IsHit(damage.MainStatus.Dex))
+            {
+                if (log != null)
+                {
+                    log.SetHit(true);
+                }
+                if (ApplyDamage(damage, log))
+                {
+                    SetState(EnemyState.Death);
+                }
+                else if (dizzy && damage.DizzyTime > 0)
+                {
+                    if (log != null)
+                    {
+                        log.SetDizzy(damage.DizzyTime);
+                    }
+                    SetState(EnemyState.Dizzy, damage.DizzyTime);
+                }
+            }
+            else
+            {
+                if (log != null)
+                {
+                    log.SetHit(false);
+                }
+                ShowMiss();
+            }
+            if (log != null)
+            {
+                MonoBehaviourSingleton<DamageManager>.Instance.AddLog(Status.GetId(), log);
+            }
+        }
+
+        /// <summary>
+        /// 不经计算直接扣血
+        /// </summary>
+        protected void TakeDamageDirectly(long damage, bool isCrt, bool show)
+        {
+            if (!IsAlive() || Status.IsInvicible)
+            {
+                return;
+            }
+            if (show)
+            {
+                ShowDamage(damage.ToString(), isCrt, null);
+            }
+            if (ApplyDamage(damage))
+            {
+                SetState(EnemyState.Death);
+            }
+        }
+
+        /// <summary>
+        /// 计算玩家对怪物(Boss)的伤害并扣血，返回是否死亡
+        /// </summary>
+        protected bool ApplyDamage(BaseDamage damage, DamageLog log)
+        {
+            BaseStatus attacker = damage.MainStatus;
+            PlayerDamage playerDamage = damage as PlayerDamage;
+            int atk = playerDamage != null ? playerDamage.GetAttack() : (int)damage.ComAtt.Atk;
+            if (log != null) log.SetAttak(atk);
+
+            //攻防
+            Vector2 rivalRate = CombatSetting.GetPvEDamageRate();
+            long totalDamage = (long)Mathf.Clamp(atk - (int)Status.MainAttribute.Def, atk * rivalRate.x, atk * rivalRate.y);
+            //随机波动
+            totalDamage = (long)(totalDamage * Random.Range(CombatSetting.MinDamageRate, CombatSetting.MaxDamageRate));
+            if (log != null) log.SetBaseDamage(totalDamage);
+            //技能倍率
+            totalDamage = (long)(totalDamage * damage.DamageRate);
+            if (log != null) log.SetSkillRate(damage.DamageRate);
+            //buff伤害提升
+            float extraRate;
+            if (attacker.DamageBonus > 0)
+            {
+                extraRate = attacker.DamageBonus + 1;
+                totalDamage = (long)(totalDamage * extraRate);
+                if (log != null) log.SetBuffAdd(extraRate);
+            }
+            //等级差
+            NormalDamage normalDamage = damage as NormalDamage;
+            if (normalDamage != null)
+            {
+                totalDamage = (long)((Mathf.Clamp((normalDamage.LevelGap - Status.Level) * CombatSetting.LevelBonus,
+                    CombatSetting.MinLevelBonus, CombatSetting.MaxLevelBonus) + 1) * totalDamage);
+            }
+            //攻击者伤害加深
+            extraRate = attacker.DamageAddition;
+            if (extraRate > 1)
+            {
+                totalDamage = (long)(totalDamage * extraRate);
+                if (log != null) log.SetAggAdd(extraRate);
+            }
+            //自身减伤(或易伤)
+            extraRate = Status.DamageReduction;
+            if (extraRate != 1)
+            {
+                totalDamage = (long)(totalDamage * extraRate);
+                if (log != null) log.SetAggRed(extraRate);
+            }
+            if (totalDamage <= 0)
+            {
+                totalDamage = 1;
+            }
+            if (log != null) log.SetCorrectDamage(totalDamage);
+            //按最大血量附加
+            if (damage.HpRate > 0)
+            {
+                totalDamage += (long)(damage.HpRate * (long)Status.MainAttribute.MaxHp / 100);
+                if (log != null) log.SetHpRate(damage.HpRate);
+            }
+            //暴击
+            bool isCrt = Status.IsCrt(attacker.Crt);
+            if (log != null) log.SetCrt(isCrt);
+            if (isCrt)
+            {
+                totalDamage = (long)(totalDamage * (attacker.GetCriticalDamage() + 1));
+            }
+            ShowDamage(totalDamage.ToString(), isCrt, damage.SkillName);
+            //吸血
+            if (damage.IsLeech)
+            {
+                long leechHp = (long)(totalDamage * damage.LeechRate);
+                attacker.LeechHp(leechHp);
+                if (log != null) log.SetLeechHp(leechHp);
+            }
+            if (log != null) log.SetLastDamage(totalDamage);
+            return ApplyDamage(totalDamage);
+        }
+
+        private Vector3 GetTextPos()
+        {
+            return CacheTransform.position + Status.DemageTextOffset;
+        }
+
+        protected void ShowDamage(string damage, bool isCrt, string skillName)
+        {
+            if (string.IsNullOrEmpty(skillName))
+            {
+                if (isCrt)
+                {
+                    MonoBehaviourSingleton<DamageTextManager>.Instance.ShowPlayerCrtDamageText(GetTextPos(), damage);
+                }
+                else
+                {
+                    MonoBehaviourSingleton<DamageTextManager>.Instance.ShowPlayerDamageText(GetTextPos(), damage);
+                }
+            }
+            else if (isCrt)
+            {
+                MonoBehaviourSingleton<DamageTextManager>.Instance.ShowSkillCrtDamage(GetTextPos(), damage, string.Empty);
+            }
+            else
+            {
+                MonoBehaviourSingleton<DamageTextManager>.Instance.ShowSkillDamage(GetTextPos(), damage, string.Empty);
+            }
+        }
+
+        protected void ShowMiss()
+        {
+            MonoBehaviourSingleton<DamageTextManager>.Instance.ShowPlayerMiss(GetTextPos());
+        }
+
+        #endregion
     }
 }

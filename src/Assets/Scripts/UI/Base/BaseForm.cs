@@ -121,6 +121,7 @@ namespace Assets.Scripts.UI.Base
         /// </summary>
         public virtual void OnFormDiscover()
         {
+            EnableFormCanvas();
             IsDiscover = true;
         }
 

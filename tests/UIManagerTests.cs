@@ -1,0 +1,74 @@
+using System;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Base;
+using Assets.Scripts.UI.Config;
+using UnityEngine;
+using Xunit;
+
+// UIManager's show/hide rules, on real forms loaded as the game loads them (blank prefabs from Resources/UI).
+// UILoadingForm and UIConfirmForm are PopUp forms shown ReverseChange (BaseForm's defaults); UIGlobalForm is shown Normal.
+[Collection("Boot")]
+public class UIManagerTests
+{
+    [Fact]
+    public void StackedFormCoversTheTopOneAndHidingItDiscoversItAgain()
+    {
+        Engine.Reset();
+        var ui = UIManager.Instance;
+        ui.ShowForm(UIFormId.UILoadingForm);
+        var below = ui.GetForm(UIFormId.UILoadingForm);
+        ShowConfirm(ui);
+        var top = ui.GetForm(UIFormId.UIConfirmForm);
+
+        Assert.False(below.IsDiscover);
+        Assert.Same(top, ui.GetTopPopUpForm());
+        Assert.True(ui.HideForm(UIFormId.UIConfirmForm));
+        Assert.Null(ui.GetShowForm(UIFormId.UIConfirmForm));
+        Assert.True(below.IsDiscover);
+        Assert.Same(below, ui.GetShowForm(UIFormId.UILoadingForm));
+        Assert.Same(below, ui.GetTopPopUpForm());
+    }
+
+    // Fails today: BaseForm.OnFormHide disables the canvas and BaseForm.OnFormDiscover does not enable it again, so the
+    // forms a HideOther form hid stay invisible after it closes (UIManager.ExitFormsAndDisplayOther only calls OnFormDiscover).
+    [Fact]
+    public void HideOtherFormHidesTheShownFormsAndHidingItShowsThemAgain()
+    {
+        Engine.Reset();
+        var prefab = Resources.Load<GameObject>("UI/UILoadingForm").GetComponent<BaseForm>();
+        prefab.FormType = UIFormType.Normal;
+        prefab.ShowMode = UIShowFormMode.HideOther;
+        var ui = UIManager.Instance;
+        ui.ShowForm(UIFormId.UIGlobalForm);
+        var other = ui.GetForm(UIFormId.UIGlobalForm);
+
+        ui.ShowForm(UIFormId.UILoadingForm);
+        Assert.False(other.IsDiscover);
+        Assert.False(other.FormCanvas.enabled);
+
+        ui.HideForm(UIFormId.UILoadingForm);
+        Assert.Null(ui.GetShowForm(UIFormId.UILoadingForm));
+        Assert.True(other.IsDiscover);
+        Assert.True(other.FormCanvas.enabled);
+    }
+
+    [Fact]
+    public void ClearStackFormEmptiesThePopUpStack()
+    {
+        Engine.Reset();
+        Resources.Load<GameObject>("UI/UIConfirmForm").GetComponent<BaseForm>().IsClearStack = true;
+        var ui = UIManager.Instance;
+        ui.ShowForm(UIFormId.UILoadingForm);
+        ShowConfirm(ui);
+
+        Assert.Null(ui.GetShowForm(UIFormId.UILoadingForm));
+        ui.HideForm(UIFormId.UIConfirmForm);
+        Assert.True(ui.IsStackClear());
+    }
+
+    private static void ShowConfirm(UIManager ui)
+    {
+        Action none = () => { };
+        ui.ShowForm(UIFormId.UIConfirmForm, "text", "OK", "Cancel", none, none);
+    }
+}

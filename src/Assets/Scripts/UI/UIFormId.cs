@@ -244,6 +244,7 @@ namespace Assets.Scripts.UI
         UIBossFailedForm,
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
-        UIBossDamageRewardForm
+        UIBossDamageRewardForm,
+        UILoseFirstPayForm
     }
 }

@@ -35,7 +35,7 @@ namespace Assets.Scripts.UI.PopUp.Level
             MonoBehaviourSingleton<LevelManager>.Instance.ContinueGame(true);
             if (_showFirstPay)
             {
-                ShowForm(UIFormId.UIFirstPayForm);
+                ShowForm(UIFormId.UILoseFirstPayForm);
             }
         }
     }

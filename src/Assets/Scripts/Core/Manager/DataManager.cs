@@ -173,6 +173,7 @@ namespace Assets.Scripts.Core.Manager
         public void PassLevel(int levelId)
         {
             PlayerData.SetLevelId(levelId);
+            PlayerData.SetPlayerWave(0);
             if (levelId > PlayerData.HistoryMaxLevel)
             {
                 PlayerData.HistoryMaxLevel = levelId;

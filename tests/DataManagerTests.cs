@@ -46,4 +46,18 @@ public class DataManagerTests
             }
         }
     }
+
+    // A boss win passes the level: the next one starts at its first wave, and the history keeps the furthest level.
+    [Fact]
+    public void PassingALevelStartsTheNextAtWaveZero()
+    {
+        Engine.Reset();
+        var data = MonoBehaviourSingleton<DataManager>.Instance;
+        data.Reset();
+        data.PlayerData.SetPlayerWave(10);
+        data.PassLevel(2);
+        Assert.Equal(2, (int)data.PlayerData.PlayerLevelId);
+        Assert.Equal(0, (int)data.PlayerData.PlayerLevelWave);
+        Assert.Equal(2, data.PlayerData.HistoryMaxLevel);
+    }
 }

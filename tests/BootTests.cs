@@ -2,11 +2,12 @@ using System;
 using System.IO;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using Assets.Scripts.NetWork;
 using GameServer;
 using Start;
 using Xunit;
 
-// The boot as a player plays it, against the game servers' stand-in on the port Resources/BuildSetting.json names.
+// The boot as a player plays it, against the game servers' stand-in at the address Resources/BuildSetting.json names.
 // The engine and the config tables are one per process: no two tests run at once.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -33,6 +34,8 @@ public class BootTests
             var main = Until(game, "[UIMainForm]");
             Assert.Contains("\"" + name + "\"", main);
             Assert.Contains("\"1级\"", main);
+            Assert.Contains("\"距离首领还有10波\"", main);
+            Until(game, "\"距离首领还有9波\"");   // the idle fight of stage 1 clears the first wave
         });
     }
 
@@ -70,13 +73,20 @@ public class BootTests
         Until(game, "tester</color>");
     }
 
-    private static void Run(Action<Game> play)
+    // The repository, holding data/ and the servers' stand-in.
+    internal static string Root()
     {
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "data", "setting.json"))) root = Path.GetDirectoryName(root);
+        return root;
+    }
+
+    private static void Run(Action<Game> play)
+    {
+        var root = Root();
         var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
         var servers = new GameServers(root);
-        servers.Start(new Uri(url).Port);
+        servers.Start(new Uri(url));
         var folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
         try
@@ -88,6 +98,7 @@ public class BootTests
         finally
         {
             servers.Stop();
+            HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
     }

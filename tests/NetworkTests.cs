@@ -1,5 +1,4 @@
 using System.IO;
-using System.Text.Json;
 using System.Threading;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
@@ -13,8 +12,7 @@ public class NetworkTests
     [Fact]
     public void RsaCarriesTextsLongerThanOneBlockBothWays()
     {
-        var settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "BuildSetting.json")));
-        var server = new Crypto(settings.RootElement.GetProperty("RsaPrivateKey").GetString());
+        var server = new Crypto(File.ReadAllText(Path.Combine(BootTests.Root(), "stubs", "Server", "server-key.xml")));
         var body = "{\"d\":\"" + new string('设', 90) + "\",\"p\":\"secret123\"}";
 
         Assert.Equal(body, server.Decrypt(RSAControl.Encrypt(body)));

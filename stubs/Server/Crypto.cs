@@ -1,4 +1,4 @@
-// Stand-in for the game servers' side of the client's RSAControl and HmacSha1Sign: the private key of Resources/BuildSetting.json.
+// Stand-in for the game servers' side of the client's RSAControl and HmacSha1Sign: the private key of server-key.xml beside it.
 using System;
 using System.Collections.Generic;
 using System.Numerics;

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the account server, the game server, the cross-server arena host and the resource host,
-// all on one HttpListener at http://127.0.0.1:<port>/, answering {"err":int,"ret":...} in the shapes the client reads.
+// all on one HttpListener at the address the client's settings name (this machine), answering {"err":int,"ret":...} in the shapes the client reads.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -39,13 +39,12 @@ namespace GameServer
         private readonly DateTime _openDay = DateTime.UtcNow.Date;
         private long _nextUid = 10001;
         private HttpListener _listener;
-        private int _port;
+        private Uri _url;
 
-        // root: the repository root, holding Resources/BuildSetting.json (the private key) and data/ (the resource host's files).
+        // root: the repository root, holding stubs/Server/server-key.xml (the private key) and data/ (the resource host's files).
         public GameServers(string root)
         {
-            var setting = JsonNode.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json")));
-            _crypto = new Crypto((string)setting["RsaPrivateKey"]);
+            _crypto = new Crypto(File.ReadAllText(Path.Combine(root, "stubs", "Server", "server-key.xml")));
             _dataDir = Path.Combine(root, "data");
             var tables = JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "setting.json")));
             foreach (var stage in tables["Stages"].AsArray()) _stages[(int)stage["Id"]] = stage;
@@ -65,7 +64,7 @@ namespace GameServer
                 ["/server/day"] = r => Ok((int)(DateTime.UtcNow.Date - _openDay).TotalDays + 1),
                 ["/server/timestamp"] = r => Ok(new JsonArray(Now())),
                 ["/server/version"] = r => Ok(new JsonArray(CodeVersion)),
-                ["/server/arena"] = r => Ok(new JsonArray("127.0.0.1", _port, 1)),
+                ["/server/arena"] = r => Ok(new JsonArray(_url.Host, _url.Port, 1)),
                 ["/user/enter"] = Enter,
                 ["/user/init"] = Init,
                 ["/user/info"] = r => WithPlayer(r, p => p.Created ? Ok(p.ToJson(Now())) : Err(803)),
@@ -90,11 +89,12 @@ namespace GameServer
             };
         }
 
-        public void Start(int port)
+        // url: the account server's address that the client's settings name (BuildSetting.UrlOffical): this machine.
+        public void Start(Uri url)
         {
-            _port = port;
+            _url = url;
             _listener = new HttpListener();
-            _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            _listener.Prefixes.Add("http://" + url.Host + ":" + url.Port + "/");
             _listener.Start();
             new Thread(Listen) { IsBackground = true, Name = "GameServers" }.Start();
         }
@@ -333,7 +333,7 @@ namespace GameServer
         private JsonObject ServerData(Request request)
         {
             if (request.Session == null) return Err(801);
-            var host = "127.0.0.1:" + _port;
+            var host = _url.Host + ":" + _url.Port;
             return Ok(new JsonObject
             {
                 ["apk"] = new JsonObject { ["master"] = host + "/apk", ["backup"] = host + "/apk" },
@@ -349,7 +349,7 @@ namespace GameServer
         {
             var server = new JsonObject
             {
-                ["zoneId"] = 1, ["serverId"] = ServerId, ["name"] = "本地1服", ["ip"] = "127.0.0.1", ["port"] = _port,
+                ["zoneId"] = 1, ["serverId"] = ServerId, ["name"] = "本地1服", ["ip"] = _url.Host, ["port"] = _url.Port,
                 ["status"] = 0, ["title"] = 1, ["realId"] = 0,
             };
             var ret = new JsonObject
@@ -416,7 +416,7 @@ namespace GameServer
             });
         }
 
-        // ?t=<section>: the tutorial section is done; ret: all done sections.
+        // ?i=<section>: the tutorial section is done; ret: all done sections.
         private JsonObject Guide(Request request)
         {
             return WithPlayer(request, player =>

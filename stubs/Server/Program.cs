@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: starts them on the port of Resources/BuildSetting.json's UrlOffical and runs until killed.
+// Stand-in for the game's servers: starts them at Resources/BuildSetting.json's UrlOffical and runs until killed.
 using System;
 using System.IO;
 using System.Text.Json;
@@ -18,10 +18,10 @@ namespace GameServer
                 Environment.Exit(1);
             }
             var setting = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement;
-            var port = new Uri(setting.GetProperty("UrlOffical").GetString()).Port;
+            var url = new Uri(setting.GetProperty("UrlOffical").GetString());
             var servers = new GameServers(root);
-            servers.Start(port);
-            Console.WriteLine("Game servers on http://127.0.0.1:" + port + "/ (data: " + Path.Combine(root, "data") + ")");
+            servers.Start(url);
+            Console.WriteLine("Game servers on " + url + " (data: " + Path.Combine(root, "data") + ")");
             Thread.Sleep(Timeout.Infinite);
         }
 

@@ -105,24 +105,17 @@ namespace Assets.Scripts.Core.Combat
             _tempDamage = _tempCureHp = 0;
             if (Buffs == null)
             {
+                //只在创建时订阅一次，再次Init不会重复订阅
                 Buffs = new BuffContainer();
+                Buffs.OnAttributeBuffChange += OnAttributeBuffChanged;
+                Buffs.OnDamageBonusBuffChange += ResetDamageBonus;
+                Buffs.OnDamageAdditionBuffChange += RefreshDamageAddition;
+                Buffs.OnReductionAdditionBuffChange += RefreshDamageAddition;
+                Buffs.OnDexAdditionBuffChange += GenerateCombatRate;
+                Buffs.OnAgiAdditionBuffChange += GenerateCombatRate;
+                Buffs.OnCrtAdditionBuffChange += GenerateCombatRate;
+                Buffs.OnCrtDefAdditionBuffChange += GenerateCombatRate;
             }
-            Buffs.OnAttributeBuffChange -= OnAttributeBuffChanged;
-            Buffs.OnAttributeBuffChange += OnAttributeBuffChanged;
-            Buffs.OnDamageBonusBuffChange -= ResetDamageBonus;
-            Buffs.OnDamageBonusBuffChange += ResetDamageBonus;
-            Buffs.OnDamageAdditionBuffChange -= RefreshDamageAddition;
-            Buffs.OnDamageAdditionBuffChange += RefreshDamageAddition;
-            Buffs.OnReductionAdditionBuffChange -= RefreshDamageAddition;
-            Buffs.OnReductionAdditionBuffChange += RefreshDamageAddition;
-            Buffs.OnDexAdditionBuffChange -= GenerateCombatRate;
-            Buffs.OnDexAdditionBuffChange += GenerateCombatRate;
-            Buffs.OnAgiAdditionBuffChange -= GenerateCombatRate;
-            Buffs.OnAgiAdditionBuffChange += GenerateCombatRate;
-            Buffs.OnCrtAdditionBuffChange -= GenerateCombatRate;
-            Buffs.OnCrtAdditionBuffChange += GenerateCombatRate;
-            Buffs.OnCrtDefAdditionBuffChange -= GenerateCombatRate;
-            Buffs.OnCrtDefAdditionBuffChange += GenerateCombatRate;
         }
 
         public long GetId()

@@ -20,9 +20,7 @@ namespace Assets.Scripts.Core.Enemy
         public override void OnBorn()
         {
             base.OnBorn();
-            IsRecycle = false;
-            AttackDelay = 0;
-            SetState(EnemyState.Idle);
+            StandBy();
         }
 
         public override void Recycle()
@@ -38,36 +36,14 @@ namespace Assets.Scripts.Core.Enemy
 
         #region Target
 
-        protected virtual void SearchPlayer()
-        {
-            if (IsFindPlayer())
-            {
-                SetTargetPlayer();
-            }
-        }
-
-        protected virtual void SetTargetPlayer()
+        protected override void SetTargetPlayer()
         {
             TargetPlayer = MonoBehaviourSingleton<PlayerController>.Instance.GetNearestPlayer(CacheTransform.position);
             if (TargetPlayer == null)
             {
                 return;
             }
-            TartgetTransform = TargetPlayer.CacheTransform;
-            if (IsClose())
-            {
-                Movement.StopMove();
-                SetState(EnemyState.Attack);
-            }
-            else
-            {
-                SetState(EnemyState.Move, 1);
-            }
-        }
-
-        private bool IsTargetAlive()
-        {
-            return TargetPlayer != null && TargetPlayer.IsAlive();
+            AttackPlayer(TargetPlayer);
         }
 
         #endregion
@@ -121,24 +97,13 @@ namespace Assets.Scripts.Core.Enemy
                 SetState(EnemyState.Patrol);
                 return;
             }
-            if (IsClose())
-            {
-                Movement.StopMove();
-                SetState(EnemyState.Attack);
-            }
-            else if (Time.frameCount % 30 == 0)
-            {
-                Movement.StartMove(TartgetTransform.position);
-            }
+            ChaseTarget();
         }
 
         protected override void OnAttackState()
         {
             AttackDelay = 0;
-            if (TartgetTransform != null)
-            {
-                Movement.LookAtTarget(TartgetTransform.position);
-            }
+            LookAtTarget();
         }
 
         /// <summary>
@@ -152,14 +117,7 @@ namespace Assets.Scripts.Core.Enemy
                 if (AttackDelay <= 0)
                 {
                     AttackDelay = 0;
-                    if (IsTargetAlive() && IsClose())
-                    {
-                        SetState(EnemyState.Attack);
-                    }
-                    else
-                    {
-                        SearchPlayer();
-                    }
+                    AttackAgainOrSearch();
                 }
             }
         }
@@ -176,10 +134,7 @@ namespace Assets.Scripts.Core.Enemy
         protected override void OnUseSkillState(int skillId)
         {
             Movement.StopMove();
-            if (TartgetTransform != null)
-            {
-                Movement.LookAtTarget(TartgetTransform.position);
-            }
+            LookAtTarget();
         }
 
         protected override void OnDeathState()
@@ -212,14 +167,7 @@ namespace Assets.Scripts.Core.Enemy
 
         protected override void AnimEventOnDamageFrame()
         {
-            if (!IsTargetAlive())
-            {
-                return;
-            }
-            NormalDamage damage = MonoBehaviourSingleton<DamageManager>.Instance.GetFreeDamage();
-            damage.Reset(Status, Status.MainAttribute, Status.Level, null, 1);
-            TargetPlayer.TakeDamage(damage);
-            damage.Recycle();
+            HitTargetPlayer();
         }
 
         #endregion
@@ -228,7 +176,7 @@ namespace Assets.Scripts.Core.Enemy
 
         public override void TakeDamage(BaseDamage damage)
         {
-            if (!IsAlive() || Status.IsInvicible || damage.MainStatus.FightCamp == FightingCamp.Evils)
+            if (IgnoresDamage(damage))
             {
                 return;
             }

@@ -372,7 +372,104 @@ namespace Assets.Scripts.Core.Enemy
             }
         }
 
+        #region Target and attack (shared by the monsters and the bosses)
+
+        /// <summary>
+        /// 出生后：不在回收池中，无攻击间隔，进入待机
+        /// </summary>
+        protected void StandBy()
+        {
+            IsRecycle = false;
+            AttackDelay = 0;
+            SetState(EnemyState.Idle);
+        }
+
+        /// <summary>
+        /// 视野内发现玩家时锁定目标
+        /// </summary>
+        protected virtual void SearchPlayer()
+        {
+            if (IsFindPlayer())
+            {
+                SetTargetPlayer();
+            }
+        }
+
+        /// <summary>
+        /// 选定目标后追击或出手（找不到目标时怎么做由子类决定）
+        /// </summary>
+        protected abstract void SetTargetPlayer();
+
+        protected bool IsTargetAlive()
+        {
+            return TargetPlayer != null && TargetPlayer.IsAlive();
+        }
+
+        /// <summary>
+        /// 追击：够近就停下出手，否则每30帧重新朝目标移动
+        /// </summary>
+        protected void ChaseTarget()
+        {
+            if (IsClose())
+            {
+                Movement.StopMove();
+                SetState(EnemyState.Attack);
+            }
+            else if (Time.frameCount % 30 == 0)
+            {
+                Movement.StartMove(TartgetTransform.position);
+            }
+        }
+
+        /// <summary>
+        /// 攻击间隔结束：目标还活着且够近就再次出手，否则重新寻找目标
+        /// </summary>
+        protected void AttackAgainOrSearch()
+        {
+            if (IsTargetAlive() && IsClose())
+            {
+                SetState(EnemyState.Attack);
+            }
+            else
+            {
+                SearchPlayer();
+            }
+        }
+
+        protected void LookAtTarget()
+        {
+            if (TartgetTransform != null)
+            {
+                Movement.LookAtTarget(TartgetTransform.position);
+            }
+        }
+
+        /// <summary>
+        /// 普攻伤害帧：对还活着的目标造成一次普通伤害
+        /// </summary>
+        protected void HitTargetPlayer()
+        {
+            if (!IsTargetAlive())
+            {
+                return;
+            }
+            NormalDamage damage = MonoBehaviourSingleton<DamageManager>.Instance.GetFreeDamage();
+            damage.Reset(Status, Status.MainAttribute, Status.Level, null, 1);
+            TargetPlayer.TakeDamage(damage);
+            damage.Recycle();
+        }
+
+        #endregion
+
         #region Damage intake (shared by the monsters and the bosses)
+
+        /// <summary>
+        /// 已死亡、无敌或同为Evils阵营的攻击不受理
+        /// </summary>
+        protected bool IgnoresDamage(BaseDamage damage)
+        {
+            return !IsAlive() || Status.IsInvicible || damage.MainStatus.FightCamp == FightingCamp.Evils;
+        }
 
         /// <summary>
         /// 一次攻击的命中判定、扣血与死亡/眩晕（log为null时不记战斗日志）

@@ -24,9 +24,7 @@ namespace Assets.Scripts.Core.Enemy
         public override void OnBorn()
         {
             base.OnBorn();
-            IsRecycle = false;
-            AttackDelay = 0;
-            SetState(EnemyState.Idle);
+            StandBy();
         }
 
         public override void Recycle()
@@ -47,15 +45,7 @@ namespace Assets.Scripts.Core.Enemy
             return MonoBehaviourSingleton<PlayerController>.Instance.GetNearestPlayer(pos);
         }
 
-        protected virtual void SearchPlayer()
-        {
-            if (IsFindPlayer())
-            {
-                SetTargetPlayer();
-            }
-        }
-
-        protected virtual void SetTargetPlayer()
+        protected override void SetTargetPlayer()
         {
             TargetPlayer = GetNearestPlayer(CacheTransform.position);
             if (TargetPlayer == null)
@@ -63,21 +53,7 @@ namespace Assets.Scripts.Core.Enemy
                 SetState(EnemyState.Patrol);
                 return;
             }
-            TartgetTransform = TargetPlayer.CacheTransform;
-            if (IsClose())
-            {
-                Movement.StopMove();
-                SetState(EnemyState.Attack);
-            }
-            else
-            {
-                SetState(EnemyState.Move, 1);
-            }
-        }
-
-        private bool IsTargetAlive()
-        {
-            return TargetPlayer != null && TargetPlayer.IsAlive();
+            AttackPlayer(TargetPlayer);
         }
 
         #endregion
@@ -159,23 +135,12 @@ namespace Assets.Scripts.Core.Enemy
                 SearchPlayer();
                 return;
             }
-            if (IsClose())
-            {
-                Movement.StopMove();
-                SetState(EnemyState.Attack);
-            }
-            else if (Time.frameCount % 30 == 0)
-            {
-                Movement.StartMove(TartgetTransform.position);
-            }
+            ChaseTarget();
         }
 
         protected override void OnAttackState()
         {
-            if (TartgetTransform != null)
-            {
-                Movement.LookAtTarget(TartgetTransform.position);
-            }
+            LookAtTarget();
         }
 
         protected override void UpdateAttack()
@@ -193,22 +158,15 @@ namespace Assets.Scripts.Core.Enemy
         protected override void UpdateWaitAttack()
         {
             AttackDelay -= Time.deltaTime;
-            if (TartgetTransform != null && Time.frameCount % 30 == 0)
+            if (Time.frameCount % 30 == 0)
             {
-                Movement.LookAtTarget(TartgetTransform.position);
+                LookAtTarget();
             }
             if (AttackDelay > 0)
             {
                 return;
             }
-            if (IsTargetAlive() && IsClose())
-            {
-                SetState(EnemyState.Attack);
-            }
-            else
-            {
-                SearchPlayer();
-            }
+            AttackAgainOrSearch();
         }
 
         protected override void OnUseSkillState(int skillId)
@@ -239,14 +197,7 @@ namespace Assets.Scripts.Core.Enemy
 
         protected override void AnimEventOnDamageFrame()
         {
-            if (!IsTargetAlive())
-            {
-                return;
-            }
-            NormalDamage damage = MonoBehaviourSingleton<DamageManager>.Instance.GetFreeDamage();
-            damage.Reset(Status, Status.MainAttribute, Status.Level, null, 1);
-            TargetPlayer.TakeDamage(damage);
-            damage.Recycle();
+            HitTargetPlayer();
         }
 
         protected override void AnimEventOnOnAttackEnd()
@@ -278,7 +229,7 @@ namespace Assets.Scripts.Core.Enemy
 
         public override void TakeDamage(BaseDamage damage)
         {
-            if (!IsAlive() || Status.IsInvicible || damage.MainStatus.FightCamp == FightingCamp.Evils)
+            if (IgnoresDamage(damage))
             {
                 return;
             }

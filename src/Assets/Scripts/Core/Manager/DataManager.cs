@@ -164,7 +164,7 @@ namespace Assets.Scripts.Core.Manager
 
         public bool IsMaxLevel()
         {
-            return PlayerData.PlayerLevelId >= MaxLevel;
+            return PlayerData.PlayerLevelId % 10000 >= MaxLevel;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ public class BootCollection { }
 public class BootTests
 {
     [Fact]
-    public void NewGuestCreatesRoleAndSeesMainScreen()
+    public void NewGuestCreatesRoleAndTheMainScreenPlaysStageOne()
     {
         Run(game =>
         {

@@ -10,11 +10,12 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 using System.Threading;
 
 namespace GameServer
 {
-    public class GameServers
+    public partial class GameServers
     {
         public const string Version = "1.9.0"; // the client's Application.version: no new apk
         public const int CodeVersion = 68; // ScriptVersionChecker.CurrentVersion: no script download
@@ -87,7 +88,32 @@ namespace GameServer
                 ["/pay/pay"] = r => Err(895), // payments: the order is never made, nothing is ever paid
                 ["/pay/result"] = r => Err(882),
             };
+            // Each area's requests, in its own file (a route set there replaces one above).
+            AddMainRoutes();
+            AddLoginRoutes();
+            AddItemRoutes();
+            AddShopRoutes();
+            AddActivityRoutes();
+            AddSocialRoutes();
+            AddGuildRoutes();
+            AddArenaRoutes();
+            AddBossRoutes();
+            AddTransportRoutes();
+            AddCombatRoutes();
+            LoadPlayers(Path.Combine(_dataDir, "players.json"));
         }
+
+        partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials (issue 10)
+        partial void AddLoginRoutes();      // Login.cs: login, boot chain, settings, notices (issue 11)
+        partial void AddItemRoutes();       // Items.cs: inventory, role, equipment, skills, reborn, forge (issue 12)
+        partial void AddShopRoutes();       // Shop.cs: shop, recharge, VIP, pay (issue 13)
+        partial void AddActivityRoutes();   // Activities.cs: activities, tasks, achievements, sign-in (issue 14)
+        partial void AddSocialRoutes();     // Social.cs: friends, mail, rank, red packets, titles, trump, pet (issue 15)
+        partial void AddGuildRoutes();      // Guild.cs: guild and guild battle (issue 16)
+        partial void AddArenaRoutes();      // Arena.cs: arena, PvP, cross-server arena, king battle (issue 17)
+        partial void AddBossRoutes();       // Boss.cs: world boss, rift, tower (issue 18)
+        partial void AddTransportRoutes();  // Transport.cs: escort and defend home (issue 19)
+        partial void AddCombatRoutes();     // Combat.cs: combat core and infrastructure (issue 20)
 
         // url: the account server's address that the client's settings name (BuildSetting.UrlOffical): this machine.
         public void Start(Uri url)
@@ -185,7 +211,7 @@ namespace GameServer
                 return;
             }
             var full = Path.GetFullPath(Path.Combine(_dataDir, file));
-            if (!full.StartsWith(Path.GetFullPath(_dataDir) + Path.DirectorySeparatorChar) || !File.Exists(full))
+            if (!full.StartsWith(Path.GetFullPath(_dataDir) + Path.DirectorySeparatorChar) || !File.Exists(full) || file == "players.json")
             {
                 NotFound("resource " + path, response);
                 return;
@@ -393,6 +419,25 @@ namespace GameServer
             var answer = Ok(new JsonObject { ["u"] = new JsonArray(player.Level, player.Created ? 0 : 1, player.Uid), ["c"] = 0 });
             answer["data"] = _crypto.Encrypt(new JsonObject { ["secret"] = session.Secret }.ToJsonString(Plain));
             return answer;
+        }
+
+        // The players this server keeps from before (a real server's database): data/players.json, when it is there, a list of
+        // {"username", "password", "player": {Player's public fields: "Name", "Career", "Level", "Gold", "StageId"...}}, each an
+        // official account with its role made on this server. VIP and paid amounts are never read from it ([JsonIgnore]).
+        private void LoadPlayers(string file)
+        {
+            if (!File.Exists(file)) return;
+            var options = new JsonSerializerOptions { IncludeFields = true, PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate };
+            foreach (var entry in JsonNode.Parse(File.ReadAllText(file)).AsArray())
+            {
+                var account = new Account { Id = _accounts.Count + 1, UserName = Text(entry, "username"), PassWord = Text(entry, "password") };
+                _accounts.Add(account);
+                var player = entry["player"].Deserialize<Player>(options);
+                player.Uid = _nextUid++;
+                player.ServerId = ServerId;
+                player.Created = true;
+                _players[(account.Id, ServerId)] = player;
+            }
         }
 
         // Body {nickname, career, gender, avatar}. 804: name taken on this server, 887/888: name too long/invalid, 800: bad class.

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -23,7 +24,7 @@ namespace GameServer
         public string Secret; // handed out at /user/enter, signs the tower result
     }
 
-    public class Player
+    public partial class Player
     {
         public long Uid;
         public int ServerId;
@@ -36,7 +37,7 @@ namespace GameServer
         public long Exp;
         public long Gold;
         public long Money;
-        public long VipMoney;
+        [JsonIgnore] public long VipMoney; // only a payment gives it, never the players' file
         public int StageId = 1;
         public int Wave;
         public int TowerLevel = 1;

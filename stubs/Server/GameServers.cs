@@ -29,6 +29,7 @@ namespace GameServer
         private readonly string _dataDir;
         private readonly Crypto _crypto;
         private readonly Dictionary<string, Func<Request, JsonObject>> _routes;
+        private readonly JsonNode _tables; // data/setting.json, the config tables the client has too
         private readonly Dictionary<int, JsonNode> _stages = new Dictionary<int, JsonNode>();
         private readonly Dictionary<int, JsonNode> _stageDrops = new Dictionary<int, JsonNode>();
         private readonly Dictionary<int, long> _levelExp = new Dictionary<int, long>(); // RoleUpgrades: exp to the next level
@@ -47,7 +48,7 @@ namespace GameServer
         {
             _crypto = new Crypto(File.ReadAllText(Path.Combine(root, "stubs", "Server", "server-key.xml")));
             _dataDir = Path.Combine(root, "data");
-            var tables = JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "setting.json")));
+            var tables = _tables = JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "setting.json")));
             foreach (var stage in tables["Stages"].AsArray()) _stages[(int)stage["Id"]] = stage;
             foreach (var drop in tables["StageDrops"].AsArray()) _stageDrops[(int)drop["Id"]] = drop;
             foreach (var row in tables["RoleUpgrades"].AsArray()) _levelExp[(int)row["Id"]] = (long)row["Exp"];
@@ -260,6 +261,13 @@ namespace GameServer
             {
                 return null;
             }
+        }
+
+        // The row of a config table (data/setting.json) with that Id, or null.
+        private JsonNode Row(string table, int id)
+        {
+            var rows = _tables[table];
+            return rows == null ? null : rows.AsArray().FirstOrDefault(row => row != null && row["Id"] != null && (int)row["Id"] == id);
         }
 
         private static string Text(JsonNode json, string key)
@@ -513,11 +521,7 @@ namespace GameServer
         // [exp, level] after it, [1] consumables, [2] equipment, [3] chests (none), [4] the tokens dropped.
         private JsonArray Drops(Player player, long exp, JsonArray tokens)
         {
-            foreach (var token in tokens)
-            {
-                if ((int)token[0] == 9001) player.Gold += (int)token[1];
-                if ((int)token[0] == 9002) player.Money += (int)token[1];
-            }
+            foreach (var token in tokens) AddToken(player, (int)token[0], (long)token[1]);
             player.Exp += exp;
             while (_levelExp.ContainsKey(player.Level) && _levelExp.ContainsKey(player.Level + 1) && player.Exp >= _levelExp[player.Level])
             {

@@ -52,8 +52,8 @@ namespace GameServer
             var u = new JsonArray(
                 Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, 0,
                 100, 10000 + Avatar, 0, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
-                null, 0, Career, new JsonArray(), 0, 0, 0, 0, 0, null,
-                0, 0, StageId, 0, now);
+                null, 0, Career, new JsonArray(), Contribution, 0, 0, 0, 0, null,
+                0, 0, StageId, LeagueCurrency, now);
             var skills = new JsonArray(new JsonArray(1, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0));
             var role = new JsonArray(1, Career, Gender, null, null, null, null, skills, 0, 0, 0, 0, 0, null, null, null, 0, 0, 0);
             return new JsonObject
@@ -61,9 +61,9 @@ namespace GameServer
                 ["u"] = u,
                 ["r"] = new JsonArray(role),
                 ["e"] = new JsonArray(),
-                ["i"] = new JsonArray(),
-                ["b"] = new JsonArray(),
-                ["m"] = new JsonArray(),
+                ["i"] = Pairs(Items),
+                ["b"] = Pairs(Chests),
+                ["m"] = Pairs(Titles),
                 ["p"] = new JsonArray(),
                 ["l"] = 0,
             };

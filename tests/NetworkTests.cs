@@ -12,7 +12,7 @@ public class NetworkTests
     [Fact]
     public void RsaCarriesTextsLongerThanOneBlockBothWays()
     {
-        var server = new Crypto(File.ReadAllText(Path.Combine(BootTests.Root(), "stubs", "Server", "server-key.xml")));
+        var server = new Crypto(File.ReadAllText(Path.Combine(Play.Root(), "stubs", "Server", "server-key.xml")));
         var body = "{\"d\":\"" + new string('设', 90) + "\",\"p\":\"secret123\"}";
 
         Assert.Equal(body, server.Decrypt(RSAControl.Encrypt(body)));

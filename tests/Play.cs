@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Text.Json;
+using Assets.Scripts.NetWork;
+using GameServer;
+using Start;
+using Xunit;
+
+// The game as a player plays it, for the tests of every area: the servers' stand-in at the address
+// Resources/BuildSetting.json names, a new device, the start's Game driven by presses, typing and waiting.
+internal static class Play
+{
+    // Registers the account tester/secret123 from the login screen.
+    internal static void Register(Game game)
+    {
+        Until(game, "[PlayGameUI]");
+        Assert.True(game.Press("SwitchAccount") && game.Press("GoRegister"));
+        Assert.True(game.Type("RegisterName", "tester") && game.Type("EnterPass", "secret123") && game.Type("ConfirmPass", "secret123")
+            && game.Type("TelPhoneNumber", "13800138000") && game.Press("Button_Register"));
+        Until(game, "tester</color>");
+    }
+
+    // The repository, holding data/ and the servers' stand-in.
+    internal static string Root()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "data", "setting.json"))) root = Path.GetDirectoryName(root);
+        return root;
+    }
+
+    internal static void Run(Action<Game> play)
+    {
+        var root = Root();
+        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+        var servers = new GameServers(root);
+        servers.Start(new Uri(url));
+        var folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+        try
+        {
+            var game = new Game();
+            game.Boot();
+            play(game);
+        }
+        finally
+        {
+            servers.Stop();
+            HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        }
+    }
+
+    // Lets game time pass until the screen shows the text (at most a minute of it); returns that screen.
+    internal static string Until(Game game, string text)
+    {
+        for (int i = 0; i < 600 && !game.Screen().Contains(text); i++) game.Wait(0.1f);
+        var screen = game.Screen();
+        Assert.True(screen.Contains(text), "No " + text + " on the screen:\n" + screen);
+        return screen;
+    }
+
+    // Logs in at the account login as a player the servers keep (data/players.json) and enters the game: the main screen.
+    internal static string LoginAs(Game game, string userName, string password = "secret123")
+    {
+        Until(game, "[PlayGameUI]");
+        Assert.True(game.Press("SwitchAccount") && game.Type("Text_UseName", userName) && game.Type("Text_UsePassWord", password)
+            && game.Press("GoLogin"));
+        Until(game, userName + "</color>");
+        Assert.True(game.Press("Button_Login"));
+        return Until(game, "[UIMainForm]");
+    }
+}

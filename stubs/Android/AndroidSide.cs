@@ -1,6 +1,6 @@
 // Stand-in for the game's Android (Java) side that AndroidJavaClass/AndroidJavaObject reach: the Unity player's
 // activity with the game's SDK methods, the package manager, the window. Methods that Java answers by calling Unity
-// back send the message to the callback GameObject on the next frame; a purchase is always answered as failed.
+// back send the message to the callback GameObject on the next frame; a purchase is answered unpaid (see AndroidBilling).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +9,13 @@ using System.Text;
 
 namespace UnityEngine
 {
+    // The payment SDK's answer: a purchase is answered unpaid (payFailed). Only a test's own call may set Paid, to check the
+    // grant path; no start, setting or data file does.
+    public static class AndroidBilling
+    {
+        public static bool Paid;
+    }
+
     internal static class AndroidSide
     {
         private const string UnityPlayer = "com.unity3d.player.UnityPlayer";
@@ -49,8 +56,8 @@ namespace UnityEngine
             { Activity + ".letUserLogout", (o, a) => CallBack("LogoutOfGame", "") },
             { Activity + ".copyTextToClipboard", (o, a) => { s_Clipboard = (string)a[0]; return null; } },
             { Activity + ".pastTextFromClipboard", (o, a) => CallBack("GetPastText", s_Clipboard) },
-            // pay(product, name, amount, sign, base, info, orderId[, payChannel]): never paid here.
-            { Activity + ".pay", (o, a) => CallBack("payFailed", (string)a[6]) },
+            // pay(product, name, amount, sign, base, info, orderId[, payChannel]): unpaid, unless a test's own call set Paid.
+            { Activity + ".pay", (o, a) => CallBack(AndroidBilling.Paid ? "paySuccess" : "payFailed", (string)a[6]) },
             { Activity + ".savePlayerInfo", (o, a) => null },
             { Activity + ".InstallApk", (o, a) => { Debug.Log("Android: install " + a[0] + " (not possible off the device)"); return null; } },
             { Activity + ".RestartApplication", (o, a) => { Debug.Log("Android: restart asked; the process ends"); Application.Quit(); return null; } },

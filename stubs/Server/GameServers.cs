@@ -77,17 +77,12 @@ namespace GameServer
                 ["/infinite/enter"] = TowerEnter,
                 ["/infinite/result"] = TowerResult,
                 ["/activity/list"] = r => WithPlayer(r, p => Ok(new JsonArray())), // no activity is on
-                ["/shop/data"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = 0, ["d"] = new JsonArray() })),
                 ["/god/process"] = r => WithPlayer(r, p => Ok(new JsonArray(new JsonArray(0, 0), new JsonArray(0, 0), new JsonArray(0, 0)))),
                 ["/pk/info"] = r => WithPlayer(r, p => Ok(new JsonObject { ["y"] = new JsonArray(5, 0, 0), ["d"] = new JsonArray() })),
                 ["/stage/fight"] = StageFight,
                 ["/stage/enter"] = StageEnter,
                 ["/stage/boss"] = StageBoss,
                 ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
-                // [0] first pay (t=1), [6] first pay, [7] limit-gift rewards, [8] fund month, [9] fund rewards: never paid.
-                ["/pay/info"] = r => WithPlayer(r, p => Ok(new JsonArray(0, 0, 0, 0, 0, 0, 0, null, 0, null))),
-                ["/pay/pay"] = r => Err(895), // payments: the order is never made, nothing is ever paid
-                ["/pay/result"] = r => Err(882),
             };
             // Each area's requests, in its own file (a route set there replaces one above).
             AddMainRoutes();

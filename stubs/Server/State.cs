@@ -50,10 +50,10 @@ namespace GameServer
         public JsonObject ToJson(long now)
         {
             var u = new JsonArray(
-                Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, 0,
+                Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, Vip,
                 100, 10000 + Avatar, 0, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
-                null, 0, Career, new JsonArray(), Contribution, 0, 0, 0, 0, null,
-                0, 0, StageId, LeagueCurrency, now);
+                null, 0, Career, new JsonArray(), Contribution, 0, MonthCardEnds[0], MonthCardEnds[1], MonthCardEnds[2], GiftsJson(),
+                FirstPaid ? 1 : 0, 0, StageId, LeagueCurrency, now);
             var skills = new JsonArray(new JsonArray(1, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0));
             var role = new JsonArray(1, Career, Gender, null, null, null, null, skills, 0, 0, 0, 0, 0, null, null, null, 0, 0, 0);
             return new JsonObject
@@ -66,6 +66,8 @@ namespace GameServer
                 ["m"] = Pairs(Titles),
                 ["p"] = new JsonArray(),
                 ["l"] = 0,
+                ["s"] = new JsonArray(ShopDay == (int)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays ? BuyGoldCount : 0),
+                ["q"] = new JsonArray(PayFree, PaidMoney, PayFreeEnd),   // pay-free credit (a test's call only), paid in all, credit's end
             };
         }
 

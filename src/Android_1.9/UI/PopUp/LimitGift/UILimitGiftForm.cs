@@ -146,7 +146,7 @@ namespace Assets.Scripts.UI.PopUp.LimitGift
             {
                 case ChannelType.Preloaded:
                 case ChannelType.GuardAliWx:
-                    ShowForm(UIFormId.UITreasureChest, flag ? PayType.GiftBoxVip : PayType.GiftBox, BoxID);
+                    ShowForm(UIFormId.UIPayListForm, flag ? PayType.GiftBoxVip : PayType.GiftBox, BoxID);
                     break;
                 default:
                 {

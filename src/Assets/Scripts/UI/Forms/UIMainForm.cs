@@ -528,7 +528,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIReBornForm);
                     break;
                 case "AddGold":
-                    ShowForm(UIFormId.UIGoldFormI);
+                    ShowForm(UIFormId.UIBuyGoldForm);
                     break;
                 case "Trump":
                     ShowForm(UIFormId.UITrumpForm);
@@ -549,7 +549,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIDefendHomeForm);
                     break;
                 case "Shop":
-                    ShowForm(UIFormId.UIShopFormI);
+                    ShowForm(UIFormId.UIShopForm);
                     break;
                 case "RedPacket":
                     ShowForm(UIFormId.UIGroupOfficeForm);

@@ -95,6 +95,8 @@ namespace Assets.Scripts.UI.PopUp.Shop
                     item = InventoryManager.Instance.GetConsumableItem((int) jsonData["d"][0][0]);
                     break;
                 case 3:
+                    if (!(_shopItemData.Item is ChestItem))
+                        goto case 4;   // the pet tab's goods are consumables; a consumable-tab chest good comes here too
                     InventoryManager.Instance.AddChestItem((int) jsonData["d"][0][0], (int) jsonData["d"][0][1]);
                     item = InventoryManager.Instance.GetChestItem((int) jsonData["d"][0][0]);
                     break;

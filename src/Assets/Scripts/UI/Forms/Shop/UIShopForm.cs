@@ -266,7 +266,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 					}
 					else
 					{
-						ShowForm(UIFormId.UITokenNotEnoughForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(ShopRefreshConfig.Get(_shopConfigId).Price[0]));
+						ShowForm(UIFormId.UIItemObtainForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(ShopRefreshConfig.Get(_shopConfigId).Price[0]));
 					}
 					break;
 			}
@@ -289,7 +289,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 					RefreshCurrency();
 					break;
 				case ErrorCode.ERROR_CODE_GOLD_NOT_ENOUGH:
-					ShowForm(UIFormId.UITokenNotEnoughForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9001));
+					ShowForm(UIFormId.UIItemObtainForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9001));
 					break;
 			}
 		}
@@ -423,7 +423,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 				}
 				else
 				{
-					ShowForm(UIFormId.UITokenNotEnoughForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(shopItemData.TokenId));
+					ShowForm(UIFormId.UIItemObtainForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(shopItemData.TokenId));
 				}
 			}
 			RefreshItems();
@@ -484,7 +484,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 					CheckShopRedDot();
 					break;
 				case ErrorCode.ERROR_CODE_GOLD_NOT_ENOUGH:
-					ShowForm(UIFormId.UITokenNotEnoughForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9001));
+					ShowForm(UIFormId.UIItemObtainForm,MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9001));
 					break;
 				case ErrorCode.ERROR_CODE_DIAMOND_NOT_ENOUGH:
 					MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIItemObtainForm, MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenItem(9002));

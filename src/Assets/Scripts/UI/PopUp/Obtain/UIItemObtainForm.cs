@@ -293,7 +293,7 @@ namespace Assets.Scripts.UI.PopUp.Obtain
 					}
 					break;
 				case "Pay":
-					ShowForm(UIFormId.PayForm);//充值界面
+					ShowForm(UIFormId.UIPayForm);//充值界面
 					break;
 			}
 		}

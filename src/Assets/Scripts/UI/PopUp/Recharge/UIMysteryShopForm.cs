@@ -272,7 +272,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
             {
                 case ChannelType.Preloaded:
                 case ChannelType.GuardAliWx:
-                    ShowForm(UIFormId.UIPayConfirmForm, PayType.MysteryShop, _currentMysteryData.Id);
+                    ShowForm(UIFormId.UIPayListForm, PayType.MysteryShop, _currentMysteryData.Id);
                     break;
                 default:
                     GoToNormalPay();

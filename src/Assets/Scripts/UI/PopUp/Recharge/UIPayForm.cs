@@ -127,7 +127,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
             {
                 case ChannelType.Preloaded:
                 case ChannelType.GuardAliWx:
-                    ShowForm(UIFormId.UIPayConfirmForm, PayType.Normal, item.PayItemID);
+                    ShowForm(UIFormId.UIPayListForm, PayType.Normal, item.PayItemID);
                     break;
                 default:
                     GoToNormalPay(item);

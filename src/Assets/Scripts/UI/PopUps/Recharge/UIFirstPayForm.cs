@@ -93,7 +93,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge {
                 switch (ServerData.channelType) {
                     case ChannelType.Preloaded:
                     case ChannelType.GuardAliWx:
-                        ShowForm(UIFormId.UIPayConfirm, PayType.Normal, payType);
+                        ShowForm(UIFormId.UIPayListForm, PayType.Normal, payType);
                         break;
                     default:
                         GoToNormalPay(payType);

@@ -154,7 +154,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge
                     ShowVipInFo (PlayerVipLevel);
                     break;
                 case "VipDetail":
-                    ShowForm (UIFormId.UIVipDetailForm,PlayerVipLevel);
+                    ShowForm (UIFormId.UIVipDetailForm,(int)PlayerVipLevel);
                     break;
             }
         }

@@ -263,7 +263,7 @@ namespace Assets.Scripts.Core.Manager
             }
 
             IsLevelDataReady = true;
-            EnemyNum = StageConfig.Get(MonoBehaviourSingleton<DataManager>.Instance.PlayerData.PlayerLevelMute).wave;
+            EnemyNum = StageConfig.Get((int) MonoBehaviourSingleton<DataManager>.Instance.PlayerData.PlayerLevelId % 10000).wave;
             MonoBehaviourSingleton<EnemyManager>.Instance.DeathEnmeyCount = 0;
         }
 
@@ -303,7 +303,7 @@ namespace Assets.Scripts.Core.Manager
                     else
                     {
                         EnemyNum =
-                            StageConfig.Get(MonoBehaviourSingleton<DataManager>.Instance.PlayerData.PlayerLevelMute).wave;
+                            StageConfig.Get((int) MonoBehaviourSingleton<DataManager>.Instance.PlayerData.PlayerLevelId % 10000).wave;
                     }
                     MonoBehaviourSingleton<EnemyManager>.Instance.DeathEnmeyCount = 0;
                     if (jsonData.Keys.Contains("d"))

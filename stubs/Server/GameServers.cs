@@ -444,6 +444,7 @@ namespace GameServer
                 player.Uid = _nextUid++;
                 player.ServerId = ServerId;
                 player.Created = true;
+                KeepGears(player);
                 _players[(account.Id, ServerId)] = player;
             }
         }
@@ -521,7 +522,7 @@ namespace GameServer
         // [exp, level] after it, [1] consumables, [2] equipment, [3] chests (none), [4] the tokens dropped.
         private JsonArray Drops(Player player, long exp, JsonArray tokens)
         {
-            foreach (var token in tokens) AddToken(player, (int)token[0], (long)token[1]);
+            foreach (var token in tokens) AddToken(player, (int)token[0], long.Parse(token[1].ToJsonString()));
             player.Exp += exp;
             while (_levelExp.ContainsKey(player.Level) && _levelExp.ContainsKey(player.Level + 1) && player.Exp >= _levelExp[player.Level])
             {

@@ -51,16 +51,14 @@ namespace GameServer
         {
             var u = new JsonArray(
                 Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, 0,
-                100, 10000 + Avatar, 0, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
-                null, 0, Career, new JsonArray(), Contribution, 0, 0, 0, 0, null,
+                Capacity, 10000 + Avatar, ExpandTimes, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
+                null, 0, Captain > 0 ? Captain : Career, new JsonArray(), Contribution, 0, 0, 0, 0, null,
                 0, 0, StageId, LeagueCurrency, now);
-            var skills = new JsonArray(new JsonArray(1, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0));
-            var role = new JsonArray(1, Career, Gender, null, null, null, null, skills, 0, 0, 0, 0, 0, null, null, null, 0, 0, 0);
             return new JsonObject
             {
                 ["u"] = u,
-                ["r"] = new JsonArray(role),
-                ["e"] = new JsonArray(),
+                ["r"] = RolesJson(),
+                ["e"] = EquipmentsJson(),
                 ["i"] = Pairs(Items),
                 ["b"] = Pairs(Chests),
                 ["m"] = Pairs(Titles),

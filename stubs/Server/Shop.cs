@@ -341,7 +341,7 @@ namespace GameServer
                 if (!order.Granted) given = Grant(player, order);
                 order.Granted = true;
                 return Ok(new JsonArray(player.MonthCardEnds[0], player.MonthCardEnds[1], player.MonthCardEnds[2], DoublesJson(player),
-                    player.PaidMoney, player.Money, player.Vip, 100, order.Type, given));
+                    player.PaidMoney, player.Money, player.Vip, player.Capacity, order.Type, given));
             });
         }
 

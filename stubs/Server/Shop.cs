@@ -14,6 +14,7 @@ namespace GameServer
     {
         public int ShopDay = -1;         // the day the daily counts below belong to
         public int ShopRefreshes;        // equipment shop refreshes today (/shop/data "c")
+        public List<ShopGear> ShopGears = new List<ShopGear>();   // the equipment goods on show
         public int BuyGoldCount;         // gold bought with diamonds today ("s")
         public Dictionary<int, int> PetOffers = new Dictionary<int, int>();     // pet goods: id -> discount (10 = none)
         public Dictionary<int, int> TrumpOffers = new Dictionary<int, int>();   // trump goods: id -> discount
@@ -38,9 +39,27 @@ namespace GameServer
         }
     }
 
+    // An equipment good of the shop: the piece as it will reach the bag, its place in the shop and its price.
+    public class ShopGear
+    {
+        public Gear Gear;
+        public int Index;
+        public int Token;
+        public long Price;
+        public int Discount;   // 10: full price
+
+        // The equipment tab's entry (ShopData.RefreshEquipData): [item id, quality, attributes, index, [token, price], discount].
+        public JsonArray ToJson()
+        {
+            return new JsonArray(Gear.ItemId, Gear.Quality, Gear.AttrsJson(), Index, new JsonArray(Token, Price), Discount);
+        }
+    }
+
     public partial class GameServers
     {
         private const int MonthCardDays = 30;
+        private const int ShopGearsShown = 6;
+        private static readonly string[] QualityPrices = { null, null, "Green", "Blue", "Purple", "Orange", "Red" };   // ShopEquipPrices by quality
         private const int MysteryGoodsShown = 4;
         // The first recharge's bonus, as UIFirstPayForm lists it ([item type, id, amount]: 1 consumable, 4 token).
         private static readonly int[][] FirstPayReward = { new[] { 4, 9002, 200 }, new[] { 4, 9001, 50000 }, new[] { 1, 893, 5 } };
@@ -106,6 +125,40 @@ namespace GameServer
             player.MysteryGoods.Clear();
             player.PetOffers = Offers("ShopPets");
             player.TrumpOffers = Offers("ShopTrumps");
+            player.ShopGears = DrawGears(player);
+        }
+
+        // Six pieces for the player's classes at the highest equipment level band the player has reached, each of a quality
+        // that ShopEquipQualitys sells (its PriceOff: the chances of 10, 9, 8... tenths of the price), priced by ShopEquipPrices
+        // (the band's row, the quality's [token, price]) times the slot's ShopPricePer.
+        private List<ShopGear> DrawGears(Player player)
+        {
+            var careers = player.RoleList().Select(role => role.Career).ToList();
+            var rows = _tables["Equipments"].AsArray().Where(row => (int)row["Id"] < 100000 && careers.Contains((int)row["EqpClass"])
+                && (int)row["EqpLevel"] <= player.Level).ToList();
+            var qualities = _tables["ShopEquipQualitys"].AsArray().ToList();
+            if (rows.Count == 0 || qualities.Count == 0) return new List<ShopGear>();
+            var band = rows.Max(row => (int)row["EqpLevel"]);
+            rows = rows.Where(row => (int)row["EqpLevel"] == band).ToList();
+            var gears = new List<ShopGear>();
+            for (int i = 0; i < ShopGearsShown; i++)
+            {
+                var row = rows[_random.Next(rows.Count)];
+                var quality = qualities[_random.Next(qualities.Count)];
+                var gear = new Gear { ItemId = (int)row["Id"], Quality = (int)quality["Id"] };
+                RollAttrs(gear);
+                int discount = 10, roll = _random.Next(100);
+                foreach (var chance in quality["PriceOff"].AsArray())
+                {
+                    if (roll < (int)Math.Round((double)chance * 100)) break;
+                    roll -= (int)Math.Round((double)chance * 100);
+                    discount--;
+                }
+                var price = Row("ShopEquipPrices", band)[QualityPrices[gear.Quality]];
+                var full = (long)((int)price[1] * (double)Row("EquipmentSlots", (int)row["EqpSlot"])["ShopPricePer"]);
+                gears.Add(new ShopGear { Gear = gear, Index = i, Token = (int)price[0], Price = full * discount / 10, Discount = discount });
+            }
+            return gears;
         }
 
         // Each good of the table at a discount drawn by its OffProb ("discount:weight,...", 10 = full price).
@@ -139,7 +192,7 @@ namespace GameServer
             ShopDay(player);
             return new JsonObject
             {
-                ["c"] = player.ShopRefreshes, ["d"] = new JsonArray(),
+                ["c"] = player.ShopRefreshes, ["d"] = new JsonArray(player.ShopGears.Select(good => (JsonNode)good.ToJson()).ToArray()),
                 ["p"] = OffersJson(player.PetOffers), ["t"] = OffersJson(player.TrumpOffers),
             };
         }
@@ -155,6 +208,7 @@ namespace GameServer
                 var price = rows[Math.Min(player.ShopRefreshes, rows.Count - 1)]["Price"];
                 if (!Take(player, (int)price[0], (int)price[1])) return Err(NotEnough((int)price[0]));
                 player.ShopRefreshes++;
+                player.ShopGears = DrawGears(player);
                 var ret = ShopJson(player);
                 ret["z"] = TokensJson(player);
                 return Ok(ret);
@@ -167,7 +221,8 @@ namespace GameServer
         }
 
         // ?t=<ShopTabs + 1>&i=<the good's index in its tab>&a=<amount>: the price leaves the player's tokens and the goods
-        // reach the bag; ret {d: [[item id, amount]], z: tokens}. 800: no such good, 809/810: not enough gold/diamonds.
+        // reach the bag; ret {d: [[item id, amount]] (equipment: [[item id, quality, attributes, id]]), z: tokens}.
+        // 800: no such good (or sold), 809/810: not enough gold/diamonds.
         private JsonObject ShopPurchase(Request request)
         {
             return WithPlayer(request, player =>
@@ -179,6 +234,14 @@ namespace GameServer
                 int itemId, count = 1, token, price;
                 switch (tab)
                 {
+                    case 1:   // equipment, one piece each, sold once
+                        var good = player.ShopGears.FirstOrDefault(g => g.Index == index);
+                        if (good == null || amount != 1) return Err(800);
+                        if (!Take(player, good.Token, good.Price)) return Err(NotEnough(good.Token));
+                        player.ShopGears.Remove(good);
+                        good.Gear.Id = player.NextGearId++;
+                        player.Equipments.Add(good.Gear);
+                        return Ok(new JsonObject { ["d"] = new JsonArray(good.Gear.RewardJson()), ["z"] = TokensJson(player) });
                     case 2:   // consumables: ShopItems in key order, Buy [item type 1, id, count]
                     case 3:   // stones: ShopGems, the key is the item
                         var rows = _tables[tab == 2 ? "ShopItems" : "ShopGems"].AsArray().OrderBy(row => (int)row["Id"]).ToList();

@@ -60,7 +60,7 @@ namespace GameServer
         private const int MonthCardDays = 30;
         private const int ShopGearsShown = 6;
         private static readonly string[] QualityPrices = { null, null, "Green", "Blue", "Purple", "Orange", "Red" };   // ShopEquipPrices by quality
-        private const int MysteryGoodsShown = 4;
+        private const int MysteryGoodsShown = 3;   // ModelMaker holds three places for their models
         // The first recharge's bonus, as UIFirstPayForm lists it ([item type, id, amount]: 1 consumable, 4 token).
         private static readonly int[][] FirstPayReward = { new[] { 4, 9002, 200 }, new[] { 4, 9001, 50000 }, new[] { 1, 893, 5 } };
 

@@ -61,6 +61,7 @@ namespace UnityEngine
             var cls = Placeholder.FindClass(view != null && view.Class != null ? view.Class : go.name, wanted ?? typeof(Component));
             Placeholder.AddPaths(go, view, true);   // the root's own components first: one may meet the script's RequireComponent
             var script = cls != null ? Placeholder.AddFilled(go, cls, view, 0) : null;
+            Placeholder.MoveToParents(go);
             Placeholder.AddPaths(go, view, false);
             Placeholder.AddClicks(go, script, view);
             if (view != null && view.Controller != null) foreach (var a in go.GetComponentsInChildren<Animator>(true)) a.m_Controller = view.Controller;

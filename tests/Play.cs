@@ -30,6 +30,12 @@ internal static class Play
 
     internal static void Run(Action<Game> play)
     {
+        Run((game, servers) => play(game));
+    }
+
+    // The same, with the servers' stand-in at hand (its players' state, and the billing side a test may set to paid).
+    internal static void Run(Action<Game, GameServers> play)
+    {
         var root = Root();
         var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
         var servers = new GameServers(root);
@@ -40,12 +46,13 @@ internal static class Play
         {
             var game = new Game();
             game.Boot();
-            play(game);
+            play(game, servers);
         }
         finally
         {
             servers.Stop();
             HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene
+            UnityEngine.AndroidBilling.Paid = false;
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }
     }

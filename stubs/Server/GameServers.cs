@@ -166,7 +166,6 @@ namespace GameServer
                     ServeResource(path.Substring(ResourcePrefix.Length), response);
                     return;
                 }
-                Console.Error.WriteLine("REQ " + context.Request.Url.PathAndQuery); // TMPDEBUG
                 Func<Request, JsonObject> route;
                 if (!_routes.TryGetValue(path, out route))
                 {

@@ -82,6 +82,12 @@ namespace GameServer
         // The billing side's answer for every order: false (unpaid) unless a test's own call sets it.
         public bool BillingPaid { get; set; }
 
+        // The player this server keeps under that role name (null: none).
+        public Player PlayerNamed(string name)
+        {
+            lock (_lock) return _players.Values.FirstOrDefault(p => p.Name == name);
+        }
+
         // A test's own call: gives the player of that role name pay-free credit (the beta tester's path).
         public void SetPayFree(string name, int amount, long seconds)
         {
@@ -91,6 +97,12 @@ namespace GameServer
                 player.PayFree = amount;
                 player.PayFreeEnd = Now() + seconds;
             }
+        }
+
+        // The orders made for the player (/pay/pay), and whether each was granted.
+        public List<(int Type, int Level, bool Granted)> OrdersOf(Player player)
+        {
+            lock (_lock) return _orders.Values.Where(o => o.Player == player).Select(o => (o.Type, o.Level, o.Granted)).ToList();
         }
 
         partial void AddShopRoutes()

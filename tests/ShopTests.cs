@@ -1,0 +1,274 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using GameServer;
+using Start;
+using UnityEngine;
+using Xunit;
+
+// The shops and the recharge side as a player reaches them from the main screen. The billing stand-in answers unpaid;
+// only the tests marked so set it to paid (the SDK's answer and the billing side's), to check what a paid order grants.
+[Collection("Boot")]
+public class ShopTests
+{
+    private const string Buyer = "商店常客";   // shop_buyer: level 30, 200000 gold, 2000 diamonds
+    private const string Saver = "精打细算";   // shop_saver: level 30, 100000 gold, 40 diamonds
+
+    // A new guest's role on the main screen; returns its name.
+    private static string NewRole(Game game)
+    {
+        Play.Until(game, "[UILoginNotice]");
+        Press(game, "Close"); Press(game, "Button_Replace");
+        Play.Until(game, "[ServerPanel]");
+        Press(game, "ServerItem"); Press(game, "Button_Login");
+        Play.Until(game, "[SelectRoleUI]");
+        Press(game, "Button_Random");
+        var name = Regex.Match(game.Screen(), "NickName=\"([^\"]+)\"").Groups[1].Value;
+        Press(game, "Button_Login");
+        Play.Until(game, "[UIMainForm]");
+        return name;
+    }
+
+    private static void Press(Game game, string name)
+    {
+        for (int i = 0; i < 50; i++)   // a button shown a moment later (a reply, a form's opening) waits for it
+        {
+            if (game.Press(name)) return;
+            game.Wait(0.1f);
+        }
+        Assert.Fail("No " + name + " to press:\n" + game.Screen());
+    }
+
+    // The form's block once it shows the text (its reply come).
+    private static string Form(Game game, string form, string text = "")
+    {
+        for (int i = 0; i < 600; i++)
+        {
+            var screen = game.Screen();
+            var at = screen.LastIndexOf("[" + form + "]");
+            if (at >= 0)
+            {
+                var end = screen.IndexOf("\n[", at + 1);
+                var block = end < 0 ? screen.Substring(at) : screen.Substring(at, end - at);
+                if (block.Contains(text)) return block;
+            }
+            game.Wait(0.1f);
+        }
+        Assert.Fail("No " + text + " on " + form + ":\n" + game.Screen());
+        return null;
+    }
+
+    [Fact]
+    public void MainShopListsTabsRefreshesAndSellsIntoTheBag()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "Shop");
+            var shop = Form(game, "UIShopForm", "\"5000\"");   // the first refresh's price (ShopRefreshs row 1)
+            Assert.Equal(6, Regex.Matches(shop, "BuyItem").Count);
+            var good = player.ShopGears[0];
+            Assert.Contains(EquipmentConfig.Get(good.Gear.ItemId).EqpName, shop);
+            long gold = player.Gold, diamonds = player.Money;
+            var pieces = player.Equipments.Count;
+            Press(game, "BuyItem");
+            Play.Until(game, EquipmentConfig.Get(good.Gear.ItemId).EqpName + "</color> x 1");
+            Assert.Equal(good.Token == 9001 ? gold - good.Price : gold, player.Gold);
+            Assert.Equal(good.Token == 9002 ? diamonds - good.Price : diamonds, player.Money);
+            Assert.Equal(pieces + 1, player.Equipments.Count);
+            Assert.Equal(5, player.ShopGears.Count);
+
+            // A refresh: its price leaves the gold, six new goods, the next refresh costs more.
+            gold = player.Gold;
+            Press(game, "Refresh");
+            Play.Until(game, "\"10000\"");
+            Assert.Equal(gold - 5000, player.Gold);
+            Assert.Equal(1, player.ShopRefreshes);
+            Assert.Equal(6, player.ShopGears.Count);
+
+            // Two pages of consumables; the third (5 exp potions for 30000 gold) bought twice from its dialog.
+            Press(game, "ConsumableTab");
+            Form(game, "UIShopForm", "\"1/2\"");
+            gold = player.Gold;
+            Press(game, "BuyItem#3");
+            var dialog = Form(game, "ConfirmBuyForm");
+            Assert.Contains("经验药水*5", dialog);
+            Press(game, "Plus");
+            Assert.Contains("\"60000\"", Form(game, "ConfirmBuyForm"));
+            Press(game, "Buy#2");
+            Play.Until(game, "经验药水</color> x 10");
+            Assert.Equal(gold - 60000, player.Gold);
+            Assert.Equal(10, player.Items[893]);
+
+            Press(game, "StoneTab");
+            Form(game, "UIShopForm", "攻击宝石");
+            Press(game, "PetTab");
+            Form(game, "UIShopForm", "兽魂");
+            Press(game, "TrumpTab");
+            var trumps = Form(game, "UIShopForm", "魂石");
+            Assert.Contains("灵石", trumps);
+        });
+    }
+
+    [Fact]
+    public void ShortOfDiamondsTheShopShowsWhereToGetThemAndTheMysteryShopSellsForMoneyOnly()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_saver");
+            var player = servers.PlayerNamed(Saver);
+            Press(game, "Shop"); Press(game, "ConsumableTab");
+            Form(game, "UIShopForm", "升星石*5");
+            Press(game, "BuyItem#2");   // 5 star stones for 50 diamonds: 40 held
+            Form(game, "UIItemObtainForm", "\"钻石\"  \"充值\"  \"神秘商店\"");
+            Assert.Equal(40, player.Money);
+
+            Press(game, "ObtainBar(Clone)");
+            var mystery = Form(game, "UIMysteryShopForm", "\"20\"");
+            Assert.Equal(3, player.MysteryGoods.Count);
+            foreach (var id in player.MysteryGoods) Assert.Contains(MysteriousStoreConfig.Get(id).Name, mystery);
+
+            Press(game, "Refresh");
+            Play.Until(game, "\"30\"");
+            Assert.Equal(20, player.Money);
+            Assert.Equal(1, player.MysteryRefreshes);
+
+            // A good for money: the order is made, the SDK answers unpaid, nothing reaches the bag.
+            var goods = player.MysteryGoods[0];
+            var fragments = player.Items.TryGetValue(34, out var held) ? held : 0;
+            Press(game, "Button");
+            game.Wait(8);
+            Assert.Equal(new[] { (10, goods, false) }, servers.OrdersOf(player));
+            Assert.Equal(fragments, player.Items.TryGetValue(34, out held) ? held : 0);
+            Assert.Contains(goods, player.MysteryGoods);
+        });
+    }
+
+    [Fact]
+    public void DiamondsBuyGoldFiveTimesADayThenTheCodesTip()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            long gold = player.Gold, diamonds = player.Money;
+            Press(game, "AddGold");
+            Form(game, "UIBuyGoldForm", "\"消耗10钻石\"  \"获得10000金币\"  \"今日已购买0/5次\"");
+            for (int i = 1; i <= 5; i++)
+            {
+                Press(game, "Confirm");
+                Play.Until(game, "今日已购买" + i + "/5次");
+            }
+            Assert.Equal(gold + 50000, player.Gold);
+            Assert.Equal(diamonds - 50, player.Money);
+            Press(game, "Confirm");
+            Play.Until(game, "今日购买次数已用完");
+            Assert.Equal(5, player.BuyGoldCount);
+        });
+    }
+
+    [Fact]
+    public void VipPagesShowEachLevelsNeedPrivilegesAndGift()
+    {
+        Play.Run(game =>
+        {
+            NewRole(game);
+            Press(game, "VIP");
+            var vip = Form(game, "UIVipForm", "\"0\"  \"1\"  \"再充值6元即可升级\"");
+            Assert.Contains("\"每日金币购买次数+1\"", vip);
+            Assert.DoesNotContain("Left", vip);
+            Press(game, "Right");
+            Form(game, "UIVipForm", "\"每日金币购买次数+2\"");
+            Press(game, "VipDetail");
+            Form(game, "UIVipDetailForm", "\"2\"  \"每日金币购买次数+2");
+            Press(game, "Right#2");
+            Form(game, "UIVipDetailForm", "背包格子+15");
+        });
+    }
+
+    [Fact]
+    public void RechargeListsThePackagesAndAnUnpaidOrderGrantsNothing()
+    {
+        Play.Run((game, servers) =>
+        {
+            var name = NewRole(game);
+            var player = servers.PlayerNamed(name);
+            Press(game, "VIP");
+            Form(game, "UIVipForm", "再充值6元即可升级");
+            Press(game, "Pay");
+            var pay = Play.Until(game, "再充值6元即可升级");
+            Assert.Equal(5, Regex.Matches(pay.Substring(pay.LastIndexOf("[UIPayForm]")), "ButtonBuy").Count);   // 648 needs VIP3
+            Assert.Contains("\"680钻石\"  \"首充额外赠送700钻石\"  \"68元\"", pay);
+
+            Press(game, "ButtonBuy");   // 30 yuan: the SDK answers unpaid
+            game.Wait(3);
+            // The SDK says paid, the billing side does not: the result polling finds the order unpaid.
+            AndroidBilling.Paid = true;
+            Press(game, "ButtonBuy#2");
+            game.Wait(15);
+            Assert.Equal(new[] { (1, 1, false), (1, 2, false) }, servers.OrdersOf(player));
+            Assert.Equal(0, player.Money);
+            Assert.Equal(0, player.Vip);
+            Assert.Equal(0, player.PaidMoney);
+            Assert.False(player.FirstPaid);
+        });
+    }
+
+    [Fact]
+    public void APaidRechargeGrantsDiamondsVipExpAndTheFirstPayBonusOnce()
+    {
+        Play.Run((game, servers) =>
+        {
+            var name = NewRole(game);
+            var player = servers.PlayerNamed(name);
+            AndroidBilling.Paid = true;   // this test's own call: the SDK and the billing side pay
+            servers.BillingPaid = true;
+            Press(game, "VIP");
+            Form(game, "UIVipForm", "再充值6元即可升级");
+            Press(game, "Pay");
+            Play.Until(game, "再充值6元即可升级");
+            Press(game, "ButtonBuy#2");   // 6 yuan: 60 diamonds, 60 more the first time
+            Play.Until(game, "钻石</color> x 120");
+            Assert.Equal(1, player.Vip);   // 6 yuan reach VIP1 (Vips row 1 Pay 6): its gift too
+            Assert.Equal(120 + 200 + 50, player.Money);   // the package, the first pay's bonus, VIP1's gift
+            Assert.True(player.Gold >= 50000 + 20000);   // the first pay's gold and VIP1's (and the idle fight's)
+            Assert.Equal(5, player.Items[893]);
+            Play.Until(game, "再充值12元即可升级");
+
+            Press(game, "ButtonBuy#2");   // the same package again: no first-time bonus
+            Play.Until(game, "钻石</color> x 60");
+            Assert.Equal(12, player.PaidMoney);
+            Assert.Equal(1, player.Vip);
+            Assert.Equal(430, player.Money);
+            Assert.All(servers.OrdersOf(player), order => Assert.True(order.Granted));
+        });
+    }
+
+    [Fact]
+    public void MonthCardsShowTheirDaysAndPriceAndAPaidCardRunsThirtyDays()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "MonthCard");
+            var card = Form(game, "UIMonthCardForm", "\"持续30天\"");
+            Assert.Contains("\"30元\"", card);
+            Press(game, "PlatinumCard");
+            Play.Until(game, "\"68元\"");
+            Press(game, "Buy#2");
+            game.Wait(3);
+            Assert.Equal(new[] { (2, 2, false) }, servers.OrdersOf(player));
+            Assert.Equal(0, player.MonthCardEnds[1]);
+
+            AndroidBilling.Paid = true;
+            servers.BillingPaid = true;
+            Press(game, "Buy#2");
+            Play.Until(game, "到期");
+            var days = (player.MonthCardEnds[1] - DateTimeOffset.UtcNow.ToUnixTimeSeconds()) / 86400.0;
+            Assert.InRange(days, 29.9, 30.0);
+            Assert.Equal(68, player.PaidMoney);
+        });
+    }
+}

@@ -407,10 +407,11 @@ namespace GameServer
             if (request.Session == null || request.Session.ServerId == 0) return Err(801);
             Player player;
             if (!_players.TryGetValue((request.Session.Account.Id, request.Session.ServerId), out player)) return Err(803);
+            player.LastSeen = Now();
             return answer(player);
         }
 
-        // ret.u = [level, 1 if the role is still to be made, uid]; ret.c = 0: no offline reward;
+        // ret.u = [level, 1 if the role is still to be made, uid]; ret.c = 0: no offline reward (else EnterRewards' answer);
         // data = the session's secret, encrypted for RSAControl.Decrypt.
         private JsonObject Enter(Request request)
         {
@@ -425,6 +426,7 @@ namespace GameServer
             }
             session.Secret = Guid.NewGuid().ToString("N");
             var answer = Ok(new JsonObject { ["u"] = new JsonArray(player.Level, player.Created ? 0 : 1, player.Uid), ["c"] = 0 });
+            EnterRewards(player, (JsonObject)answer["ret"]);
             answer["data"] = _crypto.Encrypt(new JsonObject { ["secret"] = session.Secret }.ToJsonString(Plain));
             return answer;
         }

@@ -64,6 +64,8 @@ namespace GameServer
                 ["m"] = Pairs(Titles),
                 ["p"] = new JsonArray(),
                 ["l"] = 0,
+                ["guide"] = AchievementId,
+                ["o"] = OnlineJson(now),
             };
         }
 

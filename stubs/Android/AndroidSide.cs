@@ -47,7 +47,7 @@ namespace UnityEngine
             { Activity + ".SamSungBeginLogin", (o, a) => CallBack("ChannelAccountLogin", ChannelLoginData()) },
             { Activity + ".ChannelLogOut", (o, a) => CallBack("LogoutOfGame", "") },
             { Activity + ".letUserLogout", (o, a) => CallBack("LogoutOfGame", "") },
-            { Activity + ".copyTextToClipboard", (o, a) => { s_Clipboard = (string)a[0]; return null; } },
+            { Activity + ".copyTextToClipboard", (o, a) => { s_Clipboard = (string)a[0]; Debug.Log("Android: toast " + a[1]); return null; } },
             { Activity + ".pastTextFromClipboard", (o, a) => CallBack("GetPastText", s_Clipboard) },
             // pay(product, name, amount, sign, base, info, orderId[, payChannel]): never paid here.
             { Activity + ".pay", (o, a) => CallBack("payFailed", (string)a[6]) },

@@ -1,5 +1,6 @@
 // Stand-in for LitJson's JsonData (LitJson library): one JSON value (object, array, string, int, long, double, bool).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -11,7 +12,7 @@ namespace LitJson
 {
     public enum JsonType { None, Object, Array, String, Int, Long, Double, Boolean }
 
-    public class JsonData
+    public class JsonData : IDictionary
     {
         private JsonType type;
         private string strValue;
@@ -111,6 +112,28 @@ namespace LitJson
         {
             return type == JsonType.Object && dict.ContainsKey(key);
         }
+
+        // LitJson's JsonData is an IDictionary too (UISetForm asks ((IDictionary)jsonStr).Contains("err")): an object's entries.
+        bool IDictionary.Contains(object key) { return Contains((string)key); }
+        object IDictionary.this[object key] { get { return this[(string)key]; } set { this[(string)key] = (JsonData)value; } }
+        ICollection IDictionary.Keys { get { CheckObject(); return keys.ToArray(); } }
+        ICollection IDictionary.Values { get { CheckObject(); return keys.ConvertAll(k => dict[k]).ToArray(); } }
+        void IDictionary.Add(object key, object value) { this[(string)key] = (JsonData)value; }
+        void IDictionary.Clear() { CheckObject(); keys.Clear(); dict.Clear(); }
+        void IDictionary.Remove(object key) { CheckObject(); keys.Remove((string)key); dict.Remove((string)key); }
+        bool IDictionary.IsFixedSize { get { return false; } }
+        bool IDictionary.IsReadOnly { get { return false; } }
+        bool ICollection.IsSynchronized { get { return false; } }
+        object ICollection.SyncRoot { get { return this; } }
+        void ICollection.CopyTo(Array array, int index) { ((ICollection)((IDictionary)this).Values).CopyTo(array, index); }
+        IDictionaryEnumerator IDictionary.GetEnumerator()
+        {
+            CheckObject();
+            var entries = new Hashtable();
+            foreach (var k in keys) entries[k] = dict[k];
+            return entries.GetEnumerator();
+        }
+        IEnumerator IEnumerable.GetEnumerator() { return ((IDictionary)this).GetEnumerator(); }
 
         private void CheckObject()
         {

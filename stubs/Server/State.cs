@@ -46,12 +46,12 @@ namespace GameServer
 
         // The shape PlayerServerData.Load reads: "u" the 35 player fields, "r" one row per role, the item lists, "l" overlord.
         // u[11] is frame*10000+avatar (BasePlayerData.GetPlayerAvatarId/FrameId); /user/init brings the avatar alone, so the
-        // server adds the default frame 1 (a guess: the code shows no other source of the frame).
+        // frame starts at 1 (a guess: the code shows no other source of the frame) and /user/avatar changes either.
         public JsonObject ToJson(long now)
         {
             var u = new JsonArray(
                 Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, 0,
-                100, 10000 + Avatar, 0, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
+                100, Frame * 10000 + Avatar, 0, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
                 null, 0, Career, new JsonArray(), Contribution, 0, 0, 0, 0, null,
                 0, 0, StageId, LeagueCurrency, now);
             var skills = new JsonArray(new JsonArray(1, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0), new JsonArray(0, 0, 0, 0));

@@ -63,6 +63,7 @@ namespace UnityEngine
             var script = cls != null ? Placeholder.AddFilled(go, cls, view, 0) : null;
             Placeholder.AddPaths(go, view, false);
             Placeholder.AddClicks(go, script, view);
+            Placeholder.AddParents(go, view);
             if (view != null && view.Controller != null) foreach (var a in go.GetComponentsInChildren<Animator>(true)) a.m_Controller = view.Controller;
             s_Templates[path] = go;
             return go;

@@ -421,7 +421,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIShopForm);
                     break;
                 case "ChangeAvatar":
-                    this.ShowForm(UIFormId.UISetHeadForm);
+                    this.ShowForm(UIFormId.UISetForm);
                     break;
                 case "OpenMap":
                     BubbleTipControl.Instance.OnClickBubble(BubbleTipType.JumpStage);
@@ -431,7 +431,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIFurySystemForm);
                     break;
                 case "BindAccount":
-                    this.ShowForm(UIFormId.UIChangeAccountForm);
+                    this.ShowForm(UIFormId.UIRegisterForm);
                     break;
                 case "Mail":
                 case "RoyalMail":

@@ -160,7 +160,7 @@ namespace Assets.Scripts.UI.PopUp.Set
 					ServerData.UpdateOpenSound(this.Sound.isOn);
 					break;
 				case "BindAccount":
-					ShowForm(UIFormId.UIBindAccountForm);
+					ShowForm(UIFormId.UIRegisterForm);
 					break;
 				case "ChangeAccount":
 					ErrorCode.SwitchAccount();

@@ -354,12 +354,14 @@ namespace GameServer
         }
 
         // Body {gameId, serverId, deviceCode, clientVersion}: picks the game server for the session. 601: no session.
+        // A server under maintenance or hidden lets in only a white or green list.
         private JsonObject Login(Request request)
         {
             if (request.Session == null) return Err(601);
             var json = JsonNode.Parse(request.Body);
-            if ((int)json["serverId"] != ServerId) return Err(894);
-            request.Session.ServerId = ServerId;
+            var server = Servers()["l"].AsArray().FirstOrDefault(l => (int)l["serverId"] == (int)json["serverId"]);
+            if (server == null || (int)server["status"] != 0 && request.Session.Account.Status < 2) return Err(894); // 894: closed
+            request.Session.ServerId = (int)server["serverId"];
             return Ok(new JsonObject());
         }
 
@@ -378,24 +380,30 @@ namespace GameServer
             });
         }
 
-        // One zone with one open server, the game server on this port; "h" the servers the account played on, latest first.
+        // stubs/Server/servers.json's zones and servers, each the game server on this port (a hidden one only to a white or
+        // green list); "h" the servers the account played on, latest first.
         private JsonObject ServerList(Request request)
         {
-            var server = new JsonObject
+            var ret = Servers();
+            var status = request.Session == null ? 0 : request.Session.Account.Status;
+            foreach (var server in ret["l"].AsArray().ToArray())
             {
-                ["zoneId"] = 1, ["serverId"] = ServerId, ["name"] = "本地1服", ["ip"] = _url.Host, ["port"] = _url.Port,
-                ["status"] = 0, ["title"] = 1, ["realId"] = 0,
-            };
-            var ret = new JsonObject
-            {
-                ["z"] = new JsonArray(new JsonObject { ["id"] = 1, ["name"] = "本地区" }),
-                ["l"] = new JsonArray(server),
-            };
+                server["ip"] = _url.Host;
+                server["port"] = _url.Port;
+                server["realId"] = 0;
+                if ((int)server["status"] == 2 && status < 2) ret["l"].AsArray().Remove(server);
+            }
             if (request.Session != null && _players.Keys.Any(k => k.Item1 == request.Session.Account.Id))
             {
                 ret["h"] = Player.Ints(_players.Keys.Where(k => k.Item1 == request.Session.Account.Id).Select(k => k.Item2));
             }
             return Ok(ret);
+        }
+
+        private JsonObject Servers()
+        {
+            var file = Path.Combine(_dataDir, "..", "stubs", "Server", "servers.json");
+            return JsonNode.Parse(File.ReadAllText(file), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
         }
 
         #endregion

@@ -1,5 +1,5 @@
 // The start program: boots the game in real time and reads commands from standard input, one a line, while the
-// frames run: press <name>[#n], type <field> <text>, wait <seconds>, show, quit. End of input quits too.
+// frames run: press <name>[#n], type <field> <text>, back, wait <seconds>, show, quit. End of input quits too.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -45,6 +45,9 @@ namespace Start
                     case "type":
                         if (words.Length < 2 || !game.Type(words[1], words.Length > 2 ? words[2] : "")) error = "no active input field of that name on the screen";
                         break;
+                    case "back":
+                        game.Back();
+                        break;
                     case "wait":
                         if (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) error = "wait <seconds>";
                         else game.Wait(seconds);
@@ -54,7 +57,7 @@ namespace Start
                     case "quit":
                         return;
                     default:
-                        error = "commands: press <name>[#n], type <field> <text>, wait <seconds>, show, quit";
+                        error = "commands: press <name>[#n], type <field> <text>, back, wait <seconds>, show, quit";
                         break;
                 }
                 if (error != null) Console.Write("> " + line.Trim() + ": " + error + "\n");

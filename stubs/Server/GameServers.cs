@@ -473,6 +473,7 @@ namespace GameServer
                 player.Gender = (int)json["gender"];
                 player.Avatar = (int)json["avatar"];
                 player.Created = true;
+                Feat(player.ServerId, WelcomeFeat, name);
                 return Ok(new JsonObject());
             });
         }

@@ -1,4 +1,5 @@
-// Stand-in for the game servers (see GameServers.cs): the settings' requests (name, avatar and frame, CD-keys).
+// Stand-in for the game servers (see GameServers.cs): the settings' requests (name, avatar and frame, CD-keys), the
+// marquees' notices (system notices, players' feats).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,11 +11,15 @@ namespace GameServer
     {
         public int Frame = 1;                                        // SetHeadBoxs id, u[11] / 10000
         public readonly List<string> CdKeys = new List<string>();   // the CD-keys this player has used
+        public int? FeatsSeen;       // the feats /notice/tips has handed this player
+        public int? AnnouncedLevel;  // the level its last level feat told (null: not yet looked at)
     }
 
     public partial class GameServers
     {
         private const int RenameCard = 4; // the consumable that /user/name takes
+        private const int WelcomeFeat = 101, LevelFeat = 102; // PresetNotices: a new role, every tenth level
+        private readonly List<(int ServerId, long Time, JsonArray Entry)> _feats = new List<(int, long, JsonArray)>();
 
         partial void AddLoginRoutes()
         {
@@ -22,6 +27,29 @@ namespace GameServer
             _routes["/user/head"] = r => WithPlayer(r, p => Ok(Heads(p, r.Query["t"] == "2" ? "SetHeadBoxs" : "SetHeads")));
             _routes["/user/avatar"] = SetAvatar;
             _routes["/server/code"] = CdKey;
+            // [[time, preset id, args or null], ...]: the system notices (PresetNotices of grade 1), and the feats of the
+            // players of this server since the player last asked (at first: of the last five minutes).
+            _routes["/notice/list"] = r => WithPlayer(r, p => Ok(new JsonArray(_tables["PresetNotices"].AsArray()
+                .Where(row => (int)row["Grade"] == 1).Select(row => (JsonNode)new JsonArray(Now(), (int)row["PresetId"], null)).ToArray())));
+            _routes["/notice/tips"] = r => WithPlayer(r, Feats);
+        }
+
+        private void Feat(int serverId, int preset, params JsonNode[] args)
+        {
+            _feats.Add((serverId, Now(), new JsonArray(Now(), preset, new JsonArray(args))));
+        }
+
+        private JsonObject Feats(Player player)
+        {
+            foreach (var p in _players.Values.Where(p => p.ServerId == player.ServerId && p.Created))
+            {
+                if (p.AnnouncedLevel != null && p.Level / 10 > p.AnnouncedLevel / 10) Feat(p.ServerId, LevelFeat, p.Name, p.Level / 10 * 10);
+                p.AnnouncedLevel = p.Level;
+            }
+            var from = player.FeatsSeen ?? _feats.FindIndex(f => f.Time >= Now() - 300);
+            player.FeatsSeen = _feats.Count;
+            return Ok(new JsonArray(_feats.Skip(from < 0 ? _feats.Count : from).Where(f => f.ServerId == player.ServerId)
+                .Select(f => f.Entry.DeepClone()).ToArray()));
         }
 
         // ?n=<name>: takes a rename card. 800: empty, 888/887: invalid/too long, 804: taken on this server, 811: no card.

@@ -528,6 +528,21 @@ public class ConnectServer
         Request(UrlData.url_MailList, callBack);
     }
 
+    public void GetMailRead(int mailId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_MailRead + "?i=" + mailId, callBack);
+    }
+
+    public void GetMailReceive(int mailId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_MailReceive + "?i=" + mailId, callBack);
+    }
+
+    public void GetMailRemove(int mailId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.url_MailRemove + "?i=" + mailId, callBack);
+    }
+
     public void GetNoticeList(Action<int, JsonData> callBack)
     {
         Request(UrlData.url_NoticeList, callBack);

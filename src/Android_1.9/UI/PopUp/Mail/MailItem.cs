@@ -140,6 +140,7 @@ namespace Assets.Scripts.UI.PopUp.Mail
             else
             {
                 _title = ItemJsonStr[3].ToString();
+                Content = ItemJsonStr[4].ToString();
             }
             
 

@@ -31,6 +31,12 @@ namespace GameServer
     public partial class Player
     {
         public List<Mail> Mails = new List<Mail>();
+        public long LastOnline;
+        public List<long> Friends = new List<long>();          // the friends' uids
+        public List<long> FriendRequests = new List<long>();   // the uids of those who asked to be friends, oldest first
+        // The players' file names friends and requests by role name: FriendNames ["name", ...], RequestNames [...].
+        public List<string> FriendNames = new List<string>();
+        public List<string> RequestNames = new List<string>();
 
         public static JsonArray Longs(IEnumerable<long> values)
         {
@@ -41,6 +47,9 @@ namespace GameServer
     public partial class GameServers
     {
         private const int MailNull = 852; // ErrorCode.ERROR_CODE_MAIL_NULL: no such mail, or nothing left to claim
+        private const int FriendMax = 50;  // UIFriendForm's "n/50"
+        private const int Recommended = 5;
+        private bool _linked;              // the players' file's friend names are made uids
 
         partial void AddSocialRoutes()
         {
@@ -48,6 +57,11 @@ namespace GameServer
             _routes["/mail/read"] = MailRead;
             _routes["/mail/receive"] = MailReceive;
             _routes["/mail/remove"] = MailRemove;
+            _routes["/friend/list"] = FriendList;
+            _routes["/friend/refresh"] = r => Social(r, p => Ok(FriendRows(p, Recommendations(p), 2)));
+            _routes["/friend/apply"] = FriendApply;
+            _routes["/friend/agree"] = FriendAgree;
+            _routes["/friend/remove"] = FriendRemove;
         }
 
         // The player's mails, newest first; those from the players' file get their ids and times here.
@@ -113,6 +127,128 @@ namespace GameServer
                 var mail = Mails(player).FirstOrDefault(m => m.Id == Query(request, "i"));
                 if (mail == null || mail.State != 2 && mail.Items.Count > 0) return Err(MailNull);
                 player.Mails.Remove(mail);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // WithPlayer for the social requests: the player is online now; the kept players' friend names become uids once.
+        private JsonObject Social(Request request, System.Func<Player, JsonObject> answer)
+        {
+            if (!_linked)
+            {
+                _linked = true;
+                foreach (var player in _players.Values.ToList())
+                {
+                    foreach (var name in player.FriendNames) Befriend(player, Named(player, name));
+                    foreach (var name in player.RequestNames) player.FriendRequests.Add(Named(player, name).Uid);
+                }
+            }
+            return WithPlayer(request, player =>
+            {
+                player.LastOnline = Now();
+                return answer(player);
+            });
+        }
+
+        private Player Named(Player near, string name)
+        {
+            return _players.Values.First(p => p.ServerId == near.ServerId && p.Created && p.Name == name);
+        }
+
+        private Player PlayerByUid(long uid)
+        {
+            return _players.Values.FirstOrDefault(p => p.Uid == uid && p.Created);
+        }
+
+        private static void Befriend(Player one, Player other)
+        {
+            if (!one.Friends.Contains(other.Uid)) one.Friends.Add(other.Uid);
+            if (!other.Friends.Contains(one.Uid)) other.Friends.Add(one.Uid);
+            one.FriendRequests.Remove(other.Uid);
+            other.FriendRequests.Remove(one.Uid);
+        }
+
+        // The combat power the server counts for a player it keeps: by level.
+        private static long Power(Player player)
+        {
+            return player.Level * 1000L;
+        }
+
+        // The rows UIFriendForm.ConvertFriendByJson reads: [uid, level, name, vip, frame*10000+avatar, power, month cards,
+        // then by type: 1 friends [last online], 2 recommended [last online, 1 if asked already], 3 requests [0]].
+        private JsonArray FriendRows(Player player, IEnumerable<Player> others, int type)
+        {
+            var rows = new JsonArray();
+            foreach (var other in others)
+            {
+                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, 10000 + other.Avatar, Power(other), new JsonArray());
+                if (type != 3) row.Add(other.LastOnline);
+                if (type != 1) row.Add(type == 2 && other.FriendRequests.Contains(player.Uid) ? 1 : 0);
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        // Other players of the server who are not friends yet, a few at random.
+        private IEnumerable<Player> Recommendations(Player player)
+        {
+            return _players.Values.Where(p => p.ServerId == player.ServerId && p.Created && p != player && !player.Friends.Contains(p.Uid))
+                .OrderBy(p => _random.Next()).Take(Recommended).ToList();
+        }
+
+        // ?t=1 friends, 2 recommended, 3 requests.
+        private JsonObject FriendList(Request request)
+        {
+            return Social(request, player =>
+            {
+                switch (Query(request, "t"))
+                {
+                    case 1: return Ok(FriendRows(player, player.Friends.Select(PlayerByUid), 1));
+                    case 2: return Ok(FriendRows(player, Recommendations(player), 2));
+                    case 3: return Ok(FriendRows(player, player.FriendRequests.Select(PlayerByUid), 3));
+                }
+                return Err(800);
+            });
+        }
+
+        // ?i=<uid>: asks that player to be friends. 800: no such player, oneself, a friend already, or either list full.
+        private JsonObject FriendApply(Request request)
+        {
+            return Social(request, player =>
+            {
+                var other = PlayerByUid(Query(request, "i"));
+                if (other == null || other == player || player.Friends.Contains(other.Uid) || player.Friends.Count >= FriendMax) return Err(800);
+                if (!other.FriendRequests.Contains(player.Uid)) other.FriendRequests.Add(player.Uid);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // ?i=<uid>&y=1 accepts that player's request (both become friends), y=0 refuses it. 800: no such request, or a list full.
+        private JsonObject FriendAgree(Request request)
+        {
+            return Social(request, player =>
+            {
+                var other = PlayerByUid(Query(request, "i"));
+                if (other == null || !player.FriendRequests.Contains(other.Uid)) return Err(800);
+                if (Query(request, "y") != 1)
+                {
+                    player.FriendRequests.Remove(other.Uid);
+                    return Ok(new JsonObject());
+                }
+                if (player.Friends.Count >= FriendMax || other.Friends.Count >= FriendMax) return Err(800);
+                Befriend(player, other);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // ?i=<uid>: that friend is removed, from both lists.
+        private JsonObject FriendRemove(Request request)
+        {
+            return Social(request, player =>
+            {
+                var uid = Query(request, "i");
+                if (!player.Friends.Remove(uid)) return Err(800);
+                PlayerByUid(uid)?.Friends.Remove(player.Uid);
                 return Ok(new JsonObject());
             });
         }

@@ -50,6 +50,9 @@ namespace GameServer
         private const int FriendMax = 50;  // UIFriendForm's "n/50"
         private const int Recommended = 5;
         private bool _linked;              // the players' file's friend names are made uids
+        private const int RankSize = 50;
+        // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
+        private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
 
         partial void AddSocialRoutes()
         {
@@ -62,6 +65,8 @@ namespace GameServer
             _routes["/friend/apply"] = FriendApply;
             _routes["/friend/agree"] = FriendAgree;
             _routes["/friend/remove"] = FriendRemove;
+            _routes["/rank/tops"] = r => Social(r, p => Ok(new JsonArray(RankTypes.Select(type => (JsonNode)RankTop(p, type)).ToArray())));
+            _routes["/rank/list"] = RankList;
         }
 
         // The player's mails, newest first; those from the players' file get their ids and times here.
@@ -250,6 +255,59 @@ namespace GameServer
                 if (!player.Friends.Remove(uid)) return Err(800);
                 PlayerByUid(uid)?.Friends.Remove(player.Uid);
                 return Ok(new JsonObject());
+            });
+        }
+
+        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. Kills and arena ranks are the arena's.
+        private long RankScore(Player player, int type)
+        {
+            switch (type)
+            {
+                case 1: return Power(player);
+                case 2: return player.Level;
+                case 5: return player.StageId;
+                case 6: return player.RoleList().Max(role => role.WingOrder);
+            }
+            return 0;
+        }
+
+        private List<Player> Ranking(Player near, int type)
+        {
+            return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created && RankScore(p, type) > 0)
+                .OrderByDescending(p => RankScore(p, type)).ThenBy(p => p.Uid).Take(RankSize).ToList();
+        }
+
+        // The row RankTopItem reads: [score, uid, level, name, vip, frame*10000+avatar, arena power, month cards, guild];
+        // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
+        private JsonArray RankRow(Player player, int type, bool first)
+        {
+            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, 0, new JsonArray());
+            if (first) row.Add(0);
+            row.Add("0");
+            return row;
+        }
+
+        // A leaderboard's first place, or [] when nobody is in it.
+        private JsonArray RankTop(Player player, int type)
+        {
+            var first = Ranking(player, type).FirstOrDefault();
+            return first == null ? new JsonArray() : RankRow(first, type, false);
+        }
+
+        // ?t=<CommonRankType>: {l: the rows, best first; t: the first place's characters for the model show, [id, class, suit,
+        // god weapon, wing, by excalibur, excalibur, pet]; m: [the player's place (0: none), score, arena power, guild]}.
+        private JsonObject RankList(Request request)
+        {
+            return Social(request, player =>
+            {
+                var type = Query(request, "t");
+                if (!RankTypes.Contains(type)) return Err(800);
+                var ranking = Ranking(player, type);
+                var rows = new JsonArray(ranking.Select((p, i) => (JsonNode)RankRow(p, type, i == 0)).ToArray());
+                var models = new JsonArray((ranking.FirstOrDefault()?.RoleList() ?? new List<Role>())
+                    .Select(role => (JsonNode)new JsonArray(role.Id, role.Career, role.SuitId, 0, 0, 0, 0, 0)).ToArray());
+                var me = new JsonArray(ranking.IndexOf(player) + 1, RankScore(player, type), 0, "0");
+                return Ok(new JsonObject { ["l"] = rows, ["t"] = models, ["m"] = me });
             });
         }
     }

@@ -445,7 +445,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIVipForm);
                     break;
                 case "Rank":
-                    this.ShowForm(UIFormId.UIRankForm);
+                    this.ShowForm(UIFormId.UIRankHeadForm);
                     break;
                 case "Pk":
                     this.ShowForm(UIFormId.PkForm);

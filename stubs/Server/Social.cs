@@ -54,6 +54,12 @@ namespace GameServer
         // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
         private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
 
+        // A player the servers keep, by role name (what a test reads of the stand-in's state).
+        public Player Kept(string name)
+        {
+            lock (_lock) return _players.Values.FirstOrDefault(p => p.Created && p.Name == name);
+        }
+
         partial void AddSocialRoutes()
         {
             _routes["/mail/list"] = r => WithPlayer(r, p => Ok(new JsonArray(Mails(p).Select(mail => (JsonNode)mail.ToJson()).ToArray())));

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Assets.Scripts.NetWork;
+using GameServer;
+using Start;
+using Xunit;
+
+// Friends, mail, rank, red packets, titles, trump and pet as a player plays them: one boot for the class, logged in as
+// the kept player soc_host (data/players.json), each test starting and ending on the main screen.
+public sealed class SocialGame : IDisposable
+{
+    public readonly GameServers Servers;
+    public readonly Game Game;
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"));
+
+    public SocialGame()
+    {
+        var root = Play.Root();
+        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+        Servers = new GameServers(root);
+        Servers.Start(new Uri(url));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+        Game = new Game();
+        Game.Boot();
+        Play.LoginAs(Game, "soc_host");
+        Play.Until(Game, "[UIChapterStoryForm]");   // stage 1's story, once
+        Game.Press("Close");
+        for (int i = 0; i < 100 && Game.Screen().Contains("[UIChapterStoryForm]"); i++) Game.Wait(0.1f);
+    }
+
+    public void Dispose()
+    {
+        Servers.Stop();
+        HttpClient.IsInGameScene = false;
+        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
+    }
+}
+
+[Collection("Boot")]
+public class SocialTests : IClassFixture<SocialGame>
+{
+    private readonly Game _game;
+    private readonly GameServers _servers;
+
+    public SocialTests(SocialGame social)
+    {
+        _game = social.Game;
+        _servers = social.Servers;
+    }
+
+    private void Press(params string[] names)
+    {
+        foreach (var name in names)
+        {
+            Assert.True(_game.Press(name), "No " + name + " on the screen:\n" + _game.Screen());
+            _game.Wait(0.5f);
+        }
+    }
+
+    // Lets game time pass until the text is off the screen.
+    private void Gone(string text)
+    {
+        for (int i = 0; i < 100 && _game.Screen().Contains(text); i++) _game.Wait(0.1f);
+        Assert.DoesNotContain(text, _game.Screen());
+    }
+
+    // The screen's part from a form's header on (the forms shown after it included).
+    private string Form(string form)
+    {
+        var screen = Play.Until(_game, "[" + form + "]");
+        return screen.Substring(screen.IndexOf("[" + form + "]"));
+    }
+
+    [Fact]
+    public void MailboxListsReadsAndClaimsOnce()
+    {
+        Press("Mail");
+        var box = Form("UIMailBoxForm");
+        Assert.Contains("\"开服礼包\"", box);
+        Assert.Contains("\"维护公告\"", box);
+        Press("ButtonSelect#2");
+        Assert.Contains("\"徽章精华补给，请查收。\"", Form("UIMailBoxForm"));
+        Press("Receive");
+        Play.Until(_game, "徽章精华</color> x 5");
+        Assert.Equal(5, _servers.Kept("社交测试者").Items[3001]);
+        Press("Receive");
+        Play.Until(_game, "\"附件已全部领取\"");
+        Press("ReceiveAll");
+        Play.Until(_game, "钻石</color> x 200");
+        Assert.Equal(3200, _servers.Kept("社交测试者").Money);
+        Press("ReceiveAll");
+        Play.Until(_game, "\"附件已全部领取\"");
+        Press("ButtonSelect#3", "Delete");
+        Gone("维护公告");
+        Assert.Equal(2, _servers.Kept("社交测试者").Mails.Count(mail => mail.State == 2));
+        Press("Close");
+    }
+}

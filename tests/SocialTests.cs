@@ -97,4 +97,42 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Equal(2, _servers.Kept("社交测试者").Mails.Count(mail => mail.State == 2));
         Press("Close");
     }
+
+    [Fact]
+    public void FriendsTabsRequestAcceptRefuseAndRemove()
+    {
+        var host = _servers.Kept("社交测试者");
+        Press("Friends");
+        Assert.Contains("\"社交好友甲\"", Play.Until(_game, "\"2/50\""));
+        Press("RecommendTab", "AddFriend");
+        Assert.Single(new[] { "路人戊", "求友者丙", "求友者丁", "老练的剑客" }.Where(name => _servers.Kept(name)?.FriendRequests.Contains(host.Uid) == true));
+        Press("RequestTab");
+        Play.Until(_game, "\"求友者丁\"");
+        Press("Agree", "Refuse");
+        Assert.Contains(_servers.Kept("求友者丙").Uid, host.Friends);
+        Assert.Contains(host.Uid, _servers.Kept("求友者丙").Friends);
+        Assert.DoesNotContain(_servers.Kept("求友者丁").Uid, host.Friends);
+        Assert.Empty(host.FriendRequests);
+        Press("FriendTab", "FriendTab");
+        Play.Until(_game, "\"3/50\"");
+        Press("Remove");
+        Assert.DoesNotContain(_servers.Kept("社交好友甲").Uid, host.Friends);
+        Assert.DoesNotContain(host.Uid, _servers.Kept("社交好友甲").Friends);
+        Press("Close");
+    }
+
+    [Fact]
+    public void LeaderboardHeadsAndList()
+    {
+        Press("Rank");
+        var heads = Form("UIRankHeadForm");
+        Assert.Contains("\"战力：", heads);
+        Assert.Contains("\"关卡：幽暗森林-", heads);
+        Press("Rank#3");
+        var list = Play.Until(_game, "\"等级榜\"");
+        Assert.Contains("\"路人戊\"  \"等级：52级\"", list);
+        Assert.True(list.IndexOf("\"路人戊\"  \"等级：52级\"") < list.IndexOf("\"社交好友甲\"  \"等级：45级\""), list);
+        Assert.Contains("\"社交测试者\"  \"等级：40级\"", list);
+        Press("Close", "Close");
+    }
 }

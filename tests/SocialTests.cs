@@ -105,7 +105,7 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("Friends");
         Assert.Contains("\"社交好友甲\"", Play.Until(_game, "\"2/50\""));
         Press("RecommendTab", "AddFriend");
-        Assert.Single(new[] { "路人戊", "求友者丙", "求友者丁", "老练的剑客" }.Where(name => _servers.Kept(name)?.FriendRequests.Contains(host.Uid) == true));
+        Assert.Single(_servers.Kept().Where(player => player.FriendRequests.Contains(host.Uid)));
         Press("RequestTab");
         Play.Until(_game, "\"求友者丁\"");
         Press("Agree", "Refuse");

@@ -54,10 +54,15 @@ namespace GameServer
         // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
         private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
 
-        // A player the servers keep, by role name (what a test reads of the stand-in's state).
+        // The players the servers keep with their roles made (what a test reads of the stand-in's state), or one by role name.
+        public List<Player> Kept()
+        {
+            lock (_lock) return _players.Values.Where(p => p.Created).ToList();
+        }
+
         public Player Kept(string name)
         {
-            lock (_lock) return _players.Values.FirstOrDefault(p => p.Created && p.Name == name);
+            return Kept().FirstOrDefault(p => p.Name == name);
         }
 
         partial void AddSocialRoutes()

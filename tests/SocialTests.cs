@@ -104,7 +104,9 @@ public class SocialTests : IClassFixture<SocialGame>
         var host = _servers.Kept("社交测试者");
         Press("Friends");
         Assert.Contains("\"社交好友甲\"", Play.Until(_game, "\"2/50\""));
-        Press("RecommendTab", "AddFriend");
+        Press("RecommendTab");
+        Play.Until(_game, "AddFriend, AddFriend");
+        Press("AddFriend");
         Assert.Single(_servers.Kept().Where(player => player.FriendRequests.Contains(host.Uid)));
         Press("RequestTab");
         Play.Until(_game, "\"求友者丁\"");

@@ -46,12 +46,12 @@ namespace GameServer
 
         // The shape PlayerServerData.Load reads: "u" the 35 player fields, "r" one row per role, the item lists, "l" overlord.
         // u[11] is frame*10000+avatar (BasePlayerData.GetPlayerAvatarId/FrameId); /user/init brings the avatar alone, so the
-        // server adds the default frame 1 (a guess: the code shows no other source of the frame).
+        // frame starts at 1 (a guess: the code shows no other source of the frame) and /user/avatar changes either.
         public JsonObject ToJson(long now)
         {
             var u = new JsonArray(
                 Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, Vip,
-                Capacity, 10000 + Avatar, ExpandTimes, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
+                Capacity, Frame * 10000 + Avatar, ExpandTimes, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, 0,
                 null, 0, Captain > 0 ? Captain : Career, new JsonArray(), Contribution, 0, MonthCardEnds[0], MonthCardEnds[1], MonthCardEnds[2], GiftsJson(),
                 FirstPaid ? 1 : 0, 0, StageId, LeagueCurrency, now);
             return new JsonObject
@@ -64,6 +64,8 @@ namespace GameServer
                 ["m"] = Pairs(Titles),
                 ["p"] = new JsonArray(),
                 ["l"] = 0,
+                ["guide"] = AchievementId,
+                ["o"] = OnlineJson(now),
                 ["s"] = new JsonArray(ShopDay == (int)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays ? BuyGoldCount : 0),
                 ["q"] = new JsonArray(PayFree, PaidMoney, PayFreeEnd),   // pay-free credit (a test's call only), paid in all, credit's end
             };

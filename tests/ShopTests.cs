@@ -271,4 +271,170 @@ public class ShopTests
             Assert.Equal(68, player.PaidMoney);
         });
     }
+
+    [Fact]
+    public void FirstPayShowsItsBonusAndOnceReallyPaidIsGone()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "FirstPay");
+            Form(game, "UIFirstPayForm", "\"200\"  \"50000\"  \"5\"");   // 200 diamonds, 50000 gold, 5 exp potions
+            Press(game, "Pay2");
+            game.Wait(3);
+            Assert.Equal(new[] { (1, 2, false) }, servers.OrdersOf(player));
+            Assert.False(player.FirstPaid);
+
+            AndroidBilling.Paid = true;
+            servers.BillingPaid = true;
+            Press(game, "Pay2");
+            Play.Until(game, "钻石</color> x 120");
+            Assert.True(player.FirstPaid);
+            Assert.Equal(2000 + 120 + 200 + 50, player.Money);   // the package, the bonus, VIP1's gift
+            for (int i = 0; i < 50 && game.Screen().Contains("FirstPay"); i++) game.Wait(0.1f);
+            Assert.DoesNotContain("FirstPay", game.Screen());
+        });
+    }
+
+    [Fact]
+    public void GrowthFundIsBoughtThroughThePipelineThenPaysEachLevelReached()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "Fund");
+            Form(game, "UIFundForm", "\"98元\"  \"4700钻石\"");
+            Press(game, "UnReceive");
+            Play.Until(game, "请先购买成长基金");
+            Press(game, "Buy#2");
+            game.Wait(3);
+            Assert.Equal(new[] { (5, 1, false) }, servers.OrdersOf(player));
+            Assert.Equal(0, player.FundLevel);
+
+            AndroidBilling.Paid = true;
+            servers.BillingPaid = true;
+            Press(game, "Buy#2");
+            Play.Until(game, "成长基金购买成功");
+            var fund = Form(game, "UIFundForm", "Receive, Receive, Receive, UnReceive");   // levels 10, 20, 30 reached; 40 not
+            Assert.Equal(1, player.FundLevel);
+            var diamonds = player.Money;
+            Press(game, "Receive");
+            Play.Until(game, "钻石</color> x 200");
+            Assert.Equal(diamonds + 200, player.Money);
+            Assert.Equal(new[] { 101 }, player.FundClaimed);
+            Press(game, "UnReceive");
+            Play.Until(game, "等级不足");
+        });
+    }
+
+    [Fact]
+    public void LimitGiftOfTheLevelIsSoldOnceForMoney()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "LimitGift1");
+            Form(game, "UILimitGiftForm", "\"30\"  \"98\"");   // the level-30 gift: 30 yuan, was 98
+            Press(game, "Confirm");
+            game.Wait(3);
+            Assert.Equal(new[] { (3, 3, false) }, servers.OrdersOf(player));
+            Assert.Empty(player.GiftsBought);
+
+            AndroidBilling.Paid = true;
+            servers.BillingPaid = true;
+            var diamonds = player.Money;
+            Press(game, "Confirm");
+            Play.Until(game, "礼包已通过邮件发送");
+            Assert.Equal(new[] { 3 }, player.GiftsBought);
+            Assert.Equal(diamonds + 1000 + 50 + 80 + 100, player.Money);   // the gift; VIP1-3's gifts, as 30 yuan reach VIP3
+            Assert.Equal(60 + 20, player.Items[3001]);
+        });
+    }
+
+    [Fact]
+    public void RingGiftPaysIntoVip3AndTheTrumpGiftShowsThen()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "Ring");
+            Form(game, "UIRingForm", "\"30元购买\"");
+            Press(game, "Confirm");
+            game.Wait(3);
+            Assert.Equal(new[] { (1, 1, false) }, servers.OrdersOf(player));
+            Assert.Equal(0, player.Vip);
+
+            AndroidBilling.Paid = true;
+            servers.BillingPaid = true;
+            Press(game, "Ring");
+            Press(game, "Confirm");
+            Play.Until(game, "钻石</color> x 600");   // 300, 300 more the first time
+            Assert.Equal(3, player.Vip);
+            Assert.Equal(20, player.Items[3001]);   // VIP3's gift
+            Press(game, "LimitTrump");   // shown from VIP3 to VIP4 at level 30
+            Form(game, "UILimitTrumpForm", "\"600元购买\"");
+            Press(game, "Confirm");
+            Form(game, "UIPayForm", "ButtonBuy, ButtonBuy, ButtonBuy, ButtonBuy, ButtonBuy, ButtonBuy");   // 648 too from VIP3
+        });
+    }
+
+    [Fact]
+    public void BetaTesterPaysWithTestCreditWhenItCoversThePrice()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.SetPayFree(Buyer, 40, 7 * 86400);   // this test's own call: the stand-in never gives credit by itself
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            Press(game, "VIP");
+            Form(game, "UIVipForm", "再充值6元即可升级");
+            Press(game, "Pay");
+            Form(game, "UIPayForm", "再充值6元即可升级");
+            Press(game, "ButtonBuy");   // 30 yuan
+            Form(game, "UIBetaPlayerConfirm", "免费额度充足");
+            Assert.Contains("本次需支付30元，剩余免费额度40元", game.Screen());
+            Press(game, "Confirm");
+            Play.Until(game, "钻石</color> x 600");
+            Assert.Equal(10, player.PayFree);
+            Assert.Equal(3, player.Vip);
+            Assert.Equal(new[] { (1, 1, true) }, servers.OrdersOf(player));
+
+            Press(game, "ButtonBuy#3");   // 68 yuan: 10 left is too little, the normal pay (unpaid) goes on
+            Form(game, "UIBetaPlayerConfirm", "免费额度不足");
+            Press(game, "Confirm");
+            game.Wait(3);
+            Assert.Equal((1, 3, false), servers.OrdersOf(player)[1]);
+            Assert.Equal(10, player.PayFree);
+        });
+    }
+
+    [Fact]
+    public void AliPayWeChatBuildsChooseThePayChannel()
+    {
+        Play.Run((game, servers) =>
+        {
+            var name = NewRole(game);
+            var player = servers.PlayerNamed(name);
+            ServerData.channelType = ChannelType.GuardAliWx;   // as that channel's build
+            Press(game, "VIP");
+            Form(game, "UIVipForm", "再充值6元即可升级");
+            Press(game, "Pay");
+            Form(game, "UIPayForm", "再充值6元即可升级");
+            Press(game, "ButtonBuy");
+            Form(game, "UIPayListForm", "\"300钻石\"  \"30\"");
+            Press(game, "AliPay");
+            game.Wait(2);
+            Press(game, "ButtonBuy#2");
+            Form(game, "UIPayListForm", "\"60钻石\"  \"6\"");
+            Press(game, "WxPay");
+            game.Wait(2);
+            Assert.Equal(new[] { (1, 1, false), (1, 2, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { 1, 2 }, servers.OrderChannelsOf(player));
+            Assert.Equal(0, player.Money);
+        });
+    }
 }

@@ -73,6 +73,7 @@ namespace GameServer
             public int Level;    // the package, card, gift, fund or goods id
             public int Price;
             public bool Credit;  // paid with pay-free credit
+            public int Channel;  // PayChannelType: 0 the build's SDK, 1 AliPay, 2 WeChat
             public bool Granted;
         }
 
@@ -103,6 +104,12 @@ namespace GameServer
         public List<(int Type, int Level, bool Granted)> OrdersOf(Player player)
         {
             lock (_lock) return _orders.Values.Where(o => o.Player == player).Select(o => (o.Type, o.Level, o.Granted)).ToList();
+        }
+
+        // The pay channels (PayChannelType) of the player's orders.
+        public List<int> OrderChannelsOf(Player player)
+        {
+            lock (_lock) return _orders.Values.Where(o => o.Player == player).Select(o => o.Channel).ToList();
         }
 
         partial void AddShopRoutes()
@@ -392,9 +399,10 @@ namespace GameServer
                     if (player.PayFree < price || player.PayFreeEnd <= Now()) return Err(1026);
                     player.PayFree -= price;
                 }
-                var order = new Order { Id = "L" + Now() + (_nextOrder++).ToString("D4"), Player = player, Type = type, Level = level, Price = price, Credit = credit };
+                int.TryParse(request.Query["p"], out var channel);
+                var order = new Order { Id = "L" + Now() + (_nextOrder++).ToString("D4"), Player = player, Type = type, Level = level, Price = price, Credit = credit, Channel = channel };
                 _orders[order.Id] = order;
-                var info = new JsonObject { ["orderId"] = order.Id, ["amount"] = price, ["channel"] = request.Query["p"] };
+                var info = new JsonObject { ["orderId"] = order.Id, ["amount"] = price, ["channel"] = channel };
                 return Ok(new JsonArray(order.Id, price, new JsonObject
                 {
                     ["sign"] = string.Empty, ["base"] = string.Empty, ["info"] = info, ["orderId"] = order.Id, ["quota"] = player.PayFree,

@@ -28,9 +28,27 @@ namespace GameServer
         }
     }
 
+    // A red packet: Owner the sender's uid (0: the system's), Type 1 guild, 2 world (RedPacketType; 0 system), Words a
+    // RedBagMsgs Id or a text, the diamonds split into Shares beforehand; Taken: [uid, diamonds, time] of who got a share.
+    public class RedPacket
+    {
+        public long Id;
+        public long Owner;
+        public int Type = 2;
+        public string Words = "1";
+        public int Total;
+        public int Count;
+        public bool Even;
+        public long Time;
+        public long OverTime;
+        public List<int> Shares = new List<int>();
+        public List<long[]> Taken = new List<long[]>();
+    }
+
     public partial class Player
     {
         public List<Mail> Mails = new List<Mail>();
+        public List<RedPacket> SentPackets = new List<RedPacket>();   // the players' file's red packets this player sent
         public long LastOnline;
         public List<long> Friends = new List<long>();          // the friends' uids
         public List<long> FriendRequests = new List<long>();   // the uids of those who asked to be friends, oldest first
@@ -49,7 +67,9 @@ namespace GameServer
         private const int MailNull = 852; // ErrorCode.ERROR_CODE_MAIL_NULL: no such mail, or nothing left to claim
         private const int FriendMax = 50;  // UIFriendForm's "n/50"
         private const int Recommended = 5;
-        private bool _linked;              // the players' file's friend names are made uids
+        private bool _linked;              // the players' file's friend names are made uids, its red packets sent
+        private readonly List<RedPacket> _redPackets = new List<RedPacket>();
+        private const int PacketShell = 33;  // the red-packet shell UIRedPacketCreateForm spends (RedBags' Consume)
         private const int RankSize = 50;
         // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
         private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
@@ -78,6 +98,13 @@ namespace GameServer
             _routes["/friend/remove"] = FriendRemove;
             _routes["/rank/tops"] = r => Social(r, p => Ok(new JsonArray(RankTypes.Select(type => (JsonNode)RankTop(p, type)).ToArray())));
             _routes["/rank/list"] = RankList;
+            _routes["/redbag/list"] = r => Social(r, p => Ok(new JsonArray(Packets(p, Query(r, "t") == 2).Select(packet => (JsonNode)PacketRow(p, packet)).ToArray())));
+            _routes["/redbag/send"] = SendPacket;
+            _routes["/redbag/recieve"] = ReceivePacket;
+            _routes["/redbag/info"] = PacketInfo;
+            _routes["/redbag/record"] = r => Social(r, p => Ok(new JsonArray(_redPackets.SelectMany(packet => packet.Taken.Where(t => t[0] == p.Uid)
+                .Select(t => (JsonNode)new JsonArray(Sender(packet)?.Name ?? string.Empty, packet.Words, t[1], t[2]))).ToArray())));
+            _routes["/redbag/history"] = PacketHistory;
         }
 
         // The player's mails, newest first; those from the players' file get their ids and times here.
@@ -157,6 +184,7 @@ namespace GameServer
                 {
                     foreach (var name in player.FriendNames) Befriend(player, Named(player, name));
                     foreach (var name in player.RequestNames) player.FriendRequests.Add(Named(player, name).Uid);
+                    foreach (var packet in player.SentPackets) AddPacket(player, packet);
                 }
             }
             return WithPlayer(request, player =>
@@ -319,6 +347,115 @@ namespace GameServer
                     .Select(role => (JsonNode)new JsonArray(role.Id, role.Career, role.SuitId, 0, 0, 0, 0, 0)).ToArray());
                 var me = new JsonArray(ranking.IndexOf(player) + 1, RankScore(player, type), 0, "0");
                 return Ok(new JsonObject { ["l"] = rows, ["t"] = models, ["m"] = me });
+            });
+        }
+
+        private Player Sender(RedPacket packet)
+        {
+            return packet.Owner == 0 ? null : PlayerByUid(packet.Owner);
+        }
+
+        // Splits the packet's diamonds (at random, each share at least 1, unless even), stamps it and puts it on the server.
+        private void AddPacket(Player owner, RedPacket packet)
+        {
+            packet.Id = _redPackets.Count + 1;
+            packet.Owner = owner?.Uid ?? 0;
+            if (packet.Time == 0) packet.Time = Now();
+            packet.OverTime = packet.Time + 3600L * (int)Row("RedBags", packet.Type == 0 ? 2 : packet.Type)["Time"];
+            var left = packet.Total;
+            for (int i = packet.Count; i > 0; i--)
+            {
+                var share = packet.Even || i == 1 ? left / i : _random.Next(1, 2 * left / i);
+                packet.Shares.Add(share);
+                left -= share;
+            }
+            _redPackets.Add(packet);
+        }
+
+        // The packets a player sees: the system's and world ones, its guild's; or (mine) those it sent. Newest first.
+        private IEnumerable<RedPacket> Packets(Player player, bool mine)
+        {
+            return _redPackets.Where(packet => mine ? packet.Owner == player.Uid : packet.Type != 1 || Sender(packet) == player)
+                .OrderByDescending(packet => packet.Time);
+        }
+
+        // The row RedPacketManager reads: [id, owner uid, type, words, 1 if the player got a share, 1 if none is left or
+        // it is over, over time, owner's name, frame*10000+avatar, vip, level, guild].
+        private JsonArray PacketRow(Player player, RedPacket packet)
+        {
+            var owner = Sender(packet);
+            return new JsonArray(packet.Id, packet.Owner, packet.Type, packet.Words, packet.Taken.Any(t => t[0] == player.Uid) ? 1 : 0,
+                packet.Taken.Count >= packet.Count || packet.OverTime <= Now() ? 1 : 0, packet.OverTime,
+                owner?.Name ?? string.Empty, 10000 + (owner?.Avatar ?? 1), 0, owner?.Level ?? 0, "0");
+        }
+
+        // ?t=<1 guild, 2 world>&a=<diamonds>&n=<shares>&d=<1 lucky, 2 even>&w=<RedBagMsgs Id>: the diamonds and a shell are
+        // taken. 945: a guild packet without a guild; 811: too few diamonds or no shell; 800: out of the RedBags row's bounds.
+        private JsonObject SendPacket(Request request)
+        {
+            return Social(request, player =>
+            {
+                var type = Query(request, "t");
+                var config = Row("RedBags", type);
+                int amount = Query(request, "a"), count = Query(request, "n");
+                if (config == null || amount < (int)config["MoneyMin"] || amount > (int)config["MoneyMax"] || count < (int)config["PersonMin"]
+                    || count > (int)config["PersonMax"] || count > amount || Query(request, "d") == 2 && amount % count != 0) return Err(800);
+                if (type == 1) return Err(945);   // no guild holds the player here
+                if (Amount(player, 9002) < amount || Amount(player, PacketShell) < (int)config["Consume"]) return Err(811);
+                Take(player, 9002, amount);
+                Take(player, PacketShell, (int)config["Consume"]);
+                AddPacket(player, new RedPacket { Type = type, Words = Query(request, "w").ToString(), Total = amount, Count = count, Even = Query(request, "d") == 2 });
+                return Ok(new JsonObject { ["z"] = TokensJson(player) });
+            });
+        }
+
+        // ?r=<id>: the player takes the next share. 977: no such packet (or another guild's); 979: taken already;
+        // 978: none left, or over.
+        private JsonObject ReceivePacket(Request request)
+        {
+            return Social(request, player =>
+            {
+                var packet = Packets(player, false).FirstOrDefault(p => p.Id == Query(request, "r"));
+                if (packet == null) return Err(977);
+                if (packet.Taken.Any(t => t[0] == player.Uid)) return Err(979);
+                if (packet.Taken.Count >= packet.Count || packet.OverTime <= Now()) return Err(978);
+                var share = packet.Shares[packet.Taken.Count];
+                packet.Taken.Add(new long[] { player.Uid, share, Now() });
+                AddToken(player, 9002, share);
+                return Ok(new JsonObject { ["z"] = TokensJson(player) });
+            });
+        }
+
+        // ?r=<id>: {d: [owner uid, type, the shares taken, id, words, over time, shares, diamonds], u: the owner [name,
+        // frame*10000+avatar, vip, level, guild], r: who took them [name, frame*10000+avatar, vip, level, uid]}.
+        private JsonObject PacketInfo(Request request)
+        {
+            return Social(request, player =>
+            {
+                var packet = Packets(player, false).FirstOrDefault(p => p.Id == Query(request, "r"));
+                if (packet == null) return Err(977);
+                var owner = Sender(packet);
+                var takers = packet.Taken.Select(t => PlayerByUid(t[0])).ToList();
+                return Ok(new JsonObject
+                {
+                    ["d"] = new JsonArray(packet.Owner, packet.Type, Player.Longs(packet.Taken.Select(t => t[1])), packet.Id, packet.Words,
+                        packet.OverTime, packet.Count, packet.Total),
+                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, 10000 + (owner?.Avatar ?? 1), 0, owner?.Level ?? 0, "0"),
+                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, 10000 + p.Avatar, 0, p.Level, p.Uid)).ToArray()),
+                });
+            });
+        }
+
+        // [world packets sent, their diamonds, guild packets sent, their diamonds, diamonds taken, times the biggest share].
+        private JsonObject PacketHistory(Request request)
+        {
+            return Social(request, player =>
+            {
+                var sent = _redPackets.Where(packet => packet.Owner == player.Uid).ToList();
+                var taken = _redPackets.SelectMany(packet => packet.Taken.Where(t => t[0] == player.Uid)
+                    .Select(t => (Share: t[1], Lucky: !packet.Even && packet.Taken.Count == packet.Count && t[1] == packet.Shares.Max()))).ToList();
+                return Ok(new JsonArray(sent.Count(p => p.Type == 2), sent.Where(p => p.Type == 2).Sum(p => p.Total),
+                    sent.Count(p => p.Type == 1), sent.Where(p => p.Type == 1).Sum(p => p.Total), taken.Sum(t => t.Share), taken.Count(t => t.Lucky)));
             });
         }
     }

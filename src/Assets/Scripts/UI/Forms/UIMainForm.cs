@@ -552,7 +552,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIShopFormI);
                     break;
                 case "RedPacket":
-                    ShowForm(UIFormId.UIGroupOfficeForm);
+                    ShowForm(UIFormId.UIRedPacketForm);
                     break;
                 case "ShrinkButton":
                     ButtonFlexControl.Instance.FlexOut = !ButtonFlexControl.Instance.FlexOut;

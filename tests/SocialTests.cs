@@ -87,9 +87,10 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Equal(5, _servers.Kept("社交测试者").Items[3001]);
         Press("Receive");
         Play.Until(_game, "\"附件已全部领取\"");
+        var money = _servers.Kept("社交测试者").Money;
         Press("ReceiveAll");
         Play.Until(_game, "钻石</color> x 200");
-        Assert.Equal(3200, _servers.Kept("社交测试者").Money);
+        Assert.Equal(money + 200, _servers.Kept("社交测试者").Money);
         Press("ReceiveAll");
         Play.Until(_game, "\"附件已全部领取\"");
         Press("ButtonSelect#3", "Delete");
@@ -136,5 +137,33 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.True(list.IndexOf("\"路人戊\"  \"等级：52级\"") < list.IndexOf("\"社交好友甲\"  \"等级：45级\""), list);
         Assert.Contains("\"社交测试者\"  \"等级：40级\"", list);
         Press("Close", "Close");
+    }
+
+    [Fact]
+    public void RedPacketsPopTakeSendAndRecords()
+    {
+        var host = _servers.Kept("社交测试者");
+        var money = host.Money;
+        Play.Until(_game, "[UIRedPacketButtonForm]");   // RedPacketManager's polling found packets to take
+        Press("RedPacketButton");
+        Form("UIRedPacketTypeForm");
+        Press("WorldPacket");
+        var info = Play.Until(_game, "\"1/5\"");
+        Assert.Contains("\"社交测试者\"  \"" + (host.Money - money) + "\"", info);
+        Assert.True(host.Money > money);
+        Press("Close", "RedPacket");
+        Form("UIRedPacketForm");
+        Press("RedPacket#2", "GuildType", "Confirm");
+        Play.Until(_game, "\"你还没有加入行会，无法发送行会红包\"");
+        money = host.Money;
+        Press("WorldType", "MoneyPlus", "SharesPlus", "Notice", "Message(Clone)#2", "Confirm");
+        Gone("[UIRedPacketCreateForm]");
+        Assert.Equal(money - 200, host.Money);
+        Assert.Equal(1, host.Items[33]);
+        Press("MyTab");
+        Play.Until(_game, "\"手快有手慢无\"");
+        Press("RecordTab");
+        Assert.Contains("\"1\"  \"200\"", Play.Until(_game, "\"0\"  \"0\""));
+        Press("Close");
     }
 }

@@ -437,4 +437,38 @@ public class ShopTests
             Assert.Equal(0, player.Money);
         });
     }
+
+    [Fact]
+    public void MonthCardTipShowsTheDaysLeftOfAnEndingCardAtTheNextLogin()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_buyer");
+            var player = servers.PlayerNamed(Buyer);
+            AndroidBilling.Paid = true;   // this test's own call: the gold card is paid
+            servers.BillingPaid = true;
+            Press(game, "MonthCard");
+            Form(game, "UIMonthCardForm", "\"持续30天\"");
+            Press(game, "Buy#2");
+            Play.Until(game, "到期");
+            AndroidBilling.Paid = false;
+            servers.BillingPaid = false;
+
+            servers.LetDaysPass(Buyer, 28);   // this test's own call: 28 days away, the card has 2 left
+            var again = new Game();
+            again.Boot();
+            Play.Until(again, "shop_buyer</color>");
+            Press(again, "Button_Login");
+            Form(again, "UIStartNotificationForm");   // the day's notices first, then what the idle fight brought while away
+            for (int i = 0; i < 100 && !again.Screen().Contains("[UIOfflineRewardForm]"); i++)
+                if (!again.Press("Close")) again.Wait(0.1f);
+            Form(again, "UIOfflineRewardForm");
+            Press(again, "Close");
+            var tip = Form(again, "UIMonthCardTipForm", "天");
+            Assert.Contains("\"1天\"  \"30\"", tip);
+            Press(again, "Renew");
+            again.Wait(3);
+            Assert.Equal((2, 1, false), servers.OrdersOf(player)[1]);   // renewing goes through the pipeline: unpaid
+        });
+    }
 }

@@ -100,6 +100,19 @@ namespace GameServer
             }
         }
 
+        // A test's own call: that many days pass for the player of that role name, away meanwhile (his last visit and his
+        // month cards' ends move back).
+        public void LetDaysPass(string name, int days)
+        {
+            lock (_lock)
+            {
+                var player = _players.Values.First(p => p.Name == name);
+                player.LastSeen -= days * 86400L;
+                for (int i = 0; i < player.MonthCardEnds.Length; i++)
+                    if (player.MonthCardEnds[i] > 0) player.MonthCardEnds[i] -= days * 86400L;
+            }
+        }
+
         // The orders made for the player (/pay/pay), and whether each was granted.
         public List<(int Type, int Level, bool Granted)> OrdersOf(Player player)
         {

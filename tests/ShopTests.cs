@@ -39,6 +39,22 @@ public class ShopTests
         Assert.Fail("No " + name + " to press:\n" + game.Screen());
     }
 
+    // This test's own call: the SDK and the billing side answer paid (or unpaid again).
+    private static void Paid(GameServers servers, bool paid)
+    {
+        AndroidBilling.Paid = paid;
+        servers.BillingPaid = paid;
+    }
+
+    // The recharge packages, from the main screen's VIP.
+    private static string OpenRecharge(Game game)
+    {
+        Press(game, "VIP");
+        Form(game, "UIVipForm", "再充值6元即可升级");
+        Press(game, "Pay");
+        return Form(game, "UIPayForm", "再充值6元即可升级");
+    }
+
     // The form's block once it shows the text (its reply come).
     private static string Form(Game game, string form, string text = "")
     {
@@ -194,11 +210,8 @@ public class ShopTests
         {
             var name = NewRole(game);
             var player = servers.PlayerNamed(name);
-            Press(game, "VIP");
-            Form(game, "UIVipForm", "再充值6元即可升级");
-            Press(game, "Pay");
-            var pay = Play.Until(game, "再充值6元即可升级");
-            Assert.Equal(5, Regex.Matches(pay.Substring(pay.LastIndexOf("[UIPayForm]")), "ButtonBuy").Count);   // 648 needs VIP3
+            var pay = OpenRecharge(game);
+            Assert.Equal(5, Regex.Matches(pay, "ButtonBuy").Count);   // 648 needs VIP3
             Assert.Contains("\"680钻石\"  \"首充额外赠送700钻石\"  \"68元\"", pay);
 
             Press(game, "ButtonBuy");   // 30 yuan: the SDK answers unpaid
@@ -222,12 +235,8 @@ public class ShopTests
         {
             var name = NewRole(game);
             var player = servers.PlayerNamed(name);
-            AndroidBilling.Paid = true;   // this test's own call: the SDK and the billing side pay
-            servers.BillingPaid = true;
-            Press(game, "VIP");
-            Form(game, "UIVipForm", "再充值6元即可升级");
-            Press(game, "Pay");
-            Play.Until(game, "再充值6元即可升级");
+            Paid(servers, true);   // this test's own call: the SDK and the billing side pay
+            OpenRecharge(game);
             Press(game, "ButtonBuy#2");   // 6 yuan: 60 diamonds, 60 more the first time
             Play.Until(game, "钻石</color> x 120");
             Assert.Equal(1, player.Vip);   // 6 yuan reach VIP1 (Vips row 1 Pay 6): its gift too
@@ -262,8 +271,7 @@ public class ShopTests
             Assert.Equal(new[] { (2, 2, false) }, servers.OrdersOf(player));
             Assert.Equal(0, player.MonthCardEnds[1]);
 
-            AndroidBilling.Paid = true;
-            servers.BillingPaid = true;
+            Paid(servers, true);
             Press(game, "Buy#2");
             Play.Until(game, "到期");
             var days = (player.MonthCardEnds[1] - DateTimeOffset.UtcNow.ToUnixTimeSeconds()) / 86400.0;
@@ -286,8 +294,7 @@ public class ShopTests
             Assert.Equal(new[] { (1, 2, false) }, servers.OrdersOf(player));
             Assert.False(player.FirstPaid);
 
-            AndroidBilling.Paid = true;
-            servers.BillingPaid = true;
+            Paid(servers, true);
             Press(game, "Pay2");
             Play.Until(game, "钻石</color> x 120");
             Assert.True(player.FirstPaid);
@@ -313,8 +320,7 @@ public class ShopTests
             Assert.Equal(new[] { (5, 1, false) }, servers.OrdersOf(player));
             Assert.Equal(0, player.FundLevel);
 
-            AndroidBilling.Paid = true;
-            servers.BillingPaid = true;
+            Paid(servers, true);
             Press(game, "Buy#2");
             Play.Until(game, "成长基金购买成功");
             var fund = Form(game, "UIFundForm", "Receive, Receive, Receive, UnReceive");   // levels 10, 20, 30 reached; 40 not
@@ -343,8 +349,7 @@ public class ShopTests
             Assert.Equal(new[] { (3, 3, false) }, servers.OrdersOf(player));
             Assert.Empty(player.GiftsBought);
 
-            AndroidBilling.Paid = true;
-            servers.BillingPaid = true;
+            Paid(servers, true);
             var diamonds = player.Money;
             Press(game, "Confirm");
             Play.Until(game, "礼包已通过邮件发送");
@@ -368,8 +373,7 @@ public class ShopTests
             Assert.Equal(new[] { (1, 1, false) }, servers.OrdersOf(player));
             Assert.Equal(0, player.Vip);
 
-            AndroidBilling.Paid = true;
-            servers.BillingPaid = true;
+            Paid(servers, true);
             Press(game, "Ring");
             Press(game, "Confirm");
             Play.Until(game, "钻石</color> x 600");   // 300, 300 more the first time
@@ -390,10 +394,7 @@ public class ShopTests
             servers.SetPayFree(Buyer, 40, 7 * 86400);   // this test's own call: the stand-in never gives credit by itself
             Play.LoginAs(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
-            Press(game, "VIP");
-            Form(game, "UIVipForm", "再充值6元即可升级");
-            Press(game, "Pay");
-            Form(game, "UIPayForm", "再充值6元即可升级");
+            OpenRecharge(game);
             Press(game, "ButtonBuy");   // 30 yuan
             Form(game, "UIBetaPlayerConfirm", "免费额度充足");
             Assert.Contains("本次需支付30元，剩余免费额度40元", game.Screen());
@@ -420,10 +421,7 @@ public class ShopTests
             var name = NewRole(game);
             var player = servers.PlayerNamed(name);
             ServerData.channelType = ChannelType.GuardAliWx;   // as that channel's build
-            Press(game, "VIP");
-            Form(game, "UIVipForm", "再充值6元即可升级");
-            Press(game, "Pay");
-            Form(game, "UIPayForm", "再充值6元即可升级");
+            OpenRecharge(game);
             Press(game, "ButtonBuy");
             Form(game, "UIPayListForm", "\"300钻石\"  \"30\"");
             Press(game, "AliPay");
@@ -445,14 +443,12 @@ public class ShopTests
         {
             Play.LoginAs(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
-            AndroidBilling.Paid = true;   // this test's own call: the gold card is paid
-            servers.BillingPaid = true;
+            Paid(servers, true);   // this test's own call: the gold card is paid
             Press(game, "MonthCard");
             Form(game, "UIMonthCardForm", "\"持续30天\"");
             Press(game, "Buy#2");
             Play.Until(game, "到期");
-            AndroidBilling.Paid = false;
-            servers.BillingPaid = false;
+            Paid(servers, false);
 
             servers.LetDaysPass(Buyer, 28);   // this test's own call: 28 days away, the card has 2 left
             var again = new Game();

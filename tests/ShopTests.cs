@@ -124,6 +124,9 @@ public class ShopTests
             Press(game, "TrumpTab");
             var trumps = Form(game, "UIShopForm", "魂石");
             Assert.Contains("灵石", trumps);
+            Assert.Contains("EquipTab(off), ConsumableTab(off), StoneTab(off), PetTab(off), TrumpTab(on)", trumps);
+            Press(game, "EquipTab");   // back to the equipment: the six goods of the refresh
+            Assert.Equal(6, Regex.Matches(Form(game, "UIShopForm", "EquipTab(on)"), "BuyItem").Count);
         });
     }
 

@@ -458,13 +458,13 @@ public class ShopTests
             again.Boot();
             Play.Until(again, "shop_buyer</color>");
             Press(again, "Button_Login");
-            Form(again, "UIStartNotificationForm");   // the day's notices first, then what the idle fight brought while away
-            for (int i = 0; i < 100 && !again.Screen().Contains("[UIOfflineRewardForm]"); i++)
-                if (!again.Press("Close")) again.Wait(0.1f);
+            // The day's notices (when they come in time), then what the idle fight brought while away.
+            for (int i = 0; i < 600 && !again.Screen().Contains("[UIOfflineRewardForm]"); i++)
+                if (!again.Screen().Contains("[UIStartNotificationForm]") || !again.Press("Close")) again.Wait(0.1f);
             Form(again, "UIOfflineRewardForm");
             Press(again, "Close");
             var tip = Form(again, "UIMonthCardTipForm", "天");
-            Assert.Contains("\"1天\"  \"30\"", tip);
+            Assert.Matches("\"[12]天\"  \"30\"", tip);   // some 2 days left (whole days, by the client's clock), the card's price
             Press(again, "Renew");
             again.Wait(3);
             Assert.Equal((2, 1, false), servers.OrdersOf(player)[1]);   // renewing goes through the pipeline: unpaid

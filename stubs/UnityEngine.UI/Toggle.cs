@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off switch; each change of isOn (set by code or by a click on
-// the active, interactable toggle, which flips it) invokes onValueChanged with the new value.
+// the active, interactable toggle, which flips it) invokes onValueChanged with the new value; one of a ToggleGroup turns
+// the others off.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -13,6 +14,8 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
+        public ToggleGroup group { get; set; }
+
         public bool isOn
         {
             get { return _isOn; }
@@ -20,13 +23,14 @@ namespace UnityEngine.UI
             {
                 if (_isOn == value) return;
                 _isOn = value;
+                if (value && group != null) group.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
             }
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActiveAndInteractable()) isOn = !isOn;
+            if (IsActiveAndInteractable() && !(isOn && group != null && !group.allowSwitchOff)) isOn = !isOn;
         }
     }
 }

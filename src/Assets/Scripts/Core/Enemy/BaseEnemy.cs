@@ -334,7 +334,7 @@ namespace Assets.Scripts.Core.Enemy
 
         public virtual void ClearAnimEvent()
         {
-            var evt = GetComponentInChildren<PlayerAnimEvent>();
+            var evt = GetComponentInChildren<PlayerAnimEvent>(true);
             evt.OnSkillEnd -= AnimEventOnOnSkillEnd;
             evt.OnSkillDamageFrame -= AnimEventOnSkillDamageFrame;
             evt.OnAttackEnd -= AnimEventOnOnAttackEnd;

@@ -448,7 +448,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIRankForm);
                     break;
                 case "Pk":
-                    this.ShowForm(UIFormId.PkForm);
+                    this.ShowForm(UIFormId.UIPvPForm);
                     break;
                 case "Task":
                     SingletonObject<UIGotoManager>.Instance.ShowForm(GoToPage.TaskPage);
@@ -497,7 +497,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     break;
                 case "Arena":
                     BubbleTipControl.Instance.OnClickBubble(BubbleTipType.Arena);
-                    this.ShowForm(UIFormId.ArenaForm);
+                    this.ShowForm(UIFormId.UIArenaForm);
                     break;
                 case "Title":
                     this.ShowForm(UIFormId.UITitleForm);

@@ -178,7 +178,7 @@ namespace GameServer
         // ?w=<1 won, 0 lost> with the fight token of /pk/enter (847 without it). By the rival's level (the first DuelRewards
         // row whose TopLevel is above it): a win gives Gold, Exp, the ChestID chest and the DuelScores points of the rival's
         // PK rank (unranked: the last row), and the rival's PK record shows a defeat and the winner on his revenge list; a
-        // loss gives FailGold and FailExp. ret {d: the reward list, its [4] the gold, exp and points, z: tokens}.
+        // loss gives FailGold and FailExp. ret {d: the reward list ([1] and [3] null when empty), its [4] the gold, exp and points, z: tokens}.
         private JsonObject PkResult(Request request)
         {
             return WithPlayer(request, player =>
@@ -209,6 +209,8 @@ namespace GameServer
                 player.PkRecords.Add(new JsonArray(win ? 1 : 0, 1, rival.Name, rival.AvatarFrame, now));
                 rival.PkRecords.Add(new JsonArray(win ? 0 : 1, 0, player.Name, player.AvatarFrame, now));
                 var drops = Drops(player, exp, tokens);
+                drops[1] = null;   // no consumables, no chest: the result forms read null
+                drops[3] = null;
                 if (chest > 0 && Row("ItemChests", chest) != null)
                 {
                     player.Chests[chest] = (player.Chests.TryGetValue(chest, out var held) ? held : 0) + 1;

@@ -511,7 +511,7 @@ namespace GameServer
                 {
                     var coins = new JsonArray();
                     for (int i = 0; i < (int)stage["wave"]; i++)
-                        if (_random.NextDouble() < (double)drop["DropCoinProp"]) coins.Add(new JsonArray(9001, (long)_random.Next((int)drop["DropCoinMin"], (int)drop["DropCoinMax"] + 1)));
+                        if (_random.NextDouble() < (double)drop["DropCoinProp"]) coins.Add(new JsonArray(9001, _random.Next((int)drop["DropCoinMin"], (int)drop["DropCoinMax"] + 1)));
                     ret["d"] = Drops(player, (long)drop["Exp"] * (int)stage["wave"], coins);
                 }
                 return Ok(ret);

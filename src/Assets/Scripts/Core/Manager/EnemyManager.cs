@@ -115,8 +115,8 @@ namespace Assets.Scripts.Core.Manager
                     case GameMode.RobTransport:
                         if (_enemies.Count == 0 && PlayerController.Instance.IsAlive())//防止自杀召唤物没有死亡的bug
                         {
-                            _enemyPlayer.Recycle();
                             LevelManager.Instance.PlayerWin(enemy.GeTransform().position);
+                            _enemyPlayer.Recycle();
                         }
                         break;
                     case GameMode.WorldBoss:

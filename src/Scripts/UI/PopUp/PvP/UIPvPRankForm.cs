@@ -118,7 +118,7 @@ namespace Assets.Scripts.UI.PopUp.PvP
 					CloseForm();
 					break;
 				case "Reward":
-					ShowForm(UIFormId.UIPvPFirstPassForm, CommonRankType.RankPlayerKill, _rank);
+					ShowForm(UIFormId.UIRankRewardForm, CommonRankType.RankPlayerKill, _rank);
 					break;
 			}
 		}

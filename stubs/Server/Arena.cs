@@ -22,6 +22,16 @@ namespace GameServer
         [JsonIgnore] public readonly List<JsonArray> PkRecords = new List<JsonArray>(); // [won, attacked, rival, avatar, time]
         [JsonIgnore] public readonly List<JsonArray> PkEvents = new List<JsonArray>();  // [0 chest won, rival, chest, time]
 
+        public long Honor;                                                   // arena honour (9011), the arena shop's money
+        [JsonIgnore] public int PeakUsed;                                    // peak arena challenges used today
+        [JsonIgnore] public int PeakRefresh;                                 // peak arena rival refreshes bought today
+        [JsonIgnore] public long PeakCd;                                     // when the next peak challenge may start
+        [JsonIgnore] public int PeakKills;                                   // peak arena wins this season (the chests)
+        [JsonIgnore] public int[] PeakBoxes = new int[3];                    // the three chests: 1 taken
+        [JsonIgnore] public readonly List<long> PeakKilled = new List<long>(); // rivals beaten this season
+        [JsonIgnore] public readonly List<JsonArray> PeakRecords = new List<JsonArray>(); // [won, attacked, rank before, after, 0, avatar, rival, time]
+        [JsonIgnore] public long ArenaDay;                                   // the day the daily counts are of
+
         public int AvatarFrame => 10000 + Avatar;
     }
 
@@ -33,6 +43,12 @@ namespace GameServer
         private const int PkCategory = 2;         // CateGory.PK
         private const int ScoreToken = 9021;
         private const int ExpToken = 9003;
+        private const int HonorToken = 9011;
+        private const int ClearCdConfig = 1002;   // GameConfigs: diamonds to clear the peak arena's cool-down
+        private const int PeakTries = 5;          // peak arena challenges a day; one more costs 50 diamonds
+        private const int PeakCdSeconds = 300;    // the cool-down after a peak challenge
+        private readonly List<long> _arenaLadder = new List<long>();  // uids by ranked-arena rank
+        private readonly List<long> _peakLadder = new List<long>();   // uids by peak-arena rank
 
         partial void AddArenaRoutes()
         {
@@ -44,9 +60,19 @@ namespace GameServer
             _routes["/pk/event"] = r => WithPlayer(r, p => Ok(Newest(p.PkEvents)));
             _routes["/pk/enemy"] = r => WithPlayer(r, p => Ok(new JsonArray(p.PkEnemies.Select(Rival).Where(e => e != null)
                 .Select(e => (JsonNode)new JsonArray(e.Uid, e.Level, e.Name, 0, e.AvatarFrame, Power(e))).ToArray())));
+            // The ranked arena (game server) and the peak arena (the cross-server address, whose requests name the "server")
+            // share their paths.
+            _routes["/arena/list"] = r => WithPlayer(r, p => Cross(r) ? PeakList(p) : ArenaList(p));
+            _routes["/arena/enter"] = r => Cross(r) ? PeakEnter(r) : ArenaEnter(r);
+            _routes["/arena/result"] = r => Cross(r) ? PeakResult(r) : ArenaResult(r);
+            _routes["/arena/purchase"] = r => WithPlayer(r, p => Cross(r) ? Err(800) : ArenaBuy(r, p));
+            _routes["/arena/refresh"] = r => WithPlayer(r, PeakRefresh);
+            _routes["/arena/unfreeze"] = r => WithPlayer(r, PeakUnfreeze);
+            _routes["/arena/reward"] = r => WithPlayer(r, p => PeakBox(r, p));
+            _routes["/arena/record"] = r => WithPlayer(r, p => Ok(Newest(p.PeakRecords)));
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
-            _routes["/rank/list"] = r => r.Query["t"] == PkRankType.ToString() && r.Query["c"] == PkCategory.ToString() || rankList == null
-                ? WithPlayer(r, PkRank) : rankList(r);
+            _routes["/rank/list"] = r => Cross(r) ? WithPlayer(r, PeakRank)
+                : r.Query["t"] == PkRankType.ToString() && r.Query["c"] == PkCategory.ToString() || rankList == null ? WithPlayer(r, PkRank) : rankList(r);
         }
 
         #region Players and robots
@@ -109,6 +135,7 @@ namespace GameServer
         // [tries, tries bought, seconds until the next try comes back]; a try comes back every GameConfigs 1001 minutes.
         private JsonArray PkTriesJson(Player player)
         {
+            Daily(player);
             var now = Now();
             var period = Math.Max(60, Minutes(PkTimeConfig));
             while (player.PkCount < PkTries && player.PkNextTry > 0 && now >= player.PkNextTry)
@@ -219,6 +246,237 @@ namespace GameServer
                 }
                 return Ok(new JsonObject { ["d"] = drops, ["z"] = TokensJson(player) });
             });
+        }
+
+        #endregion
+
+        #region Ranked arena and peak arena
+
+        private static bool Cross(Request request)
+        {
+            return request.Headers["server"] != null;
+        }
+
+        // A ladder of uids by rank, the DuelRobots robots first; the player joins at its end.
+        private List<long> Ladder(List<long> ladder, Player player)
+        {
+            if (ladder.Count == 0) ladder.AddRange(_tables["DuelRobots"].AsArray().OrderBy(r => (int)r["Rank"]).Select(r => (long)(int)r["Rank"]));
+            if (!ladder.Contains(player.Uid)) ladder.Add(player.Uid);
+            return ladder;
+        }
+
+        // The four ranks above the player's (the five best when he is among them).
+        private static List<long> Above(List<long> ladder, Player player)
+        {
+            var rank = ladder.IndexOf(player.Uid) + 1;
+            var from = Math.Max(0, Math.Min(rank - 5, ladder.Count - 5));
+            return ladder.Skip(from).Take(rank <= 5 ? 5 : 4).Where(uid => uid != player.Uid).ToList();
+        }
+
+        private void Daily(Player player)
+        {
+            var day = Now() / 86400;
+            if (player.ArenaDay == day) return;
+            player.ArenaDay = day;
+            player.PkBought = 0;
+            player.PeakUsed = 0;
+            player.PeakRefresh = 0;
+        }
+
+        // {l: rivals [power, uid, level, name, vip, avatar, rank, month cards, guild], m: [rank]}.
+        private JsonObject ArenaList(Player player)
+        {
+            var ladder = Ladder(_arenaLadder, player);
+            var list = new JsonArray(Above(ladder, player).Select(uid => Rival(uid)).Where(p => p != null)
+                .Select(p => (JsonNode)new JsonArray(Power(p), p.Uid, p.Level, p.Name, 0, p.AvatarFrame, ladder.IndexOf(p.Uid) + 1, null, "0")).ToArray());
+            return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1) });
+        }
+
+        // ?i=<uid>&r=<his rank>&c=0: 903 when he no longer holds that rank. ret {t: fight token, d: the rival, z: tokens}.
+        private JsonObject ArenaEnter(Request request)
+        {
+            return WithPlayer(request, player => LadderEnter(request, player, Ladder(_arenaLadder, player), false));
+        }
+
+        // The same at the peak arena: while no cool-down is on (905), a challenge a day of the five, or one for 50 diamonds
+        // (c=1; 811: not enough); it starts the cool-down. ret also y: [challenges left, cool-down seconds].
+        private JsonObject PeakEnter(Request request)
+        {
+            return WithPlayer(request, player => LadderEnter(request, player, Ladder(_peakLadder, player), true));
+        }
+
+        private JsonObject LadderEnter(Request request, Player player, List<long> ladder, bool peak)
+        {
+            long uid;
+            int rank;
+            long.TryParse(request.Query["i"], out uid);
+            int.TryParse(request.Query["r"], out rank);
+            var rival = uid == player.Uid ? null : Rival(uid);
+            if (rival == null) return Err(800);
+            if (ladder.IndexOf(uid) + 1 != rank) return Err(903);
+            if (peak)
+            {
+                Daily(player);
+                if (player.PeakCd > Now()) return Err(905);
+                if (player.PeakUsed < PeakTries) player.PeakUsed++;
+                else if (request.Query["c"] != "1") return Err(800);
+                else if (!Take(player, 9002, 50)) return Err(811);
+                player.PeakCd = Now() + PeakCdSeconds;
+            }
+            player.PkRival = uid;
+            player.FightToken = Guid.NewGuid().ToString("N");
+            var ret = new JsonObject { ["t"] = player.FightToken, ["d"] = Fighter(rival), ["z"] = TokensJson(player) };
+            if (peak) ret["y"] = new JsonArray(PeakTries - player.PeakUsed, player.PeakCd - Now());
+            return Ok(ret);
+        }
+
+        // A won ladder fight: the winner takes the rival's rank when it is better; [rank before, rank after].
+        private static JsonArray Climb(List<long> ladder, Player player, long rival, bool win)
+        {
+            var before = ladder.IndexOf(player.Uid) + 1;
+            var other = ladder.IndexOf(rival);
+            if (win && other >= 0 && other + 1 < before)
+            {
+                ladder[other] = player.Uid;
+                ladder[before - 1] = rival;
+            }
+            return new JsonArray(before, ladder.IndexOf(player.Uid) + 1);
+        }
+
+        // ?w=<1 won, 0 lost>, the fight token of /arena/enter (847 without it). The ArenaScores row of the player's rank after
+        // it gives PlayerGold and PlayerHonor for a win, OpponentGold and OpponentHonor for a loss. ret {d: the reward list
+        // (its [4] the gold and the honour), y: [rank before, after], z: tokens}.
+        private JsonObject ArenaResult(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+                player.FightToken = null;
+                var win = request.Query["w"] == "1";
+                var ranks = Climb(_arenaLadder, player, player.PkRival, win);
+                var rank = (int)ranks[1];
+                var row = _tables["ArenaScores"].AsArray().FirstOrDefault(r => (int)r["RankMin"] <= rank && rank <= (int)r["RankMax"]);
+                long gold = row == null ? 0 : (long)row[win ? "PlayerGold" : "OpponentGold"];
+                long honor = row == null ? 0 : (long)row[win ? "PlayerHonor" : "OpponentHonor"];
+                player.Honor += honor;
+                var drops = Drops(player, 0, new JsonArray(new JsonArray(9001, gold), new JsonArray(HonorToken, honor)));
+                drops[1] = null;
+                drops[3] = null;
+                return Ok(new JsonObject { ["d"] = drops, ["y"] = ranks, ["z"] = TokensJson(player) });
+            });
+        }
+
+        // ?i=<ShopArenas Id>&n=<count>: the row's Item [kind, id, amount] for its Price [9011, honour] each (811: not enough).
+        // ret {d: the reward list, z: tokens}.
+        private JsonObject ArenaBuy(Request request, Player player)
+        {
+            int id, count;
+            int.TryParse(request.Query["i"], out id);
+            int.TryParse(request.Query["n"], out count);
+            var row = Row("ShopArenas", id);
+            if (row == null || count < 1) return Err(800);
+            long price = (long)row["Price"][1] * count;
+            if (player.Honor < price) return Err(811);
+            player.Honor -= price;
+            var item = row["Item"];
+            return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)item[1], (long)item[2] * count) }), ["z"] = TokensJson(player) });
+        }
+
+        // Seconds to the season's end: Monday 00:00 UTC.
+        private static long SeasonLeft()
+        {
+            var now = DateTimeOffset.UtcNow;
+            var end = now.Date.AddDays(((int)DayOfWeek.Monday - (int)now.DayOfWeek + 7) % 7 + 0.0);
+            if (end <= now.UtcDateTime) end = end.AddDays(7);
+            return (long)(end - now.UtcDateTime).TotalSeconds;
+        }
+
+        // Peak arena rivals: [uid, level, name, vip, 0, power, [0, class, god suit, god weapon, wing, sword, sword level],
+        // month cards, title, rank, server, 1 when beaten this season].
+        private JsonArray PeakRivals(Player player, IEnumerable<long> uids)
+        {
+            var ladder = Ladder(_peakLadder, player);
+            return new JsonArray(uids.Select(uid => Rival(uid)).Where(p => p != null).Select(p => (JsonNode)new JsonArray(p.Uid, p.Level, p.Name, 0, 0,
+                Power(p), new JsonArray(0, p.Career, 0, 0, 0, 0, 0), null, 0, ladder.IndexOf(p.Uid) + 1, ServerId, player.PeakKilled.Contains(p.Uid) ? 1 : 0)).ToArray());
+        }
+
+        // {s: [rank, used, challenges a day, 0, 0, cool-down seconds, wins, the chests taken, refreshes, season seconds], l: rivals}.
+        private JsonObject PeakList(Player player)
+        {
+            Daily(player);
+            var ladder = Ladder(_peakLadder, player);
+            var s = new JsonArray(ladder.IndexOf(player.Uid) + 1, player.PeakUsed, PeakTries, 0, 0, Math.Max(0, player.PeakCd - Now()),
+                player.PeakKills, Player.Ints(player.PeakBoxes), player.PeakRefresh, SeasonLeft());
+            return Ok(new JsonObject { ["s"] = s, ["l"] = PeakRivals(player, Above(ladder, player)) });
+        }
+
+        // ?c=1: other rivals, four picked from the twenty ranks above, for (refreshes + 1) * 20 diamonds (811: not enough).
+        private JsonObject PeakRefresh(Player player)
+        {
+            Daily(player);
+            if (!Take(player, 9002, (player.PeakRefresh + 1) * 20)) return Err(811);
+            player.PeakRefresh++;
+            var ladder = Ladder(_peakLadder, player);
+            var rank = ladder.IndexOf(player.Uid);
+            var pool = ladder.Take(rank).Skip(Math.Max(0, rank - 20)).OrderBy(uid => _random.Next()).Take(4).OrderBy(uid => ladder.IndexOf(uid));
+            return Ok(new JsonObject { ["l"] = PeakRivals(player, pool), ["z"] = TokensJson(player) });
+        }
+
+        // Clears the cool-down for GameConfigs 1002 diamonds (811: not enough, 800: none to clear).
+        private JsonObject PeakUnfreeze(Player player)
+        {
+            if (player.PeakCd <= Now()) return Err(800);
+            var row = Row("GameConfigs", ClearCdConfig);
+            if (!Take(player, 9002, row == null ? 0 : (long)row["Value"])) return Err(811);
+            player.PeakCd = 0;
+            return Ok(new JsonObject { ["z"] = TokensJson(player) });
+        }
+
+        // ?i=<chest 1-3>: the PeakArenaChests row 100+i, once the season's wins reach its KillNum; its ItemList [id, amount...].
+        private JsonObject PeakBox(Request request, Player player)
+        {
+            int box;
+            int.TryParse(request.Query["i"], out box);
+            var row = Row("PeakArenaChests", 100 + box);
+            if (row == null || box < 1 || box > 3 || player.PeakBoxes[box - 1] == 1) return Err(800);
+            if (player.PeakKills < (int)row["KillNum"]) return Err(800);
+            player.PeakBoxes[box - 1] = 1;
+            var list = row["ItemList"].AsArray();
+            var items = Enumerable.Range(0, list.Count / 2).Select(i => ((int)list[2 * i], (long)(int)list[2 * i + 1]));
+            return Ok(new JsonObject { ["d"] = Give(player, items) });
+        }
+
+        // ?w=<1 won, 0 lost>: a win counts for the chests, marks the rival beaten and may take his rank; both keep a record.
+        // ret {y: [rank before, after], z: tokens}.
+        private JsonObject PeakResult(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+                player.FightToken = null;
+                var win = request.Query["w"] == "1";
+                var rival = Rival(player.PkRival);
+                var otherBefore = _peakLadder.IndexOf(rival.Uid) + 1;
+                var ranks = Climb(_peakLadder, player, rival.Uid, win);
+                if (win)
+                {
+                    player.PeakKills++;
+                    player.PeakKilled.Add(rival.Uid);
+                }
+                var now = Now();
+                player.PeakRecords.Add(new JsonArray(win ? 1 : 0, 1, (int)ranks[0], (int)ranks[1], 0, rival.AvatarFrame, rival.Name, now));
+                rival.PeakRecords.Add(new JsonArray(win ? 0 : 1, 0, otherBefore, _peakLadder.IndexOf(rival.Uid) + 1, 0, player.AvatarFrame, player.Name, now));
+                return Ok(new JsonObject { ["y"] = ranks, ["z"] = TokensJson(player) });
+            });
+        }
+
+        // {l: [[rank, uid, level, name, vip, avatar, power, month cards, guild, server]...] the best 50, m: [rank, 0, power]}.
+        private JsonObject PeakRank(Player player)
+        {
+            var ladder = Ladder(_peakLadder, player);
+            var list = new JsonArray(ladder.Take(50).Select(uid => Rival(uid)).Where(p => p != null).Select(p => (JsonNode)new JsonArray(
+                ladder.IndexOf(p.Uid) + 1, p.Uid, p.Level, p.Name, 0, p.AvatarFrame, Power(p), null, "0", ServerId)).ToArray());
+            return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1, 0, Power(player)) });
         }
 
         #endregion

@@ -421,7 +421,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIShopForm);
                     break;
                 case "ChangeAvatar":
-                    this.ShowForm(UIFormId.UISetHeadForm);
+                    this.ShowForm(UIFormId.UISetForm);
                     break;
                 case "OpenMap":
                     BubbleTipControl.Instance.OnClickBubble(BubbleTipType.JumpStage);
@@ -431,7 +431,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIFurySystemForm);
                     break;
                 case "BindAccount":
-                    this.ShowForm(UIFormId.UIChangeAccountForm);
+                    this.ShowForm(UIFormId.UIRegisterForm);
                     break;
                 case "Mail":
                 case "RoyalMail":
@@ -445,7 +445,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIVipForm);
                     break;
                 case "Rank":
-                    this.ShowForm(UIFormId.UIRankForm);
+                    this.ShowForm(UIFormId.UIRankHeadForm);
                     break;
                 case "Pk":
                     this.ShowForm(UIFormId.UIPvPForm);
@@ -528,7 +528,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIReBornForm);
                     break;
                 case "AddGold":
-                    ShowForm(UIFormId.UIGoldFormI);
+                    ShowForm(UIFormId.UIBuyGoldForm);
                     break;
                 case "Trump":
                     ShowForm(UIFormId.UITrumpForm);
@@ -549,10 +549,10 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIDefendHomeForm);
                     break;
                 case "Shop":
-                    ShowForm(UIFormId.UIShopFormI);
+                    ShowForm(UIFormId.UIShopForm);
                     break;
                 case "RedPacket":
-                    ShowForm(UIFormId.UIGroupOfficeForm);
+                    ShowForm(UIFormId.UIRedPacketForm);
                     break;
                 case "ShrinkButton":
                     ButtonFlexControl.Instance.FlexOut = !ButtonFlexControl.Instance.FlexOut;

@@ -32,7 +32,7 @@ namespace GameServer
         [JsonIgnore] public readonly List<JsonArray> PeakRecords = new List<JsonArray>(); // [won, attacked, rank before, after, 0, avatar, rival, time]
         [JsonIgnore] public long ArenaDay;                                   // the day the daily counts are of
 
-        public int AvatarFrame => 10000 + Avatar;
+        public int AvatarFrame => Frame * 10000 + Avatar;
     }
 
     public partial class GameServers
@@ -107,12 +107,6 @@ namespace GameServer
         private IEnumerable<Player> Others(Player player)
         {
             return _players.Values.Where(p => p.Created && p != player && p.ServerId == player.ServerId);
-        }
-
-        // The combat power the rival lists show (the client works out the fighters' own from their level and gear).
-        private static long Power(Player player)
-        {
-            return player.Level * 1000L;
         }
 
         // A rival as the fight reads him (EnemyPlayerData): his player data, with the combat power the lists show.

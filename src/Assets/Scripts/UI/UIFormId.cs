@@ -162,6 +162,7 @@ namespace Assets.Scripts.UI
         UIPvPPlayerInfoForm,
         UIPvPRankForm,
         UIPvPRecordForm,
+        UIPvPRewardForm,
         UIPvPWinForm,
         UIRankForm,
         UIRankHeadForm,

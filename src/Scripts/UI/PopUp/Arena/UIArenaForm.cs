@@ -124,6 +124,9 @@ namespace Assets.Scripts.UI.PopUp.Arena
                 case "Shop":
                     ShowForm(UIFormId.UIArenaShopForm);
                     break;
+                case "Reward":
+                    ShowForm(UIFormId.UIPvPRewardForm);
+                    break;
             }
         }
     }

@@ -23,7 +23,6 @@ namespace Assets.Scripts.UI.PopUp.Arena
 
         public override void Init()
         {
-            base.Init();
             _shopItems.Add(_shopItem);
             ShopArenaConfig[] configs = ShopArenaConfig.GetValues();
             AddListItems(_shopItems, _shopItem, configs.Length);
@@ -31,6 +30,7 @@ namespace Assets.Scripts.UI.PopUp.Arena
             {
                 _shopItems[i].Init(configs[i].Id, configs[i]);
             }
+            base.Init();    // after the goods are made, so that their buttons are handed to OnClick too
         }
 
         public override void OnFormShow(params object[] param)

@@ -196,6 +196,62 @@ namespace GameServer
             return new JsonArray(TokensJson(player), consumables, equipment, chests, tokens, titles);
         }
 
+        partial void AddItemRoutes()
+        {
+            _routes["/bag/lock"] = r => WithPlayer(r, p => LockGear(p, r, true));
+            _routes["/bag/unlock"] = r => WithPlayer(r, p => LockGear(p, r, false));
+            _routes["/bag/partequip"] = r => WithPlayer(r, p => Decompose(p, BagGear(p, r) is Gear g && !g.Locked ? new[] { g } : null));
+            _routes["/bag/partequips"] = r => WithPlayer(r, p =>
+            {
+                var keep = Ids(r.Query["i"]);
+                return Decompose(p, p.Equipments.Where(g => !g.Locked && !p.IsWorn(g) && !keep.Contains(g.Id)).ToArray());
+            });
+        }
+
+        private static List<int> Ids(string list)
+        {
+            return (list ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+        }
+
+        // ?i=<database id>: the bag's piece of equipment, or null; a worn one answers 814 through the callers.
+        private static Gear BagGear(Player player, Request request)
+        {
+            long id;
+            return long.TryParse(request.Query["i"], out id) ? player.GearById(id) : null;
+        }
+
+        // ?i=<database id>: 800 no such piece, 814 it is worn.
+        private JsonObject LockGear(Player player, Request request, bool locked)
+        {
+            var gear = BagGear(player, request);
+            if (gear == null) return Err(800);
+            if (player.IsWorn(gear)) return Err(814);
+            gear.Locked = locked;
+            return Ok(new JsonObject());
+        }
+
+        // Decomposes the pieces: each gives its PartToGold by the quality's PartScore in gold, a strengthen stone (11) per quality
+        // step above white, and a red one its Decompose in red-equipment pieces (34). ret {d: the reward list}; 814: none
+        // to decompose (or the one asked for is worn), 800: no such piece or it is locked.
+        private JsonObject Decompose(Player player, Gear[] gears)
+        {
+            if (gears == null) return Err(800);
+            if (gears.Length == 0 || gears.Any(player.IsWorn)) return Err(814);
+            long gold = 0, stones = 0, pieces = 0;
+            foreach (var gear in gears)
+            {
+                var row = Row("Equipments", gear.ItemId);
+                gold += (long)((int)row["PartToGold"] * (float)Row("EquipmentQualitys", gear.Quality)["PartScore"]);
+                stones += gear.Quality - 1;
+                pieces += row["Decompose"] == null ? 0 : (int)row["Decompose"];
+                player.Equipments.Remove(gear);
+            }
+            var items = new List<(int, long)> { (9001, gold) };
+            if (stones > 0) items.Add((11, stones));
+            if (pieces > 0) items.Add((34, pieces));
+            return Ok(new JsonObject { ["d"] = Give(player, items) });
+        }
+
         // Makes a piece of equipment into the player's bag.
         private Gear NewGear(Player player, int itemId, int quality)
         {

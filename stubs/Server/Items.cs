@@ -201,11 +201,35 @@ namespace GameServer
             _routes["/bag/lock"] = r => WithPlayer(r, p => LockGear(p, r, true));
             _routes["/bag/unlock"] = r => WithPlayer(r, p => LockGear(p, r, false));
             _routes["/bag/partequip"] = r => WithPlayer(r, p => Decompose(p, BagGear(p, r) is Gear g && !g.Locked ? new[] { g } : null));
+            _routes["/role/recruit"] = r => WithPlayer(r, p => Recruit(p, r));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
                 return Decompose(p, p.Equipments.Where(g => !g.Locked && !p.IsWorn(g) && !keep.Contains(g.Id)).ToArray());
             });
+        }
+
+        private int Config(int id)
+        {
+            return (int)Row("GameConfigs", id)["Value"];
+        }
+
+        // ?o=<class>&s=<its suit, 0 for none>: a new character of a class not yet active, when the player's level reaches the
+        // GameConfig level for the second (101) or third (102) class (or the VIP level 111, 112). ret {r: the role, e: its
+        // worn equipment (none)}; 818: level too low, 800: a bad class or suit.
+        private JsonObject Recruit(Player player, Request request)
+        {
+            int career, suit;
+            var roles = player.RoleList();
+            if (!int.TryParse(request.Query["o"], out career) || !int.TryParse(request.Query["s"], out suit) || Row("RoleClasss", career) == null
+                || roles.Any(role => role.Career == career) || roles.Count > 2) return Err(800);
+            var suitRow = suit == 0 ? null : Row("GodSuits", suit);
+            if (suit != 0 && (suitRow == null || (int)suitRow["Class"] != career)) return Err(800);
+            if (player.Level < Config(roles.Count == 1 ? 101 : 102)) return Err(818);   // the VIP way (111, 112): no VIP here (u[9] 0)
+            var added = new Role { Id = roles.Max(role => role.Id) + 1, Career = career, Gender = player.Gender, SuitId = suit };
+            if (suit != 0) added.Suits.Add(suit);
+            roles.Add(added);
+            return Ok(new JsonObject { ["r"] = added.ToJson(), ["e"] = new JsonArray() });
         }
 
         private static List<int> Ids(string list)

@@ -202,6 +202,16 @@ namespace GameServer
             _routes["/bag/unlock"] = r => WithPlayer(r, p => LockGear(p, r, false));
             _routes["/bag/partequip"] = r => WithPlayer(r, p => Decompose(p, BagGear(p, r) is Gear g && !g.Locked ? new[] { g } : null));
             _routes["/role/recruit"] = r => WithPlayer(r, p => Recruit(p, r));
+            _routes["/role/equip"] = r => WithPlayer(r, p => Wear(p, r.Query["r"], r.Query["i"], r.Query["s"]));
+            _routes["/role/equips"] = r => WithPlayer(r, p => Wear(p, r.Query["r"], r.Query["i"], r.Query["s"]));
+            _routes["/user/captain"] = r => WithPlayer(r, p =>
+            {
+                int career;
+                if (!int.TryParse(r.Query["c"], out career) || !p.RoleList().Any(role => role.Career == career)) return Err(800);
+                p.Captain = career;
+                return Ok(new JsonObject());
+            });
+            _routes["/role/armory"] = r => WithPlayer(r, p => Armory(p, r));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -230,6 +240,64 @@ namespace GameServer
             if (suit != 0) added.Suits.Add(suit);
             roles.Add(added);
             return Ok(new JsonObject { ["r"] = added.ToJson(), ["e"] = new JsonArray() });
+        }
+
+        private const int LevelOrder = 10000;   // the level id: reborn times * 10000 + the level within the reborn
+
+        // Equipment.CanEquip: a reborn-order piece (EqpLevel from GameConfig 3103 on) wants that many reborns, else the level.
+        private bool CanWear(Player player, JsonNode row)
+        {
+            int order = Math.Max(0, ((int)row["EqpLevel"] - Config(3103)) / 10), need = (int)row["NeedLevel"];
+            if (need == 0) return true;
+            if (player.Level >= LevelOrder || order > 0) return player.Level / LevelOrder >= order;
+            return player.Level % LevelOrder >= need;
+        }
+
+        // ?r=<role>&i=<database ids>&s=<slot types (SlotType), one each>: puts each piece of the bag into the role's slot, the
+        // piece there going back to the bag. All or none: 800 for a bad role, piece or slot (another class's piece, a slot of
+        // another type, a level too low), 814 for a piece another slot wears.
+        private JsonObject Wear(Player player, string roleId, string gearIds, string slots)
+        {
+            int id;
+            var role = int.TryParse(roleId, out id) ? player.RoleById(id) : null;
+            List<int> ids, types;
+            try
+            {
+                ids = Ids(gearIds);
+                types = Ids(slots);
+            }
+            catch (FormatException)
+            {
+                return Err(800);
+            }
+            if (role == null || ids.Count == 0 || ids.Count != types.Count || ids.Distinct().Count() != ids.Count) return Err(800);
+            for (int i = 0; i < ids.Count; i++)
+            {
+                var gear = player.GearById(ids[i]);
+                var forge = Row("Forges", types[i]);
+                if (gear == null || forge == null) return Err(800);
+                var row = Row("Equipments", gear.ItemId);
+                if ((int)row["EqpClass"] != role.Career || (int)row["EqpSlot"] != (int)forge["EquipSlot"] || !CanWear(player, row)) return Err(800);
+                if (player.IsWorn(gear)) return Err(814);
+            }
+            for (int i = 0; i < ids.Count; i++) role.Slots[types[i] - 1] = ids[i];
+            return Ok(new JsonObject());
+        }
+
+        // ?r=<role>&p=<ring (SpecialRingType)>: activates or levels up the role's special ring for the EmblemLevels Cost of the
+        // next level in its Emblems Item. ret {y: [[the 4 rings' levels], the item left]}; 811 not enough, 813 at the top.
+        private JsonObject Armory(Player player, Request request)
+        {
+            int roleId, ring;
+            var role = int.TryParse(request.Query["r"], out roleId) ? player.RoleById(roleId) : null;
+            var emblem = int.TryParse(request.Query["p"], out ring) ? Row("Emblems", ring) : null;
+            if (role == null || emblem == null) return Err(800);
+            var next = Row("EmblemLevels", role.Rings[ring - 1] + 1);
+            if (next == null) return Err(813);
+            int item = (int)emblem["Item"];
+            if (!Take(player, item, (int)next["Cost"])) return Err(811);
+            role.Rings[ring - 1]++;
+            return Ok(new JsonObject { ["y"] = new JsonArray(Player.Ints(role.Rings), Amount(player, item)) });
         }
 
         private static List<int> Ids(string list)

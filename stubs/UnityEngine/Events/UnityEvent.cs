@@ -24,7 +24,7 @@ namespace UnityEngine.Events
     {
         internal Object Target;
         internal MethodInfo Method;
-        internal Object Argument;   // given to a method that takes an object; else the event's value, if it takes one
+        internal object Argument;   // given to a method that takes an object or the Inspector's int; else the event's value, if it takes one
 
         internal void Invoke(object value)
         {

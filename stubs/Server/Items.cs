@@ -10,6 +10,7 @@ namespace GameServer
     {
         public long Contribution;    // 9004, u[24]
         public long LeagueCurrency;  // 9007, u[33]
+        public long RebornExp;       // 9006, reborn exp (修为), /user/reborn "d"
         public Dictionary<int, long> Items = new Dictionary<int, long>();   // consumables (Items table), "i"
         public Dictionary<int, long> Chests = new Dictionary<int, long>();  // chests (ItemChests), "b"
         public Dictionary<int, long> Titles = new Dictionary<int, long>();  // titles (ItemTitles), "m"
@@ -116,7 +117,7 @@ namespace GameServer
 
     public partial class GameServers
     {
-        private static readonly int[] TokenIds = { 9001, 9002, 9004, 9005, 9007 };
+        private static readonly int[] TokenIds = { 9001, 9002, 9004, 9005, 9006, 9007 };
 
         // The amount of a token (ItemTokens) or item the player holds.
         private long Amount(Player player, int id)
@@ -127,6 +128,7 @@ namespace GameServer
                 case 9002: return player.Money;
                 case 9004: return player.Contribution;
                 case 9005: return player.VipMoney;
+                case 9006: return player.RebornExp;
                 case 9007: return player.LeagueCurrency;
             }
             var bag = Bag(player, id);
@@ -151,6 +153,7 @@ namespace GameServer
                 case 9002: player.Money += amount; break;
                 case 9004: player.Contribution += amount; break;
                 case 9005: player.VipMoney += amount; break;
+                case 9006: player.RebornExp += amount; break;
                 case 9007: player.LeagueCurrency += amount; break;
             }
         }
@@ -176,6 +179,12 @@ namespace GameServer
             var titles = new JsonArray();
             foreach (var (id, amount) in items)
             {
+                if (id == 9003)   // exp: the levels it makes
+                {
+                    Drops(player, amount, new JsonArray());
+                    tokens.Add(new JsonArray(id, amount));
+                    continue;
+                }
                 if (TokenIds.Contains(id))
                 {
                     AddToken(player, id, amount);
@@ -212,6 +221,9 @@ namespace GameServer
                 return Ok(new JsonObject());
             });
             _routes["/role/armory"] = r => WithPlayer(r, p => Armory(p, r));
+            _routes["/bag/expand"] = r => WithPlayer(r, p => Expand(p, r));
+            _routes["/bag/sellitem"] = r => WithPlayer(r, p => Sell(p, r));
+            _routes["/bag/useitem"] = r => WithPlayer(r, p => Use(p, r));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -298,6 +310,55 @@ namespace GameServer
             if (!Take(player, item, (int)next["Cost"])) return Err(811);
             role.Rings[ring - 1]++;
             return Ok(new JsonObject { ["y"] = new JsonArray(Player.Ints(role.Rings), Amount(player, item)) });
+        }
+
+        // ?a=<steps>: 5 more bag slots a step, up to 450, each step for the ExtendedBackpacks Price (diamonds) of the player's next
+        // expansion. ret {z: the tokens, y: [slots, expansions]}; 812 past 450, 811 not enough diamonds.
+        private JsonObject Expand(Player player, Request request)
+        {
+            int steps;
+            if (!int.TryParse(request.Query["a"], out steps) || steps < 1) return Err(800);
+            if (player.Capacity + steps * 5 > 450) return Err(812);
+            long price = 0;
+            for (int i = 1; i <= steps; i++)
+            {
+                var row = _tables["ExtendedBackpacks"].AsArray().FirstOrDefault(r => (int)r["Time"] == player.ExpandTimes + i);
+                if (row == null) return Err(812);
+                price += (int)row["Price"];
+            }
+            if (!Take(player, 9002, price)) return Err(811);
+            player.Capacity += steps * 5;
+            player.ExpandTimes += steps;
+            return Ok(new JsonObject { ["z"] = TokensJson(player), ["y"] = new JsonArray(player.Capacity, player.ExpandTimes) });
+        }
+
+        // ?i=<item>&a=<amount>: sells consumables for their Items Price in gold. ret {d: [[9001, gold]], z: the tokens};
+        // 800 an item with no price, 811 not that many.
+        private JsonObject Sell(Player player, Request request)
+        {
+            int id, amount;
+            var row = int.TryParse(request.Query["i"], out id) ? Row("Items", id) : null;
+            if (row == null || !int.TryParse(request.Query["a"], out amount) || amount < 1 || (int)row["Price"] <= 0) return Err(800);
+            if (!Take(player, id, amount)) return Err(811);
+            long gold = (long)(int)row["Price"] * amount;
+            AddToken(player, 9001, gold);
+            return Ok(new JsonObject { ["d"] = new JsonArray(new JsonArray(9001, gold)), ["z"] = TokensJson(player) });
+        }
+
+        // ?i=<item>&a=<amount>: uses consumables: each gives its ItemUses GetItem, or, decomposed, its Items Resolve ([type, id,
+        // amount]...). ret {d: the reward list, y: [the amount left]}; 800 an item with neither, 811 not that many.
+        private JsonObject Use(Player player, Request request)
+        {
+            int id, amount;
+            var row = int.TryParse(request.Query["i"], out id) ? Row("Items", id) : null;
+            if (row == null || !int.TryParse(request.Query["a"], out amount) || amount < 1) return Err(800);
+            var use = Row("ItemUses", id);
+            var gives = (use != null ? use["GetItem"] : row["Resolve"]).AsArray();
+            if (gives.Count < 3) return Err(800);
+            if (!Take(player, id, amount)) return Err(811);
+            var items = new List<(int, long)>();
+            for (int i = 0; i + 2 < gives.Count; i += 3) items.Add(((int)gives[i + 1], (long)(int)gives[i + 2] * amount));
+            return Ok(new JsonObject { ["d"] = Give(player, items), ["y"] = new JsonArray(Amount(player, id)) });
         }
 
         private static List<int> Ids(string list)

@@ -14,6 +14,7 @@ namespace GameServer
         public Dictionary<int, long> Items = new Dictionary<int, long>();   // consumables (Items table), "i"
         public Dictionary<int, long> Chests = new Dictionary<int, long>();  // chests (ItemChests), "b"
         public Dictionary<int, long> Titles = new Dictionary<int, long>();  // titles (ItemTitles), "m"
+        public List<TimedChest> TimedChests = new List<TimedChest>();        // chests with an OpenTime, one by one (/bag/timebox)
         public List<Gear> Equipments = new List<Gear>();                    // equipment (Equipments), "e", in the bag or worn
         public List<Role> Roles = new List<Role>();                         // the characters, "r"; the first made from Career
         public int NextGearId = 1;
@@ -81,6 +82,13 @@ namespace GameServer
         {
             return new JsonArray(ItemId, Quality, AttrsJson(), Id);
         }
+    }
+
+    // A chest that opens at a time (ItemChests OpenTime); in data/players.json OpenAt counts seconds from the server's start.
+    public class TimedChest
+    {
+        public int ItemId;
+        public long OpenAt;
     }
 
     // One character (RoleData): its 8 slots (SlotType - 1) with the worn equipment's id and the slots' forge levels, 5 skills.
@@ -197,6 +205,13 @@ namespace GameServer
                     for (long i = 0; i < amount; i++) equipment.Add(NewGear(player, id, (int)row["EqpQuality"]).RewardJson());
                     continue;
                 }
+                var chest = Row("ItemChests", id);
+                if (chest != null && chest["OpenTime"] != null && (int)chest["OpenTime"] > 0)
+                {
+                    for (long i = 0; i < amount; i++) player.TimedChests.Add(new TimedChest { ItemId = id, OpenAt = Now() + (int)chest["OpenTime"] });
+                    chests.Add(new JsonArray(id, amount));
+                    continue;
+                }
                 var bag = Bag(player, id);
                 if (bag == null) continue;
                 bag[id] = (bag.TryGetValue(id, out var held) ? held : 0) + amount;
@@ -224,6 +239,8 @@ namespace GameServer
             _routes["/bag/expand"] = r => WithPlayer(r, p => Expand(p, r));
             _routes["/bag/sellitem"] = r => WithPlayer(r, p => Sell(p, r));
             _routes["/bag/useitem"] = r => WithPlayer(r, p => Use(p, r));
+            _routes["/bag/timebox"] = r => WithPlayer(r, p => Ok(new JsonArray(p.TimedChests.Select(c => (JsonNode)new JsonArray(c.ItemId, Math.Max(0, c.OpenAt - Now()))).ToArray())));
+            _routes["/bag/usebox"] = r => WithPlayer(r, p => OpenChest(p, r));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -361,6 +378,36 @@ namespace GameServer
             return Ok(new JsonObject { ["d"] = Give(player, items), ["y"] = new JsonArray(Amount(player, id)) });
         }
 
+        // ?i=<chest>&a=<amount>: opens chests, each taking its ItemChests NeedKeyNum of the key NeedKeyId and giving its
+        // ChestContentsFix ([type, id, amount]...); a timed chest opens one whose time has come. ret {d: the reward list};
+        // 818 level below the chest's, 811 not enough chests or keys, 855 no timed chest of it ready.
+        private JsonObject OpenChest(Player player, Request request)
+        {
+            int id, amount;
+            var row = int.TryParse(request.Query["i"], out id) ? Row("ItemChests", id) : null;
+            if (row == null || !int.TryParse(request.Query["a"], out amount) || amount < 1) return Err(800);
+            if (player.Level < (int)row["Level"]) return Err(818);   // ChestItem.IsLevelEnough
+            if ((int)row["OpenTime"] > 0)
+            {
+                var timed = player.TimedChests.FirstOrDefault(c => c.ItemId == id && c.OpenAt <= Now());
+                if (timed == null) return Err(855);
+                player.TimedChests.Remove(timed);
+                amount = 1;
+            }
+            else
+            {
+                int key = (int)row["NeedKeyId"];
+                long keys = (long)(int)row["NeedKeyNum"] * amount;
+                if (Amount(player, id) < amount || key > 0 && Amount(player, key) < keys) return Err(811);
+                Take(player, id, amount);
+                if (key > 0) Take(player, key, keys);
+            }
+            var fix = row["ChestContentsFix"].AsArray();
+            var items = new List<(int, long)>();
+            for (int i = 0; i + 2 < fix.Count; i += 3) items.Add(((int)(float)fix[i + 1], (long)(float)fix[i + 2] * amount));
+            return Ok(new JsonObject { ["d"] = Give(player, items) });
+        }
+
         private static List<int> Ids(string list)
         {
             return (list ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
@@ -433,9 +480,11 @@ namespace GameServer
             }
         }
 
-        // A kept player's equipment (data/players.json) names item and quality; its attributes and ids are made at load.
+        // A kept player's equipment (data/players.json) names item and quality; its attributes and ids are made at load, as are
+        // the opening times of its timed chests.
         private void KeepGears(Player player)
         {
+            foreach (var chest in player.TimedChests) chest.OpenAt += Now();
             player.NextGearId = Math.Max(player.NextGearId, player.Equipments.Select(gear => gear.Id + 1).DefaultIfEmpty(1).Max());
             foreach (var gear in player.Equipments)
             {

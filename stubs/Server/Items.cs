@@ -248,11 +248,6 @@ namespace GameServer
             });
         }
 
-        private int Config(int id)
-        {
-            return (int)Row("GameConfigs", id)["Value"];
-        }
-
         // ?o=<class>&s=<its suit, 0 for none>: a new character of a class not yet active, when the player's level reaches the
         // GameConfig level for the second (101) or third (102) class (or the VIP level 111, 112). ret {r: the role, e: its
         // worn equipment (none)}; 818: level too low, 800: a bad class or suit.

@@ -73,6 +73,7 @@ namespace GameServer
             public int Level;    // the package, card, gift, fund or goods id
             public int Price;
             public bool Credit;  // paid with pay-free credit
+            public int Channel;  // PayChannelType: 0 the build's SDK, 1 AliPay, 2 WeChat
             public bool Granted;
         }
 
@@ -99,10 +100,29 @@ namespace GameServer
             }
         }
 
+        // A test's own call: that many days pass for the player of that role name, away meanwhile (his last visit and his
+        // month cards' ends move back).
+        public void LetDaysPass(string name, int days)
+        {
+            lock (_lock)
+            {
+                var player = _players.Values.First(p => p.Name == name);
+                player.LastSeen -= days * 86400L;
+                for (int i = 0; i < player.MonthCardEnds.Length; i++)
+                    if (player.MonthCardEnds[i] > 0) player.MonthCardEnds[i] -= days * 86400L;
+            }
+        }
+
         // The orders made for the player (/pay/pay), and whether each was granted.
         public List<(int Type, int Level, bool Granted)> OrdersOf(Player player)
         {
             lock (_lock) return _orders.Values.Where(o => o.Player == player).Select(o => (o.Type, o.Level, o.Granted)).ToList();
+        }
+
+        // The pay channels (PayChannelType) of the player's orders.
+        public List<int> OrderChannelsOf(Player player)
+        {
+            lock (_lock) return _orders.Values.Where(o => o.Player == player).Select(o => o.Channel).ToList();
         }
 
         partial void AddShopRoutes()
@@ -392,9 +412,10 @@ namespace GameServer
                     if (player.PayFree < price || player.PayFreeEnd <= Now()) return Err(1026);
                     player.PayFree -= price;
                 }
-                var order = new Order { Id = "L" + Now() + (_nextOrder++).ToString("D4"), Player = player, Type = type, Level = level, Price = price, Credit = credit };
+                int.TryParse(request.Query["p"], out var channel);
+                var order = new Order { Id = "L" + Now() + (_nextOrder++).ToString("D4"), Player = player, Type = type, Level = level, Price = price, Credit = credit, Channel = channel };
                 _orders[order.Id] = order;
-                var info = new JsonObject { ["orderId"] = order.Id, ["amount"] = price, ["channel"] = request.Query["p"] };
+                var info = new JsonObject { ["orderId"] = order.Id, ["amount"] = price, ["channel"] = channel };
                 return Ok(new JsonArray(order.Id, price, new JsonObject
                 {
                     ["sign"] = string.Empty, ["base"] = string.Empty, ["info"] = info, ["orderId"] = order.Id, ["quota"] = player.PayFree,

@@ -543,15 +543,17 @@ namespace GameServer
             return new JsonArray(new JsonArray(player.Gold, player.Money, new JsonArray(player.Exp, player.Level)), new JsonArray(), new JsonArray(), new JsonArray(), tokens);
         }
 
-        // ?sid=<stage>: the boss fight of the current stage, once its waves are done (all but the last counted by /stage/fight);
-        // ret {t: fight token}.
+        // ?sid=<stage>: the boss fight of the current stage, once its waves are done (all but the last counted by /stage/fight),
+        // or of a stage passed before (the world map's jump); ret {t: fight token}.
         private JsonObject StageEnter(Request request)
         {
             return WithPlayer(request, player =>
             {
                 JsonNode stage;
-                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
-                if (player.Wave < (int)stage["NeedKill"] - 1) return Err(800);   // the last wave sends no /stage/fight (LevelManager)
+                int sid;
+                if (!int.TryParse(request.Query["sid"], out sid) || sid > player.StageId || !_stages.TryGetValue(sid, out stage)) return Err(800);
+                if (sid == player.StageId && player.Wave < (int)stage["NeedKill"] - 1) return Err(800);   // the last wave sends no /stage/fight (LevelManager)
+                player.FightStage = sid;
                 player.FightToken = Guid.NewGuid().ToString("N");
                 return Ok(new JsonObject { ["t"] = player.FightToken });
             });
@@ -559,17 +561,18 @@ namespace GameServer
 
         // ?sid=<stage>&w=<1 won, 0 lost>, the fight token of /stage/enter in the "token" header (847 without it); a win brings
         // the battle log {t, d, l: [{t: target, h: hit, ld: damage}...]}: one target must have taken the boss's BossHp in hits,
-        // else 1037 (an invalid battle). A win moves the player to the next stage, wave 0, with the StageDrops boss drops:
-        // ret {d: drops}; a loss keeps the stage: ret {}.
+        // else 1037 (an invalid battle). A win moves the player to the stage after the one fought, wave 0, with the StageDrops
+        // boss drops: ret {d: drops}; a loss (sent with the current stage) keeps the stage: ret {}.
         private JsonObject StageBoss(Request request)
         {
             return WithPlayer(request, player =>
             {
                 JsonNode stage;
-                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
+                var won = request.Query["w"] == "1";
+                if (request.Query["sid"] != (won ? player.FightStage : player.StageId).ToString() || !_stages.TryGetValue(player.FightStage, out stage)) return Err(800);
                 if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
                 player.FightToken = null;
-                if (request.Query["w"] != "1") return Ok(new JsonObject());
+                if (!won) return Ok(new JsonObject());
                 var damage = new Dictionary<string, double>();
                 try
                 {
@@ -586,8 +589,8 @@ namespace GameServer
                 }
                 if (damage.Count == 0 || damage.Values.Max() < (double)stage["BossHp"]) return Err(1037);
                 JsonNode drop;
-                _stageDrops.TryGetValue(player.StageId, out drop);
-                if (_stages.ContainsKey(player.StageId + 1)) player.StageId++;
+                _stageDrops.TryGetValue(player.FightStage, out drop);
+                player.StageId = _stages.ContainsKey(player.FightStage + 1) ? player.FightStage + 1 : player.FightStage;
                 player.Wave = 0;
                 var tokens = drop == null ? new JsonArray() : new JsonArray(new JsonArray(9001, (int)drop["BossDropCoin"]), new JsonArray(9002, (int)drop["BossDropDiamond"]));
                 return Ok(new JsonObject { ["d"] = Drops(player, drop == null ? 0 : (long)drop["BossExp"], tokens) });

@@ -13,6 +13,7 @@ namespace GameServer
         public int OnlineIndex;         // online-time rewards (OnlineRewards) claimed, "o"[0]
         public long OnlineFrom;         // when the online time for the next reward started (the last enter or claim)
         public long LastSeen;           // the last request; a kept player's "LastSeen": 1 was away long ago
+        public int FightStage;          // the stage whose boss fight /stage/enter opened (the current one, or a passed one)
 
         public static JsonArray OnlineRewardRows = new JsonArray();   // the OnlineRewards table
 

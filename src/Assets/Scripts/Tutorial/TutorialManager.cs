@@ -11,7 +11,7 @@ namespace Assets.Scripts.Tutorial
 {
     /// <summary>
     /// 新手引导：记录已完成的引导段落（本地列表 + 上报服务器），播放引导步骤，
-    /// 维护指挥官(Master)是否在场，等级提升时通知功能解锁
+    /// 维护指挥官(Master)是否在场，等级提升时通知功能解锁并弹出功能开启提示
     /// </summary>
     public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
     {
@@ -31,7 +31,21 @@ namespace Assets.Scripts.Tutorial
             TutorialSection.ChallengeBoss3Again,
         };
 
+        /// <summary>
+        /// 最后一步播完即完成的段落（其余段落由各界面在最后一步完成）：段落 -> 最后一步
+        /// </summary>
+        private static readonly System.Collections.Generic.Dictionary<TutorialSection, int> LastSteps =
+            new System.Collections.Generic.Dictionary<TutorialSection, int>
+            {
+                { TutorialSection.ChallengeBoss1, 1 },
+                { TutorialSection.ChallengeBoss2, 1 },
+                { TutorialSection.ChallengeBoss3Again, 1 },
+                { TutorialSection.ActiveArtifactSuit, 1 },
+            };
+
         private PlayerServerData _playerData;
+        private TutorialSection _section;
+        private int _step;
         private Action _stepCallBack;
         private Coroutine _stepCoroutine;
         private int _lastPlayerLevel;
@@ -152,12 +166,14 @@ namespace Assets.Scripts.Tutorial
         #region Step
 
         /// <summary>
-        /// 播放引导段落的第step步，播完执行callBack
+        /// 播放引导段落的第step步，播完执行callBack；段落的最后一步播完即完成该段落
         /// </summary>
         public void LoadTutorial(TutorialSection section, int step, Action callBack)
         {
             Clear();
             IsTutorialing = true;
+            _section = section;
+            _step = step;
             _stepCallBack = callBack;
             _stepCoroutine = StartCoroutine(PlayStep());
         }
@@ -167,12 +183,18 @@ namespace Assets.Scripts.Tutorial
             yield return null;
             MonoBehaviourSingleton<UIManager>.Instance.HideForm(UIFormId.UILoadingForm);
             var callBack = _stepCallBack;
+            var section = _section;
+            int step = _step, lastStep;
             _stepCallBack = null;
             _stepCoroutine = null;
             IsTutorialing = false;
             if (callBack != null)
             {
                 callBack();
+            }
+            if (LastSteps.TryGetValue(section, out lastStep) && step >= lastStep)
+            {
+                CompleteSection(section);
             }
         }
 
@@ -212,6 +234,7 @@ namespace Assets.Scripts.Tutorial
                     {
                         OnFunctionUnlock((UnlockCheckType)config.CtrlType);
                     }
+                    MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIFunctionUnlockForm, config);
                 }
             }
             _lastPlayerLevel = level;

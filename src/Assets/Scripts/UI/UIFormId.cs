@@ -245,6 +245,8 @@ namespace Assets.Scripts.UI
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
-        UILoseFirstPayForm
+        UILoseFirstPayForm,
+        UIStageInfoForm,
+        UIFunctionUnlockForm
     }
 }

@@ -987,7 +987,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                         ShowForm(UIFormId.UILoadingForm);
                         TutorialManager.Instance.LoadTutorial(TutorialSection.ChallengeBoss1, 1, () => { ShowForm(UIFormId.UIBattleListForm); });
                         return;
-                    } else if (DataManager.Instance.PlayerData.PlayerLevelId == 2) {
+                    } else if (TutorialManager.Instance.HasTutorial(TutorialSection.ChallengeBoss2) && DataManager.Instance.PlayerData.PlayerLevelId == 2) {
                         TutorialManager.Instance.Clear();
                         UIManager.Instance.ClearPopUpForm();
                         ShowForm(UIFormId.UILoadingForm);

@@ -448,7 +448,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIRankHeadForm);
                     break;
                 case "Pk":
-                    this.ShowForm(UIFormId.PkForm);
+                    this.ShowForm(UIFormId.UIPvPForm);
                     break;
                 case "Task":
                     SingletonObject<UIGotoManager>.Instance.ShowForm(GoToPage.TaskPage);
@@ -497,7 +497,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     break;
                 case "Arena":
                     BubbleTipControl.Instance.OnClickBubble(BubbleTipType.Arena);
-                    this.ShowForm(UIFormId.ArenaForm);
+                    this.ShowForm(UIFormId.UIArenaForm);
                     break;
                 case "Title":
                     this.ShowForm(UIFormId.UITitleForm);
@@ -528,7 +528,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIReBornForm);
                     break;
                 case "AddGold":
-                    ShowForm(UIFormId.UIGoldFormI);
+                    ShowForm(UIFormId.UIBuyGoldForm);
                     break;
                 case "Trump":
                     ShowForm(UIFormId.UITrumpForm);
@@ -549,10 +549,10 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIDefendHomeForm);
                     break;
                 case "Shop":
-                    ShowForm(UIFormId.UIShopFormI);
+                    ShowForm(UIFormId.UIShopForm);
                     break;
                 case "RedPacket":
-                    ShowForm(UIFormId.UIGroupOfficeForm);
+                    ShowForm(UIFormId.UIRedPacketForm);
                     break;
                 case "ShrinkButton":
                     ButtonFlexControl.Instance.FlexOut = !ButtonFlexControl.Instance.FlexOut;

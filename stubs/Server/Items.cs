@@ -22,10 +22,17 @@ namespace GameServer
         public int ExpandTimes;          // u[12]
         public int Captain;              // the leading class, u[22] (0: the first role's)
 
-        // The player's characters; the first (the class chosen at /user/init) is made on first use.
+        public static Dictionary<int, int> SkillOpenLevels = new Dictionary<int, int>();   // Skills: id -> OpenLevel
+
+        // The player's characters; the first (the class chosen at /user/init) is made on first use. A skill opens (level 1)
+        // once the level within the reborn reaches its OpenLevel, or after a reborn.
         public List<Role> RoleList()
         {
             if (Roles.Count == 0 && Career > 0) Roles.Add(new Role { Id = 1, Career = Career, Gender = Gender });
+            foreach (var role in Roles)
+                for (int i = 0; i < role.Skills.Length; i++)
+                    if (role.Skills[i][0] == 0 && SkillOpenLevels.TryGetValue(role.SkillId(i), out var open) && (Level >= 10000 || Level >= open))
+                        role.Skills[i][0] = 1;
             return Roles;
         }
 
@@ -113,6 +120,17 @@ namespace GameServer
         public int Treasure;
         public bool HandKingWeapon;
         public int KingWeaponLevel;
+
+        // The id (Skills) of the class's skill at that index: 1-5 for the first class, 101-105 for the second...
+        public int SkillId(int index)
+        {
+            return (Career - 1) * 100 + index + 1;
+        }
+
+        public JsonArray SkillLevels()
+        {
+            return new JsonArray(Skills.Select(skill => (JsonNode)skill[0]).ToArray());
+        }
 
         // RoleData's shape.
         public JsonArray ToJson()
@@ -222,6 +240,7 @@ namespace GameServer
 
         partial void AddItemRoutes()
         {
+            foreach (var skill in _tables["Skills"].AsArray()) Player.SkillOpenLevels[(int)skill["Id"]] = (int)skill["OpenLevel"];
             _routes["/bag/lock"] = r => WithPlayer(r, p => LockGear(p, r, true));
             _routes["/bag/unlock"] = r => WithPlayer(r, p => LockGear(p, r, false));
             _routes["/bag/partequip"] = r => WithPlayer(r, p => Decompose(p, BagGear(p, r) is Gear g && !g.Locked ? new[] { g } : null));
@@ -241,6 +260,9 @@ namespace GameServer
             _routes["/bag/useitem"] = r => WithPlayer(r, p => Use(p, r));
             _routes["/bag/timebox"] = r => WithPlayer(r, p => Ok(new JsonArray(p.TimedChests.Select(c => (JsonNode)new JsonArray(c.ItemId, Math.Max(0, c.OpenAt - Now()))).ToArray())));
             _routes["/bag/usebox"] = r => WithPlayer(r, p => OpenChest(p, r));
+            _routes["/role/skillUp"] = r => WithPlayer(r, p => SkillUp(p, r.Query["r"], r.Query["i"]));
+            _routes["/role/skillsUp"] = r => WithPlayer(r, p => SkillUp(p, r.Query["r"], null));
+            _routes["/role/skillGradeUp"] = r => WithPlayer(r, p => SkillEvolve(p, r));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -401,6 +423,69 @@ namespace GameServer
             var items = new List<(int, long)>();
             for (int i = 0; i + 2 < fix.Count; i += 3) items.Add(((int)(float)fix[i + 1], (long)(float)fix[i + 2] * amount));
             return Ok(new JsonObject { ["d"] = Give(player, items) });
+        }
+
+        private Role RoleOf(Player player, string roleId)
+        {
+            int id;
+            return int.TryParse(roleId, out id) ? player.RoleById(id) : null;
+        }
+
+        // A skill's top level: the reborn's TopSkill, before the first reborn no higher than the player's level.
+        private int TopSkill(Player player)
+        {
+            int top = (int)Row("Reborns", player.Level / LevelOrder)["TopSkill"];
+            return player.Level < LevelOrder ? Math.Min(top, player.Level) : top;
+        }
+
+        // ?r=<role>&i=<skill 1-5>: one level up for its SkillUpgrades Gold; without i (/role/skillsUp) the lowest open skill
+        // again and again while the gold lasts. ret {y: the 5 levels, z: the tokens}; 821 not open, 820 at the top, 809 gold.
+        private JsonObject SkillUp(Player player, string roleId, string skill)
+        {
+            var role = RoleOf(player, roleId);
+            int index = 0;
+            if (role == null || skill != null && (!int.TryParse(skill, out index) || index < 1 || index > 5)) return Err(800);
+            int top = TopSkill(player), raised = 0;
+            while (true)
+            {
+                var open = role.Skills.Where(s => s[0] > 0 && s[0] < top).ToList();
+                var next = skill != null ? role.Skills[index - 1] : open.OrderBy(s => s[0]).FirstOrDefault();
+                if (next == null || next[0] == 0 || next[0] >= top) break;
+                if (!Take(player, 9001, (int)Row("SkillUpgrades", next[0])["Gold"])) break;
+                next[0]++;
+                raised++;
+                if (skill != null) break;
+            }
+            if (raised == 0)
+            {
+                if (skill != null && role.Skills[index - 1][0] == 0) return Err(821);
+                return role.Skills.Any(s => s[0] > 0 && s[0] < top) ? Err(809) : Err(820);
+            }
+            return Ok(new JsonObject { ["y"] = role.SkillLevels(), ["z"] = TokensJson(player) });
+        }
+
+        // ?r=<role>&i=<skill 1-5>&t=<evolution 1-3>: the skill's next level of that evolution (SkillAdaptUpgrades: up to MaxLv,
+        // the skill at its Condition level, for CostItem of ItemId and CostCoin gold). ret {y: the 3 evolution levels, z: the
+        // tokens}; 818 skill level too low, 813 at the top, 811 items, 809 gold.
+        private JsonObject SkillEvolve(Player player, Request request)
+        {
+            var role = RoleOf(player, request.Query["r"]);
+            int index, branch;
+            if (role == null || !int.TryParse(request.Query["i"], out index) || index < 1 || index > 5 || !int.TryParse(request.Query["t"], out branch)
+                || branch < 1 || branch > 3) return Err(800);
+            var row = Row("SkillAdaptUpgrades", role.SkillId(index - 1));
+            var skill = role.Skills[index - 1];
+            int level = skill[branch];
+            Func<string, int> cost = field => (int)JsonNode.Parse((string)row[field])[branch - 1][level];
+            if (level >= (int)JsonNode.Parse((string)row["MaxLv"])[branch - 1]) return Err(813);
+            if (skill[0] < cost("Condition")) return Err(818);
+            int item = (int)row["ItemId"];
+            if (Amount(player, item) < cost("CostItem")) return Err(811);
+            if (Amount(player, 9001) < cost("CostCoin")) return Err(809);
+            Take(player, item, cost("CostItem"));
+            Take(player, 9001, cost("CostCoin"));
+            skill[branch]++;
+            return Ok(new JsonObject { ["y"] = new JsonArray(skill[1], skill[2], skill[3]), ["z"] = TokensJson(player) });
         }
 
         private static List<int> Ids(string list)

@@ -263,6 +263,12 @@ namespace GameServer
             _routes["/role/skillUp"] = r => WithPlayer(r, p => SkillUp(p, r.Query["r"], r.Query["i"]));
             _routes["/role/skillsUp"] = r => WithPlayer(r, p => SkillUp(p, r.Query["r"], null));
             _routes["/role/skillGradeUp"] = r => WithPlayer(r, p => SkillEvolve(p, r));
+            _routes["/role/levelUp"] = r => WithPlayer(r, p => Forge(p, r, Strengthen, true));
+            _routes["/role/levelsUp"] = r => WithPlayer(r, p => Forge(p, r, Strengthen, false));
+            _routes["/role/starUp"] = r => WithPlayer(r, p => Forge(p, r, Star, true));
+            _routes["/role/starsUp"] = r => WithPlayer(r, p => Forge(p, r, Star, false));
+            _routes["/role/gemUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, true));
+            _routes["/role/gemsUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, false));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -486,6 +492,78 @@ namespace GameServer
             Take(player, 9001, cost("CostCoin"));
             skill[branch]++;
             return Ok(new JsonObject { ["y"] = new JsonArray(skill[1], skill[2], skill[3]), ["z"] = TokensJson(player) });
+        }
+
+        // A kind of forging of the slots: the role's levels of it, the reborn's top field (Reborns), and for a level its cost
+        // [item, items, gold] (null past the table).
+        private sealed class ForgeKind
+        {
+            public Func<Role, int[]> Levels;
+            public string Top;
+            public Func<GameServers, int, int, int[]> Cost;   // (server, slot type, level)
+        }
+
+        private static readonly ForgeKind Strengthen = new ForgeKind
+        {
+            Levels = role => role.Intensities, Top = "TopStreng",
+            Cost = (s, slot, level) => s.Row("ForgeStrengthens", level) is JsonNode row
+                ? new[] { (int)s.Row("Forges", slot)["StrengthenID"], (int)row["UpgradeNeedStone"], (int)row["UpgradeNeedMoney"] } : null
+        };
+
+        private static readonly ForgeKind Star = new ForgeKind
+        {
+            Levels = role => role.Stars, Top = "TopStar",
+            Cost = (s, slot, level) => s.Row("ForgeStars", level) is JsonNode row
+                ? new[] { (int)s.Row("Forges", slot)["StarID"], (int)row["StarNeedStone"], (int)row["StarNeedMoney"] } : null
+        };
+
+        // Gems: levels 0-9 the slot's first gem (GemID[0]), 10-19 the second...
+        private static readonly ForgeKind Gem = new ForgeKind
+        {
+            Levels = role => role.Stones, Top = "TopGem",
+            Cost = (s, slot, level) => s.Row("ForgeGems", level) is JsonNode row && level / 10 < 4
+                ? new[] { (int)s.Row("Forges", slot)["GemID"][level / 10], (int)row["UpgradeNeedGem"], (int)row["UpgradeNeedMoney"] } : null
+        };
+
+        // ?r=<role>&s=<slot type>: one level of the slot (one); without s (all), the lowest of the worn slots again and again
+        // while the items and gold last. The slot needs a worn piece; its level stays below the table's last and the reborn's
+        // top. ret {x: the item left (all gems: [the 4 gems left]), y: [the 8 slots' levels], z: the tokens}; 820 at the top,
+        // 811 not enough items, 809 gold, 800 no piece worn there.
+        private JsonObject Forge(Player player, Request request, ForgeKind kind, bool one)
+        {
+            var role = RoleOf(player, request.Query["r"]);
+            int slot = 0;
+            if (role == null || one && (!int.TryParse(request.Query["s"], out slot) || slot < 1 || slot > 8)) return Err(800);
+            if (one && role.Slots[slot - 1] == 0) return Err(800);
+            var levels = kind.Levels(role);
+            int top = (int)Row("Reborns", player.Level / LevelOrder)[kind.Top], err = 820, raised = 0, item = 0;
+            while (true)
+            {
+                var slots = Enumerable.Range(1, 8).Where(s => (one ? s == slot : role.Slots[s - 1] != 0) && levels[s - 1] < top
+                    && Cost(kind, s, levels[s - 1]) != null).OrderBy(s => levels[s - 1]).ToList();
+                int next = slots.FirstOrDefault(s => Amount(player, Cost(kind, s, levels[s - 1])[0]) >= Cost(kind, s, levels[s - 1])[1]
+                    && Amount(player, 9001) >= Cost(kind, s, levels[s - 1])[2]);
+                if (next == 0)
+                {
+                    if (slots.Count > 0) err = Amount(player, 9001) >= Cost(kind, slots[0], levels[slots[0] - 1])[2] ? 811 : 809;
+                    break;
+                }
+                var cost = Cost(kind, next, levels[next - 1]);
+                Take(player, cost[0], cost[1]);
+                Take(player, 9001, cost[2]);
+                item = cost[0];
+                levels[next - 1]++;
+                raised++;
+                if (one) break;
+            }
+            if (raised == 0) return Err(err);
+            JsonNode left = kind == Gem && !one ? new JsonArray(Enumerable.Range(0, 4).Select(i => (JsonNode)Amount(player, 21 + i)).ToArray()) : Amount(player, item);
+            return Ok(new JsonObject { ["x"] = left, ["y"] = Player.Ints(levels), ["z"] = TokensJson(player) });
+        }
+
+        private int[] Cost(ForgeKind kind, int slot, int level)
+        {
+            return kind.Cost(this, slot, level);
         }
 
         private static List<int> Ids(string list)

@@ -104,7 +104,7 @@ namespace Assets.Scripts.UI.Forms.Intensity
             {
                 _currentTab = IntensityTabs.Intensity;
             }
-            ShowForm(UIFormId.UIRoleAttrBar);
+            ShowForm(UIFormId.UIRoleSelectBar);
             _uiRoleSelectBar = (UIRoleSelectBar)UIManager.Instance.GetForm(UIFormId.UIRoleSelectBar);
             if (_roleSelectBar == null)
             {
@@ -248,7 +248,7 @@ namespace Assets.Scripts.UI.Forms.Intensity
             InventoryManager.Instance.OnTokenChange -= OnTokenChange;
             PlayerController.Instance.OnCombatPowerChanged -= UpdateCombatPower;
             _roleSelectBar.OnSelectRoleChange -= OnRoleChange;
-            CloseForm(UIFormId.UIRoleAttrBar);
+            CloseForm(UIFormId.UIRoleSelectBar);
             for (int i = 0; i < 8; i++)
             {
                 _slotIcons[i].HideParticle();

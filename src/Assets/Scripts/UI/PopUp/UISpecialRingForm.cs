@@ -258,7 +258,7 @@ namespace Assets.Scripts.UI.PopUp
         private void ShowObtainRing()
         {
             CloseForm();
-            ShowForm(UIFormId.UIObtainExpressPage, MonoBehaviourSingleton<InventoryManager>.Instance.GetConsumableItem(_ring.UpgradeItmeId));
+            ShowForm(UIFormId.UIItemObtainForm, MonoBehaviourSingleton<InventoryManager>.Instance.GetConsumableItem(_ring.UpgradeItmeId));
         }
 
         private void LevelUpRing()

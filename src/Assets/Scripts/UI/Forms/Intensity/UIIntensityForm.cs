@@ -358,7 +358,7 @@ namespace Assets.Scripts.UI.Forms.Intensity
                 }
                 if (_consumableItem.CurrentAmount < _needConsumableNum)
                 {
-                    ShowForm(UIFormId.UIBoxOrderForm, _consumableItem, _needConsumableNum - _consumableItem.CurrentAmount);
+                    ShowForm(UIFormId.UIItemObtainForm, _consumableItem, _needConsumableNum - _consumableItem.CurrentAmount);
                 }
                 else if (InventoryManager.Instance.IsTokenEnough(9001, (ulong)_needCoinNum))
                 {
@@ -379,7 +379,7 @@ namespace Assets.Scripts.UI.Forms.Intensity
                 }
                 else
                 {
-                    ShowForm(UIFormId.UIBoxOrderForm, InventoryManager.Instance.GetTokenItem(9001));
+                    ShowForm(UIFormId.UIItemObtainForm, InventoryManager.Instance.GetTokenItem(9001));
                 }
             }
             else
@@ -449,7 +449,7 @@ namespace Assets.Scripts.UI.Forms.Intensity
                 case 807:
                 case 820:
                     UIManager.Instance.GetForm(UIFormId.UIMenuForm).OnFormCover();
-                    ShowForm(UIFormId.UIBoxConfirmForm, GameConst.StringIntensityLimit, (Action)(() => {
+                    ShowForm(UIFormId.UIConfirmForm, GameConst.StringIntensityLimit, (Action)(() => {
                         UIManager.Instance.GetForm(UIFormId.UIMenuForm).OnFormDiscover();
                         OnFormDiscover();
                     }));
@@ -615,11 +615,11 @@ namespace Assets.Scripts.UI.Forms.Intensity
                             ForgeConfig.Get((int)slotList[index].Type).GemID[slotList[index].GetActiveStoneId()] :
                             ForgeConfig.Get((int)slotList[index].Type).GemPeakID);
                     }
-                    ShowForm(UIFormId.UIBoxOrderForm, selectedConsumableItem, lessNum);
+                    ShowForm(UIFormId.UIItemObtainForm, selectedConsumableItem, lessNum);
                 }
                 else if(isJinbi)
                 {
-                    ShowForm(UIFormId.UIBoxOrderForm, InventoryManager.Instance.GetTokenItem(9001));
+                    ShowForm(UIFormId.UIItemObtainForm, InventoryManager.Instance.GetTokenItem(9001));
                 }
                 if (_currentTab == IntensityTabs.Intensity)
                 {

@@ -185,7 +185,7 @@ namespace Assets.Scripts.UI.PopUp.ItemInfo
                                     if (_chestItem.NeedKeyId > 0 && _keyItem.CurrentAmount <
                                         _pickAmout * _chestItem.NeedKeyNum)
                                     {
-                                        ShowForm(UIFormId.UIChestKeyBuy,_keyItem,_pickAmout * _chestItem.NeedKeyNum - _keyItem.CurrentAmount);
+                                        ShowForm(UIFormId.UIItemObtainForm,_keyItem,_pickAmout * _chestItem.NeedKeyNum - _keyItem.CurrentAmount);
                                         return;
                                     }
                                     DisableFormTouch();

@@ -177,7 +177,7 @@ namespace Assets.Scripts.UI.PopUp.ItemInfo
 						case ShowType.Decompose:
 							if (_selectAmout > 0 && _consumableItem.CurrentAmount >= _selectAmout)
 							{
-								ShowForm(UIFormId.UIOneBtnTipForm, string.Format(GameConst.StringDecomposeTip, NameText.text+"X"+_selectAmout), GameConst.StringConfirm, GameConst.StringCancel, new Action(() =>
+								ShowForm(UIFormId.UIConfirmForm, string.Format(GameConst.StringDecomposeTip, NameText.text+"X"+_selectAmout), GameConst.StringConfirm, GameConst.StringCancel, new Action(() =>
 									{
 										DisableFormTouch();
 										ConnectServer.Instance.GetBagUseItem(_consumableItem.ItemId, _selectAmout, DecomposeCallBack);

@@ -84,25 +84,25 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Contains("\"徽章精华补给，请查收。\"", Form("UIMailBoxForm"));
         Press("Receive");
         Play.Until(_game, "徽章精华</color> x 5");
-        Assert.Equal(5, _servers.Kept("社交测试者").Items[3001]);
+        Assert.Equal(5, _servers.PlayerNamed("社交测试者").Items[3001]);
         Press("Receive");
         Play.Until(_game, "\"附件已全部领取\"");
-        var money = _servers.Kept("社交测试者").Money;
+        var money = _servers.PlayerNamed("社交测试者").Money;
         Press("ReceiveAll");
         Play.Until(_game, "钻石</color> x 200");
-        Assert.Equal(money + 200, _servers.Kept("社交测试者").Money);
+        Assert.Equal(money + 200, _servers.PlayerNamed("社交测试者").Money);
         Press("ReceiveAll");
         Play.Until(_game, "\"附件已全部领取\"");
         Press("ButtonSelect#3", "Delete");
         Gone("维护公告");
-        Assert.Equal(2, _servers.Kept("社交测试者").Mails.Count(mail => mail.State == 2));
+        Assert.Equal(2, _servers.PlayerNamed("社交测试者").Mails.Count(mail => mail.State == 2));
         Press("Close");
     }
 
     [Fact]
     public void FriendsTabsRequestAcceptRefuseAndRemove()
     {
-        var host = _servers.Kept("社交测试者");
+        var host = _servers.PlayerNamed("社交测试者");
         Press("Friends");
         Assert.Contains("\"社交好友甲\"", Play.Until(_game, "\"2/50\""));
         Press("RecommendTab");
@@ -112,15 +112,15 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("RequestTab");
         Play.Until(_game, "\"求友者丁\"");
         Press("Agree", "Refuse");
-        Assert.Contains(_servers.Kept("求友者丙").Uid, host.Friends);
-        Assert.Contains(host.Uid, _servers.Kept("求友者丙").Friends);
-        Assert.DoesNotContain(_servers.Kept("求友者丁").Uid, host.Friends);
+        Assert.Contains(_servers.PlayerNamed("求友者丙").Uid, host.Friends);
+        Assert.Contains(host.Uid, _servers.PlayerNamed("求友者丙").Friends);
+        Assert.DoesNotContain(_servers.PlayerNamed("求友者丁").Uid, host.Friends);
         Assert.Empty(host.FriendRequests);
         Press("FriendTab", "FriendTab");
         Play.Until(_game, "\"3/50\"");
         Press("Remove");
-        Assert.DoesNotContain(_servers.Kept("社交好友甲").Uid, host.Friends);
-        Assert.DoesNotContain(host.Uid, _servers.Kept("社交好友甲").Friends);
+        Assert.DoesNotContain(_servers.PlayerNamed("社交好友甲").Uid, host.Friends);
+        Assert.DoesNotContain(host.Uid, _servers.PlayerNamed("社交好友甲").Friends);
         Press("Close");
     }
 
@@ -142,7 +142,7 @@ public class SocialTests : IClassFixture<SocialGame>
     [Fact]
     public void RedPacketsPopTakeSendAndRecords()
     {
-        var host = _servers.Kept("社交测试者");
+        var host = _servers.PlayerNamed("社交测试者");
         var money = host.Money;
         Play.Until(_game, "[UIRedPacketButtonForm]");   // RedPacketManager's polling found packets to take
         Press("RedPacketButton");

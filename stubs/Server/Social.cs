@@ -49,6 +49,14 @@ namespace GameServer
     {
         public List<Mail> Mails = new List<Mail>();
         public List<RedPacket> SentPackets = new List<RedPacket>();   // the players' file's red packets this player sent
+        public int MainTitle;                                         // u[19]
+        public Dictionary<int, int> TitleLevels = new Dictionary<int, int>();   // the activated titles' levels, u[20]
+
+        // u[20]: [[title id, level], ...]
+        public JsonArray TitlesJson()
+        {
+            return new JsonArray(TitleLevels.Select(pair => (JsonNode)new JsonArray(pair.Key, pair.Value)).ToArray());
+        }
         public long LastOnline;
         public List<long> Friends = new List<long>();          // the friends' uids
         public List<long> FriendRequests = new List<long>();   // the uids of those who asked to be friends, oldest first
@@ -74,15 +82,10 @@ namespace GameServer
         // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
         private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
 
-        // The players the servers keep with their roles made (what a test reads of the stand-in's state), or one by role name.
+        // The players the servers keep with their roles made (what a test reads of the stand-in's state).
         public List<Player> Kept()
         {
             lock (_lock) return _players.Values.Where(p => p.Created).ToList();
-        }
-
-        public Player Kept(string name)
-        {
-            return Kept().FirstOrDefault(p => p.Name == name);
         }
 
         partial void AddSocialRoutes()
@@ -105,6 +108,16 @@ namespace GameServer
             _routes["/redbag/record"] = r => Social(r, p => Ok(new JsonArray(_redPackets.SelectMany(packet => packet.Taken.Where(t => t[0] == p.Uid)
                 .Select(t => (JsonNode)new JsonArray(Sender(packet)?.Name ?? string.Empty, packet.Words, t[1], t[2]))).ToArray())));
             _routes["/redbag/history"] = PacketHistory;
+            _routes["/medal/activate"] = TitleActivate;
+            _routes["/medal/equip"] = r => Social(r, p =>
+            {
+                if (!p.TitleLevels.ContainsKey(Query(r, "t"))) return Err(800);
+                p.MainTitle = Query(r, "t");
+                return Ok(new JsonObject());
+            });
+            _routes["/medal/levelUp"] = r => TitleLevelUp(r, false);
+            _routes["/medal/levelsUp"] = r => TitleLevelUp(r, true);
+            _routes["/medal/partmedals"] = TitleDecompose;
         }
 
         // The player's mails, newest first; those from the players' file get their ids and times here.
@@ -225,7 +238,7 @@ namespace GameServer
             var rows = new JsonArray();
             foreach (var other in others)
             {
-                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, 10000 + other.Avatar, Power(other), new JsonArray());
+                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, other.Frame * 10000 + other.Avatar, Power(other), new JsonArray());
                 if (type != 3) row.Add(other.LastOnline);
                 if (type != 1) row.Add(type == 2 && other.FriendRequests.Contains(player.Uid) ? 1 : 0);
                 rows.Add(row);
@@ -320,8 +333,8 @@ namespace GameServer
         // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
         private JsonArray RankRow(Player player, int type, bool first)
         {
-            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, 0, new JsonArray());
-            if (first) row.Add(0);
+            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.Frame * 10000 + player.Avatar, 0, new JsonArray());
+            if (first) row.Add(player.MainTitle);
             row.Add("0");
             return row;
         }
@@ -386,7 +399,7 @@ namespace GameServer
             var owner = Sender(packet);
             return new JsonArray(packet.Id, packet.Owner, packet.Type, packet.Words, packet.Taken.Any(t => t[0] == player.Uid) ? 1 : 0,
                 packet.Taken.Count >= packet.Count || packet.OverTime <= Now() ? 1 : 0, packet.OverTime,
-                owner?.Name ?? string.Empty, 10000 + (owner?.Avatar ?? 1), 0, owner?.Level ?? 0, "0");
+                owner?.Name ?? string.Empty, owner == null ? 10001 : owner.Frame * 10000 + owner.Avatar, 0, owner?.Level ?? 0, "0");
         }
 
         // ?t=<1 guild, 2 world>&a=<diamonds>&n=<shares>&d=<1 lucky, 2 even>&w=<RedBagMsgs Id>: the diamonds and a shell are
@@ -440,8 +453,8 @@ namespace GameServer
                 {
                     ["d"] = new JsonArray(packet.Owner, packet.Type, Player.Longs(packet.Taken.Select(t => t[1])), packet.Id, packet.Words,
                         packet.OverTime, packet.Count, packet.Total),
-                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, 10000 + (owner?.Avatar ?? 1), 0, owner?.Level ?? 0, "0"),
-                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, 10000 + p.Avatar, 0, p.Level, p.Uid)).ToArray()),
+                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, owner == null ? 10001 : owner.Frame * 10000 + owner.Avatar, 0, owner?.Level ?? 0, "0"),
+                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, p.Frame * 10000 + p.Avatar, 0, p.Level, p.Uid)).ToArray()),
                 });
             });
         }
@@ -456,6 +469,68 @@ namespace GameServer
                     .Select(t => (Share: t[1], Lucky: !packet.Even && packet.Taken.Count == packet.Count && t[1] == packet.Shares.Max()))).ToList();
                 return Ok(new JsonArray(sent.Count(p => p.Type == 2), sent.Where(p => p.Type == 2).Sum(p => p.Total),
                     sent.Count(p => p.Type == 1), sent.Where(p => p.Type == 1).Sum(p => p.Total), taken.Sum(t => t.Share), taken.Count(t => t.Lucky)));
+            });
+        }
+
+        // ?t=<title id>: one title of the bag activates it at level 0; ret {y: [the title's amount left]}. 909: active already.
+        private JsonObject TitleActivate(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "t");
+                if (player.TitleLevels.ContainsKey(id)) return Err(909);
+                if (!Take(player, id, 1)) return Err(811);
+                player.TitleLevels[id] = 0;
+                return Ok(new JsonObject { ["y"] = new JsonArray(Amount(player, id)) });
+            });
+        }
+
+        // The title's and the medals' (item 101) cost of the next level (TitleIntensifys by the title's IntensifyType), or
+        // null at the title's MaxLevel or the rebirth's TopTitle.
+        private (int Titles, int Medals)? TitleCost(Player player, int id)
+        {
+            var title = Row("ItemTitles", id);
+            var level = player.TitleLevels[id];
+            if (level >= (int)title["MaxLevel"] || level >= (int)Row("Reborns", player.Level / 10000)["TopTitle"]) return null;
+            var types = title["IntensifyType"].AsArray();
+            return ((int)Row("TitleIntensifys", (int)types[0])["ExpendNum"][level], (int)Row("TitleIntensifys", (int)types[1])["ExpendNum"][level]);
+        }
+
+        // ?t=<title id>: one level up (or, easy, as many as the player can pay); ret {y: [level, the title's amount, medals]}.
+        // 812: at the top level; 811: too few titles or medals.
+        private JsonObject TitleLevelUp(Request request, bool easy)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "t");
+                if (!player.TitleLevels.ContainsKey(id)) return Err(800);
+                var cost = TitleCost(player, id);
+                if (cost == null) return Err(812);
+                if (Amount(player, id) < cost.Value.Titles || Amount(player, 101) < cost.Value.Medals) return Err(811);
+                do
+                {
+                    Take(player, id, cost.Value.Titles);
+                    Take(player, 101, cost.Value.Medals);
+                    player.TitleLevels[id]++;
+                    cost = TitleCost(player, id);
+                }
+                while (easy && cost != null && Amount(player, id) >= cost.Value.Titles && Amount(player, 101) >= cost.Value.Medals);
+                return Ok(new JsonObject { ["y"] = new JsonArray(player.TitleLevels[id], Amount(player, id), Amount(player, 101)) });
+            });
+        }
+
+        // ?i=<title id>: the spare copies of a title at its top level become its Decompose reward ([[form, id, amount]] each);
+        // ret {d: the reward list}. 800: not at the top level, or no copy.
+        private JsonObject TitleDecompose(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "i");
+                var amount = Amount(player, id);
+                if (!player.TitleLevels.TryGetValue(id, out var level) || level < (int)Row("ItemTitles", id)["MaxLevel"] || amount == 0) return Err(800);
+                Take(player, id, amount);
+                var reward = JsonNode.Parse(Text(Row("ItemTitles", id), "Decompose")).AsArray();
+                return Ok(new JsonObject { ["d"] = Give(player, reward.Select(item => ((int)item[1], (long)(int)item[2] * amount))) });
             });
         }
     }

@@ -418,6 +418,11 @@ public class ConnectServer
         Request(UrlData.GetTrumpLevelUpEasyUrl(trumpId, (int)type), callBack);
     }
 
+    public void GetTrumpDecompose(int trumpId, Action<int, JsonData> callBack)
+    {
+        Request(string.Format(UrlData.GetTrumpDecomposeUrl, trumpId), callBack);
+    }
+
     #endregion
 
     #region 神器(天神训练)
@@ -459,6 +464,11 @@ public class ConnectServer
     public void GetMedalLevelUpEasy(int titleId, Action<int, JsonData> callBack)
     {
         Request(UrlData.GetMedalLevelUpEasyUrl(titleId), callBack);
+    }
+
+    public void GetTittleDecompose(int titleId, Action<int, JsonData> callBack)
+    {
+        Request(string.Format(UrlData.GetTittleDecomposeUrl, titleId), callBack);
     }
 
     #endregion

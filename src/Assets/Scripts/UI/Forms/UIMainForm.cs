@@ -500,7 +500,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.ArenaForm);
                     break;
                 case "Title":
-                    this.ShowForm(UIFormId.UITitleForm);
+                    this.ShowForm(UIFormId.UIPlayerTitleForm);
                     break;
                 case "LimitBoss":
                     if (!UIManager.Instance.GetShowForm(UIFormId.UIReplaceEquipForm)) {

@@ -160,7 +160,7 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
                     {
                         if(MonoBehaviourSingleton<DataManager>.Instance.PlayerData.HasActiveTitle())
                         {
-                            ShowForm(UIFormId.UIChooseTitleForm);
+                            ShowForm(UIFormId.UIChangeTitleForm);
                         }
                         else if (MonoBehaviourSingleton<DataManager>.Instance.PlayerData.HasDisActiveTitle())
                         {
@@ -173,7 +173,7 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
                     }
                     else
                     {
-                        ShowForm(UIFormId.UIChooseTitleForm);
+                        ShowForm(UIFormId.UIChangeTitleForm);
                     }
                     break;
                 case "Disenchant":

@@ -52,6 +52,14 @@ namespace GameServer
         public int MainTitle;                                         // u[19]
         public Dictionary<int, int> TitleLevels = new Dictionary<int, int>();   // the activated titles' levels, u[20]
 
+        public Dictionary<int, int[]> Trumps = new Dictionary<int, int[]>();   // the activated trumps' [level, star], u[23]
+
+        // u[23]: [[trump id, level, star], ...]
+        public JsonArray TrumpsJson()
+        {
+            return new JsonArray(Trumps.Select(pair => (JsonNode)new JsonArray(pair.Key, pair.Value[0], pair.Value[1])).ToArray());
+        }
+
         // u[20]: [[title id, level], ...]
         public JsonArray TitlesJson()
         {
@@ -118,6 +126,11 @@ namespace GameServer
             _routes["/medal/levelUp"] = r => TitleLevelUp(r, false);
             _routes["/medal/levelsUp"] = r => TitleLevelUp(r, true);
             _routes["/medal/partmedals"] = TitleDecompose;
+            _routes["/trump/activate"] = TrumpActivate;
+            _routes["/trump/levelUp"] = r => TrumpLevelUp(r, Query(r, "t"), false, false);
+            _routes["/trump/gradeUp"] = r => TrumpLevelUp(r, Query(r, "t"), true, false);
+            _routes["/trump/levelsUp"] = r => TrumpLevelUp(r, Query(r, "i"), Query(r, "t") == 0, true);
+            _routes["/trump/parttrumps"] = TrumpDecompose;
         }
 
         // The player's mails, newest first; those from the players' file get their ids and times here.
@@ -530,6 +543,89 @@ namespace GameServer
                 if (!player.TitleLevels.TryGetValue(id, out var level) || level < (int)Row("ItemTitles", id)["MaxLevel"] || amount == 0) return Err(800);
                 Take(player, id, amount);
                 var reward = JsonNode.Parse(Text(Row("ItemTitles", id), "Decompose")).AsArray();
+                return Ok(new JsonObject { ["d"] = Give(player, reward.Select(item => ((int)item[1], (long)(int)item[2] * amount))) });
+            });
+        }
+
+        private const int TrumpLevelStone = 102;   // ConsumableItemId.TrumpUpLevel
+        private const int TrumpGradeStone = 103;   // ConsumableItemId.TrumpUpGrade
+
+        // ?t=<trump id>: one of its fragments activates it at level 1 for the character of its class (its level reached);
+        // ret {y: [the fragments left]}. 909: active already; 818: level too low; 811: no fragment.
+        private JsonObject TrumpActivate(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "t");
+                var trump = Row("Trumps", id);
+                if (trump == null || player.RoleList().All(role => role.Career != (int)trump["Class"])) return Err(800);
+                if (player.Trumps.ContainsKey(id)) return Err(909);
+                if (player.Level % 10000 < (int)trump["Level"]) return Err(818);
+                if (!Take(player, (int)trump["Item"], 1)) return Err(811);
+                player.Trumps[id] = new[] { 1, 0 };
+                return Ok(new JsonObject { ["y"] = new JsonArray(Amount(player, (int)trump["Item"])) });
+            });
+        }
+
+        // The next step of an active trump: a level (its level not a tens' break its star hasn't reached, below MaxLevel and
+        // the rebirth's TopTrump) or a breakthrough (star up at a tens' level), with its fragments' and stones' cost
+        // (TrumpCosts by the trump's UpgradeCost or BreakCost); null when neither is open.
+        private (bool Grade, int Fragments, int Stones)? TrumpStep(Player player, JsonNode trump)
+        {
+            var state = player.Trumps[(int)trump["Id"]];
+            int level = state[0], star = state[1], max = (int)trump["MaxLevel"];
+            bool grade = level % 10 == 0 && star < level / 10;
+            if (grade ? star >= max / 10 : level >= max || level >= (int)Row("Reborns", player.Level / 10000)["TopTrump"]) return null;
+            var costs = trump[grade ? "BreakCost" : "UpgradeCost"].AsArray();
+            var step = grade ? star : level;
+            return (grade, (int)Row("TrumpCosts", (int)costs[0])["CostList"][step], (int)Row("TrumpCosts", (int)costs[1])["CostList"][step]);
+        }
+
+        // ?t=<trump id>: one level up, or (grade) one breakthrough; easy: as many steps as the bag pays (breakthroughs too
+        // when grade). ret {y}: level [level, fragments, level stones], grade [star, fragments, grade stones], easy [level,
+        // star, fragments, level stones, grade stones]. 812: no such step open; 811: too few fragments or stones.
+        private JsonObject TrumpLevelUp(Request request, int id, bool grade, bool easy)
+        {
+            return Social(request, player =>
+            {
+                var trump = Row("Trumps", id);
+                if (trump == null || !player.Trumps.ContainsKey(id)) return Err(800);
+                var state = player.Trumps[id];
+                var fragment = (int)trump["Item"];
+                var step = TrumpStep(player, trump);
+                if (step == null || !easy && step.Value.Grade != grade) return Err(812);
+                int steps = 0;
+                while (step != null && (grade || !step.Value.Grade) && (steps == 0 || easy))
+                {
+                    var stone = step.Value.Grade ? TrumpGradeStone : TrumpLevelStone;
+                    if (Amount(player, fragment) < step.Value.Fragments || Amount(player, stone) < step.Value.Stones) break;
+                    Take(player, fragment, step.Value.Fragments);
+                    Take(player, stone, step.Value.Stones);
+                    state[step.Value.Grade ? 1 : 0]++;
+                    steps++;
+                    step = TrumpStep(player, trump);
+                }
+                if (steps == 0) return Err(811);
+                JsonArray y;
+                if (easy) y = new JsonArray(state[0], state[1], Amount(player, fragment), Amount(player, TrumpLevelStone), Amount(player, TrumpGradeStone));
+                else if (grade) y = new JsonArray(state[1], Amount(player, fragment), Amount(player, TrumpGradeStone));
+                else y = new JsonArray(state[0], Amount(player, fragment), Amount(player, TrumpLevelStone));
+                return Ok(new JsonObject { ["y"] = y });
+            });
+        }
+
+        // ?i=<trump id>: the fragments of a trump at its top level and star become its Decompose reward ([[form, id, amount]]
+        // each); ret {d: the reward list}. 800: not at the top, or no fragment.
+        private JsonObject TrumpDecompose(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "i");
+                var trump = Row("Trumps", id);
+                var amount = trump == null ? 0 : Amount(player, (int)trump["Item"]);
+                if (amount == 0 || !player.Trumps.TryGetValue(id, out var state) || state[0] < (int)trump["MaxLevel"] || state[1] < (int)trump["MaxLevel"] / 10) return Err(800);
+                Take(player, (int)trump["Item"], amount);
+                var reward = JsonNode.Parse(Text(trump, "Decompose")).AsArray();
                 return Ok(new JsonObject { ["d"] = Give(player, reward.Select(item => ((int)item[1], (long)(int)item[2] * amount))) });
             });
         }

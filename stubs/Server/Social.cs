@@ -251,7 +251,7 @@ namespace GameServer
             var rows = new JsonArray();
             foreach (var other in others)
             {
-                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, other.Frame * 10000 + other.Avatar, Power(other), new JsonArray());
+                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, other.AvatarFrame, Power(other), new JsonArray());
                 if (type != 3) row.Add(other.LastOnline);
                 if (type != 1) row.Add(type == 2 && other.FriendRequests.Contains(player.Uid) ? 1 : 0);
                 rows.Add(row);
@@ -323,13 +323,14 @@ namespace GameServer
             });
         }
 
-        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. Kills and arena ranks are the arena's.
+        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it (the arena's ladder ranks no one here).
         private long RankScore(Player player, int type)
         {
             switch (type)
             {
                 case 1: return Power(player);
                 case 2: return player.Level;
+                case 3: return player.PkScore;
                 case 5: return player.StageId;
                 case 6: return player.RoleList().Max(role => role.WingOrder);
             }
@@ -346,7 +347,7 @@ namespace GameServer
         // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
         private JsonArray RankRow(Player player, int type, bool first)
         {
-            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.Frame * 10000 + player.Avatar, 0, new JsonArray());
+            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.AvatarFrame, 0, new JsonArray());
             if (first) row.Add(player.MainTitle);
             row.Add("0");
             return row;
@@ -412,7 +413,7 @@ namespace GameServer
             var owner = Sender(packet);
             return new JsonArray(packet.Id, packet.Owner, packet.Type, packet.Words, packet.Taken.Any(t => t[0] == player.Uid) ? 1 : 0,
                 packet.Taken.Count >= packet.Count || packet.OverTime <= Now() ? 1 : 0, packet.OverTime,
-                owner?.Name ?? string.Empty, owner == null ? 10001 : owner.Frame * 10000 + owner.Avatar, 0, owner?.Level ?? 0, "0");
+                owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, "0");
         }
 
         // ?t=<1 guild, 2 world>&a=<diamonds>&n=<shares>&d=<1 lucky, 2 even>&w=<RedBagMsgs Id>: the diamonds and a shell are
@@ -466,8 +467,8 @@ namespace GameServer
                 {
                     ["d"] = new JsonArray(packet.Owner, packet.Type, Player.Longs(packet.Taken.Select(t => t[1])), packet.Id, packet.Words,
                         packet.OverTime, packet.Count, packet.Total),
-                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, owner == null ? 10001 : owner.Frame * 10000 + owner.Avatar, 0, owner?.Level ?? 0, "0"),
-                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, p.Frame * 10000 + p.Avatar, 0, p.Level, p.Uid)).ToArray()),
+                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, "0"),
+                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, p.AvatarFrame, 0, p.Level, p.Uid)).ToArray()),
                 });
             });
         }

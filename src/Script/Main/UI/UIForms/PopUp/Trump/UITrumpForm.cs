@@ -169,6 +169,7 @@ namespace Assets.Scripts.UI.PopUp.Trump
                 _trumpLists[i].Recycle();
             }
             CloseForm(UIFormId.UITrumpInfoForm);
+            CloseForm(UIFormId.UIRoleSelectBar);
             ShowForm(UIFormId.UIMainForm);
             _invincibleTrump.Recycle();
             _riviveTrump.Recycle();
@@ -257,6 +258,7 @@ namespace Assets.Scripts.UI.PopUp.Trump
             //对特殊弹窗的功能
             ShowForm(UIFormId.UITrumpInfoForm);
             //请求选择状态栏
+            ShowForm(UIFormId.UIRoleSelectBar);
             if (_roleSelectBar == null)
             {
                 _uiRoleSelectBar = (UIRoleSelectBar)MonoBehaviourSingleton<UIManager>.Instance.GetForm(UIFormId.UIRoleSelectBar);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Assets.Scripts.NetWork;
+using UnityEngine;
 using GameServer;
 using Start;
 using Xunit;
@@ -54,7 +55,13 @@ public class SocialTests : IClassFixture<SocialGame>
     {
         foreach (var name in names)
         {
-            Assert.True(_game.Press(name), "No " + name + " on the screen:\n" + _game.Screen());
+            var pressed = _game.Press(name);
+            for (int i = 0; i < 50 && !pressed; i++)   // a button shown a moment later waits for it
+            {
+                _game.Wait(0.1f);
+                pressed = _game.Press(name);
+            }
+            Assert.True(pressed, "No " + name + " on the screen:\n" + _game.Screen());
             _game.Wait(0.5f);
         }
     }
@@ -165,5 +172,64 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("RecordTab");
         Assert.Contains("\"1\"  \"200\"", Play.Until(_game, "\"0\"  \"0\""));
         Press("Close");
+    }
+
+    // VIP2 opens the one-key upgrades (GameConfigs 153): this test's own call makes the billing pay a 30-yuan package.
+    private void ReachVip2(Player host)
+    {
+        if (host.Vip >= 2) return;
+        AndroidBilling.Paid = true;
+        _servers.BillingPaid = true;
+        try
+        {
+            Press("VIP", "Pay", "ButtonBuy");   // 30 yuan
+            for (int i = 0; i < 100 && host.Vip < 2; i++) _game.Wait(0.1f);
+            Assert.True(host.Vip >= 2, _game.Screen());
+        }
+        finally
+        {
+            AndroidBilling.Paid = false;
+            _servers.BillingPaid = false;
+        }
+        while (!_game.Screen().EndsWith("[UIGlobalForm]\n") && _game.Press("Close")) _game.Wait(0.5f);
+    }
+
+    // The title over the main player's head: its title bar's hub holds the title's model.
+    private static bool TitleShown(int titleImage)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Assets.Scripts.UI.TitleBar.PlayerTitleBar>().Any(bar =>
+            bar.GetComponentsInChildren<UnityEngine.Transform>(true).Any(t => t.name.StartsWith(titleImage.ToString())));
+    }
+
+    [Fact]
+    public void TitlesActivateUpgradeEquipAndDecompose()
+    {
+        var host = _servers.PlayerNamed("社交测试者");
+        Press("Title", "ListTab", "Active", "Active");
+        Assert.Equal(new[] { 7001, 7002 }, host.TitleLevels.Keys.OrderBy(id => id));
+        Assert.Equal(4, host.Titles[7001]);
+        Press("Upgrade#2", "Intensity", "Intensity");
+        Assert.Equal(2, host.TitleLevels[7002]);
+        Press("Intensity");   // the next level takes a copy of the title, and none is left
+        Play.Until(_game, "\"材料不足\"");
+        Press("IntensityAll");
+        Play.Until(_game, "\"VIP等级不足\"");
+        Press("Close#2", "Close");
+        ReachVip2(host);
+        Press("Title", "ListTab", "Upgrade", "IntensityAll");
+        Play.Until(_game, "\"+5\"");
+        Assert.Equal(5, host.TitleLevels[7001]);
+        Assert.Equal(200 - 30 - 150, host.Items[101]);
+        Press("Close#2", "MainTab", "Replace", "Choose");
+        Assert.Equal(7002, host.MainTitle);
+        Assert.True(TitleShown(7002));
+        Press("CollectionTab");
+        Assert.Contains("\"至尊王者\"  \"未激活\"", Form("UIPlayerTitleForm"));
+        Press("Disenchant", "Decompose");
+        Play.Until(_game, "勋章</color> x 20");
+        Assert.Equal(0, host.Titles[7001]);
+        Press("Decompose");
+        Play.Until(_game, "\"没有可分解的称号\"");
+        Press("Close#2", "Close");
     }
 }

@@ -246,6 +246,8 @@ namespace Assets.Scripts.UI
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
-        UILoseFirstPayForm
+        UILoseFirstPayForm,
+        UIStageInfoForm,
+        UIFunctionUnlockForm
     }
 }

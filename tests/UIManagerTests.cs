@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // UIManager's show/hide rules, on real forms loaded as the game loads them (blank prefabs from Resources/UI).
-// UILoadingForm and UIConfirmForm are PopUp forms shown ReverseChange (BaseForm's defaults); UIGlobalForm is shown Normal.
+// UILoadingForm and UIConfirmForm are PopUp forms shown ReverseChange (BaseForm's defaults); UIMenuForm is shown Normal.
 [Collection("Boot")]
 public class UIManagerTests
 {
@@ -39,8 +39,8 @@ public class UIManagerTests
         prefab.FormType = UIFormType.Normal;
         prefab.ShowMode = UIShowFormMode.HideOther;
         var ui = UIManager.Instance;
-        ui.ShowForm(UIFormId.UIGlobalForm);
-        var other = ui.GetForm(UIFormId.UIGlobalForm);
+        ui.ShowForm(UIFormId.UIMenuForm);
+        var other = ui.GetForm(UIFormId.UIMenuForm);
 
         ui.ShowForm(UIFormId.UILoadingForm);
         Assert.False(other.IsDiscover);

@@ -270,7 +270,7 @@ namespace Assets.Scripts.UI.Forms.Main {
         /// 当窗口显示时显示动态元素
         /// </summary>
         public override void OnFormShow(params object[] objects) {
-            this.ShowForm(UIFormId.UIGlobalForm);
+            this.ShowForm(UIFormId.UIMenuForm);
 
             this.LevelBar.UpdateLevelProgress();
             this.LevelBar.UpdateLevelName();

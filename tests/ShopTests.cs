@@ -69,6 +69,15 @@ public class ShopTests
         return Form(game, "UIPayForm", "再充值6元即可升级");
     }
 
+    // The player's orders once there are that many (the pay request is made and answered meanwhile).
+    private static System.Collections.Generic.List<(int Type, int Level, bool Granted)> Orders(Game game, GameServers servers, Player player, int count)
+    {
+        for (int i = 0; i < 100 && servers.OrdersOf(player).Count < count; i++) game.Wait(0.1f);
+        Assert.True(servers.OrdersOf(player).Count >= count, "No order made:\n" + game.Screen());
+        game.Wait(1);
+        return servers.OrdersOf(player);
+    }
+
     // The form's block once it shows the text (its reply come).
     private static string Form(Game game, string form, string text = "")
     {
@@ -171,8 +180,7 @@ public class ShopTests
             var goods = player.MysteryGoods[0];
             var fragments = player.Items.TryGetValue(34, out var held) ? held : 0;
             Press(game, "Button", "UIMysteryShopForm");
-            game.Wait(8);
-            Assert.Equal(new[] { (10, goods, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (10, goods, false) }, Orders(game, servers, player, 1));
             Assert.Equal(fragments, player.Items.TryGetValue(34, out held) ? held : 0);
             Assert.Contains(goods, player.MysteryGoods);
         });
@@ -236,7 +244,8 @@ public class ShopTests
             // The SDK says paid, the billing side does not: the result polling finds the order unpaid.
             AndroidBilling.Paid = true;
             Press(game, "ButtonBuy#2", "UIPayForm");
-            game.Wait(15);
+            Orders(game, servers, player, 2);
+            game.Wait(15);   // the SDK's success, then the result asked again and again
             Assert.Equal(new[] { (1, 1, false), (1, 2, false) }, servers.OrdersOf(player));
             Assert.Equal(0, player.Money);
             Assert.Equal(0, player.Vip);
@@ -284,8 +293,7 @@ public class ShopTests
             Press(game, "PlatinumCard", "UIMonthCardForm");
             Play.Until(game, "\"68元\"");
             Press(game, "Buy", "UIMonthCardForm");
-            game.Wait(3);
-            Assert.Equal(new[] { (2, 2, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (2, 2, false) }, Orders(game, servers, player, 1));
             Assert.Equal(0, player.MonthCardEnds[1]);
 
             Paid(servers, true);
@@ -307,8 +315,7 @@ public class ShopTests
             Press(game, "FirstPay");
             Form(game, "UIFirstPayForm", "\"200\"  \"50000\"  \"5\"");   // 200 diamonds, 50000 gold, 5 exp potions
             Press(game, "Pay2", "UIFirstPayForm");
-            game.Wait(3);
-            Assert.Equal(new[] { (1, 2, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (1, 2, false) }, Orders(game, servers, player, 1));
             Assert.False(player.FirstPaid);
 
             Paid(servers, true);
@@ -333,8 +340,7 @@ public class ShopTests
             Press(game, "UnReceive", "UIFundForm");
             Play.Until(game, "请先购买成长基金");
             Press(game, "Buy", "UIFundForm");
-            game.Wait(3);
-            Assert.Equal(new[] { (5, 1, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (5, 1, false) }, Orders(game, servers, player, 1));
             Assert.Equal(0, player.FundLevel);
 
             Paid(servers, true);
@@ -362,8 +368,7 @@ public class ShopTests
             Press(game, "LimitGift1");
             Form(game, "UILimitGiftForm", "\"30\"  \"98\"");   // the level-30 gift: 30 yuan, was 98
             Press(game, "Confirm", "UILimitGiftForm");
-            game.Wait(3);
-            Assert.Equal(new[] { (3, 3, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (3, 3, false) }, Orders(game, servers, player, 1));
             Assert.Empty(player.GiftsBought);
 
             Paid(servers, true);
@@ -386,8 +391,7 @@ public class ShopTests
             Press(game, "Ring");
             Form(game, "UIRingForm", "\"30元购买\"");
             Press(game, "Confirm", "UIRingForm");
-            game.Wait(3);
-            Assert.Equal(new[] { (1, 1, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (1, 1, false) }, Orders(game, servers, player, 1));
             Assert.Equal(0, player.Vip);
 
             Paid(servers, true);
@@ -424,8 +428,7 @@ public class ShopTests
             Press(game, "ButtonBuy#3", "UIPayForm");   // 68 yuan: 10 left is too little, the normal pay (unpaid) goes on
             Form(game, "UIBetaPlayerConfirm", "免费额度不足");
             Press(game, "Confirm", "UIBetaPlayerConfirm");
-            game.Wait(3);
-            Assert.Equal((1, 3, false), servers.OrdersOf(player)[1]);
+            Assert.Equal((1, 3, false), Orders(game, servers, player, 2)[1]);
             Assert.Equal(10, player.PayFree);
         });
     }
@@ -442,12 +445,11 @@ public class ShopTests
             Press(game, "ButtonBuy", "UIPayForm");
             Form(game, "UIPayListForm", "\"300钻石\"  \"30\"");
             Press(game, "AliPay", "UIPayListForm");
-            game.Wait(2);
+            Orders(game, servers, player, 1);
             Press(game, "ButtonBuy#2", "UIPayForm");
             Form(game, "UIPayListForm", "\"60钻石\"  \"6\"");
             Press(game, "WxPay", "UIPayListForm");
-            game.Wait(2);
-            Assert.Equal(new[] { (1, 1, false), (1, 2, false) }, servers.OrdersOf(player));
+            Assert.Equal(new[] { (1, 1, false), (1, 2, false) }, Orders(game, servers, player, 2));
             Assert.Equal(new[] { 1, 2 }, servers.OrderChannelsOf(player));
             Assert.Equal(0, player.Money);
         });
@@ -480,8 +482,7 @@ public class ShopTests
             var tip = Form(again, "UIMonthCardTipForm", "天");
             Assert.Matches("\"[12]天\"  \"30\"", tip);   // some 2 days left (whole days, by the client's clock), the card's price
             Press(again, "Renew", "UIMonthCardTipForm");
-            again.Wait(3);
-            Assert.Equal((2, 1, false), servers.OrdersOf(player)[1]);   // renewing goes through the pipeline: unpaid
+            Assert.Equal((2, 1, false), Orders(again, servers, player, 2)[1]);   // renewing goes through the pipeline: unpaid
         });
     }
 }

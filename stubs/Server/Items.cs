@@ -159,6 +159,7 @@ namespace GameServer
         private bool Take(Player player, int id, long amount)
         {
             if (Amount(player, id) < amount) return false;
+            Spent(player, id, amount);
             if (TokenIds.Contains(id)) AddToken(player, id, -amount);
             else Bag(player, id)[id] -= amount;
             return true;

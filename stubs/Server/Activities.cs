@@ -30,7 +30,6 @@ namespace GameServer
     {
         public string Month;     // yyyy-MM of the counts
         public int Days;         // days signed this month
-        public int Fills;        // of which signed late (paid)
         public string LastDate;  // the day of the last sign
     }
 
@@ -399,13 +398,13 @@ namespace GameServer
             if (book.Month != month)
             {
                 book.Month = month;
-                book.Days = book.Fills = 0;
+                book.Days = 0;
                 if (type == 1) player.SignBoxes.Clear();
             }
             return book;
         }
 
-        // ?t=<type>: {y: [days signed, 1 if signed today, per box 1 if opened, days for the boxes, late signs + 1],
+        // ?t=<type>: {y: [days signed, 1 if signed today, per box 1 if opened, days for the boxes, days signed],
         // k: per box its [head, id, amount...], d: per day of the month its [head, id, amount] for this type}
         private JsonObject SignList(Request request)
         {
@@ -418,7 +417,7 @@ namespace GameServer
                 return Ok(new JsonObject
                 {
                     ["y"] = new JsonArray(book.Days, book.LastDate == Today() ? 1 : 0, Player.Ints(boxes.Select(b => player.SignBoxes.Contains((int)b["Id"]) ? 1 : 0)),
-                        Sign(player, 1).Days, book.Fills + 1),
+                        Sign(player, 1).Days, book.Days),
                     ["k"] = new JsonArray(boxes.Select(b => b["ItemList"].DeepClone()).ToArray()),
                     ["d"] = new JsonArray(Enumerable.Range(1, days).Select(d => (JsonNode)SignReward(d, type)).ToArray()),
                 });
@@ -431,8 +430,9 @@ namespace GameServer
             return new JsonArray((int)row["Item" + type + "_Head"], (int)row["Item" + type + "_Id"], (int)row["Item" + type + "_Num"]);
         }
 
-        // ?t=<type>: signs today, or, signed already, a missed day of this month for diamonds (FillSignPrice + FillSignPriceIncrease
-        // per late sign). The gold (2) and platinum (3) card's signs need the card: 809. 854: nothing left to sign, 811: diamonds.
+        // ?t=<type>: signs today, or, signed already, a missed day of this month for diamonds (FillSignPrice, and
+        // FillSignPriceIncrease more for each day signed before it after the first, as the client shows the price).
+        // The gold (2) and platinum (3) card's signs need the card: 809. 854: nothing left to sign, 811: diamonds.
         private JsonObject Sign(Request request)
         {
             return WithPlayer(request, player =>
@@ -443,15 +443,14 @@ namespace GameServer
                 if (book.LastDate == Today())
                 {
                     if (book.Days >= DateTime.Now.Day) return Err(854);
-                    var price = (int)Row("GameConfigs", 131)["Value"] + (int)Row("GameConfigs", 132)["Value"] * book.Fills;
+                    var price = (int)Row("GameConfigs", 131)["Value"] + (int)Row("GameConfigs", 132)["Value"] * (book.Days - 1);
                     if (!Take(player, 9002, price)) return Err(811);
-                    book.Fills++;
                 }
                 book.LastDate = Today();
                 book.Days++;
                 Count(player, KindSign, 1);
                 var reward = SignReward(book.Days, type);
-                return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)reward[1], (long)reward[2]) }), ["z"] = new JsonArray(player.Gold, player.Money) });
+                return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)reward[1], (long)(int)reward[2]) }), ["z"] = new JsonArray(player.Gold, player.Money) });
             });
         }
 

@@ -77,17 +77,12 @@ namespace GameServer
                 ["/infinite/enter"] = TowerEnter,
                 ["/infinite/result"] = TowerResult,
                 ["/activity/list"] = r => WithPlayer(r, p => Ok(new JsonArray())), // no activity is on
-                ["/shop/data"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = 0, ["d"] = new JsonArray() })),
                 ["/god/process"] = r => WithPlayer(r, p => Ok(new JsonArray(new JsonArray(0, 0), new JsonArray(0, 0), new JsonArray(0, 0)))),
                 ["/pk/info"] = r => WithPlayer(r, p => Ok(new JsonObject { ["y"] = new JsonArray(5, 0, 0), ["d"] = new JsonArray() })),
                 ["/stage/fight"] = StageFight,
                 ["/stage/enter"] = StageEnter,
                 ["/stage/boss"] = StageBoss,
                 ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
-                // [0] first pay (t=1), [6] first pay, [7] limit-gift rewards, [8] fund month, [9] fund rewards: never paid.
-                ["/pay/info"] = r => WithPlayer(r, p => Ok(new JsonArray(0, 0, 0, 0, 0, 0, 0, null, 0, null))),
-                ["/pay/pay"] = r => Err(895), // payments: the order is never made, nothing is ever paid
-                ["/pay/result"] = r => Err(882),
             };
             // Each area's requests, in its own file (a route set there replaces one above).
             AddMainRoutes();
@@ -415,10 +410,11 @@ namespace GameServer
             if (request.Session == null || request.Session.ServerId == 0) return Err(801);
             Player player;
             if (!_players.TryGetValue((request.Session.Account.Id, request.Session.ServerId), out player)) return Err(803);
+            player.LastSeen = Now();
             return answer(player);
         }
 
-        // ret.u = [level, 1 if the role is still to be made, uid]; ret.c = 0: no offline reward;
+        // ret.u = [level, 1 if the role is still to be made, uid]; ret.c = 0: no offline reward (else EnterRewards' answer);
         // data = the session's secret, encrypted for RSAControl.Decrypt.
         private JsonObject Enter(Request request)
         {
@@ -433,6 +429,7 @@ namespace GameServer
             }
             session.Secret = Guid.NewGuid().ToString("N");
             var answer = Ok(new JsonObject { ["u"] = new JsonArray(player.Level, player.Created ? 0 : 1, player.Uid), ["c"] = 0 });
+            EnterRewards(player, (JsonObject)answer["ret"]);
             answer["data"] = _crypto.Encrypt(new JsonObject { ["secret"] = session.Secret }.ToJsonString(Plain));
             return answer;
         }

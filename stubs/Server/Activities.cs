@@ -96,9 +96,17 @@ namespace GameServer
             _routes["/seven/badge"] = r => WithPlayer(r, p => Ok(Player.Ints(Enumerable.Range(1, 7).Select(d => SevenDayClaimable(p, d) ? 1 : 0))));
             _routes["/god/info"] = GodInfo;
             _routes["/god/activate"] = GodActivate;
-            // What the player does elsewhere counts for the tasks: waves cleared, stage bosses beaten; and the red dots.
+            // What the player does elsewhere counts: waves cleared, stage bosses beaten, orders paid; and the red dots.
             Counting("/stage/fight", (r, p, answer) => { Count(p, KindWave, 1); ActivityDrops(p, answer); });
             Counting("/stage/boss", (r, p, answer) => { if (r.Query["w"] == "1") Count(p, KindStage, 1); });
+            var result = _routes["/pay/result"];
+            _routes["/pay/result"] = r => WithPlayer(r, p =>
+            {
+                var paid = p.PaidMoney;
+                var answer = result(r);
+                if (p.PaidMoney > paid) p.Payments.Add(new[] { Now(), p.PaidMoney - paid });
+                return answer;
+            });
             var badge = _routes["/user/badge"];
             _routes["/user/badge"] = r => WithPlayer(r, p => Badges(r, p, badge(r)));
         }
@@ -130,7 +138,7 @@ namespace GameServer
             }
         }
 
-        private static string Today()
+        private static string DayText()
         {
             return DateTime.Now.ToString("yyyy-MM-dd");
         }
@@ -144,7 +152,7 @@ namespace GameServer
         // today's counts and claims start from nothing. A player's first day misses nothing.
         private void NewDay(Player player)
         {
-            var today = Today();
+            var today = DayText();
             if (player.TaskDate == today) return;
             player.Missed.Clear();
             if (player.TaskDate != null)
@@ -192,13 +200,6 @@ namespace GameServer
             return _tables[name].AsArray().Where(row => row != null);
         }
 
-        // [[head, id, amount], ...] or [head, id, amount, head, ...] as the (id, amount) pairs Give takes.
-        private static List<(int Id, long Amount)> Triples(JsonNode list)
-        {
-            var flat = list.AsArray().SelectMany(n => n is JsonArray a ? a.Select(v => (int)v) : new[] { (int)n }).ToArray();
-            return Enumerable.Range(0, flat.Length / 3).Select(i => (flat[i * 3 + 1], (long)flat[i * 3 + 2])).ToList();
-        }
-
         private static JsonNode Parsed(JsonNode row, string key)
         {
             return JsonNode.Parse((string)row[key]);
@@ -213,7 +214,7 @@ namespace GameServer
             {
                 ["0"] = (Table("Tasks").Any(t => TaskDone(player, t) && !player.TasksClaimed.Contains((int)t["Id"])) ? 1 : 0)
                     | (Table("Achievements").Any(a => AchievementClaimable(player, a)) ? 2 : 0),
-                ["1"] = Sign(player, 1).LastDate == Today() ? 0 : 1,
+                ["1"] = Sign(player, 1).LastDate == DayText() ? 0 : 1,
                 ["19"] = Enumerable.Range(1, 7).Any(d => SevenDayClaimable(player, d)) ? 1 : 0,
                 ["26"] = RunningActivities().Any(a => ActivityDot(player, a)) ? 1 : 0,
                 ["28"] = player.Missed.Values.Any(ids => ids.Count > 0) ? 1 : 0,
@@ -378,7 +379,7 @@ namespace GameServer
                 int.TryParse(request.Query["i"], out var kind);
                 if (!player.Missed.TryGetValue(kind, out var ids) || ids.Count == 0) return Err(800);
                 var diamonds = request.Query["t"] == "1";
-                if (diamonds && player.VipMoney <= 0) return Err(818);
+                if (diamonds && player.Vip <= 0) return Err(818);
                 var price = Row("FindBacks", kind);
                 if (!Take(player, diamonds ? 9002 : 9001, (int)price[diamonds ? "DiamondPrice" : "GoldPrice"] * ids.Count)) return Err(811);
                 var reward = Give(player, RecoveryRewards(kind, ids));
@@ -416,7 +417,7 @@ namespace GameServer
                 var days = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
                 return Ok(new JsonObject
                 {
-                    ["y"] = new JsonArray(book.Days, book.LastDate == Today() ? 1 : 0, Player.Ints(boxes.Select(b => player.SignBoxes.Contains((int)b["Id"]) ? 1 : 0)),
+                    ["y"] = new JsonArray(book.Days, book.LastDate == DayText() ? 1 : 0, Player.Ints(boxes.Select(b => player.SignBoxes.Contains((int)b["Id"]) ? 1 : 0)),
                         Sign(player, 1).Days, book.Days),
                     ["k"] = new JsonArray(boxes.Select(b => b["ItemList"].DeepClone()).ToArray()),
                     ["d"] = new JsonArray(Enumerable.Range(1, days).Select(d => (JsonNode)SignReward(d, type)).ToArray()),
@@ -438,26 +439,20 @@ namespace GameServer
             return WithPlayer(request, player =>
             {
                 if (!int.TryParse(request.Query["t"], out var type) || type < 1 || type > 3) return Err(800);
-                if (type > 1 && !HasMonthCard(player, type - 1)) return Err(809);
+                if (type > 1 && player.MonthCardEnds[type - 2] <= Now()) return Err(809);
                 var book = Sign(player, type);
-                if (book.LastDate == Today())
+                if (book.LastDate == DayText())
                 {
                     if (book.Days >= DateTime.Now.Day) return Err(854);
                     var price = (int)Row("GameConfigs", 131)["Value"] + (int)Row("GameConfigs", 132)["Value"] * (book.Days - 1);
                     if (!Take(player, 9002, price)) return Err(811);
                 }
-                book.LastDate = Today();
+                book.LastDate = DayText();
                 book.Days++;
                 Count(player, KindSign, 1);
                 var reward = SignReward(book.Days, type);
                 return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)reward[1], (long)(int)reward[2]) }), ["z"] = new JsonArray(player.Gold, player.Money) });
             });
-        }
-
-        // Month cards are bought through /pay; a player holds none until an order is paid.
-        private bool HasMonthCard(Player player, int card)
-        {
-            return false;
         }
 
         // ?i=<box 1-4>: the box once this month's plain signs reach its SignDay. 800: not reached, 854: opened.
@@ -519,9 +514,9 @@ namespace GameServer
         private ActivityRecord Record(Player player, Activity activity, bool daily = false)
         {
             if (!player.Activities.TryGetValue(activity.Id, out var record)) player.Activities[activity.Id] = record = new ActivityRecord();
-            if (daily && record.Date != Today())
+            if (daily && record.Date != DayText())
             {
-                record.Date = Today();
+                record.Date = DayText();
                 record.Count = 0;
             }
             return record;
@@ -561,7 +556,7 @@ namespace GameServer
             {
                 case 1: return Paid(player, activity.Start, activity.End) / (int)c["PayLimit"] > record.Count;
                 case 4: return record.Count < (int)c["FreeCount"];
-                case 6: return record.Count < c["Standard"].AsArray().Count && (record.Count == 0 || DateOf(record.Record[record.Count - 1]) != Today());
+                case 6: return record.Count < c["Standard"].AsArray().Count && (record.Count == 0 || DateOf(record.Record[record.Count - 1]) != DayText());
                 case 2:
                 case 5:
                 case 9: return c["Standard"].AsArray().Select((s, i) => Measure(player, activity) >= (int)s && !Taken(record, i)).Any(x => x);
@@ -585,7 +580,9 @@ namespace GameServer
         private JsonArray ActivityInfo(Player player, Activity activity)
         {
             var record = Record(player, activity, activity.Type == 4);
-            JsonNode records = new JsonArray(record.Record.Select(v => (JsonNode)v).ToArray());
+            var c = activity.Config;
+            var size = (c["Standard"] ?? (c["ExchangeList"] != null ? Parsed(c, "ExchangeList") : c["ShopList"] != null ? Parsed(c, "ShopList") : new JsonArray())).AsArray().Count;
+            JsonNode records = new JsonArray(Enumerable.Range(0, Math.Max(size, record.Record.Count)).Select(i => (JsonNode)(i < record.Record.Count ? record.Record[i] : 0)).ToArray());
             var amount = Measure(player, activity);
             if (activity.Type == 1) amount = Paid(player, activity.Start, activity.End);
             if (activity.Type == 7) records = DailyRecord(player, activity);
@@ -604,7 +601,7 @@ namespace GameServer
             var record = Record(player, activity);
             var daily = standard < record.Daily.Count ? record.Daily[standard] : new long[2];
             return Measure(player, activity) >= (int)activity.Config["StandPay"][standard] && daily[0] < (int)activity.Config["StandDay"]
-                && (daily[1] == 0 || DateOf(daily[1]) != Today());
+                && (daily[1] == 0 || DateOf(daily[1]) != DayText());
         }
 
         // ?i=<activity>&a=<ActivityAction>&p=<parameter>: 800 for what the activity does not offer or has not reached,
@@ -627,7 +624,7 @@ namespace GameServer
                     Count(player, KindFlop, 1);
                     return Draw(player, activity, record, 1, new List<(int, long)>());
                 case 606:   // the next login reward, one a day
-                    if (record.Count >= c["Standard"].AsArray().Count || record.Count > 0 && DateOf(record.Record[record.Count - 1]) == Today()) return Err(854);
+                    if (record.Count >= c["Standard"].AsArray().Count || record.Count > 0 && DateOf(record.Record[record.Count - 1]) == DayText()) return Err(854);
                     Take(record, record.Count, Now());
                     return Ok(new JsonObject { ["d"] = Give(player, Triples(Parsed(c, "StandardBonus")[record.Count++])) });
                 case 203:   // p-th standard reached: diamonds spent, money paid, items collected
@@ -789,7 +786,7 @@ namespace GameServer
                 }
                 else if (action == 2)
                 {
-                    if ((int)config["OnSaleVip"][index] > 0 && player.VipMoney <= 0) return Err(818);
+                    if ((int)config["OnSaleVip"][index] > 0 && player.Vip <= 0) return Err(818);
                     if (!Take(player, 9002, (int)Parsed(config, "OnSaleConsume")[index][2])) return Err(811);
                     rewards = Parsed(config, "OnSaleContent")[index];
                 }

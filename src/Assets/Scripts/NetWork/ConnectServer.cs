@@ -562,6 +562,11 @@ public class ConnectServer
         Request(UrlData.ResourcesRecoveryInfo, callBack);
     }
 
+    public void GetResourcesRecoveryReward(int index, int type, Action<int, JsonData> callBack)
+    {
+        Request(string.Format(UrlData.ResourcesRecoveryReward, index, type), callBack);
+    }
+
     public void GetSignList(int type, Action<int, JsonData> callBack)
     {
         Request(UrlData.url_SignList + "?t=" + type, callBack);

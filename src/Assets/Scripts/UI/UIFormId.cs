@@ -162,6 +162,7 @@ namespace Assets.Scripts.UI
         UIPvPPlayerInfoForm,
         UIPvPRankForm,
         UIPvPRecordForm,
+        UIPvPRewardForm,
         UIPvPWinForm,
         UIRankForm,
         UIRankHeadForm,
@@ -245,6 +246,8 @@ namespace Assets.Scripts.UI
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
-        UILoseFirstPayForm
+        UILoseFirstPayForm,
+        UIStageInfoForm,
+        UIFunctionUnlockForm
     }
 }

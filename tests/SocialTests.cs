@@ -130,7 +130,7 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("Rank");
         var heads = Form("UIRankHeadForm");
         Assert.Contains("\"战力：", heads);
-        Assert.Contains("\"关卡：幽暗森林-", heads);
+        Assert.Contains("\"关卡：", heads);   // the stage leader: a kept player may be past chapter 1
         Press("Rank#3");
         var list = Play.Until(_game, "\"等级榜\"");
         Assert.Contains("\"路人戊\"  \"等级：52级\"", list);

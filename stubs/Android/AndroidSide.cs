@@ -41,12 +41,12 @@ namespace UnityEngine
             { Activity + ".GetPhoneDevice", (o, a) => CallBack("getDeviceID", DeviceId()) },
             { Activity + ".GetExternalFilePath", (o, a) => CallBack("GetExternalFilePath", Application.persistentDataPath) },
             { Activity + ".getSdAvailableSize", (o, a) => CallBack("GetSdAvailableSize", FreeSpace()) },
-            { Activity + ".ChannelLogin", (o, a) => CallBack("ChannelAccountLogin", ChannelLoginData()) },
-            { Activity + ".IsLogin", (o, a) => CallBack("ChannelAccountLogin", ChannelLoginData()) },
-            { Activity + ".ChannelPlatLogin", (o, a) => CallBack("ChannelAccountLogin", ChannelLoginData()) },
-            { Activity + ".SamSungBeginLogin", (o, a) => CallBack("ChannelAccountLogin", ChannelLoginData()) },
-            { Activity + ".ChannelLogOut", (o, a) => CallBack("LogoutOfGame", "") },
-            { Activity + ".letUserLogout", (o, a) => CallBack("LogoutOfGame", "") },
+            { Activity + ".ChannelLogin", (o, a) => SdkLogin(null) },
+            { Activity + ".IsLogin", (o, a) => SdkLogin(null) },
+            { Activity + ".ChannelPlatLogin", (o, a) => SdkLogin((string)a[0]) },
+            { Activity + ".SamSungBeginLogin", (o, a) => SdkLogin(null) },
+            { Activity + ".ChannelLogOut", (o, a) => { File.Delete(SdkRecord()); return CallBack("LogoutOfGame", ""); } },
+            { Activity + ".letUserLogout", (o, a) => { File.Delete(SdkRecord()); return CallBack("LogoutOfGame", ""); } },
             { Activity + ".copyTextToClipboard", (o, a) => { s_Clipboard = (string)a[0]; Debug.Log("Android: toast " + a[1]); return null; } },
             { Activity + ".pastTextFromClipboard", (o, a) => CallBack("GetPastText", s_Clipboard) },
             // pay(product, name, amount, sign, base, info, orderId[, payChannel]): never paid here.
@@ -120,16 +120,43 @@ namespace UnityEngine
             return new DriveInfo(Path.GetFullPath(Application.persistentDataPath)).AvailableFreeSpace.ToString();
         }
 
-        // What a channel SDK hands over after its login: the user's id and tokens, under the names each channel uses.
-        private static string ChannelLoginData()
+        // The channel SDK's login, kept as its record (the platform logged in with) in the app's folder. Without a record,
+        // Tencent's YSDK (a build for channel 80011049) has the game show its QQ/WeChat choice (CheckLogin), which comes
+        // back as ChannelPlatLogin("QQ" or "WX"); the other SDKs' own login screens let the user in at once.
+        private static object SdkLogin(string platform)
         {
-            var id = DeviceId();
+            var record = SdkRecord();
+            if (platform == null && File.Exists(record)) platform = File.ReadAllText(record);
+            if (platform == null && BuildChannel() == 80011049) return CallBack("CheckLogin", "");
+            platform = platform ?? "SDK";
+            File.WriteAllText(record, platform);
+            return CallBack("ChannelAccountLogin", ChannelLoginData(platform));
+        }
+
+        // The channel the app was built for (its BuildSetting), which the Java side is built with too.
+        private static int BuildChannel()
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var type = assembly.GetType("Assets.Scripts.Build.BuildSetting");
+                if (type != null) return (int)type.GetField("Channel").GetValue(type.GetProperty("Instance").GetValue(null));
+            }
+            return 0;
+        }
+
+        private static string SdkRecord() { return Path.Combine(Application.persistentDataPath, "sdk_login"); }
+
+        // What a channel SDK hands over after its login: the user's id (one per platform) and tokens, under the names each
+        // channel uses, and the platform.
+        private static string ChannelLoginData(string platform)
+        {
+            var id = (platform == "SDK" ? "" : platform.ToLowerInvariant()) + DeviceId();
             var keys = new[] { "uid", "playerId", "ssoid", "openid", "umid", "uin", "ts", "playerLevel", "playerSSign",
                 "token", "authtoken", "session_id", "code", "session", "paykey", "openkey", "platform", "pf", "pfkey",
                 "sid", "gameId", "sessionId", "AccessToken", "access_token", "channel_code", "sdk", "app", "sess",
                 "Authorization" };
             var json = new StringBuilder("{");
-            foreach (var key in keys) json.Append(json.Length > 1 ? "," : "").Append('"').Append(key).Append("\":\"").Append(id).Append('"');
+            foreach (var key in keys) json.Append(json.Length > 1 ? "," : "").Append('"').Append(key).Append("\":\"").Append(key == "platform" ? platform : id).Append('"');
             return json.Append('}').ToString();
         }
     }

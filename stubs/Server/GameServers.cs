@@ -17,9 +17,10 @@ namespace GameServer
 {
     public partial class GameServers
     {
-        public const string Version = "1.9.0"; // the client's Application.version: no new apk
-        public const int CodeVersion = 68; // ScriptVersionChecker.CurrentVersion: no script download
-        public const int ResourceVersion = 1;
+        // The release the servers announce (a newer one is published by the server's arguments or a test's own call):
+        public string Version = "1.9.0"; // the client's Application.version: no new apk (else /apk/sycq<Version>.apk)
+        public int CodeVersion = 68; // ScriptVersionChecker.CurrentVersion: no script download (else ScriptUpdate's)
+        public int ResourceVersion = 1; // the config tables' folder on the resource host
         public const int ServerId = 1;
         private const string ResourcePrefix = "/res/";
         private const string NoticeTitle = "本地服公告";
@@ -166,6 +167,11 @@ namespace GameServer
             try
             {
                 var path = context.Request.Url.AbsolutePath;
+                if (path == "/apk/sycq" + Version + ".apk")
+                {
+                    Send(response, 200, "application/vnd.android.package-archive", Encoding.UTF8.GetBytes("placeholder apk " + Version));
+                    return;
+                }
                 if (path.StartsWith(ResourcePrefix))
                 {
                     ServeResource(path.Substring(ResourcePrefix.Length), response);
@@ -196,16 +202,22 @@ namespace GameServer
             }
         }
 
-        // <res>/<version>/data/<platform>/<file>: files of data/; any asset bundle (<dir>/<id>.data) an empty 200.
+        // <res>/<version>/data/<platform>/<file>: files of data/ (the announced version only); any asset bundle (<dir>/<id>.data) an
+        // empty 200.
         private void ServeResource(string path, HttpListenerResponse response)
         {
             var parts = path.Split('/');
-            if (parts.Length < 4 || parts[1] != "data")
+            if (parts.Length < 4 || parts[0] != ResourceVersion.ToString() || parts[1] != "data")
             {
                 NotFound("resource " + path, response);
                 return;
             }
             var file = string.Join("/", parts.Skip(3));
+            if (IsScriptUpdate(file))
+            {
+                Send(response, 200, "application/octet-stream", ScriptUpdate);
+                return;
+            }
             if (file.EndsWith(".data"))
             {
                 Send(response, 200, "application/octet-stream", new byte[0]);

@@ -1,9 +1,10 @@
-// Stand-in for the game servers (see GameServers.cs): the settings' requests (name, avatar and frame, CD-keys), the
+// Stand-in for the game servers (see GameServers.cs): the channel SDKs' logins and the white list's tunnel, the settings' requests (name, avatar and frame, CD-keys), the
 // marquees' notices (system notices, players' feats).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -17,12 +18,29 @@ namespace GameServer
 
     public partial class GameServers
     {
+        // The hot-update script of a newer CodeVersion: a blank placeholder (an empty file), LZMA-alone packed as
+        // ScriptVersionChecker unpacks it (5 property bytes, the size -1: up to the end marker, the coded end marker).
+        private static readonly byte[] ScriptUpdate =
+        {
+            0x5D, 0x00, 0x00, 0x80, 0x00, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF,
+            0x00, 0x83, 0xFF, 0xFB, 0xFF, 0xFF, 0xC0, 0x00, 0x00, 0x00,
+        };
+        // script/Script[<channel>]<code>.zip, once a CodeVersion above the client's 68 is published: the newest script, also
+        // under an older code's name (a client that logged in before it was published still asks by that name in game).
+        private bool IsScriptUpdate(string file)
+        {
+            var match = Regex.Match(file, @"^script/Script\D*(\d+)\.zip$");
+            return match.Success && CodeVersion > 68 && int.Parse(match.Groups[1].Value) <= CodeVersion;
+        }
+
         private const int RenameCard = 4; // the consumable that /user/name takes
         private const int WelcomeFeat = 101, LevelFeat = 102; // PresetNotices: a new role, every tenth level
         private readonly List<(int ServerId, long Time, JsonArray Entry)> _feats = new List<(int, long, JsonArray)>();
 
         partial void AddLoginRoutes()
         {
+            _routes["/auth/channel"] = Channel;
+            _routes["/auth/tunnel"] = Tunnel;
             _routes["/user/name"] = Rename;
             _routes["/user/head"] = r => WithPlayer(r, p => Ok(Heads(p, r.Query["t"] == "2" ? "SetHeadBoxs" : "SetHeads")));
             _routes["/user/avatar"] = SetAvatar;
@@ -50,6 +68,48 @@ namespace GameServer
             player.FeatsSeen = _feats.Count;
             return Ok(new JsonArray(_feats.Skip(from < 0 ? _feats.Count : from).Where(f => f.ServerId == player.ServerId)
                 .Select(f => f.Entry.DeepClone()).ToArray()));
+        }
+
+        // A test's own call only: the stand-in white- or black-lists no account by itself (AccountStatus: 0 default, 1 banned,
+        // 2 white list, 3 green list).
+        public void SetAccountStatus(string userName, int status)
+        {
+            lock (_lock) _accounts.First(a => a.UserName == userName).Status = status;
+        }
+
+        // Body {channel, content: the SDK user's ids and tokens}: that user's account on this channel ("<channel>:<id>"),
+        // made at the first login. ret {session, status, channel, sdkId, sdkName (the platform)}. 618: no user id.
+        private JsonObject Channel(Request request)
+        {
+            var json = JsonNode.Parse(request.Body);
+            var content = json["content"];
+            var sdkId = new[] { "openid", "uid", "playerId", "fileId", "umid", "sid", "code", "token" }.Select(k => Text(content, k)).FirstOrDefault(v => v.Length > 0);
+            if (sdkId == null) return Err(618);
+            var name = (int)json["channel"] + ":" + sdkId;
+            var account = _accounts.FirstOrDefault(a => a.UserName == name);
+            if (account == null) _accounts.Add(account = new Account { Id = _accounts.Count + 1, UserName = name });
+            var answer = SessionAnswer(account);
+            answer["ret"]["channel"] = (int)json["channel"];
+            answer["ret"]["sdkId"] = sdkId;
+            answer["ret"]["sdkName"] = Text(content, "platform");
+            return answer;
+        }
+
+        // ?i=<account id or name>: a white-listed session enters that account. ret {session, status, channel, sdkId, sdkName,
+        // guest}. 801: no session, 605: not white-listed, 607: no such account.
+        private JsonObject Tunnel(Request request)
+        {
+            if (request.Session == null) return Err(801);
+            if (request.Session.Account.Status != 2) return Err(605);
+            var key = request.Query["i"] ?? string.Empty;
+            var account = _accounts.FirstOrDefault(a => a.Id.ToString() == key || a.UserName == key);
+            if (account == null) return Err(607);
+            var answer = SessionAnswer(account);
+            answer["ret"]["channel"] = 0;
+            answer["ret"]["sdkId"] = string.Empty;
+            answer["ret"]["sdkName"] = string.Empty;
+            answer["ret"]["guest"] = account.Guest ? 1 : 0;
+            return answer;
         }
 
         // ?n=<name>: takes a rename card. 800: empty, 888/887: invalid/too long, 804: taken on this server, 811: no card.

@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: starts them at Resources/BuildSetting.json's UrlOffical and runs until killed.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Threading;
 
@@ -8,10 +9,12 @@ namespace GameServer
 {
     public static class Program
     {
-        // Argument: the repository root (holding Resources/ and data/); by default the one above the project folder.
+        // Arguments: the repository root (holding Resources/ and data/; by default the one above the project folder), and a
+        // newer release to announce: version=<apk version>, code=<script version>, resource=<tables' version>; lines of
+        // standard input in that form publish one while the servers run.
         public static void Main(string[] args)
         {
-            var root = args.Length > 0 ? args[0] : FindRoot(AppContext.BaseDirectory) ?? FindRoot(Directory.GetCurrentDirectory());
+            var root = args.Any(a => !a.Contains('=')) ? args.First(a => !a.Contains('=')) : FindRoot(AppContext.BaseDirectory) ?? FindRoot(Directory.GetCurrentDirectory());
             if (root == null)
             {
                 Console.Error.WriteLine("Resources/BuildSetting.json not found; pass the repository root as the argument");
@@ -20,9 +23,22 @@ namespace GameServer
             var setting = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement;
             var url = new Uri(setting.GetProperty("UrlOffical").GetString());
             var servers = new GameServers(root);
+            foreach (var arg in args.Where(a => a.Contains('='))) Publish(servers, arg);
             servers.Start(url);
             Console.WriteLine("Game servers on " + url + " (data: " + Path.Combine(root, "data") + ")");
+            string line;
+            while ((line = Console.ReadLine()) != null) Publish(servers, line.Trim());
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        private static void Publish(GameServers servers, string setting)
+        {
+            var pair = setting.Split('=', 2);
+            if (pair[0] == "version") servers.Version = pair[1];
+            else if (pair[0] == "code") servers.CodeVersion = int.Parse(pair[1]);
+            else if (pair[0] == "resource") servers.ResourceVersion = int.Parse(pair[1]);
+            else return;
+            Console.WriteLine("Published " + setting);
         }
 
         private static string FindRoot(string dir)

@@ -12,9 +12,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        // The code branches only on "== Android" (hot-update script download, its config checks); a Linux player takes the
-        // plain path (download the data and go on), which needs no stand-in of the script-update machinery.
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        // An Android device, as the game's Java side is (the code branches on "== Android" for its hot-update script).
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         // The game's release this client is (the server stand-in compares it with its "version").
         public static string version { get { return "1.9.0"; } }

@@ -1,0 +1,325 @@
+// Stand-in for the game servers (see GameServers.cs): friends, mail, rank lists, red packets, titles, trump and pet (issue 15).
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    // A mail the player holds: a preset one (Pretype, a PresetMails row, with its Args) or a free one (Title, Content);
+    // Items: the attachments, [form, id, amount] as the config's rewards (ItemTransformer). State: 0 unread, 1 read, 2 attachments claimed.
+    public class Mail
+    {
+        public int Id;
+        public int State;
+        public int Pretype;
+        public List<string> Args = new List<string>();
+        public string Title = string.Empty;
+        public string Content = string.Empty;
+        public List<long[]> Items = new List<long[]>();
+        public long Time;
+
+        // The row MailItem reads: [id, state, pretype, args or title, (content,) attachments, time].
+        public JsonArray ToJson()
+        {
+            var attachments = new JsonArray(Items.Select(item => (JsonNode)Player.Longs(item)).ToArray());
+            if (Pretype != 0)
+                return new JsonArray(Id, State, Pretype, new JsonArray(Args.Select(arg => (JsonNode)arg).ToArray()), attachments, Time);
+            return new JsonArray(Id, State, 0, Title, Content, attachments, Time);
+        }
+    }
+
+    public partial class Player
+    {
+        public List<Mail> Mails = new List<Mail>();
+        public long LastOnline;
+        public List<long> Friends = new List<long>();          // the friends' uids
+        public List<long> FriendRequests = new List<long>();   // the uids of those who asked to be friends, oldest first
+        // The players' file names friends and requests by role name: FriendNames ["name", ...], RequestNames [...].
+        public List<string> FriendNames = new List<string>();
+        public List<string> RequestNames = new List<string>();
+
+        public static JsonArray Longs(IEnumerable<long> values)
+        {
+            return new JsonArray(values.Select(value => (JsonNode)value).ToArray());
+        }
+    }
+
+    public partial class GameServers
+    {
+        private const int MailNull = 852; // ErrorCode.ERROR_CODE_MAIL_NULL: no such mail, or nothing left to claim
+        private const int FriendMax = 50;  // UIFriendForm's "n/50"
+        private const int Recommended = 5;
+        private bool _linked;              // the players' file's friend names are made uids
+        private const int RankSize = 50;
+        // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
+        private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
+
+        // The players the servers keep with their roles made (what a test reads of the stand-in's state), or one by role name.
+        public List<Player> Kept()
+        {
+            lock (_lock) return _players.Values.Where(p => p.Created).ToList();
+        }
+
+        public Player Kept(string name)
+        {
+            return Kept().FirstOrDefault(p => p.Name == name);
+        }
+
+        partial void AddSocialRoutes()
+        {
+            _routes["/mail/list"] = r => WithPlayer(r, p => Ok(new JsonArray(Mails(p).Select(mail => (JsonNode)mail.ToJson()).ToArray())));
+            _routes["/mail/read"] = MailRead;
+            _routes["/mail/receive"] = MailReceive;
+            _routes["/mail/remove"] = MailRemove;
+            _routes["/friend/list"] = FriendList;
+            _routes["/friend/refresh"] = r => Social(r, p => Ok(FriendRows(p, Recommendations(p), 2)));
+            _routes["/friend/apply"] = FriendApply;
+            _routes["/friend/agree"] = FriendAgree;
+            _routes["/friend/remove"] = FriendRemove;
+            _routes["/rank/tops"] = r => Social(r, p => Ok(new JsonArray(RankTypes.Select(type => (JsonNode)RankTop(p, type)).ToArray())));
+            _routes["/rank/list"] = RankList;
+        }
+
+        // The player's mails, newest first; those from the players' file get their ids and times here.
+        private List<Mail> Mails(Player player)
+        {
+            foreach (var mail in player.Mails.Where(mail => mail.Id == 0))
+            {
+                mail.Id = player.Mails.Max(m => m.Id) + 1;
+                if (mail.Time == 0) mail.Time = Now() - 3600 * mail.Id;
+            }
+            return player.Mails.OrderByDescending(mail => mail.Time).ToList();
+        }
+
+        private static int Query(Request request, string key)
+        {
+            int value;
+            return int.TryParse(request.Query[key], out value) ? value : 0;
+        }
+
+        // Sends a mail to the player (a preset one when pretype isn't 0).
+        private void SendMail(Player player, int pretype, IEnumerable<string> args, IEnumerable<long[]> items, string title = "", string content = "")
+        {
+            Mails(player);
+            player.Mails.Add(new Mail
+            {
+                Id = player.Mails.Count == 0 ? 1 : player.Mails.Max(m => m.Id) + 1, Pretype = pretype, Args = args.ToList(),
+                Title = title, Content = content, Items = items.ToList(), Time = Now()
+            });
+        }
+
+        // ?i=<mail id>: the mail is read; ret: its row.
+        private JsonObject MailRead(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var mail = Mails(player).FirstOrDefault(m => m.Id == Query(request, "i"));
+                if (mail == null) return Err(MailNull);
+                if (mail.State == 0) mail.State = 1;
+                return Ok(mail.ToJson());
+            });
+        }
+
+        // ?i=<mail id> (0: every mail with attachments left): claims the attachments into the bag;
+        // ret {d: the reward list, m: the ids of the mails claimed}. 852 when there is nothing to claim.
+        private JsonObject MailReceive(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var id = Query(request, "i");
+                var mails = Mails(player).Where(m => (id == 0 || m.Id == id) && m.State != 2 && m.Items.Count > 0).ToList();
+                if (mails.Count == 0) return Err(MailNull);
+                foreach (var mail in mails) mail.State = 2;
+                var rewards = Give(player, mails.SelectMany(mail => mail.Items).Select(item => ((int)item[1], item[2])));
+                return Ok(new JsonObject { ["d"] = rewards, ["m"] = Player.Ints(mails.Select(mail => mail.Id)) });
+            });
+        }
+
+        // ?i=<mail id>: deletes a mail whose attachments are claimed (or that has none); 852 otherwise.
+        private JsonObject MailRemove(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var mail = Mails(player).FirstOrDefault(m => m.Id == Query(request, "i"));
+                if (mail == null || mail.State != 2 && mail.Items.Count > 0) return Err(MailNull);
+                player.Mails.Remove(mail);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // WithPlayer for the social requests: the player is online now; the kept players' friend names become uids once.
+        private JsonObject Social(Request request, System.Func<Player, JsonObject> answer)
+        {
+            if (!_linked)
+            {
+                _linked = true;
+                foreach (var player in _players.Values.ToList())
+                {
+                    foreach (var name in player.FriendNames) Befriend(player, Named(player, name));
+                    foreach (var name in player.RequestNames) player.FriendRequests.Add(Named(player, name).Uid);
+                }
+            }
+            return WithPlayer(request, player =>
+            {
+                player.LastOnline = Now();
+                return answer(player);
+            });
+        }
+
+        private Player Named(Player near, string name)
+        {
+            return _players.Values.First(p => p.ServerId == near.ServerId && p.Created && p.Name == name);
+        }
+
+        private Player PlayerByUid(long uid)
+        {
+            return _players.Values.FirstOrDefault(p => p.Uid == uid && p.Created);
+        }
+
+        private static void Befriend(Player one, Player other)
+        {
+            if (!one.Friends.Contains(other.Uid)) one.Friends.Add(other.Uid);
+            if (!other.Friends.Contains(one.Uid)) other.Friends.Add(one.Uid);
+            one.FriendRequests.Remove(other.Uid);
+            other.FriendRequests.Remove(one.Uid);
+        }
+
+        // The combat power the server counts for a player it keeps: by level.
+        private static long Power(Player player)
+        {
+            return player.Level * 1000L;
+        }
+
+        // The rows UIFriendForm.ConvertFriendByJson reads: [uid, level, name, vip, frame*10000+avatar, power, month cards,
+        // then by type: 1 friends [last online], 2 recommended [last online, 1 if asked already], 3 requests [0]].
+        private JsonArray FriendRows(Player player, IEnumerable<Player> others, int type)
+        {
+            var rows = new JsonArray();
+            foreach (var other in others)
+            {
+                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, 10000 + other.Avatar, Power(other), new JsonArray());
+                if (type != 3) row.Add(other.LastOnline);
+                if (type != 1) row.Add(type == 2 && other.FriendRequests.Contains(player.Uid) ? 1 : 0);
+                rows.Add(row);
+            }
+            return rows;
+        }
+
+        // Other players of the server who are not friends yet, a few at random.
+        private IEnumerable<Player> Recommendations(Player player)
+        {
+            return _players.Values.Where(p => p.ServerId == player.ServerId && p.Created && p != player && !player.Friends.Contains(p.Uid))
+                .OrderBy(p => _random.Next()).Take(Recommended).ToList();
+        }
+
+        // ?t=1 friends, 2 recommended, 3 requests.
+        private JsonObject FriendList(Request request)
+        {
+            return Social(request, player =>
+            {
+                switch (Query(request, "t"))
+                {
+                    case 1: return Ok(FriendRows(player, player.Friends.Select(PlayerByUid), 1));
+                    case 2: return Ok(FriendRows(player, Recommendations(player), 2));
+                    case 3: return Ok(FriendRows(player, player.FriendRequests.Select(PlayerByUid), 3));
+                }
+                return Err(800);
+            });
+        }
+
+        // ?i=<uid>: asks that player to be friends. 800: no such player, oneself, a friend already, or either list full.
+        private JsonObject FriendApply(Request request)
+        {
+            return Social(request, player =>
+            {
+                var other = PlayerByUid(Query(request, "i"));
+                if (other == null || other == player || player.Friends.Contains(other.Uid) || player.Friends.Count >= FriendMax) return Err(800);
+                if (!other.FriendRequests.Contains(player.Uid)) other.FriendRequests.Add(player.Uid);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // ?i=<uid>&y=1 accepts that player's request (both become friends), y=0 refuses it. 800: no such request, or a list full.
+        private JsonObject FriendAgree(Request request)
+        {
+            return Social(request, player =>
+            {
+                var other = PlayerByUid(Query(request, "i"));
+                if (other == null || !player.FriendRequests.Contains(other.Uid)) return Err(800);
+                if (Query(request, "y") != 1)
+                {
+                    player.FriendRequests.Remove(other.Uid);
+                    return Ok(new JsonObject());
+                }
+                if (player.Friends.Count >= FriendMax || other.Friends.Count >= FriendMax) return Err(800);
+                Befriend(player, other);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // ?i=<uid>: that friend is removed, from both lists.
+        private JsonObject FriendRemove(Request request)
+        {
+            return Social(request, player =>
+            {
+                var uid = Query(request, "i");
+                if (!player.Friends.Remove(uid)) return Err(800);
+                PlayerByUid(uid)?.Friends.Remove(player.Uid);
+                return Ok(new JsonObject());
+            });
+        }
+
+        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. Kills and arena ranks are the arena's.
+        private long RankScore(Player player, int type)
+        {
+            switch (type)
+            {
+                case 1: return Power(player);
+                case 2: return player.Level;
+                case 5: return player.StageId;
+                case 6: return player.RoleList().Max(role => role.WingOrder);
+            }
+            return 0;
+        }
+
+        private List<Player> Ranking(Player near, int type)
+        {
+            return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created && RankScore(p, type) > 0)
+                .OrderByDescending(p => RankScore(p, type)).ThenBy(p => p.Uid).Take(RankSize).ToList();
+        }
+
+        // The row RankTopItem reads: [score, uid, level, name, vip, frame*10000+avatar, arena power, month cards, guild];
+        // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
+        private JsonArray RankRow(Player player, int type, bool first)
+        {
+            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, 0, new JsonArray());
+            if (first) row.Add(0);
+            row.Add("0");
+            return row;
+        }
+
+        // A leaderboard's first place, or [] when nobody is in it.
+        private JsonArray RankTop(Player player, int type)
+        {
+            var first = Ranking(player, type).FirstOrDefault();
+            return first == null ? new JsonArray() : RankRow(first, type, false);
+        }
+
+        // ?t=<CommonRankType>: {l: the rows, best first; t: the first place's characters for the model show, [id, class, suit,
+        // god weapon, wing, by excalibur, excalibur, pet]; m: [the player's place (0: none), score, arena power, guild]}.
+        private JsonObject RankList(Request request)
+        {
+            return Social(request, player =>
+            {
+                var type = Query(request, "t");
+                if (!RankTypes.Contains(type)) return Err(800);
+                var ranking = Ranking(player, type);
+                var rows = new JsonArray(ranking.Select((p, i) => (JsonNode)RankRow(p, type, i == 0)).ToArray());
+                var models = new JsonArray((ranking.FirstOrDefault()?.RoleList() ?? new List<Role>())
+                    .Select(role => (JsonNode)new JsonArray(role.Id, role.Career, role.SuitId, 0, 0, 0, 0, 0)).ToArray());
+                var me = new JsonArray(ranking.IndexOf(player) + 1, RankScore(player, type), 0, "0");
+                return Ok(new JsonObject { ["l"] = rows, ["t"] = models, ["m"] = me });
+            });
+        }
+    }
+}

@@ -357,6 +357,7 @@ namespace GameServer
             account.Guest = false;
             account.UserName = name;
             account.PassWord = password;
+            SendBindReward(request.Session);
             return Ok(new JsonObject());
         }
 

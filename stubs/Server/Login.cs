@@ -45,6 +45,12 @@ namespace GameServer
             _routes["/user/head"] = r => WithPlayer(r, p => Ok(Heads(p, r.Query["t"] == "2" ? "SetHeadBoxs" : "SetHeads")));
             _routes["/user/avatar"] = SetAvatar;
             _routes["/server/code"] = CdKey;
+            // ?i=<RewardID>: the attachments that reward mail brings (UIRegister shows the bind reward's).
+            _routes["/mail/reward"] = r => WithPlayer(r, p =>
+            {
+                var row = RewardMail(r.Query["i"]);
+                return row == null ? Err(800) : Ok(JsonNode.Parse((string)row["Content"]));
+            });
             // [[time, preset id, args or null], ...]: the system notices (PresetNotices of grade 1), and the feats of the
             // players of this server since the player last asked (at first: of the last five minutes).
             _routes["/notice/list"] = r => WithPlayer(r, p => Ok(new JsonArray(_tables["PresetNotices"].AsArray()
@@ -110,6 +116,23 @@ namespace GameServer
             answer["ret"]["sdkName"] = string.Empty;
             answer["ret"]["guest"] = account.Guest ? 1 : 0;
             return answer;
+        }
+
+        // A RewardMails row by its RewardID: PresetId, the preset mail that brings it; Content, its attachments as the client
+        // reads them ([[form, id, amount], ...], ItemTransformer's forms).
+        private JsonNode RewardMail(string id)
+        {
+            return _tables["RewardMails"].AsArray().FirstOrDefault(row => row["RewardID"].ToString() == id);
+        }
+
+        // Binding the guest account (once an account) mails the bind reward (RewardMails 1036) to the player it plays.
+        private void SendBindReward(Session session)
+        {
+            Player player;
+            var row = RewardMail("1036");
+            if (row == null || !_players.TryGetValue((session.Account.Id, session.ServerId), out player)) return;
+            var items = JsonNode.Parse((string)row["Content"]).AsArray().Select(i => new[] { (long)i[0], (long)i[1], (long)i[2] });
+            SendMail(player, (int)row["PresetId"], new string[0], items);
         }
 
         // ?n=<name>: takes a rename card. 800: empty, 888/887: invalid/too long, 804: taken on this server, 811: no card.

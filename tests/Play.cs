@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
 using Assets.Scripts.NetWork;
 using GameServer;
@@ -51,7 +52,8 @@ internal static class Play
         finally
         {
             servers.Stop();
-            HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene
+            HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene,
+            typeof(UseJsonData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);   // with its own UseJsonData
             UnityEngine.AndroidBilling.Paid = false;
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
         }

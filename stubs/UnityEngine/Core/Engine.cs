@@ -75,6 +75,7 @@ namespace UnityEngine
             Resources.ClearCache();
             SceneManager.Clear();
             Time.Clear();
+            Input.Clear();
             QuitRequested = false;
             s_BuildingScene = false;
         }

@@ -64,6 +64,15 @@ namespace UnityEngine
             _touchFrame = Time.frameCount + 1;
         }
 
+        // A new game: no key, button or touch from the last one (its frame numbers come again).
+        internal static void Clear()
+        {
+            KeyDownFrame.Clear();
+            MouseDownFrame.Clear();
+            MouseUpFrame.Clear();
+            _touchFrame = -1;
+        }
+
         private static bool InFrame<T>(Dictionary<T, int> frames, T key)
         {
             int frame;

@@ -245,6 +245,7 @@ namespace Assets.Scripts.UI
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
-        UILoseFirstPayForm
+        UILoseFirstPayForm,
+        UISavePowerForm
     }
 }

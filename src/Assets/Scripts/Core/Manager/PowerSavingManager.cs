@@ -21,7 +21,6 @@ namespace Assets.Scripts.Core.Manager
             var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             _activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
             MonoBehaviourSingleton<UIManager>.Instance.OnFormShow += OnPlayerAction;
-            StartCoroutine(CheckPlayerAction());
         }
 
         /// <summary>
@@ -31,7 +30,7 @@ namespace Assets.Scripts.Core.Manager
         private IEnumerator CheckPlayerAction()
         {
             var inter = new WaitForSeconds(10);
-            while (_actionTime + 10 * 60 < Time.time)
+            while (_actionTime + 10 * 60 > Time.time)
             {
                 yield return inter;
             }
@@ -53,6 +52,7 @@ namespace Assets.Scripts.Core.Manager
         /// </summary>
         public void ChangeToPowerSavingMode()
         {
+            MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UISavePowerForm);
         }
 
         /// <summary>
@@ -60,6 +60,7 @@ namespace Assets.Scripts.Core.Manager
         /// </summary>
         public void ChangeToNormalMode()
         {
+            _actionTime = Time.time;
             StartCoroutine(CheckPlayerAction());
         }
 

@@ -1,4 +1,5 @@
 using Assets.Scripts.UI.Base;
+using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using UnityEngine;
 
@@ -26,6 +27,7 @@ namespace Assets.Scripts.UI.PopUp
 
             MonoBehaviourSingleton<QualityManager>.Instance.SetFrameRate(_lastFrameRate);
             MonoBehaviourSingleton<QualityManager>.Instance.SetResolution(1.0f);
+            MonoBehaviourSingleton<PowerSavingManager>.Instance.ChangeToNormalMode();
         }
 
         public override void OnClick(GameObject button)

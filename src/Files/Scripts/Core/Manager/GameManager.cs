@@ -220,6 +220,7 @@ namespace Assets.Scripts.Core.Manager
             MonoBehaviourSingleton<ResourcesManager>.Instance.CheckCacheResource();
             yield return GameConst.WaitOneSeconds;
             MonoBehaviourSingleton<SoundManager>.Instance.Init();
+            MonoBehaviourSingleton<PowerSavingManager>.Instance.ChangeToNormalMode();
             MonoBehaviourSingleton<DamageTextManager>.Instance.BindingMainFormEvent();
             if (Application.platform == RuntimePlatform.Android)
             {

@@ -162,6 +162,7 @@ namespace Assets.Scripts.UI
         UIPvPPlayerInfoForm,
         UIPvPRankForm,
         UIPvPRecordForm,
+        UIPvPRewardForm,
         UIPvPWinForm,
         UIRankForm,
         UIRankHeadForm,
@@ -246,6 +247,8 @@ namespace Assets.Scripts.UI
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
         UILoseFirstPayForm,
+        UIStageInfoForm,
+        UIFunctionUnlockForm,
         UISavePowerForm
     }
 }

@@ -448,7 +448,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIRankHeadForm);
                     break;
                 case "Pk":
-                    this.ShowForm(UIFormId.PkForm);
+                    this.ShowForm(UIFormId.UIPvPForm);
                     break;
                 case "Task":
                     SingletonObject<UIGotoManager>.Instance.ShowForm(GoToPage.TaskPage);
@@ -497,7 +497,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     break;
                 case "Arena":
                     BubbleTipControl.Instance.OnClickBubble(BubbleTipType.Arena);
-                    this.ShowForm(UIFormId.ArenaForm);
+                    this.ShowForm(UIFormId.UIArenaForm);
                     break;
                 case "Title":
                     this.ShowForm(UIFormId.UITitleForm);
@@ -552,7 +552,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     ShowForm(UIFormId.UIShopForm);
                     break;
                 case "RedPacket":
-                    ShowForm(UIFormId.UIGroupOfficeForm);
+                    ShowForm(UIFormId.UIRedPacketForm);
                     break;
                 case "ShrinkButton":
                     ButtonFlexControl.Instance.FlexOut = !ButtonFlexControl.Instance.FlexOut;
@@ -987,7 +987,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                         ShowForm(UIFormId.UILoadingForm);
                         TutorialManager.Instance.LoadTutorial(TutorialSection.ChallengeBoss1, 1, () => { ShowForm(UIFormId.UIBattleListForm); });
                         return;
-                    } else if (DataManager.Instance.PlayerData.PlayerLevelId == 2) {
+                    } else if (TutorialManager.Instance.HasTutorial(TutorialSection.ChallengeBoss2) && DataManager.Instance.PlayerData.PlayerLevelId == 2) {
                         TutorialManager.Instance.Clear();
                         UIManager.Instance.ClearPopUpForm();
                         ShowForm(UIFormId.UILoadingForm);

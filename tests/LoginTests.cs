@@ -27,19 +27,20 @@ public class LoginTests
 
     // A new guest's role on the default server: closes the notice, makes the role, closes the first chapter's story over
     // the main screen; its name.
-    private static string NewRole(Game game)
+    private static string NewRole(Game game, string name = null)
     {
-        var name = Role(game);
+        name = Role(game, name);
         CloseStory(game);
         return name;
     }
 
-    private static string Role(Game game)
+    private static string Role(Game game, string name = null)
     {
         Play.Until(game, "[UILoginNotice]");
         Press(game, "Close", "Button_Login");
         Play.Until(game, "[SelectRoleUI]");
-        var name = Regex.Match(game.Screen(), "NickName=\"([^\"]+)\"").Groups[1].Value;
+        if (name != null) Type(game, "NickName", name);
+        name = Regex.Match(game.Screen(), "NickName=\"([^\"]+)\"").Groups[1].Value;
         Press(game, "Button_Login");
         Play.Until(game, "[UIMainForm]");
         return name;
@@ -121,7 +122,7 @@ public class LoginTests
                 Press(game, "ChangeAvatar", "ChangeAccount");
                 Play.Until(game, "Button_Winxin");
                 Press(game, "Button_Winxin");
-                var weChat = NewRole(game);
+                var weChat = NewRole(game, "微信玩家");
                 Assert.NotEqual(servers.PlayerNamed(qq).Uid, servers.PlayerNamed(weChat).Uid);
             });
         }

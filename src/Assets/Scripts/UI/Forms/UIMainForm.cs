@@ -270,7 +270,7 @@ namespace Assets.Scripts.UI.Forms.Main {
         /// 当窗口显示时显示动态元素
         /// </summary>
         public override void OnFormShow(params object[] objects) {
-            this.ShowForm(UIFormId.UIGlobalForm);
+            this.ShowForm(UIFormId.UIMenuForm);
 
             this.LevelBar.UpdateLevelProgress();
             this.LevelBar.UpdateLevelName();
@@ -500,7 +500,7 @@ namespace Assets.Scripts.UI.Forms.Main {
                     this.ShowForm(UIFormId.UIArenaForm);
                     break;
                 case "Title":
-                    this.ShowForm(UIFormId.UITitleForm);
+                    this.ShowForm(UIFormId.UIPlayerTitleForm);
                     break;
                 case "LimitBoss":
                     if (!UIManager.Instance.GetShowForm(UIFormId.UIReplaceEquipForm)) {

@@ -70,6 +70,8 @@ namespace GameServer
             _routes["/arena/unfreeze"] = r => WithPlayer(r, PeakUnfreeze);
             _routes["/arena/reward"] = r => WithPlayer(r, p => PeakBox(r, p));
             _routes["/arena/record"] = r => WithPlayer(r, p => Ok(Newest(p.PeakRecords)));
+            var userData = _routes.TryGetValue("/user/data", out var data) ? data : null;
+            _routes["/user/data"] = r => Cross(r) || userData == null ? WithPlayer(r, p => PeakPlayer(r)) : userData(r);
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
             _routes["/rank/list"] = r => Cross(r) ? WithPlayer(r, PeakRank)
                 : r.Query["t"] == PkRankType.ToString() && r.Query["c"] == PkCategory.ToString() || rankList == null ? WithPlayer(r, PkRank) : rankList(r);
@@ -259,12 +261,12 @@ namespace GameServer
             return ladder;
         }
 
-        // The four ranks above the player's (the five best when he is among them).
-        private static List<long> Above(List<long> ladder, Player player)
+        // The count ranks above the player's (the best count + 1 but him when he is among them).
+        private static List<long> Above(List<long> ladder, Player player, int count)
         {
             var rank = ladder.IndexOf(player.Uid) + 1;
-            var from = Math.Max(0, Math.Min(rank - 5, ladder.Count - 5));
-            return ladder.Skip(from).Take(rank <= 5 ? 5 : 4).Where(uid => uid != player.Uid).ToList();
+            var from = Math.Max(0, Math.Min(rank - count - 1, ladder.Count - count - 1));
+            return ladder.Skip(from).Take(rank <= count + 1 ? count + 1 : count).Where(uid => uid != player.Uid).ToList();
         }
 
         private void Daily(Player player)
@@ -281,7 +283,7 @@ namespace GameServer
         private JsonObject ArenaList(Player player)
         {
             var ladder = Ladder(_arenaLadder, player);
-            var list = new JsonArray(Above(ladder, player).Select(uid => Rival(uid)).Where(p => p != null)
+            var list = new JsonArray(Above(ladder, player, 4).Select(uid => Rival(uid)).Where(p => p != null)
                 .Select(p => (JsonNode)new JsonArray(Power(p), p.Uid, p.Level, p.Name, 0, p.AvatarFrame, ladder.IndexOf(p.Uid) + 1, null, "0")).ToArray());
             return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1) });
         }
@@ -401,10 +403,10 @@ namespace GameServer
             var ladder = Ladder(_peakLadder, player);
             var s = new JsonArray(ladder.IndexOf(player.Uid) + 1, player.PeakUsed, PeakTries, 0, 0, Math.Max(0, player.PeakCd - Now()),
                 player.PeakKills, Player.Ints(player.PeakBoxes), player.PeakRefresh, SeasonLeft());
-            return Ok(new JsonObject { ["s"] = s, ["l"] = PeakRivals(player, Above(ladder, player)) });
+            return Ok(new JsonObject { ["s"] = s, ["l"] = PeakRivals(player, Above(ladder, player, 3)) });
         }
 
-        // ?c=1: other rivals, four picked from the twenty ranks above, for (refreshes + 1) * 20 diamonds (811: not enough).
+        // ?c=1: other rivals, three picked from the twenty ranks above, for (refreshes + 1) * 20 diamonds (811: not enough).
         private JsonObject PeakRefresh(Player player)
         {
             Daily(player);
@@ -412,7 +414,7 @@ namespace GameServer
             player.PeakRefresh++;
             var ladder = Ladder(_peakLadder, player);
             var rank = ladder.IndexOf(player.Uid);
-            var pool = ladder.Take(rank).Skip(Math.Max(0, rank - 20)).OrderBy(uid => _random.Next()).Take(4).OrderBy(uid => ladder.IndexOf(uid));
+            var pool = ladder.Take(rank).Skip(Math.Max(0, rank - 20)).OrderBy(uid => _random.Next()).Take(3).OrderBy(uid => ladder.IndexOf(uid));
             return Ok(new JsonObject { ["l"] = PeakRivals(player, pool), ["z"] = TokensJson(player) });
         }
 
@@ -426,7 +428,7 @@ namespace GameServer
             return Ok(new JsonObject { ["z"] = TokensJson(player) });
         }
 
-        // ?i=<chest 1-3>: the PeakArenaChests row 100+i, once the season's wins reach its KillNum; its ItemList [id, amount...].
+        // ?i=<chest 1-3>: the PeakArenaChests row 100+i, once the season's wins reach its KillNum; its ItemList [kind, id, amount...].
         private JsonObject PeakBox(Request request, Player player)
         {
             int box;
@@ -436,7 +438,7 @@ namespace GameServer
             if (player.PeakKills < (int)row["KillNum"]) return Err(800);
             player.PeakBoxes[box - 1] = 1;
             var list = row["ItemList"].AsArray();
-            var items = Enumerable.Range(0, list.Count / 2).Select(i => ((int)list[2 * i], (long)(int)list[2 * i + 1]));
+            var items = Enumerable.Range(0, list.Count / 3).Select(i => ((int)list[3 * i + 1], (long)(int)list[3 * i + 2]));
             return Ok(new JsonObject { ["d"] = Give(player, items) });
         }
 
@@ -471,6 +473,15 @@ namespace GameServer
             var list = new JsonArray(ladder.Take(50).Select(uid => Rival(uid)).Where(p => p != null).Select(p => (JsonNode)new JsonArray(
                 ladder.IndexOf(p.Uid) + 1, p.Uid, p.Level, p.Name, 0, p.AvatarFrame, Power(p), null, "0", ServerId)).ToArray());
             return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1, 0, Power(player)) });
+        }
+
+        // ?i=<uid>&s=<server>: a player of the peak arena's ranking as his profile reads him (his player data); 803: none.
+        private JsonObject PeakPlayer(Request request)
+        {
+            long uid;
+            long.TryParse(request.Query["i"], out uid);
+            var player = Rival(uid);
+            return player == null ? Err(803) : Ok(Fighter(player));
         }
 
         #endregion

@@ -312,7 +312,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
         {
             if ((_refreshFightTime - (int)Time.time) > 0)
             {
-                ShowForm(UIFormId.UIMessgeSureForm, GameConst.StringArenaClearCd, GameConst.StringConfirm, GameConst.StringCancel, new Action(RequestRereshFight), null);
+                ShowForm(UIFormId.UIConfirmForm, GameConst.StringArenaClearCd, GameConst.StringConfirm, GameConst.StringCancel, new Action(RequestRereshFight), null);
             }
             else
             {
@@ -563,7 +563,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
         {
             if (_refreshFightTime > (int)Time.time)
             {
-                ShowForm(UIFormId.UIMessgeSureForm, GameConst.StringArenaClearCd, GameConst.StringConfirm, GameConst.StringCancel, new Action(RequestRereshFight), null);
+                ShowForm(UIFormId.UIConfirmForm, GameConst.StringArenaClearCd, GameConst.StringConfirm, GameConst.StringCancel, new Action(RequestRereshFight), null);
             }
             else if (_challengeTimes > 0)
             {
@@ -572,7 +572,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
             }
             else
             {
-                ShowForm(UIFormId.UIMessgeSureForm, GameConst.StringServerArenaChallange, GameConst.StringConfirm, GameConst.StringCancel, new Action(() =>
+                ShowForm(UIFormId.UIConfirmForm, GameConst.StringServerArenaChallange, GameConst.StringConfirm, GameConst.StringCancel, new Action(() =>
                 {
                     if (MonoBehaviourSingleton<GameManager>.Instance.CanChangeMode(true))
                         RequestChallangeRival(rivalId, rank);
@@ -625,10 +625,10 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
                     MonoBehaviourSingleton<GameManager>.Instance.SetGameMode(GameMode.CrossServerArena);
                     break;
                 case 905:
-                    ShowForm(UIFormId.UIMessgeSureForm, GameConst.StringArenaIsBuzy, new Action(() => { }));
+                    ShowForm(UIFormId.UIConfirmForm, GameConst.StringArenaIsBuzy, new Action(() => { }));
                     break;
                 case 903:
-                    ShowForm(UIFormId.UIMessgeSureForm, GameConst.StringArenaRankUpdate, new Action(() => { ConnectServer.Instance.GetServerArenaList(GetServerArenaBack); }));
+                    ShowForm(UIFormId.UIConfirmForm, GameConst.StringArenaRankUpdate, new Action(() => { ConnectServer.Instance.GetServerArenaList(GetServerArenaBack); }));
                     break;
                 default:
                     Debug.LogError(code);

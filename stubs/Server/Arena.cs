@@ -31,6 +31,7 @@ namespace GameServer
         [JsonIgnore] public readonly List<long> PeakKilled = new List<long>(); // rivals beaten this season
         [JsonIgnore] public readonly List<JsonArray> PeakRecords = new List<JsonArray>(); // [won, attacked, rank before, after, 0, avatar, rival, time]
         [JsonIgnore] public long ArenaDay;                                   // the day the daily counts are of
+        [JsonIgnore] public Dictionary<int, int> PeakShopBought = new Dictionary<int, int>(); // peak shop goods bought, by PeakShops Id
 
         public int AvatarFrame => Frame * 10000 + Avatar;
     }
@@ -47,6 +48,8 @@ namespace GameServer
         private const int ClearCdConfig = 1002;   // GameConfigs: diamonds to clear the peak arena's cool-down
         private const int PeakTries = 5;          // peak arena challenges a day; one more costs 50 diamonds
         private const int PeakCdSeconds = 300;    // the cool-down after a peak challenge
+        private const int WeaponRateConfig = 1109; // GameConfigs 1109-1111: the success % the three luck charms (items 39-41) add
+        private const int WeaponProtectItem = 42; // keeps the level on a failed level-up
         private readonly List<long> _arenaLadder = new List<long>();  // uids by ranked-arena rank
         private readonly List<long> _peakLadder = new List<long>();   // uids by peak-arena rank
 
@@ -65,11 +68,16 @@ namespace GameServer
             _routes["/arena/list"] = r => WithPlayer(r, p => Cross(r) ? PeakList(p) : ArenaList(p));
             _routes["/arena/enter"] = r => Cross(r) ? PeakEnter(r) : ArenaEnter(r);
             _routes["/arena/result"] = r => Cross(r) ? PeakResult(r) : ArenaResult(r);
-            _routes["/arena/purchase"] = r => WithPlayer(r, p => Cross(r) ? Err(800) : ArenaBuy(r, p));
+            _routes["/arena/purchase"] = r => WithPlayer(r, p => Cross(r) ? PeakShopBuy(r, p) : ArenaBuy(r, p));
             _routes["/arena/refresh"] = r => WithPlayer(r, PeakRefresh);
             _routes["/arena/unfreeze"] = r => WithPlayer(r, PeakUnfreeze);
             _routes["/arena/reward"] = r => WithPlayer(r, p => PeakBox(r, p));
             _routes["/arena/record"] = r => WithPlayer(r, p => Ok(Newest(p.PeakRecords)));
+            _routes["/arena/condition"] = r => WithPlayer(r, p => Ok(WeaponConditions(p, int.TryParse(r.Query["t"], out var t) ? t : 0)));
+            _routes["/arena/activate"] = r => WithPlayer(r, p => WeaponActivate(r, p));
+            _routes["/arena/levelUp"] = r => WithPlayer(r, p => WeaponLevelUp(r, p));
+            _routes["/arena/model"] = r => WithPlayer(r, p => WeaponPut(r, p));
+            _routes["/arena/shop"] = r => WithPlayer(r, PeakShop);
             var userData = _routes.TryGetValue("/user/data", out var data) ? data : null;
             _routes["/user/data"] = r => Cross(r) || userData == null ? WithPlayer(r, p => PeakPlayer(r)) : userData(r);
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
@@ -474,6 +482,106 @@ namespace GameServer
                 ladder.IndexOf(p.Uid) + 1, p.Uid, p.Level, p.Name, 0, p.AvatarFrame, Power(p), null, "0", ServerId)).ToArray());
             return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1, 0, Power(player)) });
         }
+
+        #region King weapons and the peak shop
+
+        // ?t=<weapon 1-3, the class that wields it>: its three ExcaliburQuests conditions (t*100+1..3) [0, target, progress],
+        // by their AchivRequires task: 1 the level, 790 the peak arena's wins this season, 791 an item held (target: its id).
+        private JsonArray WeaponConditions(Player player, int weapon)
+        {
+            return new JsonArray(Enumerable.Range(1, 3).Select(i =>
+            {
+                var quest = Row("ExcaliburQuests", weapon * 100 + i);
+                if (quest == null) return (JsonNode)new JsonArray(0, 0, 0);
+                int target = (int)quest["TaskNum"];
+                long progress = (int)quest["TaskId"] == 1 ? player.Level : (int)quest["TaskId"] == 790 ? player.PeakKills : Amount(player, target);
+                return new JsonArray(0, target, progress);
+            }).ToArray());
+        }
+
+        private Role WeaponRole(Request request, Player player, out int weapon)
+        {
+            int.TryParse(request.Query["t"], out weapon);
+            var career = weapon;
+            return player.RoleList().FirstOrDefault(role => role.Career == career);
+        }
+
+        // ?t=<weapon>: with its conditions met, takes the held item of the third and gives the class's character the weapon's
+        // level 1 (800: no such character or conditions not met, 1032: active already).
+        private JsonObject WeaponActivate(Request request, Player player)
+        {
+            int weapon;
+            var role = WeaponRole(request, player, out weapon);
+            if (role == null) return Err(800);
+            if (role.KingWeaponLevel > 0) return Err(1032);
+            var conditions = WeaponConditions(player, weapon);
+            for (int i = 0; i < 3; i++)
+                if ((long)conditions[i][2] < ((int)Row("ExcaliburQuests", weapon * 100 + i + 1)["TaskId"] == 791 ? 1 : (int)conditions[i][1])) return Err(800);
+            if (!Take(player, (int)conditions[2][1], 1)) return Err(800);
+            role.KingWeaponLevel = 1;
+            return Ok(new JsonObject());
+        }
+
+        // ?t=<weapon>&l=<luck charm 1-3, 0 none>&f=<1: protect>: pays the Excaliburs row's UpgradeCost (of this weapon) and the
+        // charms, then at UpgradeProb plus the charm's GameConfigs % the level goes up (1033: not active, 811: not enough,
+        // 800: top level). ret {s: 1 up 0 not, l: level, z: tokens}.
+        private JsonObject WeaponLevelUp(Request request, Player player)
+        {
+            int weapon, charm;
+            var role = WeaponRole(request, player, out weapon);
+            int.TryParse(request.Query["l"], out charm);
+            if (role == null) return Err(800);
+            if (role.KingWeaponLevel == 0) return Err(1033);
+            var row = Row("Excaliburs", role.KingWeaponLevel);
+            if (row == null || Row("Excaliburs", role.KingWeaponLevel + 1) == null) return Err(800);
+            var costs = JsonNode.Parse((string)row["UpgradeCost"])[weapon - 1].AsArray().Select(c => ((int)c[1], (long)c[2])).ToList();
+            if (charm > 0) costs.Add((38 + charm, 1));
+            if (request.Query["f"] == "1") costs.Add((WeaponProtectItem, 1));
+            if (costs.Any(c => Amount(player, c.Item1) < c.Item2)) return Err(811);
+            foreach (var (id, amount) in costs) Take(player, id, amount);
+            var chance = (double)row["UpgradeProb"] + (charm > 0 ? (long)Row("GameConfigs", WeaponRateConfig + charm - 1)["Value"] / 100.0 : 0);
+            var up = _random.NextDouble() < chance;
+            if (up) role.KingWeaponLevel++;
+            return Ok(new JsonObject { ["s"] = up ? 1 : 0, ["l"] = role.KingWeaponLevel, ["z"] = TokensJson(player) });
+        }
+
+        // ?t=<weapon>&s=<1 wield, 0 put away> (1033: not active).
+        private JsonObject WeaponPut(Request request, Player player)
+        {
+            int weapon;
+            var role = WeaponRole(request, player, out weapon);
+            if (role == null) return Err(800);
+            if (role.KingWeaponLevel == 0) return Err(1033);
+            role.HandKingWeapon = request.Query["s"] == "1";
+            return Ok(new JsonObject());
+        }
+
+        // The peak shop's goods: [PeakShops Id, 0, 0, stock left to this player].
+        private JsonObject PeakShop(Player player)
+        {
+            return Ok(new JsonArray(_tables["PeakShops"].AsArray().Select(row => (JsonNode)new JsonArray((int)row["Id"], 0, 0,
+                (int)row["Inventory"] - (player.PeakShopBought.TryGetValue((int)row["Id"], out var bought) ? bought : 0))).ToArray()));
+        }
+
+        // ?t=<PeakShops Id>&a=<count>: the row's Item [kind, id, amount] for its Price [kind, token, price] each, within the stock
+        // (800: more than the stock, 811: not enough). ret {d: the reward list, z: tokens}.
+        private JsonObject PeakShopBuy(Request request, Player player)
+        {
+            int id, count;
+            int.TryParse(request.Query["t"], out id);
+            int.TryParse(request.Query["a"], out count);
+            var row = Row("PeakShops", id);
+            if (row == null || count < 1) return Err(800);
+            var bought = player.PeakShopBought.TryGetValue(id, out var held) ? held : 0;
+            if (bought + count > (int)row["Inventory"]) return Err(800);
+            var price = JsonNode.Parse((string)row["Price"]);
+            var item = JsonNode.Parse((string)row["Item"]);
+            if (!Take(player, (int)price[1], (long)price[2] * count)) return Err(811);
+            player.PeakShopBought[id] = bought + count;
+            return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)item[1], (long)item[2] * count) }), ["z"] = TokensJson(player) });
+        }
+
+        #endregion
 
         // ?i=<uid>&s=<server>: a player of the peak arena's ranking as his profile reads him (his player data); 803: none.
         private JsonObject PeakPlayer(Request request)

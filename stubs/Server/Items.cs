@@ -269,6 +269,7 @@ namespace GameServer
             _routes["/role/starsUp"] = r => WithPlayer(r, p => Forge(p, r, Star, false));
             _routes["/role/gemUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, true));
             _routes["/role/gemsUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, false));
+            _routes["/role/redEquip"] = r => WithPlayer(r, p => RedEquip(p, r));
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -564,6 +565,30 @@ namespace GameServer
         private int[] Cost(ForgeKind kind, int slot, int level)
         {
             return kind.Cost(this, slot, level);
+        }
+
+        // ?r=<role>&i=<slot type>: makes the slot's red piece (EquipmentSlot.GetTargetRedEquip: a red one worn, the next band's;
+        // else the band of the player's level, or of the reborn) of the role's class, 100000 above the plain piece's id, for the
+        // plain piece's Compose in red-equipment pieces (34), less a worn red piece's Decompose; the worn piece goes into it.
+        // ret {y: the pieces left, e: [the red piece, as a reward list's]}; 818 level too low, 811 not enough pieces.
+        private JsonObject RedEquip(Player player, Request request)
+        {
+            var role = RoleOf(player, request.Query["r"]);
+            int slot;
+            if (role == null || !int.TryParse(request.Query["i"], out slot) || Row("Forges", slot) == null) return Err(800);
+            var worn = player.GearById(role.Slots[slot - 1]);
+            int type = (int)Row("Forges", slot)["EquipSlot"], reborn = player.Level / LevelOrder;
+            int plain = worn != null && worn.Quality >= 6 ? worn.ItemId % 100000 + 100
+                : role.Career * 10000 + (reborn > 0 ? (10 + reborn) * 100 : Math.Min(100, player.Level % LevelOrder) / 10 * 100) + type;
+            var row = Row("Equipments", plain);
+            if (row == null || Row("Equipments", 100000 + plain) == null) return Err(800);
+            if (player.Level < (int)row["NeedLevel"]) return Err(818);
+            int cost = (int)row["Compose"] - (worn != null && worn.Quality >= 6 ? (int)Row("Equipments", worn.ItemId)["Decompose"] : 0);
+            if (!Take(player, 34, cost)) return Err(811);
+            if (worn != null) player.Equipments.Remove(worn);
+            var red = NewGear(player, 100000 + plain, 6);
+            role.Slots[slot - 1] = red.Id;
+            return Ok(new JsonObject { ["y"] = Amount(player, 34), ["e"] = new JsonArray(red.RewardJson()) });
         }
 
         private static List<int> Ids(string list)

@@ -284,7 +284,7 @@ namespace Assets.Scripts.UI.Forms.Role
                     }
                     Occupation occ = _roleSelectBar.CurrentPlayer.RoleOccupation;
                     CloseForm();
-                    ShowForm(UIFormId.UIMakeEquiptForm, occ);
+                    ShowForm(UIFormId.UIMakeEquipmentForm, occ);
                     break;
             }
         }

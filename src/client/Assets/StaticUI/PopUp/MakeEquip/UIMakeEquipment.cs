@@ -265,7 +265,7 @@ namespace Assets.Scripts.UI.PopUp.MakeEquip
                     RedEquipCompose();
                     break;
                 case "CostNum_Button":
-                    ShowForm(UIFormId.MakeEquipGetGetForm3, ItemTransformer.TransformItem(1, 34, 1));
+                    ShowForm(UIFormId.UIItemObtainForm, ItemTransformer.TransformItem(1, 34, 1));
                     break;
             }
         }
@@ -278,7 +278,7 @@ namespace Assets.Scripts.UI.PopUp.MakeEquip
             if (!_pieceEnough)
             {
                 TipControl.Instance.Tip_One(GameConst.StringNeedItem, true);
-                ShowForm(UIFormId.MakeEquipGetGetForm3, ItemTransformer.TransformItem(1, 34, 1));
+                ShowForm(UIFormId.UIItemObtainForm, ItemTransformer.TransformItem(1, 34, 1));
                 return;
             }
 

@@ -11,6 +11,8 @@ namespace GameServer
         public long Contribution;    // 9004, u[24]
         public long LeagueCurrency;  // 9007, u[33]
         public long RebornExp;       // 9006, reborn exp (修为), /user/reborn "d"
+        public int RebornLvBuys;     // levels traded for reborn exp today (/user/turnexp)
+        public long RebornLvBuyDay;
         public Dictionary<int, long> Items = new Dictionary<int, long>();   // consumables (Items table), "i"
         public Dictionary<int, long> Chests = new Dictionary<int, long>();  // chests (ItemChests), "b"
         public Dictionary<int, long> Titles = new Dictionary<int, long>();  // titles (ItemTitles), "m"
@@ -270,6 +272,9 @@ namespace GameServer
             _routes["/role/gemUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, true));
             _routes["/role/gemsUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, false));
             _routes["/role/redEquip"] = r => WithPlayer(r, p => RedEquip(p, r));
+            _routes["/user/reborn"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = RebornConditions(p), ["d"] = new JsonArray(p.RebornExp, RebornLvBuys(p)) }));
+            _routes["/user/turnexp"] = r => WithPlayer(r, RebornExpByLevel);
+            _routes["/user/turn"] = r => WithPlayer(r, Reborn);
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -589,6 +594,69 @@ namespace GameServer
             var red = NewGear(player, 100000 + plain, 6);
             role.Slots[slot - 1] = red.Id;
             return Ok(new JsonObject { ["y"] = Amount(player, 34), ["e"] = new JsonArray(red.RewardJson()) });
+        }
+
+        // The reborn's conditions (its Reborns Cond: [task type, target]...): [[type, progress, 1 done / 0]...]; progress of a
+        // player level (1) or stage (2), after a reborn counted with the reborn's 10000s (24, 23), or of the highest skill (8).
+        private JsonArray RebornConditions(Player player)
+        {
+            var cond = Row("Reborns", player.Level / LevelOrder)["Cond"].AsArray();
+            var ret = new JsonArray();
+            for (int i = 0; i + 1 < cond.Count; i += 2)
+            {
+                int type = (int)cond[i], target = (int)cond[i + 1];
+                long progress = type switch
+                {
+                    1 or 24 => player.Level,
+                    2 => player.StageId,
+                    23 => player.Level / LevelOrder * LevelOrder + player.StageId,
+                    8 => player.RoleList().SelectMany(role => role.Skills).Max(skill => skill[0]),
+                    _ => 0
+                };
+                ret.Add(new JsonArray(type, progress, progress >= target ? 1 : 0));
+            }
+            return ret;
+        }
+
+        private int RebornLvBuys(Player player)
+        {
+            long day = Now() / 86400;
+            if (player.RebornLvBuyDay != day) player.RebornLvBuys = 0;
+            player.RebornLvBuyDay = day;
+            return player.RebornLvBuys;
+        }
+
+        // A level traded for reborn exp: the level's RoleUpgrades Cultivate by the reborn's CultivatePer, when the level is above
+        // the reborn's Lv, GameConfig 3108 times a day. ret [exp, level, reborn exp, trades today]; 818 level, 817 no trades left.
+        private JsonObject RebornExpByLevel(Player player)
+        {
+            var reborn = Row("Reborns", player.Level / LevelOrder);
+            if (player.Level % LevelOrder <= (int)reborn["Lv"]) return Err(818);
+            if (RebornLvBuys(player) >= Config(3108)) return Err(817);
+            player.RebornExp += (long)((long)Row("RoleUpgrades", player.Level % LevelOrder)["Cultivate"] * (float)reborn["CultivatePer"]);
+            player.Level--;
+            player.RebornLvBuys++;
+            return Ok(new JsonArray(player.Exp, player.Level, player.RebornExp, player.RebornLvBuys));
+        }
+
+        // The reborn, when its conditions are done and the reborn exp reaches its Cultivate (spent): the next reborn's level 1,
+        // its Reward. ret {d: the reward list, y: [level, reborns, exp, stage]}; 830 conditions not done, 831 not enough reborn
+        // exp, 813 no next reborn.
+        private JsonObject Reborn(Player player)
+        {
+            int times = player.Level / LevelOrder;
+            var row = Row("Reborns", times);
+            var next = Row("Reborns", times + 1);
+            if (next == null) return Err(813);
+            if (RebornConditions(player).Any(cond => (int)cond[2] == 0)) return Err(830);
+            if (player.RebornExp < (int)row["Cultivate"]) return Err(831);
+            player.RebornExp -= (int)row["Cultivate"];
+            player.Level = (times + 1) * LevelOrder + (int)next["LastLv"];
+            player.Exp = 0;
+            var reward = next["Reward"].AsArray();
+            var items = new List<(int, long)>();
+            for (int i = 0; i + 2 < reward.Count; i += 3) items.Add(((int)reward[i + 1], (int)reward[i + 2]));
+            return Ok(new JsonObject { ["d"] = Give(player, items), ["y"] = new JsonArray(player.Level, times + 1, player.Exp, player.StageId) });
         }
 
         private static List<int> Ids(string list)

@@ -275,6 +275,16 @@ namespace GameServer
             _routes["/user/reborn"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = RebornConditions(p), ["d"] = new JsonArray(p.RebornExp, RebornLvBuys(p)) }));
             _routes["/user/turnexp"] = r => WithPlayer(r, RebornExpByLevel);
             _routes["/user/turn"] = r => WithPlayer(r, Reborn);
+            _routes["/user/data"] = r => WithPlayer(r, p =>
+            {
+                long uid;
+                var other = long.TryParse(r.Query["i"], out uid) ? _players.Values.FirstOrDefault(x => x.Uid == uid && x.Created) : null;
+                if (other == null) return Err(803);
+                var json = other.ToJson(Now());   // another player's profile (UIUserCheckForm): its data, its worn equipment, "i" its uid
+                json["e"] = new JsonArray(json["e"].AsArray().Where(gear => (int)gear[4] == 1).Select(gear => gear.DeepClone()).ToArray());
+                json["i"] = uid;
+                return Ok(json);
+            });
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);

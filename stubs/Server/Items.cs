@@ -283,6 +283,7 @@ namespace GameServer
                 var json = other.ToJson(Now());   // another player's profile (UIUserCheckForm): its data, its worn equipment, "i" its uid
                 json["e"] = new JsonArray(json["e"].AsArray().Where(gear => (int)gear[4] == 1).Select(gear => gear.DeepClone()).ToArray());
                 json["i"] = uid;
+                json["u"][5] = Power(other);
                 return Ok(json);
             });
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>

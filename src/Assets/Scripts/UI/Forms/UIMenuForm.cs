@@ -20,11 +20,6 @@ namespace Assets.Scripts.UI.Forms.Main
             }
             else if (Enum.TryParse(button.name, out page))
             {
-                if (FormId != UIFormId.UIMenuForm)
-                {
-                    //页面关闭时回到角色菜单，打开过的菜单才能被页面找到
-                    ShowForm(UIFormId.UIMenuForm);
-                }
                 SingletonObject<UIGotoManager>.Instance.ShowForm(page);
             }
         }

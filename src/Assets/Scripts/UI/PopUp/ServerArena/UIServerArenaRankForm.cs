@@ -139,7 +139,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
             {
                 if (jsonStr != null)
                 {
-                    ShowForm(UIFormId.UIOtherUserInfoForm, jsonStr);
+                    ShowForm(UIFormId.UIUserCheckForm, jsonStr);
                 }
                 else
                 {

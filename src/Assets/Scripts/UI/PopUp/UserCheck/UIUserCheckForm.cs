@@ -47,7 +47,7 @@ namespace Assets.Scripts.UI.PopUp.UserCheck
 
         private PetContainer _petContainer;
 
-        private string _page = "Role";
+        private string _page = "RoleTab";
 
         private bool _trumpInit;
 
@@ -74,7 +74,7 @@ namespace Assets.Scripts.UI.PopUp.UserCheck
             {
                 _roleButtons[i].SetActive(i < _players.Count);
             }
-            _page = "Role";
+            _page = "RoleTab";
             ShowRole(0);
         }
 
@@ -100,10 +100,10 @@ namespace Assets.Scripts.UI.PopUp.UserCheck
                 case "Close":
                     CloseForm();
                     break;
-                case "Role":
-                case "Skill":
-                case "Trump":
-                case "Wing":
+                case "RoleTab":
+                case "SkillTab":
+                case "TrumpTab":
+                case "WingTab":
                     _page = button.name;
                     ShowRole(_players.IndexOf(_selectBar.CurrentPlayer));
                     break;
@@ -141,13 +141,13 @@ namespace Assets.Scripts.UI.PopUp.UserCheck
             RoleData roleData = _players[index].RoleData;
             switch (_page)
             {
-                case "Role":
+                case "RoleTab":
                     _userRole.ShowRoleUI(_selectBar);
                     break;
-                case "Skill":
+                case "SkillTab":
                     _userSkill.ShowSkill(_selectBar);
                     break;
-                case "Trump":
+                case "TrumpTab":
                     if (!_trumpInit)
                     {
                         _userTrump.Init();
@@ -155,7 +155,7 @@ namespace Assets.Scripts.UI.PopUp.UserCheck
                     }
                     _userTrump.InitSummary(roleData);
                     break;
-                case "Wing":
+                case "WingTab":
                     _userWing.ShowWing(roleData);
                     break;
             }

@@ -384,7 +384,7 @@ namespace Assets.Scripts.UI.PopUp.Rank
 	        if (jsonStr != null)
             {
                 ModelMaker.Instance.DestroyModel();
-                ShowForm(UIFormId.UIOtherPlayerForm, jsonStr);
+                ShowForm(UIFormId.UIUserCheckForm, jsonStr);
             }
             else
             {

@@ -246,6 +246,9 @@ namespace Assets.Scripts.UI
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
-        UILoseFirstPayForm
+        UILoseFirstPayForm,
+        UIStageInfoForm,
+        UIFunctionUnlockForm,
+        UISavePowerForm
     }
 }

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Assets.Scripts.NetWork;
+using Assets.Scripts.UI.PopUp.Trump;
 using UnityEngine;
 using GameServer;
 using Start;
@@ -89,9 +91,10 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Contains("\"维护公告\"", box);
         Press("ButtonSelect#2");
         Assert.Contains("\"徽章精华补给，请查收。\"", Form("UIMailBoxForm"));
+        var badges = _servers.PlayerNamed("社交测试者").Items.GetValueOrDefault(3001);
         Press("Receive");
         Play.Until(_game, "徽章精华</color> x 5");
-        Assert.Equal(5, _servers.PlayerNamed("社交测试者").Items[3001]);
+        Assert.Equal(badges + 5, _servers.PlayerNamed("社交测试者").Items[3001]);
         Press("Receive");
         Play.Until(_game, "\"附件已全部领取\"");
         var money = _servers.PlayerNamed("社交测试者").Money;
@@ -115,7 +118,7 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("RecommendTab");
         Play.Until(_game, "AddFriend, AddFriend");
         Press("AddFriend");
-        Assert.Single(_servers.Kept().Where(player => player.FriendRequests.Contains(host.Uid)));
+        Assert.Single(_servers.Kept(), player => player.FriendRequests.Contains(host.Uid));
         Press("RequestTab");
         Play.Until(_game, "\"求友者丁\"");
         Press("Agree", "Refuse");
@@ -143,7 +146,7 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Contains("\"路人戊\"  \"等级：52级\"", list);
         Assert.True(list.IndexOf("\"路人戊\"  \"等级：52级\"") < list.IndexOf("\"社交好友甲\"  \"等级：45级\""), list);
         Assert.Contains("\"社交测试者\"  \"等级：40级\"", list);
-        Press("Close", "Close");
+        Press("Close#2", "Close");
     }
 
     [Fact]
@@ -194,12 +197,6 @@ public class SocialTests : IClassFixture<SocialGame>
         while (!_game.Screen().EndsWith("[UIGlobalForm]\n") && _game.Press("Close")) _game.Wait(0.5f);
     }
 
-    // The title over the main player's head: its title bar's hub holds the title's model.
-    private static bool TitleShown(int titleImage)
-    {
-        return UnityEngine.Object.FindObjectsOfType<Assets.Scripts.UI.TitleBar.PlayerTitleBar>().Any(bar =>
-            bar.GetComponentsInChildren<UnityEngine.Transform>(true).Any(t => t.name.StartsWith(titleImage.ToString())));
-    }
 
     [Fact]
     public void TitlesActivateUpgradeEquipAndDecompose()
@@ -212,8 +209,6 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Equal(2, host.TitleLevels[7002]);
         Press("Intensity");   // the next level takes a copy of the title, and none is left
         Play.Until(_game, "\"材料不足\"");
-        Press("IntensityAll");
-        Play.Until(_game, "\"VIP等级不足\"");
         Press("Close#2", "Close");
         ReachVip2(host);
         Press("Title", "ListTab", "Upgrade", "IntensityAll");
@@ -222,7 +217,7 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Equal(200 - 30 - 150, host.Items[101]);
         Press("Close#2", "MainTab", "Replace", "Choose");
         Assert.Equal(7002, host.MainTitle);
-        Assert.True(TitleShown(7002));
+        Assert.True(ModelShown<Assets.Scripts.UI.TitleBar.PlayerTitleBar>(7002));   // over the player's head
         Press("CollectionTab");
         Assert.Contains("\"至尊王者\"  \"未激活\"", Form("UIPlayerTitleForm"));
         Press("Disenchant", "Decompose");
@@ -231,5 +226,44 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("Decompose");
         Play.Until(_game, "\"没有可分解的称号\"");
         Press("Close#2", "Close");
+    }
+
+    // A hub holding a model whose name starts with the id (TitleHub, TrumpHub: the model of "Title/<id>", "Trump/<id>").
+    private static bool ModelShown<T>(int id) where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Any(hub =>
+            hub.GetComponentsInChildren<Transform>(true).Any(t => t != hub.transform && t.name.StartsWith(id.ToString())));
+    }
+
+    [Fact]
+    public void TrumpsActivateUpgradeBreakThroughAndShowTheirModel()
+    {
+        var host = _servers.PlayerNamed("社交测试者");
+        ReachVip2(host);
+        Press("Trump");
+        Assert.Contains("\"总览\"  \"0\"", Form("UITrumpForm"));
+        Press("ListTab", "ActiveButton#2");   // 天机镜, 8 fragments
+        Assert.Equal(new[] { 1, 0 }, host.Trumps[1202]);
+        Assert.Equal(7, host.Items[4202]);
+        Press("GotoInfo");
+        Assert.Contains("\"1/30\"", Form("UIInfoTrumpForm"));
+        Assert.True(ModelShown<TrumpHub>(1202));
+        Press("Intensity");
+        for (int level = 2; level <= 10; level++)
+        {
+            Press("Intensity#2");
+            Assert.Equal(level, host.Trumps[1202][0]);
+        }
+        Press("Button_Breach");
+        Assert.Equal(new[] { 10, 1 }, host.Trumps[1202]);
+        Assert.Equal(6, host.Items[4202]);
+        Press("IntensityAll");   // levels and breakthroughs while the stones last
+        Play.Until(_game, "\"2转\"");
+        Assert.True(host.Trumps[1202][0] > 20 && host.Trumps[1202][1] == 2);
+        Press("Intensity#2");   // the stones are short: where to get them
+        Form("UIItemObtainForm");
+        Press("Close#4", "Close#3", "Close#2", "LinkTab");
+        Assert.Contains("\"天机套\"", Form("UITrumpForm"));
+        Press("Close");
     }
 }

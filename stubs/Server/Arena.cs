@@ -31,6 +31,7 @@ namespace GameServer
         [JsonIgnore] public readonly List<long> PeakKilled = new List<long>(); // rivals beaten this season
         [JsonIgnore] public readonly List<JsonArray> PeakRecords = new List<JsonArray>(); // [won, attacked, rank before, after, 0, avatar, rival, time]
         [JsonIgnore] public long ArenaDay;                                   // the day the daily counts are of
+        [JsonIgnore] public Dictionary<int, int> PeakShopBought = new Dictionary<int, int>(); // peak shop goods bought, by PeakShops Id
 
         public int AvatarFrame => Frame * 10000 + Avatar;
     }
@@ -47,6 +48,8 @@ namespace GameServer
         private const int ClearCdConfig = 1002;   // GameConfigs: diamonds to clear the peak arena's cool-down
         private const int PeakTries = 5;          // peak arena challenges a day; one more costs 50 diamonds
         private const int PeakCdSeconds = 300;    // the cool-down after a peak challenge
+        private const int WeaponRateConfig = 1109; // GameConfigs 1109-1111: the success % the three luck charms (items 39-41) add
+        private const int WeaponProtectItem = 42; // keeps the level on a failed level-up
         private readonly List<long> _arenaLadder = new List<long>();  // uids by ranked-arena rank
         private readonly List<long> _peakLadder = new List<long>();   // uids by peak-arena rank
 
@@ -65,11 +68,18 @@ namespace GameServer
             _routes["/arena/list"] = r => WithPlayer(r, p => Cross(r) ? PeakList(p) : ArenaList(p));
             _routes["/arena/enter"] = r => Cross(r) ? PeakEnter(r) : ArenaEnter(r);
             _routes["/arena/result"] = r => Cross(r) ? PeakResult(r) : ArenaResult(r);
-            _routes["/arena/purchase"] = r => WithPlayer(r, p => Cross(r) ? Err(800) : ArenaBuy(r, p));
+            _routes["/arena/purchase"] = r => WithPlayer(r, p => Cross(r) ? PeakShopBuy(r, p) : ArenaBuy(r, p));
             _routes["/arena/refresh"] = r => WithPlayer(r, PeakRefresh);
             _routes["/arena/unfreeze"] = r => WithPlayer(r, PeakUnfreeze);
             _routes["/arena/reward"] = r => WithPlayer(r, p => PeakBox(r, p));
             _routes["/arena/record"] = r => WithPlayer(r, p => Ok(Newest(p.PeakRecords)));
+            _routes["/arena/condition"] = r => WithPlayer(r, p => Ok(WeaponConditions(p, int.TryParse(r.Query["t"], out var t) ? t : 0)));
+            _routes["/arena/activate"] = r => WithPlayer(r, p => WeaponActivate(r, p));
+            _routes["/arena/levelUp"] = r => WithPlayer(r, p => WeaponLevelUp(r, p));
+            _routes["/arena/model"] = r => WithPlayer(r, p => WeaponPut(r, p));
+            _routes["/arena/shop"] = r => WithPlayer(r, PeakShop);
+            var userData = _routes.TryGetValue("/user/data", out var data) ? data : null;
+            _routes["/user/data"] = r => Cross(r) || userData == null ? WithPlayer(r, p => PeakPlayer(r)) : userData(r);
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
             _routes["/rank/list"] = r => Cross(r) ? WithPlayer(r, PeakRank)
                 : r.Query["t"] == PkRankType.ToString() && r.Query["c"] == PkCategory.ToString() || rankList == null ? WithPlayer(r, PkRank) : rankList(r);
@@ -259,12 +269,12 @@ namespace GameServer
             return ladder;
         }
 
-        // The four ranks above the player's (the five best when he is among them).
-        private static List<long> Above(List<long> ladder, Player player)
+        // The count ranks above the player's (the best count + 1 but him when he is among them).
+        private static List<long> Above(List<long> ladder, Player player, int count)
         {
             var rank = ladder.IndexOf(player.Uid) + 1;
-            var from = Math.Max(0, Math.Min(rank - 5, ladder.Count - 5));
-            return ladder.Skip(from).Take(rank <= 5 ? 5 : 4).Where(uid => uid != player.Uid).ToList();
+            var from = Math.Max(0, Math.Min(rank - count - 1, ladder.Count - count - 1));
+            return ladder.Skip(from).Take(rank <= count + 1 ? count + 1 : count).Where(uid => uid != player.Uid).ToList();
         }
 
         private void Daily(Player player)
@@ -281,7 +291,7 @@ namespace GameServer
         private JsonObject ArenaList(Player player)
         {
             var ladder = Ladder(_arenaLadder, player);
-            var list = new JsonArray(Above(ladder, player).Select(uid => Rival(uid)).Where(p => p != null)
+            var list = new JsonArray(Above(ladder, player, 4).Select(uid => Rival(uid)).Where(p => p != null)
                 .Select(p => (JsonNode)new JsonArray(Power(p), p.Uid, p.Level, p.Name, 0, p.AvatarFrame, ladder.IndexOf(p.Uid) + 1, null, "0")).ToArray());
             return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1) });
         }
@@ -401,10 +411,10 @@ namespace GameServer
             var ladder = Ladder(_peakLadder, player);
             var s = new JsonArray(ladder.IndexOf(player.Uid) + 1, player.PeakUsed, PeakTries, 0, 0, Math.Max(0, player.PeakCd - Now()),
                 player.PeakKills, Player.Ints(player.PeakBoxes), player.PeakRefresh, SeasonLeft());
-            return Ok(new JsonObject { ["s"] = s, ["l"] = PeakRivals(player, Above(ladder, player)) });
+            return Ok(new JsonObject { ["s"] = s, ["l"] = PeakRivals(player, Above(ladder, player, 3)) });
         }
 
-        // ?c=1: other rivals, four picked from the twenty ranks above, for (refreshes + 1) * 20 diamonds (811: not enough).
+        // ?c=1: other rivals, three picked from the twenty ranks above, for (refreshes + 1) * 20 diamonds (811: not enough).
         private JsonObject PeakRefresh(Player player)
         {
             Daily(player);
@@ -412,7 +422,7 @@ namespace GameServer
             player.PeakRefresh++;
             var ladder = Ladder(_peakLadder, player);
             var rank = ladder.IndexOf(player.Uid);
-            var pool = ladder.Take(rank).Skip(Math.Max(0, rank - 20)).OrderBy(uid => _random.Next()).Take(4).OrderBy(uid => ladder.IndexOf(uid));
+            var pool = ladder.Take(rank).Skip(Math.Max(0, rank - 20)).OrderBy(uid => _random.Next()).Take(3).OrderBy(uid => ladder.IndexOf(uid));
             return Ok(new JsonObject { ["l"] = PeakRivals(player, pool), ["z"] = TokensJson(player) });
         }
 
@@ -426,7 +436,7 @@ namespace GameServer
             return Ok(new JsonObject { ["z"] = TokensJson(player) });
         }
 
-        // ?i=<chest 1-3>: the PeakArenaChests row 100+i, once the season's wins reach its KillNum; its ItemList [id, amount...].
+        // ?i=<chest 1-3>: the PeakArenaChests row 100+i, once the season's wins reach its KillNum; its ItemList [kind, id, amount...].
         private JsonObject PeakBox(Request request, Player player)
         {
             int box;
@@ -436,7 +446,7 @@ namespace GameServer
             if (player.PeakKills < (int)row["KillNum"]) return Err(800);
             player.PeakBoxes[box - 1] = 1;
             var list = row["ItemList"].AsArray();
-            var items = Enumerable.Range(0, list.Count / 2).Select(i => ((int)list[2 * i], (long)(int)list[2 * i + 1]));
+            var items = Enumerable.Range(0, list.Count / 3).Select(i => ((int)list[3 * i + 1], (long)(int)list[3 * i + 2]));
             return Ok(new JsonObject { ["d"] = Give(player, items) });
         }
 
@@ -471,6 +481,115 @@ namespace GameServer
             var list = new JsonArray(ladder.Take(50).Select(uid => Rival(uid)).Where(p => p != null).Select(p => (JsonNode)new JsonArray(
                 ladder.IndexOf(p.Uid) + 1, p.Uid, p.Level, p.Name, 0, p.AvatarFrame, Power(p), null, "0", ServerId)).ToArray());
             return Ok(new JsonObject { ["l"] = list, ["m"] = new JsonArray(ladder.IndexOf(player.Uid) + 1, 0, Power(player)) });
+        }
+
+        #region King weapons and the peak shop
+
+        // ?t=<weapon 1-3, the class that wields it>: its three ExcaliburQuests conditions (t*100+1..3) [0, target, progress],
+        // by their AchivRequires task: 1 the level, 790 the peak arena's wins this season, 791 an item held (target: its id).
+        private JsonArray WeaponConditions(Player player, int weapon)
+        {
+            return new JsonArray(Enumerable.Range(1, 3).Select(i =>
+            {
+                var quest = Row("ExcaliburQuests", weapon * 100 + i);
+                if (quest == null) return (JsonNode)new JsonArray(0, 0, 0);
+                int target = (int)quest["TaskNum"];
+                long progress = (int)quest["TaskId"] == 1 ? player.Level : (int)quest["TaskId"] == 790 ? player.PeakKills : Amount(player, target);
+                return new JsonArray(0, target, progress);
+            }).ToArray());
+        }
+
+        private Role WeaponRole(Request request, Player player, out int weapon)
+        {
+            int.TryParse(request.Query["t"], out weapon);
+            var career = weapon;
+            return player.RoleList().FirstOrDefault(role => role.Career == career);
+        }
+
+        // ?t=<weapon>: with its conditions met, takes the held item of the third and gives the class's character the weapon's
+        // level 1 (800: no such character or conditions not met, 1032: active already).
+        private JsonObject WeaponActivate(Request request, Player player)
+        {
+            int weapon;
+            var role = WeaponRole(request, player, out weapon);
+            if (role == null) return Err(800);
+            if (role.KingWeaponLevel > 0) return Err(1032);
+            var conditions = WeaponConditions(player, weapon);
+            for (int i = 0; i < 3; i++)
+                if ((long)conditions[i][2] < ((int)Row("ExcaliburQuests", weapon * 100 + i + 1)["TaskId"] == 791 ? 1 : (int)conditions[i][1])) return Err(800);
+            if (!Take(player, (int)conditions[2][1], 1)) return Err(800);
+            role.KingWeaponLevel = 1;
+            return Ok(new JsonObject());
+        }
+
+        // ?t=<weapon>&l=<luck charm 1-3, 0 none>&f=<1: protect>: pays the Excaliburs row's UpgradeCost (of this weapon) and the
+        // charms, then at UpgradeProb plus the charm's GameConfigs % the level goes up (1033: not active, 811: not enough,
+        // 800: top level). ret {s: 1 up 0 not, l: level, z: tokens}.
+        private JsonObject WeaponLevelUp(Request request, Player player)
+        {
+            int weapon, charm;
+            var role = WeaponRole(request, player, out weapon);
+            int.TryParse(request.Query["l"], out charm);
+            if (role == null) return Err(800);
+            if (role.KingWeaponLevel == 0) return Err(1033);
+            var row = Row("Excaliburs", role.KingWeaponLevel);
+            if (row == null || Row("Excaliburs", role.KingWeaponLevel + 1) == null) return Err(800);
+            var costs = JsonNode.Parse((string)row["UpgradeCost"])[weapon - 1].AsArray().Select(c => ((int)c[1], (long)c[2])).ToList();
+            if (charm > 0) costs.Add((38 + charm, 1));
+            if (request.Query["f"] == "1") costs.Add((WeaponProtectItem, 1));
+            if (costs.Any(c => Amount(player, c.Item1) < c.Item2)) return Err(811);
+            foreach (var (id, amount) in costs) Take(player, id, amount);
+            var chance = (double)row["UpgradeProb"] + (charm > 0 ? (long)Row("GameConfigs", WeaponRateConfig + charm - 1)["Value"] / 100.0 : 0);
+            var up = _random.NextDouble() < chance;
+            if (up) role.KingWeaponLevel++;
+            return Ok(new JsonObject { ["s"] = up ? 1 : 0, ["l"] = role.KingWeaponLevel, ["z"] = TokensJson(player) });
+        }
+
+        // ?t=<weapon>&s=<1 wield, 0 put away> (1033: not active).
+        private JsonObject WeaponPut(Request request, Player player)
+        {
+            int weapon;
+            var role = WeaponRole(request, player, out weapon);
+            if (role == null) return Err(800);
+            if (role.KingWeaponLevel == 0) return Err(1033);
+            role.HandKingWeapon = request.Query["s"] == "1";
+            return Ok(new JsonObject());
+        }
+
+        // The peak shop's goods: [PeakShops Id, 0, 0, stock left to this player].
+        private JsonObject PeakShop(Player player)
+        {
+            return Ok(new JsonArray(_tables["PeakShops"].AsArray().Select(row => (JsonNode)new JsonArray((int)row["Id"], 0, 0,
+                (int)row["Inventory"] - (player.PeakShopBought.TryGetValue((int)row["Id"], out var bought) ? bought : 0))).ToArray()));
+        }
+
+        // ?t=<PeakShops Id>&a=<count>: the row's Item [kind, id, amount] for its Price [kind, token, price] each, within the stock
+        // (800: more than the stock, 811: not enough). ret {d: the reward list, z: tokens}.
+        private JsonObject PeakShopBuy(Request request, Player player)
+        {
+            int id, count;
+            int.TryParse(request.Query["t"], out id);
+            int.TryParse(request.Query["a"], out count);
+            var row = Row("PeakShops", id);
+            if (row == null || count < 1) return Err(800);
+            var bought = player.PeakShopBought.TryGetValue(id, out var held) ? held : 0;
+            if (bought + count > (int)row["Inventory"]) return Err(800);
+            var price = JsonNode.Parse((string)row["Price"]);
+            var item = JsonNode.Parse((string)row["Item"]);
+            if (!Take(player, (int)price[1], (long)price[2] * count)) return Err(811);
+            player.PeakShopBought[id] = bought + count;
+            return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)item[1], (long)item[2] * count) }), ["z"] = TokensJson(player) });
+        }
+
+        #endregion
+
+        // ?i=<uid>&s=<server>: a player of the peak arena's ranking as his profile reads him (his player data); 803: none.
+        private JsonObject PeakPlayer(Request request)
+        {
+            long uid;
+            long.TryParse(request.Query["i"], out uid);
+            var player = Rival(uid);
+            return player == null ? Err(803) : Ok(Fighter(player));
         }
 
         #endregion

@@ -56,13 +56,14 @@ public class LoginTests
     // The first chapter's story over the main screen and the session's first banners, closed until they stay closed.
     private static void CloseStory(Game game)
     {
-        Play.Until(game, "[UIChapterStoryForm]");
+        Play.Until(game, "[UIMainForm]");
         for (int i = 0; i < 20; i++)
         {
             if (game.Screen().Contains("[UIChapterStoryForm]") || game.Screen().Contains("[UIStartNotificationForm]")) Press(game, "Close");
             game.Wait(0.5f);
         }
         Assert.DoesNotContain("[UIChapterStoryForm]", game.Screen());
+        Assert.DoesNotContain("[UIStartNotificationForm]", game.Screen());
     }
 
     [Fact]
@@ -181,6 +182,28 @@ public class LoginTests
             Play.Until(game, "[_codeUpdatePanel]");
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ScriptsData.dat")));
             Press(game, "Restart");
+            Assert.True(Engine.QuitRequested);
+        });
+    }
+
+    // A script published while playing: the periodic check fetches it; back from the boss fight, the game asks for the
+    // restart the next time the player comes back to the main screen.
+    [Fact]
+    public void ScriptPublishedInGameAsksForTheRestartAfterTheFight()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "login1");
+            CloseStory(game);
+            servers.CodeVersion = 69;
+            for (int i = 0; i < 30 && !File.Exists(Path.Combine(Application.persistentDataPath, "ScriptsData.dat")); i++) game.Wait(1);
+            Assert.DoesNotContain("游戏数据已更新", game.Screen());
+            Press(game, "OpenMap", "Stage_2");
+            Play.Until(game, "\"幽暗森林-2\"  \"0\"  \"皇家信件\"");
+            Assert.DoesNotContain("游戏数据已更新", game.Screen());
+            Press(game, "ChangeAvatar", "Close");
+            Play.Until(game, "[UIConfirmForm]\n  \"游戏数据已更新，请重启游戏\"");
+            Press(game, "Confirm");
             Assert.True(Engine.QuitRequested);
         });
     }

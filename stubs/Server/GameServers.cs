@@ -582,21 +582,7 @@ namespace GameServer
                 if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
                 player.FightToken = null;
                 if (!won) return Ok(new JsonObject());
-                var damage = new Dictionary<string, double>();
-                try
-                {
-                    foreach (var log in JsonNode.Parse(request.Body)["l"].AsArray())
-                    {
-                        if (log["h"] == null || !(bool)log["h"] || log["ld"] == null) continue;
-                        var target = log["t"].ToJsonString();
-                        damage[target] = (damage.TryGetValue(target, out var sum) ? sum : 0) + (double)log["ld"];
-                    }
-                }
-                catch (Exception)
-                {
-                    return Err(1037);
-                }
-                if (damage.Count == 0 || damage.Values.Max() < (double)stage["BossHp"]) return Err(1037);
+                if (HitDamage(request) < (double)stage["BossHp"]) return Err(1037);
                 JsonNode drop;
                 _stageDrops.TryGetValue(player.FightStage, out drop);
                 player.StageId = _stages.ContainsKey(player.FightStage + 1) ? player.FightStage + 1 : player.FightStage;
@@ -604,6 +590,27 @@ namespace GameServer
                 var tokens = drop == null ? new JsonArray() : new JsonArray(new JsonArray(9001, (int)drop["BossDropCoin"]), new JsonArray(9002, (int)drop["BossDropDiamond"]));
                 return Ok(new JsonObject { ["d"] = Drops(player, drop == null ? 0 : (long)drop["BossExp"], tokens) });
             });
+        }
+
+        // The battle log's {l: [{t: target, h: hit, ld: damage}...]} hits summed by target: the most one target took (0 for
+        // none, -1 for a log that is not one).
+        private static double HitDamage(Request request)
+        {
+            var damage = new Dictionary<string, double>();
+            try
+            {
+                foreach (var log in JsonNode.Parse(request.Body)["l"].AsArray())
+                {
+                    if (log["h"] == null || !(bool)log["h"] || log["ld"] == null) continue;
+                    var target = log["t"].ToJsonString();
+                    damage[target] = (damage.TryGetValue(target, out var sum) ? sum : 0) + (double)log["ld"];
+                }
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+            return damage.Count == 0 ? 0 : damage.Values.Max();
         }
 
         // ?l=<level>&t=<0 free, 1 diamonds>: ret {t: fight token (sent back in the "token" header), y: tower info}.

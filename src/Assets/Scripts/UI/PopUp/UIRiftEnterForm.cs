@@ -193,7 +193,7 @@ namespace Assets.Scripts.UI.PopUp
             }
             if (currentRiftType != RiftType.EquipRift)
             {
-                ShowForm(UIFormId.UIRiftTokenForm, currentRiftType, jsonData);
+                ShowForm(UIFormId.UIRiftTypeForm, currentRiftType, jsonData);
             }
             else
             {

@@ -100,9 +100,6 @@ namespace Assets.Scripts.Core.GameModes.Dungeon
                                         (int) jsonData["y"][0]);
                                 }
                             }
-
-                            MonoBehaviourSingleton<InventoryManager>.Instance.GetConsumableItem(1)
-                                .UseItem(1);
                         }
                     }
                     var baseItems = MonoBehaviourSingleton<DropManager>.Instance.GetItemsFromJson(jsonData["d"], false,

@@ -14,6 +14,19 @@ namespace GameServer
         public List<int> RiftCleared = new List<int>();                        // type * 1000 + stage id, in the order cleared
         public long RiftDay;                                                   // the day (days since 1970) the counts are of
         public int RiftFight;                                                  // the stage of the fight entered: type * 1000 + stage id
+        public int TowerLevel = 1;                                             // the endless tower's floor to challenge
+        public int TowerFight;                                                 // the floor of the fight entered
+        public int[] TowerTimes = new int[4];                                  // today's free challenges, free sweeps, paid challenges, paid sweeps
+        public long TowerDay;
+
+        // /infinite/info: [floor, [challenges, sweeps] free today, [challenges, sweeps] paid today].
+        public JsonArray TowerJson()
+        {
+            var today = (long)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays;
+            if (TowerDay != today) TowerTimes = new int[4];
+            TowerDay = today;
+            return new JsonArray(TowerLevel, Ints(TowerTimes.Take(2)), Ints(TowerTimes.Skip(2)));
+        }
     }
 
     public partial class GameServers
@@ -29,7 +42,14 @@ namespace GameServer
             _routes["/quest/enter"] = r => WithPlayer(r, p => RiftEnter(p, r));
             _routes["/quest/sweep"] = r => WithPlayer(r, p => RiftSweep(p, r));
             _routes["/quest/fight"] = r => WithPlayer(r, p => RiftFight(p, r));
+            _routes["/infinite/info"] = r => WithPlayer(r, p => Ok(p.TowerJson()));
+            _routes["/infinite/enter"] = r => WithPlayer(r, p => TowerEnter(p, r));
+            _routes["/infinite/result"] = r => WithPlayer(r, p => TowerResult(p, r));
+            _routes["/infinite/sweep"] = r => WithPlayer(r, p => TowerSweep(p));
+            var ranks = _routes["/rank/list"];
+            _routes["/rank/list"] = r => r.Query["t"] == TowerRank ? WithPlayer(r, TowerRanking) : ranks(r);
         }
+
 
         #region Rift
 
@@ -41,7 +61,7 @@ namespace GameServer
 
         private void RiftNewDay(Player player)
         {
-            var day = Now() / 86400;
+            var day = Today();
             if (player.RiftDay == day) return;
             player.RiftDay = day;
             player.RiftUsed.Clear();
@@ -178,9 +198,88 @@ namespace GameServer
 
         #region Tower
 
+        private const string TowerRank = "7";   // CommonRankType.RankTower
+
+        // Free challenges left today (GameConfig 1501 a day).
         private int TowerLeft(Player player)
         {
-            return 0;
+            player.TowerJson();
+            return Config(1501) - player.TowerTimes[0];
+        }
+
+        // Past the free ones (1501 challenges, 1511 sweeps a day) each costs 1502 diamonds and 1503 more for each one bought.
+        private int TowerCost(Player player, bool sweep)
+        {
+            player.TowerJson();
+            var free = Config(sweep ? 1511 : 1501) - player.TowerTimes[sweep ? 1 : 0];
+            return free > 0 ? 0 : Config(1502) + player.TowerTimes[sweep ? 3 : 2] * Config(1503);
+        }
+
+        // ?l=<floor>&t=<0 free, 1 diamonds>: the floor to challenge, or with VIP (GameConfig 155) a jump up to the next
+        // eighth floor (a reborn's TopTower at most). ret {t: fight token (the "token" header), y: tower info, z: tokens};
+        // 800: another floor, 810: not enough diamonds.
+        private JsonObject TowerEnter(Player player, Request request)
+        {
+            int level;
+            var top = (int)Row("Reborns", 0)["TopTower"];
+            var jump = Math.Min(top, (player.TowerLevel + 7) / 8 * 8);
+            if (!int.TryParse(request.Query["l"], out level) || Row("EndlessTowers", level) == null
+                || level != player.TowerLevel && (player.Vip < Config(155) || level != jump)) return Err(800);
+            var cost = TowerCost(player, false);
+            if ((request.Query["t"] == "0") != (cost == 0)) return Err(800);
+            if (!Take(player, 9002, cost)) return Err(810);
+            player.TowerTimes[cost == 0 ? 0 : 2]++;
+            player.TowerFight = level;
+            player.FightToken = Guid.NewGuid().ToString("N");
+            var info = player.TowerJson();
+            info[0] = level;
+            return Ok(new JsonObject { ["t"] = player.FightToken, ["y"] = info, ["z"] = TokensJson(player) });
+        }
+
+        // ?w=<1 won>&t=<time>&token=<HMAC-SHA1 of "w=..&t=.." with the secret>, a win with the battle log: the floor's boss
+        // must have taken its Hp (1037). A win goes up past the floor with its FirstDrop: ret {y: tower info, d: rewards};
+        // 847: a bad signature or fight token.
+        private JsonObject TowerResult(Player player, Request request)
+        {
+            var signed = "w=" + request.Query["w"] + "&t=" + request.Query["t"];
+            if (request.Session.Secret == null || request.Query["token"] != Crypto.Sign(request.Session.Secret, signed)) return Err(847);
+            if (player.FightToken == null || request.Headers["token"] != player.FightToken || player.TowerFight == 0) return Err(847);
+            var row = Row("EndlessTowers", player.TowerFight);
+            player.FightToken = null;
+            var won = request.Query["w"] == "1";
+            if (won && HitDamage(request) < (double)row["Hp"]) return Err(1037);
+            var rewards = new JsonArray();
+            if (won)
+            {
+                player.TowerLevel = Math.Max(player.TowerLevel, player.TowerFight + 1);
+                var drop = row["FirstDrop"].AsArray();
+                rewards = Give(player, Enumerable.Range(0, drop.Count / 3).Select(i => ((int)drop[3 * i + 1], (long)drop[3 * i + 2])).ToList());
+            }
+            player.TowerFight = 0;
+            return Ok(new JsonObject { ["y"] = player.TowerJson(), ["d"] = rewards });
+        }
+
+        // The treasure of the highest floor cleared (its TreasuryDrop), once free a day, then for diamonds. ret {y: tower info,
+        // d: rewards, z: tokens}; 800: no floor cleared, 810: not enough diamonds.
+        private JsonObject TowerSweep(Player player)
+        {
+            if (player.TowerLevel <= 1) return Err(800);
+            var cost = TowerCost(player, true);
+            if (!Take(player, 9002, cost)) return Err(810);
+            player.TowerTimes[cost == 0 ? 1 : 3]++;
+            var drops = JsonNode.Parse((string)Row("EndlessTowers", player.TowerLevel - 1)["TreasuryDrop"]).AsArray();
+            var rewards = Give(player, drops.Select(d => ((int)d[1], (long)d[2])).ToList());
+            return Ok(new JsonObject { ["y"] = player.TowerJson(), ["d"] = rewards, ["z"] = TokensJson(player) });
+        }
+
+        // The tower's ranking (/rank/list?t=7): the floors cleared, in RankTopItem's row; m: [the player's place, floors].
+        private JsonObject TowerRanking(Player player)
+        {
+            var ranking = _players.Values.Where(p => p.ServerId == player.ServerId && p.Created && p.TowerLevel > 1)
+                .OrderByDescending(p => p.TowerLevel).ThenBy(p => p.Uid).Take(50).ToList();
+            var rows = ranking.Select(p => (JsonNode)new JsonArray(p.TowerLevel - 1, p.Uid, p.Level, p.Name, 0, p.AvatarFrame, 0, new JsonArray(), "0"));
+            var me = new JsonArray(ranking.IndexOf(player) + 1, player.TowerLevel - 1, 0, "0");
+            return Ok(new JsonObject { ["l"] = new JsonArray(rows.ToArray()), ["m"] = me });
         }
 
         #endregion

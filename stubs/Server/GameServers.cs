@@ -74,9 +74,6 @@ namespace GameServer
                 ["/user/guide"] = Guide,
                 ["/user/badge"] = Badge,
                 ["/bag/timebox"] = r => WithPlayer(r, p => Ok(new JsonArray())),
-                ["/infinite/info"] = r => WithPlayer(r, p => Ok(p.TowerJson())),
-                ["/infinite/enter"] = TowerEnter,
-                ["/infinite/result"] = TowerResult,
                 ["/activity/list"] = r => WithPlayer(r, p => Ok(new JsonArray())), // no activity is on
                 ["/god/process"] = r => WithPlayer(r, p => Ok(new JsonArray(new JsonArray(0, 0), new JsonArray(0, 0), new JsonArray(0, 0)))),
                 ["/pk/info"] = r => WithPlayer(r, p => Ok(new JsonObject { ["y"] = new JsonArray(5, 0, 0), ["d"] = new JsonArray() })),
@@ -611,32 +608,6 @@ namespace GameServer
                 return -1;
             }
             return damage.Count == 0 ? 0 : damage.Values.Max();
-        }
-
-        // ?l=<level>&t=<0 free, 1 diamonds>: ret {t: fight token (sent back in the "token" header), y: tower info}.
-        private JsonObject TowerEnter(Request request)
-        {
-            return WithPlayer(request, player =>
-            {
-                int level;
-                if (!int.TryParse(request.Query["l"], out level) || level < 1 || level > player.TowerLevel) return Err(800);
-                player.FightToken = Guid.NewGuid().ToString("N");
-                return Ok(new JsonObject { ["t"] = player.FightToken, ["y"] = player.TowerJson() });
-            });
-        }
-
-        // ?w=<1 won>&t=<time>&token=<HMAC-SHA1 of "w=..&t=.." with the secret>; 847: bad signature or fight token.
-        private JsonObject TowerResult(Request request)
-        {
-            return WithPlayer(request, player =>
-            {
-                var signed = "w=" + request.Query["w"] + "&t=" + request.Query["t"];
-                if (request.Session.Secret == null || request.Query["token"] != Crypto.Sign(request.Session.Secret, signed)) return Err(847);
-                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
-                player.FightToken = null;
-                if (request.Query["w"] == "1") player.TowerLevel++;
-                return Ok(new JsonObject { ["y"] = player.TowerJson(), ["d"] = new JsonArray() });
-            });
         }
 
         #endregion

@@ -40,7 +40,6 @@ namespace GameServer
         [JsonIgnore] public long VipMoney; // only a payment gives it, never the players' file
         public int StageId = 1;
         public int Wave;
-        public int TowerLevel = 1;
         public string FightToken;
         public readonly List<int> Guides = new List<int>();
 
@@ -69,12 +68,6 @@ namespace GameServer
                 ["s"] = new JsonArray(ShopDay == (int)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays ? BuyGoldCount : 0),
                 ["q"] = new JsonArray(PayFree, PaidMoney, PayFreeEnd),   // pay-free credit (a test's call only), paid in all, credit's end
             };
-        }
-
-        // /infinite/info: [level, [challenge, sweep] times, [bought challenge, sweep] times] (null: none).
-        public JsonArray TowerJson()
-        {
-            return new JsonArray(TowerLevel, null, null);
         }
 
         public static JsonArray Ints(IEnumerable<int> values)

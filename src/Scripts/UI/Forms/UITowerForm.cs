@@ -222,7 +222,7 @@ namespace Assets.Scripts.UI.PopUp.Tower
                     CloseForm();
                     break;
                 case "Challenge":
-                    ShowForm(UIFormId.TowerFormId, DataManager.Instance.PlayerTowerData.CurrentLevel.GetDecrypted());
+                    ShowForm(UIFormId.UITowerStageInfoForm, DataManager.Instance.PlayerTowerData.CurrentLevel.GetDecrypted());
                     break;
                 case "Rank":
                     ShowForm(UIFormId.TowerRankFormId);
@@ -234,7 +234,7 @@ namespace Assets.Scripts.UI.PopUp.Tower
                     }
                     else
                     {
-                        ShowForm(UIFormId.TowerFormId, DataManager.Instance.PlayerTowerData.CurrentLevel.GetDecrypted());
+                        ShowForm(UIFormId.UITowerStageInfoForm, DataManager.Instance.PlayerTowerData.CurrentLevel.GetDecrypted());
                     }
                     break;
                 case "VipJump":

@@ -140,7 +140,7 @@ namespace Assets.Scripts.UI.PopUp
                 {
                     if (riftItem.riftTye == RiftType.Tower)
                     {
-                        ShowForm(UIFormId.UIRiftTowerForm);
+                        ShowForm(UIFormId.UITowerForm);
                     }
                     else
                     {
@@ -212,7 +212,7 @@ namespace Assets.Scripts.UI.PopUp
                     CloseForm();
                     break;
                 case "Tower":
-                    ShowForm(UIFormId.UIRiftTowerForm);
+                    ShowForm(UIFormId.UITowerForm);
                     break;
             }
         }

@@ -14,6 +14,8 @@ namespace GameServer
         public List<int> RiftCleared = new List<int>();                        // type * 1000 + stage id, in the order cleared
         public long RiftDay;                                                   // the day (days since 1970) the counts are of
         public int RiftFight;                                                  // the stage of the fight entered: type * 1000 + stage id
+        public long BossDamage;                                                // a kept fighter's damage to each world boss as it opens
+        public int BossFight;                                                  // the world boss the player has entered (0: none)
         public int TowerLevel = 1;                                             // the endless tower's floor to challenge
         public int TowerFight;                                                 // the floor of the fight entered
         public int[] TowerTimes = new int[4];                                  // today's free challenges, free sweeps, paid challenges, paid sweeps
@@ -29,8 +31,44 @@ namespace GameServer
         }
     }
 
+    // A world boss of the stand-in's schedule: open from OpenAt to CloseAt; a limited one (HpType 2) dies once its damage
+    // reaches its Hp, DyingUntil ending it. Damages, inspiration ends and revive cool-downs by player uid.
+    public class WorldBossFight
+    {
+        public int Id;
+        public int HpType;
+        public int Tid;
+        public long Hp;
+        public long OpenAt;
+        public long CloseAt;
+        public long DyingUntil;
+        public long Killer;
+        public bool Fought;   // the kept fighters have struck
+        public Dictionary<long, long> Damages = new Dictionary<long, long>();
+        public Dictionary<long, long> Inspired = new Dictionary<long, long>();
+        public Dictionary<long, long> Revive = new Dictionary<long, long>();
+
+        public long Total => Damages.Values.Sum();
+
+        // BossStatus at that time: 0 alive, 1 dying, 2 dead, 3 the activity's end.
+        public int Status(long now)
+        {
+            return now >= CloseAt ? 3 : DyingUntil == 0 ? 0 : now < DyingUntil ? 1 : 2;
+        }
+
+        public List<long> Ranking()
+        {
+            return Damages.Where(d => d.Value > 0).OrderByDescending(d => d.Value).ThenBy(d => d.Key).Select(d => d.Key).ToList();
+        }
+    }
+
     public partial class GameServers
     {
+        // The world bosses take turns: a growth boss (limited Hp), an infinite one ranked by damage, an infinite one
+        // rewarding the damage; each opens BossLead seconds after the last ended and lasts its config's Time.
+        private static readonly (int HpType, int Tid)[] BossTurns = { (2, 101), (1, 1), (1, 10) };
+        private const int BossLead = 15, BossDying = 10, BossReviveCd = 10, BossInspireCost = 20, BossReviveCost = 10;
+        private WorldBossFight _worldBoss, _lastBoss;
         private const int VipRift = 1, EquipRift = 2, TowerRift = 6;   // RiftType
         private static readonly string[] RiftTables = { null, "DungeonVips", "DungeonEquipments", "DungeonGolds", "DungeonFeathers", "DungeonItems" };
 
@@ -46,6 +84,20 @@ namespace GameServer
             _routes["/infinite/enter"] = r => WithPlayer(r, p => TowerEnter(p, r));
             _routes["/infinite/result"] = r => WithPlayer(r, p => TowerResult(p, r));
             _routes["/infinite/sweep"] = r => WithPlayer(r, p => TowerSweep(p));
+            _routes["/boss/info"] = r => WithPlayer(r, p => BossById(r) is WorldBossFight b ? Ok(BossInfo(p, b)) : Err(916));
+            _routes["/boss/enter"] = r => WithPlayer(r, p => BossEnter(p, r));
+            _routes["/boss/damage"] = r => WithPlayer(r, p => BossDamageReport(p, r));
+            _routes["/boss/record"] = r => WithPlayer(r, p => BossById(r) is WorldBossFight b ? Ok(BossRecord(b)) : Err(916));
+            _routes["/boss/inspire"] = r => WithPlayer(r, p => BossPay(p, r, BossInspireCost, b => b.Inspired[p.Uid] = Math.Max(Now(), Get(b.Inspired, p.Uid)) + 60));
+            _routes["/boss/unfreeze"] = r => WithPlayer(r, p => BossPay(p, r, BossReviveCost, b => b.Revive.Remove(p.Uid)));
+            _routes["/boss/exit"] = r => WithPlayer(r, p => { p.BossFight = 0; return Ok(new JsonObject()); });
+            var badges = _routes["/user/badge"];
+            _routes["/user/badge"] = r => WithPlayer(r, p =>
+            {
+                var answer = badges(r);
+                if ((int)answer["err"] == 0 && answer["ret"].AsObject().ContainsKey(LimitBossDot)) answer["ret"][LimitBossDot] = WorldBoss().Id;
+                return answer;
+            });
             var ranks = _routes["/rank/list"];
             _routes["/rank/list"] = r => r.Query["t"] == TowerRank ? WithPlayer(r, TowerRanking) : ranks(r);
         }
@@ -192,6 +244,180 @@ namespace GameServer
             if (type == EquipRift && !Take(player, 1, times)) return Err(803);
             var rewards = RiftClear(player, type, stage, row, times);
             return Ok(new JsonObject { ["y"] = new JsonArray(RiftLeft(player, type, stage)), ["d"] = rewards });
+        }
+
+        #endregion
+
+        #region World boss
+
+        private const string LimitBossDot = "17";   // RedDotType.LimitBoss: the world boss's id
+
+        private static long Get(Dictionary<long, long> values, long key)
+        {
+            return values.TryGetValue(key, out var value) ? value : 0;
+        }
+
+        private JsonNode BossRow(WorldBossFight boss)
+        {
+            return Row(boss.HpType == 2 ? "BossGrowths" : "BossInfinites", boss.Tid);
+        }
+
+        // The world boss of now: the next one of the turns once the last has ended (its rewards mailed).
+        private WorldBossFight WorldBoss()
+        {
+            var now = Now();
+            if (_worldBoss == null) _worldBoss = NewBoss(1, 0, now + BossLead);
+            while (_worldBoss.Status(now) == 3)
+            {
+                BossRewards(_worldBoss);
+                _lastBoss = _worldBoss;
+                _worldBoss = NewBoss(_lastBoss.Id + 1, _lastBoss.Id % BossTurns.Length, _lastBoss.CloseAt + BossLead);
+            }
+            if (!_worldBoss.Fought && now >= _worldBoss.OpenAt)
+            {
+                _worldBoss.Fought = true;
+                foreach (var fighter in _players.Values.Where(p => p.Created && p.BossDamage > 0)) BossHit(_worldBoss, fighter, fighter.BossDamage, _worldBoss.OpenAt);
+            }
+            return _worldBoss;
+        }
+
+        private WorldBossFight NewBoss(int id, int turn, long openAt)
+        {
+            var boss = new WorldBossFight { Id = id, HpType = BossTurns[turn].HpType, Tid = BossTurns[turn].Tid, OpenAt = openAt };
+            var row = BossRow(boss);
+            boss.CloseAt = openAt + (int)row["Time"];
+            if (boss.HpType == 2) boss.Hp = (long)row["Hp"];
+            return boss;
+        }
+
+        // ?b=<the boss's id>: the running world boss or the one just ended.
+        private WorldBossFight BossById(Request request)
+        {
+            var current = WorldBoss();
+            var id = request.Query["b"];
+            return id == current.Id.ToString() ? current : _lastBoss != null && id == _lastBoss.Id.ToString() ? _lastBoss : null;
+        }
+
+        // Damage to a boss, an inspired player's counting 20% more; a limited boss's last blow starts its dying.
+        private void BossHit(WorldBossFight boss, Player player, long damage, long now)
+        {
+            if (Get(boss.Inspired, player.Uid) > now) damage += damage / 5;
+            boss.Damages[player.Uid] = Get(boss.Damages, player.Uid) + damage;
+            if (boss.HpType == 2 && boss.DyingUntil == 0 && boss.Total >= boss.Hp)
+            {
+                boss.DyingUntil = now + BossDying;
+                boss.CloseAt = Math.Min(boss.CloseAt, boss.DyingUntil);
+                boss.Killer = player.Uid;
+            }
+        }
+
+        // {b: {t: config id, h: BossHPType, s: BossStatus, d: its damage, o: seconds to its opening, c: seconds to its end,
+        // e: seconds of dying left}, p: [the player's place, damage, inspiration's end, revive cool-down's end], r: the first
+        // [uid, frame*10000+avatar, name, damage] (null: none), n: now}.
+        private JsonObject BossInfo(Player player, WorldBossFight boss)
+        {
+            var now = Now();
+            var ranking = boss.Ranking();
+            var first = ranking.Count == 0 ? null : PlayerByUidOrNull(ranking[0]);
+            return new JsonObject
+            {
+                ["b"] = new JsonObject
+                {
+                    ["t"] = boss.Tid, ["h"] = boss.HpType, ["s"] = boss.Status(now), ["d"] = boss.Total, ["o"] = Math.Max(0, boss.OpenAt - now),
+                    ["c"] = Math.Max(0, boss.CloseAt - now), ["e"] = boss.DyingUntil == 0 ? 0 : Math.Max(0, boss.DyingUntil - now)
+                },
+                ["p"] = new JsonArray(ranking.IndexOf(player.Uid) + 1, Get(boss.Damages, player.Uid), Get(boss.Inspired, player.Uid), Get(boss.Revive, player.Uid)),
+                ["r"] = first == null ? null : new JsonArray(first.Uid, first.AvatarFrame, first.Name, Get(boss.Damages, first.Uid)),
+                ["n"] = now,
+            };
+        }
+
+        private Player PlayerByUidOrNull(long uid)
+        {
+            return _players.Values.FirstOrDefault(p => p.Uid == uid);
+        }
+
+        // The damage ranking: [[name, damage, uid]...], the most first.
+        private JsonArray BossRecord(WorldBossFight boss)
+        {
+            return new JsonArray(boss.Ranking().Select(uid => (JsonNode)new JsonArray(PlayerByUidOrNull(uid)?.Name ?? string.Empty, Get(boss.Damages, uid), uid)).ToArray());
+        }
+
+        // ?b=<boss>&t=<0 by hand, 1 auto>: into the open boss's fight, a revive cool-down starting. ret {t: fight token};
+        // 916: not open (not yet, ended, dead) or still cooling down.
+        private JsonObject BossEnter(Player player, Request request)
+        {
+            var boss = WorldBoss();
+            var now = Now();
+            if (request.Query["b"] != boss.Id.ToString() || now < boss.OpenAt || boss.Status(now) != 0 || Get(boss.Revive, player.Uid) > now) return Err(916);
+            boss.Revive[player.Uid] = now + BossReviveCd;
+            player.BossFight = boss.Id;
+            player.FightToken = Guid.NewGuid().ToString("N");
+            return Ok(new JsonObject { ["t"] = player.FightToken });
+        }
+
+        // ?b=<boss>&v=<damage>, the fight token in the "token" header: the damage dealt since the last report. ret {};
+        // 847: not in this boss's fight, 916: the boss no longer takes damage.
+        private JsonObject BossDamageReport(Player player, Request request)
+        {
+            var boss = BossById(request);
+            long damage;
+            if (boss == null || player.BossFight != boss.Id || player.FightToken == null || request.Headers["token"] != player.FightToken
+                || !long.TryParse(request.Query["v"], out damage) || damage <= 0) return Err(847);
+            var now = Now();
+            if (boss.Status(now) != 0) return Err(916);
+            BossHit(boss, player, damage, now);
+            return Ok(new JsonObject());
+        }
+
+        // ?b=<boss>: pays the diamonds for inspiration or a cleared cool-down while the boss is on. ret {z: tokens};
+        // 810: not enough diamonds, 916: the boss is not on.
+        private JsonObject BossPay(Player player, Request request, int cost, Action<WorldBossFight> paid)
+        {
+            var boss = BossById(request);
+            if (boss == null || boss != _worldBoss || boss.Status(Now()) >= 2) return Err(916);
+            if (!Take(player, 9002, cost)) return Err(810);
+            paid(boss);
+            return Ok(new JsonObject { ["z"] = TokensJson(player) });
+        }
+
+        // The ended boss's rewards by mail: by place (a growth boss's Reward if killed, else RewardFail, times its
+        // RewardRate; its killer also the row Tid/100*100+99) or by damage (BossInfiniteDamageRewards), the rows of a boss
+        // starting at its own Id (a growth boss's at Tid/100*100+1) up to where the places start again.
+        private void BossRewards(WorldBossFight boss)
+        {
+            var name = (string)Row("Monsters", (int)BossRow(boss)["BossId"])["MonsterName"];
+            var ranking = boss.Ranking();
+            var byDamage = boss.HpType == 1 && (int)BossRow(boss)["RewardType"] == 2;
+            var table = boss.HpType == 2 ? "BossGrowthRankRewards" : byDamage ? "BossInfiniteDamageRewards" : "BossInfiniteRankRewards";
+            var rows = BossRewardRows(table, boss.HpType == 2 ? boss.Tid / 100 * 100 + 1 : boss.Tid, byDamage ? "DamageMin" : "RankMin");
+            var rate = boss.HpType == 2 ? (double)BossRow(boss)["RewardRate"] : 1;
+            for (int i = 0; i < ranking.Count; i++)
+            {
+                var player = PlayerByUidOrNull(ranking[i]);
+                var damage = Get(boss.Damages, ranking[i]);
+                var row = rows.FirstOrDefault(r => byDamage ? damage >= (long)r["DamageMin"] && ((long)r["DamageMax"] < 0 || damage <= (long)r["DamageMax"])
+                    : i + 1 >= (int)r["RankMin"] && i + 1 <= (int)r["RankMax"]);
+                if (player == null || row == null) continue;
+                var reward = boss.HpType == 2 && boss.Killer == 0 ? row["RewardFail"] : row["Reward"];
+                SendMail(player, byDamage ? 302 : 301, new[] { name, byDamage ? damage.ToString() : (i + 1).ToString() }, BossRewardItems(reward, rate));
+            }
+            var killer = boss.Killer == 0 ? null : PlayerByUidOrNull(boss.Killer);
+            if (killer != null) SendMail(killer, 303, new[] { name }, BossRewardItems(Row(table, boss.Tid / 100 * 100 + 99)["Reward"], rate));
+        }
+
+        // A boss's rows of a reward table: from its first row on, while the places (or damages) go up.
+        private List<JsonNode> BossRewardRows(string table, int first, string key)
+        {
+            var rows = _tables[table].AsArray().OrderBy(r => (int)r["Id"]).SkipWhile(r => (int)r["Id"] != first).ToList();
+            return rows.Take(1).Concat(rows.Zip(rows.Skip(1)).TakeWhile(p => (double)p.Second[key] > (double)p.First[key]).Select(p => p.Second)).ToList();
+        }
+
+        // [form, id, amount] triples as mail attachments [form, id, amount].
+        private static IEnumerable<long[]> BossRewardItems(JsonNode reward, double rate)
+        {
+            var values = reward.AsArray().Select(v => (long)v).ToList();
+            return Enumerable.Range(0, values.Count / 3).Select(i => new[] { values[3 * i], values[3 * i + 1], (long)(values[3 * i + 2] * rate) }).Where(item => item[2] > 0).ToList();
         }
 
         #endregion

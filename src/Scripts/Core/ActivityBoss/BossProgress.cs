@@ -168,13 +168,13 @@ namespace Assets.Scripts.Core.ActivityBoss
         {
             if (CurrentBossData.HpType == BossHPType.Limited)
             {
-                MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBossGrowthRewardForm, this);
+                MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBossGrowthRewardForm, this, PlayerData.RankId);
                 return;
             }
             switch (CurrentBossData.GetBossRewardType())
             {
                 case BossRewardType.RankReward:
-                    MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBossDamageRankRewardForm, this);
+                    MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBossDamageRankRewardForm, this, PlayerData.RankId);
                     break;
                 case BossRewardType.DamgageReward:
                     MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBossDamageRewardForm, this, PlayerData.TotalDamage);

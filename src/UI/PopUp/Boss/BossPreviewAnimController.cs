@@ -33,7 +33,7 @@ namespace Assets.Scripts.UI.PopUp.Boss
         public void OnDestroy()
         {
             CancelInvoke();
-            PlayerAnimEvent playerAnimEvent = GetComponentInChildren<PlayerAnimEvent>();
+            PlayerAnimEvent playerAnimEvent = GetComponentInChildren<PlayerAnimEvent>(true);   // the model is back in the pool, inactive
             playerAnimEvent.OnSkillEnd -= OnSkillEnd;
         }
     }

@@ -651,9 +651,9 @@ namespace GameServer
             return Ok(new JsonArray(player.Exp, player.Level, player.RebornExp, player.RebornLvBuys));
         }
 
-        // The reborn, when its conditions are done and the reborn exp reaches its Cultivate (spent): the next reborn's level 1,
-        // its Reward. ret {d: the reward list, y: [level, reborns, exp, stage]}; 830 conditions not done, 831 not enough reborn
-        // exp, 813 no next reborn.
+        // The reborn, when its conditions are done and the reborn exp reaches its Cultivate (spent): the next reborn's LastLv,
+        // the Reward of the reborn done (the one UIReBornForm lists). ret {d: the reward list, y: [level, reborns, exp, stage]};
+        // 830 conditions not done, 831 not enough reborn exp, 813 no next reborn.
         private JsonObject Reborn(Player player)
         {
             int times = player.Level / LevelOrder;
@@ -665,7 +665,7 @@ namespace GameServer
             player.RebornExp -= (int)row["Cultivate"];
             player.Level = (times + 1) * LevelOrder + (int)next["LastLv"];
             player.Exp = 0;
-            var reward = next["Reward"].AsArray();
+            var reward = row["Reward"].AsArray();
             var items = new List<(int, long)>();
             for (int i = 0; i + 2 < reward.Count; i += 3) items.Add(((int)reward[i + 1], (int)reward[i + 2]));
             return Ok(new JsonObject { ["d"] = Give(player, items), ["y"] = new JsonArray(player.Level, times + 1, player.Exp, player.StageId) });

@@ -1012,11 +1012,11 @@ namespace Assets.Scripts.UI.Forms.Main {
                     && !TutorialManager.Instance.IsTutorialing && TutorialManager.Instance.IsTutorialComplete(TutorialSection.ChallengeBoss1) && DataManager.Instance.PlayerData.PlayerLevelId > 1) {
                     UIManager.Instance.ClearPopUpForm();
                     ShowForm(UIFormId.UILoadingForm);
-                    TutorialManager.Instance.LoadTutorial(TutorialSection.ChangeEquipment, 1, () => { this.CloseForm(); this.ShowForm(UIFormId.UIBackpackForm); });
+                    TutorialManager.Instance.LoadTutorial(TutorialSection.ChangeEquipment, 1, () => { this.CloseForm(); this.ShowForm(UIFormId.UIRoleForm); });
                 }
                 if (!TutorialManager.Instance.IsTutorialComplete(TutorialSection.Intensity)
                     && TutorialManager.Instance.IsTutorialComplete(TutorialSection.DecomposEquipment)) {
-                    TutorialManager.Instance.LoadTutorial(TutorialSection.Intensity, 1, () => { this.CloseForm(); this.ShowForm(UIFormId.UIIntensifyForm); });
+                    TutorialManager.Instance.LoadTutorial(TutorialSection.Intensity, 1, () => { this.CloseForm(); this.ShowForm(UIFormId.UIIntensityForm); });
                 }
                 if (!TutorialManager.Instance.IsTutorialComplete(TutorialSection.ActiveArtifactSuit)
                     && TutorialManager.Instance.IsTutorialComplete(TutorialSection.Intensity) && GameManager.Instance.CanChangeMode(false)

@@ -269,7 +269,7 @@ namespace Assets.Scripts.UI.Forms.Inventory
                 MonoBehaviourSingleton<TutorialManager>.Instance.LoadTutorial(TutorialSection.Intensity, 1, delegate ()
                 {
                     CloseForm();
-                    ShowForm(UIFormId.UIStrengthen);
+                    ShowForm(UIFormId.UIIntensityForm);
                 });
             }
         }

@@ -482,8 +482,9 @@ namespace GameServer
             }
             if (raised == 0)
             {
-                if (skill != null && role.Skills[index - 1][0] == 0) return Err(821);
-                return role.Skills.Any(s => s[0] > 0 && s[0] < top) ? Err(809) : Err(820);
+                var asked = skill != null ? new[] { role.Skills[index - 1] } : role.Skills;
+                if (asked[0][0] == 0 && skill != null) return Err(821);
+                return asked.Any(s => s[0] > 0 && s[0] < top) ? Err(809) : Err(820);
             }
             return Ok(new JsonObject { ["y"] = role.SkillLevels(), ["z"] = TokensJson(player) });
         }

@@ -408,7 +408,7 @@ namespace Assets.Scripts.UI.Forms.Role
         {
             MonoBehaviourSingleton<TutorialManager>.Instance.CompleteSection(TutorialSection.ChangeEquipment);
             CloseForm();
-            ShowForm(UIFormId.UIMenuForm);
+            ShowForm(UIFormId.UIMainForm);
         }
 
         private void RefreshSlot()

@@ -115,6 +115,9 @@ public class SocialTests : IClassFixture<SocialGame>
         var host = _servers.PlayerNamed("社交测试者");
         Press("Friends");
         Assert.Contains("\"社交好友甲\"", Play.Until(_game, "\"2/50\""));
+        Press("Check");   // the friend's profile
+        Assert.Contains("\"45级 社交好友甲\"", Form("UIUserCheckForm"));
+        Press("Close#2");
         Press("RecommendTab");
         Play.Until(_game, "AddFriend, AddFriend");
         Press("AddFriend");
@@ -146,7 +149,9 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Contains("\"路人戊\"  \"等级：52级\"", list);
         Assert.True(list.IndexOf("\"路人戊\"  \"等级：52级\"") < list.IndexOf("\"社交好友甲\"  \"等级：45级\""), list);
         Assert.Contains("\"社交测试者\"  \"等级：40级\"", list);
-        Press("Close#2", "Close");
+        Press("RankPlayer");   // the second place's profile
+        Assert.Contains("级 ", Form("UIUserCheckForm"));
+        Press("Close#3", "Close#2", "Close");
     }
 
     [Fact]

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using Assets.Scripts.Core.Pet;
+using Assets.Scripts.Core.Player;
 using Assets.Scripts.NetWork;
 using Assets.Scripts.UI.PopUp.Trump;
 using UnityEngine;
@@ -170,8 +172,10 @@ public class SocialTests : IClassFixture<SocialGame>
         Form("UIRedPacketForm");
         Press("RedPacket#2", "GuildType", "Confirm");
         Play.Until(_game, "\"你还没有加入行会，无法发送行会红包\"");
+        Press("WorldType", "MoneyMax", "Confirm");   // 10000 diamonds, more than the player holds: where to get them
+        Assert.Contains("\"钻石\"", Form("UIItemObtainForm"));
         money = host.Money;
-        Press("WorldType", "MoneyPlus", "SharesPlus", "Notice", "Message(Clone)#2", "Confirm");
+        Press("Close#3", "MoneyMin", "MoneyPlus", "SharesPlus", "Notice", "Message(Clone)#2", "Confirm");
         Gone("[UIRedPacketCreateForm]");
         Assert.Equal(money - 200, host.Money);
         Assert.Equal(1, host.Items[33]);
@@ -270,5 +274,31 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("Close#4", "Close#3", "Close#2", "LinkTab");
         Assert.Contains("\"天机套\"", Form("UITrumpForm"));
         Press("Close");
+    }
+
+    [Fact]
+    public void PetFollowsItsHostAndHealsItWithItsSkill()
+    {
+        var pet = UnityEngine.Object.FindObjectOfType<BasePet>();   // 炎灵狐, the kept player's pet (data/players.json)
+        var host = PlayerController.Instance.MainPlayer;
+        Assert.True(pet.gameObject.activeInHierarchy);
+        var from = pet.transform.position;
+        _game.Wait(10);
+        Assert.NotEqual(from, pet.transform.position);
+        Assert.True(Vector3.Distance(pet.transform.position, host.GeTransform().position) < 4);   // it stays by its host
+
+        var cast = pet.PetLastCastSkillTime;
+        var maxHp = host.GetCombateAttribute().MaxHp;
+        host.TackDamageDirectly(maxHp / 2);   // a heavy blow: its heal skill (10303, 5%) answers it
+        var hurt = host.GetCurrentHp();
+        for (int i = 0; i < 150 && pet.PetLastCastSkillTime == cast; i++) _game.Wait(0.1f);
+        Assert.True(pet.PetLastCastSkillTime > cast);
+        var healed = false;
+        for (int i = 0; i < 30 && !healed; i++)
+        {
+            _game.Wait(0.1f);
+            healed = host.GetCurrentHp() == hurt + maxHp * 5 / 100;   // a second's cure (the next wave fills it up anyway)
+        }
+        Assert.True(healed);
     }
 }

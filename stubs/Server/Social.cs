@@ -53,6 +53,14 @@ namespace GameServer
         public Dictionary<int, int> TitleLevels = new Dictionary<int, int>();   // the activated titles' levels, u[20]
 
         public Dictionary<int, int[]> Trumps = new Dictionary<int, int[]>();   // the activated trumps' [level, star], u[23]
+        public Dictionary<int, int> Pets = new Dictionary<int, int>();         // the activated pets' levels, "p"
+        public int EquipedPet;                                                 // the pet that fights beside the player, u[25]
+
+        // "p": [[pet id, level], ...]
+        public JsonArray PetsJson()
+        {
+            return new JsonArray(Pets.Select(pair => (JsonNode)new JsonArray(pair.Key, pair.Value)).ToArray());
+        }
 
         // u[23]: [[trump id, level, star], ...]
         public JsonArray TrumpsJson()

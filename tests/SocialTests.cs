@@ -289,15 +289,20 @@ public class SocialTests : IClassFixture<SocialGame>
 
         var cast = pet.PetLastCastSkillTime;
         var maxHp = host.GetCombateAttribute().MaxHp;
-        host.TackDamageDirectly(maxHp / 2);   // a heavy blow: its heal skill (10303, 5%) answers it
-        var hurt = host.GetCurrentHp();
-        for (int i = 0; i < 150 && pet.PetLastCastSkillTime == cast; i++) _game.Wait(0.1f);
+        for (int i = 0; i < 150 && pet.PetLastCastSkillTime == cast; i++)
+        {
+            if (host.GetCurrentHp() == maxHp) host.TackDamageDirectly(maxHp / 2);   // a heavy blow (again, after a wave's refill)
+            _game.Wait(0.1f);   // its heal skill (10303, 5%) answers it
+        }
         Assert.True(pet.PetLastCastSkillTime > cast);
         var healed = false;
-        for (int i = 0; i < 30 && !healed; i++)
+        for (long last = host.GetCurrentHp(), i = 0; i < 250 && !healed; i++)   // its cure ticks each second for 5 seconds
         {
-            _game.Wait(0.1f);
-            healed = host.GetCurrentHp() == hurt + maxHp * 5 / 100;   // a second's cure (the next wave fills it up anyway)
+            if (last == maxHp) host.TackDamageDirectly(maxHp / 2);   // the next wave filled the player up: hurt again
+            last = host.GetCurrentHp();
+            _game.Wait(0.02f);
+            healed = host.GetCurrentHp() - last == maxHp * 5 / 100;
+            last = host.GetCurrentHp();
         }
         Assert.True(healed);
     }

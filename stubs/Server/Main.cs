@@ -1,5 +1,5 @@
 // Stand-in for the game servers (issue 10): the main screen's requests: the main-line goal, the online-time reward, the
-// offline reward at /user/enter and the session-start activity boards.
+// offline reward at /user/enter, the session-start activity boards and the red dots' values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,13 +31,31 @@ namespace GameServer
         private const long OfflineMaxSeconds = 8 * 3600;    // the idle fight goes on for at most this long
         private const int OfflineWaveSeconds = 10;          // one wave of the current stage cleared every this many seconds
 
+        // The server's red dots (/user/badge) by kind (the client's RedDotType): its value for the player; a kind no area
+        // registered here is 0. Each area may add its kinds in its Add...Routes.
+        private readonly Dictionary<int, Func<Player, int>> _badges = new Dictionary<int, Func<Player, int>>();
+
         partial void AddMainRoutes()
         {
+            _routes["/user/badge"] = Badges;
+            _badges[3] = p => Mails(p).Any(m => m.State == 0 || m.State != 2 && m.Items.Count > 0) ? 1 : 0;   // MailRed: unread or unclaimed
             Player.OnlineRewardRows = _tables["OnlineRewards"].AsArray();
             _routes["/achievement/guide"] = AchievementGuide;
             _routes["/achievement/next"] = AchievementNext;
             _routes["/user/online"] = OnlineReward;
             _routes["/server/board"] = r => Ok(new JsonArray(_tables["ActivityBoards"].AsArray().Where(OnNow).Select(b => (JsonNode)(int)b["Id"]).ToArray()));
+        }
+
+        // ?t=<kind>,<kind>...: ret {kind: value} (-1, the client asleep, asks nothing).
+        private JsonObject Badges(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var ret = new JsonObject();
+                foreach (var kind in (request.Query["t"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(k => k >= 0))
+                    ret[kind.ToString()] = _badges.TryGetValue(kind, out var badge) ? badge(player) : 0;
+                return Ok(ret);
+            });
         }
 
         // A board with no OpenTime/EndTime is always on; else between them ("yyyy-MM-dd HH:mm:ss").

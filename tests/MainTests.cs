@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Start;
 using Xunit;
@@ -99,6 +100,69 @@ public class MainTests
             Assert.True(game.Press("Close"));
             Play.Until(game, "\"距离首领还有10波\"");
             Assert.Contains("\"幽暗森林-2\"", game.Screen());            // back at the stage after the one fought
+        });
+    }
+
+    [Fact]
+    public void AwayPlayerSeesTheDaysBannersThenWhatTheIdleFightBroughtAndMaySkipThemForTheDay()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "main_idle");                             // last seen long ago: 8 hours of stage 3 counted
+            var first = Play.Until(game, "\"每天登录签到领奖励\"");
+            Assert.Contains("GoTo", Buttons(first, "UIStartNotificationForm"));
+            Assert.True(game.Press("SkipToday") && game.Press("Close"));
+            Assert.DoesNotContain("GoTo", Buttons(Play.Until(game, "\"开服七天冲级领大礼\""), "UIStartNotificationForm"));
+            Assert.True(game.Press("Close"));
+            var offline = Play.Until(game, "[UIOfflineRewardForm]");
+            Assert.Contains("\"8小时0秒\"  \"经验:12万\"  \"金币:19万\"", offline);
+            Assert.True(servers.PlayerNamed("挂机的法师").Gold >= 1000 + 194400);   // 8640 enemies, half of them 30-60 gold
+            Assert.True(game.Press("Close"));
+
+            var again = new Game();                                       // the same device, the same day: no banners
+            again.Boot();
+            Play.Until(again, "main_idle</color>");
+            Assert.True(again.Press("Button_Login"));
+            Play.Until(again, "[UIMainForm]");
+            again.Wait(5);
+            Assert.DoesNotContain("[UIStartNotificationForm]", again.Screen());
+            Assert.DoesNotContain("[UIOfflineRewardForm]", again.Screen());   // away for seconds only
+        });
+    }
+
+    [Fact]
+    public void BetterPiecesInTheBagArePutOnAtTheEndOfTheCountdownOrAtOnce()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "main_gear");
+            var role = servers.PlayerNamed("换装的剑士").Roles[0];
+            Play.Until(game, "[UIStartNotificationForm]");
+            Assert.True(game.Press("Close") && game.Press("Close"));
+            Assert.Contains("\"白银武器\"  \"5秒\"", Play.Until(game, "[UIReplaceEquipForm]"));
+            Play.Until(game, "\"青铜头盔\"");                           // the countdown put the weapon on; then the hat
+            Assert.NotEqual(1, role.Slots[0]);
+            Assert.True(game.Press("Replace"));
+            for (int i = 0; i < 50 && role.Slots[4] == 0; i++) game.Wait(0.1f);
+            Assert.NotEqual(0, role.Slots[4]);                            // the hat slot
+        });
+    }
+
+    [Fact]
+    public void ChallengeBossTutorialOpensTheStageListOnceAndIsSavedAsDone()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "main_new");                              // one wave before stage 1's boss, tutorials to do
+            Play.Until(game, "[UIStartNotificationForm]");
+            Assert.True(game.Press("Close") && game.Press("Close"));
+            Play.Until(game, "[UIBattleListForm]");                      // the boss wave: the ChallengeBoss1 tutorial
+            var guides = servers.PlayerNamed("初来的猎人").Guides;
+            for (int i = 0; i < 50 && !guides.Contains(2); i++) game.Wait(0.1f);
+            Assert.Contains(2, guides);                                   // ChallengeBoss1 saved as done
+            Assert.True(game.Press("Close"));
+            game.Wait(30);                                                // more waves at the boss wave: not again
+            Assert.DoesNotContain("[UIBattleListForm]", game.Screen());
         });
     }
 }

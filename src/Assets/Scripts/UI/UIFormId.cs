@@ -248,6 +248,7 @@ namespace Assets.Scripts.UI
         UIBossDamageRewardForm,
         UILoseFirstPayForm,
         UIStageInfoForm,
-        UIFunctionUnlockForm
+        UIFunctionUnlockForm,
+        UISavePowerForm
     }
 }

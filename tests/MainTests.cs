@@ -81,7 +81,11 @@ public class MainTests
         {
             Play.LoginAs(game, "main_lv4");
             Play.Until(game, "[UIStartNotificationForm]");
-            Assert.True(game.Press("Close") && game.Press("Close"));   // the two activity banners
+            Assert.True(game.Press("Close"));                            // the day's first banner
+            Play.Until(game, "\"15级开启竞技场，挑战全服高手\"");
+            Assert.True(game.Press("GoTo"));                             // the arena opens at 15: the router's tip
+            Play.Until(game, "\"暂未开放\"");
+            game.Wait(5);
             var unlock = Play.Until(game, "[UIFunctionUnlockForm]");     // the first wave brings level 5: skills open
             Assert.Contains("\"技能开启\"", unlock);
             Assert.Contains("\"5级\"", unlock);
@@ -112,7 +116,7 @@ public class MainTests
             var first = Play.Until(game, "\"每天登录签到领奖励\"");
             Assert.Contains("GoTo", Buttons(first, "UIStartNotificationForm"));
             Assert.True(game.Press("SkipToday") && game.Press("Close"));
-            Assert.DoesNotContain("GoTo", Buttons(Play.Until(game, "\"开服七天冲级领大礼\""), "UIStartNotificationForm"));
+            Play.Until(game, "\"15级开启竞技场，挑战全服高手\"");
             Assert.True(game.Press("Close"));
             var offline = Play.Until(game, "[UIOfflineRewardForm]");
             Assert.Contains("\"8小时0秒\"  \"经验:12万\"  \"金币:19万\"", offline);

@@ -1,59 +1,37 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
-using Assets.Scripts.NetWork;
 using GameServer;
 using Start;
 using UnityEngine;
 using Xunit;
 
-// Activities, daily tasks, achievements and sign-in as a player plays them: one boot for the class, logged in as the kept
-// player act_hero (data/players.json: level 30, stage 4, 500 diamonds), each test starting and ending on the main screen.
-public sealed class ActivitiesGame : IDisposable
-{
-    public const string Hero = "活动达人";
-    public readonly GameServers Servers;
-    public readonly Game Game;
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "activities-" + Guid.NewGuid().ToString("N"));
-
-    public ActivitiesGame()
-    {
-        var root = Play.Root();
-        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
-        Servers = new GameServers(root);
-        Servers.Start(new Uri(url));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
-        Game = new Game();
-        Game.Boot();
-        Play.LoginAs(Game, "act_hero");
-        ActivitiesTests.CloseAll(Game);
-    }
-
-    public void Dispose()
-    {
-        Servers.Stop();
-        HttpClient.IsInGameScene = false;
-        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
-    }
-}
-
+// Activities, daily tasks, achievements and sign-in as a player plays them, logged in as the kept player act_hero
+// (data/players.json: level 30, stage 4, 500 diamonds). One boot a test: the client's speed check (SecurityGuard) sends a
+// session whose game time runs much faster than the real one back to the login after two minutes, so a class can't share one.
 [Collection("Boot")]
-public class ActivitiesTests : IClassFixture<ActivitiesGame>
+public class ActivitiesTests
 {
-    private readonly Game _game;
-    private readonly GameServers _servers;
-    private readonly Player _hero;
+    private const string Hero = "活动达人";
+    private Game _game;
+    private Player _hero;
 
-    public ActivitiesTests(ActivitiesGame activities)
+    // Boots, logs in as act_hero and closes what covers the main screen, then plays the test.
+    private void Run(Action test)
     {
-        _game = activities.Game;
-        _servers = activities.Servers;
-        _hero = _servers.PlayerNamed(ActivitiesGame.Hero);
+        Play.Run((game, servers) =>
+        {
+            _game = game;
+            Play.LoginAs(game, "act_hero");
+            _hero = servers.PlayerNamed(Hero);
+            CloseAll(game);
+            test();
+        });
     }
 
     // Closes what covers the main screen (the session's banners, the chapter's story, forms left open), top first.
-    internal static void CloseAll(Game game)
+    private static void CloseAll(Game game)
     {
         game.Wait(2);
         for (int i = 0; i < 20; i++)
@@ -63,6 +41,11 @@ public class ActivitiesTests : IClassFixture<ActivitiesGame>
             game.Press(closes > 1 ? "Close#" + closes : "Close");
             game.Wait(1);
         }
+    }
+
+    private bool Tab(string name)
+    {
+        return _game.Screen().Contains(name + "(on)") || _game.Press(name);
     }
 
     // Presses each (waiting for one that a reply shows a moment later), then lets a moment pass.
@@ -91,43 +74,222 @@ public class ActivitiesTests : IClassFixture<ActivitiesGame>
         return null;
     }
 
-    private void NoFaults(string screen)
+    // Closes the form on top (its "Close" is the last one on the screen).
+    private void CloseTop()
     {
-        Assert.DoesNotContain("[Exception]", screen);
+        var closes = _game.Screen().Split("\n").Count(line => line.StartsWith("  buttons:") && line.Contains(" Close"));
+        Press(closes > 1 ? "Close#" + closes : "Close");
+    }
+
+    // Lets game time pass until the servers' stand-in holds it (at most five seconds).
+    private void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 50 && !done(); i++) _game.Wait(0.1f);
+        Assert.True(done(), _game.Screen());
+    }
+
+    private ActivityRecord Record(int activity)
+    {
+        return _hero.Activities.TryGetValue(activity, out var record) ? record : new ActivityRecord();
     }
 
     [Fact]
-    public void DailyTasksCountWhatThePlayerDoesAndTheirPointsOpenTheChests()
+    public void DailyTasksCountTheSignAndTheFlopAndTheirPointsOpenTheChests()
     {
-        Press("Activity");
-        Form("UIActivityForm", "——");
-        Press("ActivityBar(Clone)#2");   // the flop-card game: one free flop a day
-        Form("UIActivityFlopCardForm", "幸运值达到50必得幸运大奖");
-        var diamonds = _hero.Money;
-        Press("Card1");
-        _game.Wait(5);
-        Assert.Equal(diamonds, _hero.Money);
-        CloseAll(_game);
-        Press("SignIn");
-        Form("UITaskForm", "7天");
-        Press("Sign");
-        Play.Until(_game, "金币</color> x 1000");
-        Press("TaskToggle");
-        var tasks = Form("UITaskForm", "40活跃");
-        Assert.Contains("\"每日签到\"  \"完成1次签到\"  \"活跃度+20\"  \"1/1\"", tasks);
-        Assert.Contains("\"幸运翻牌\"  \"在幸运翻牌中翻牌1次\"  \"活跃度+20\"  \"1/1\"", tasks);
-        Press("2");   // 80 points needed, none yet: the chest's rewards shown instead
-        Form("UIGetCoinInfoForm");
-        CloseAll(_game);
-        Press("Task", "TaskToggle", "GetTaskReward", "GetTaskReward");
-        Play.Until(_game, "\"40\"");
-        Assert.Equal(new[] { 5, 6 }, _hero.TasksClaimed.OrderBy(id => id));
-        var gold = _hero.Gold;
-        Press("1");
-        Play.Until(_game, "金币</color> x 5000");
-        Assert.Contains(1, _hero.LiveBoxes);
-        Assert.True(_hero.Gold >= gold + 5000);
-        NoFaults(_game.Screen());
-        CloseAll(_game);
+        Run(() =>
+        {
+            Press("Activity");
+            Form("UIActivityForm", "——");
+            Press("ActivityBar(Clone)#2");   // the flop-card game: one free flop a day, then 20 diamonds
+            Form("UIActivityFlopCardForm", "幸运值达到50必得幸运大奖");
+            var diamonds = _hero.Money - (Record(4).Date == DateTime.Now.ToString("yyyy-MM-dd") && Record(4).Count > 0 ? 20 : 0);
+            Press("Card1");
+            _game.Wait(5);
+            Assert.Equal(diamonds, _hero.Money);
+            CloseAll(_game);
+            Press("SignIn");
+            Form("UITaskForm", "7天");
+            Press("Sign");   // today's sign: day 1's gold
+            Until(() => _hero.Signs[1].Days == 1);
+            Assert.True(Tab("TaskToggle"));
+            var tasks = Form("UITaskForm", "\"每日签到\"  \"完成1次签到\"  \"活跃度+20\"  \"1/1\"");
+            Assert.Contains("\"幸运翻牌\"  \"在幸运翻牌中翻牌1次\"  \"活跃度+20\"  \"1/1\"", tasks);
+            Press("2");   // 80 points needed, none yet: the chest's rewards are shown instead
+            Form("UIGetCoinInfoForm");
+            CloseTop();
+            Press("GetTaskReward", "GetTaskReward");
+            Until(() => _hero.TasksClaimed.Count == 2);
+            Assert.Equal(new[] { 5, 6 }, _hero.TasksClaimed.OrderBy(id => id));
+            Play.Until(_game, "\"40\"");   // today's points
+            var gold = _hero.Gold;
+            Press("1");
+            Until(() => _hero.LiveBoxes.Contains(1));
+            Assert.True(_hero.Gold >= gold + 5000);
+            Assert.DoesNotContain("[Exception]", _game.Screen());
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void SignInSignsALateDayForDiamondsTheCardsNeedTheirCardAndTheBoxesShowTheirRewards()
+    {
+        Run(() =>
+        {
+            Press("SignIn");
+            Form("UITaskForm", "7天");
+            var book = _hero.Signs[1];
+            var today = DateTime.Now.ToString("yyyy-MM-dd");
+            if (book.LastDate != today)
+            {
+                Press("Sign");
+                for (int i = 0; i < 50 && book.LastDate != today; i++) _game.Wait(0.1f);
+            }
+            var days = book.Days;
+            var diamonds = _hero.Money;
+            if (days < DateTime.Now.Day)
+            {
+                Form("UITaskForm", "\"" + (10 + 10 * (days - 1)) + "\"");   // the late sign's price
+                Press("Sign");
+                Until(() => book.Days == days + 1);
+                Assert.Equal(new long[] { 9002, 10 + 10 * (days - 1) }, _hero.Spends.Last().Skip(1));
+            }
+            Press("GoldenCard", "Sign");   // the gold card's sign: no card bought
+            Play.Until(_game, "需要购买对应月卡才能签到");
+            Press("OrdinaryCard", "4");   // 28 days needed: the box's rewards
+            Assert.Contains("\"100\"", Form("UISignBoxForm"));
+            Assert.Empty(_hero.SignBoxes);
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void AchievementsClaimOneStepThenAllAndTipWhenNothingIsLeftAndGoToTheirGuide()
+    {
+        Run(() =>
+        {
+            Press("Task");
+            Assert.True(Tab("AchivmentToggle"));
+            Form("UITaskForm", "等级达人");
+            Press("GetTaskReward");   // the first claimable step
+            Play.Until(_game, "获得 </color>");
+            Assert.True(_hero.AchievementLevels.Values.Sum() >= 1);
+            Press("OneKey");   // all reached steps: the level's second (30)
+            for (int i = 0; i < 50 && _hero.AchievementLevels.GetValueOrDefault(1) < 2; i++) _game.Wait(0.1f);
+            Assert.Equal(2, _hero.AchievementLevels[1]);
+            Press("OneKey");
+            Play.Until(_game, "没有可领取的奖励");
+            var screen = Form("UITaskForm", "签到达人");
+            var names = new[] { "等级达人", "挥金如土", "签到达人", "一掷千金", "勤勉之星" };
+            var before = names.Count(name => screen.IndexOf("\"" + name + "\"") < screen.IndexOf("\"签到达人\""));
+            Press("GoTask#" + (before + 1));   // the sign achievement goes to the sign guide
+            var guide = Form("UIGuideForm", "每日签到");
+            Assert.Contains("\"每天签到一次\"", guide);
+            Press("GoTo");   // the guide's unit jumps to the sign tab
+            Form("UITaskForm", "7天");
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void ActivityHubListsTheRunningActivitiesAndEachPaysOutOnce()
+    {
+        Run(() =>
+        {
+            Press("Activity");
+            Form("UIActivityForm", "——");
+            Assert.Equal(10, System.Text.RegularExpressions.Regex.Matches(_game.Screen(), "ActivityBar").Count);
+            Press("ActivityBar(Clone)#4");   // cumulative login: today's reward, once
+            Press("Receive");
+            Until(() => Record(6).Count == 1);
+            CloseTop();
+            var money = _hero.Money;
+            Press("ActivityBar(Clone)#6", "Good1", "Confirm");   // the exchange: 5 tickets for 50 diamonds
+            Until(() => Record(8).Record.Count > 0 && Record(8).Record[0] == 1);
+            Assert.Equal(money + 50, _hero.Money);
+            CloseTop();
+            Press("ActivityBar(Clone)#7", "Receive");   // the collection: 5 cards held
+            Until(() => Record(9).Record.Count > 0 && Record(9).Record[0] == 1);
+            CloseTop();
+            Press("ActivityBar(Clone)#8", "Good", "Confirm");   // the shop: 5 strengthening stones for 3000 gold
+            Until(() => Record(10).Record.Count > 0 && Record(10).Record[0] == 1);
+            Assert.Equal(new long[] { 9001, 3000 }, _hero.Spends.Last().Skip(1));
+            CloseTop();
+            Press("ActivityBar(Clone)#9");   // the board: its text, and its jump to the sign tab
+            Form("UIActivityBoardForm", "开服七天内每天登录");
+            Press("GotoBtn");
+            Form("UITaskForm", "7天");
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void ConsumptionRankingCountsTheDiamondsSpentInTheFlopsAndPaysItsStandard()
+    {
+        Run(() =>
+        {
+            Press("Activity");
+            Form("UIActivityForm", "——");
+            Press("ActivityBar(Clone)#2");
+            Form("UIActivityFlopCardForm", "幸运值达到50必得幸运大奖");
+            for (int i = 0; i < 4; i++)
+            {
+                Press("Card" + (i + 1));
+                _game.Wait(5);
+            }
+            CloseTop();
+            Press("ActivityBar(Clone)#1");
+            var rank = Form("UIActivityConsumeRankForm", "\"" + Hero + "\"");
+            Assert.Contains("我的排名：1", rank);
+            Press("PersonalTab", "Receive");   // 50 diamonds spent: the first standard
+            Until(() => Record(2).Record.Count > 0 && Record(2).Record[0] == 1);
+            Press("Receive#2");   // 200 not reached
+            Play.Until(_game, "未达到领取条件");
+            Assert.Equal(1, Record(2).Record.Sum());
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void SevenDayTargetsClaimTheSaleSellsOnceAndTheVipSaleAsksForVip()
+    {
+        Run(() =>
+        {
+            Press("SevenDay");
+            Assert.Contains("我的关卡排名：1", Form("UISevenDayForm", "我的关卡排名"));
+            var gold = _hero.Gold;
+            Press("TargetTab", "Get");   // first in the stage ranking: the top-10 target
+            Until(() => _hero.SevenDays[1][0][0] == 1);
+            Assert.True(_hero.Gold >= gold + 5000);
+            var diamonds = _hero.Money;
+            var stones = _hero.Items.GetValueOrDefault(11);
+            Press("SaleTab", "SaleBuy");
+            Until(() => _hero.SevenDays[1][1][0] == 1);
+            Assert.Equal(diamonds - 50, _hero.Money);
+            Assert.Equal(stones + 10, _hero.Items[11]);
+            Press("SaleBuy");   // the second sale needs VIP3: the VIP page
+            Form("UIPayForm");
+            Assert.Equal(new[] { 1, 0 }, _hero.SevenDays[1][1]);
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void ArtifactAndSuitUnlockByTheirTasksAndGoWhereAnUnfinishedTaskIsDone()
+    {
+        Run(() =>
+        {
+            Press("Suit");
+            Form("UIArtifactForm", "通关第2关 已完成");
+            Press("Active");   // the cloth: level 10 and stage 2 reached
+            Form("UIArtifactForm", "战士皮甲");
+            Assert.Contains(101, _hero.RoleList()[0].Suits);
+            Press("WeaponTab");
+            Form("UIArtifactForm", "使用魂石 已完成");
+            Press("Active");   // the sword: level 20 and a soul stone, used up
+            for (int i = 0; i < 50 && !_hero.RoleList()[0].Artifacts.Contains(101); i++) _game.Wait(0.1f);
+            Assert.Contains(101, _hero.RoleList()[0].Artifacts);
+            Assert.Equal(0, _hero.Items[102]);
+            CloseAll(_game);
+        });
     }
 }

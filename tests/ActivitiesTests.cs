@@ -15,6 +15,7 @@ public class ActivitiesTests
 {
     private const string Hero = "活动达人";
     private Game _game;
+    private GameServers _servers;
     private Player _hero;
 
     // Boots, logs in as act_hero and closes what covers the main screen, then plays the test.
@@ -23,6 +24,7 @@ public class ActivitiesTests
         Play.Run((game, servers) =>
         {
             _game = game;
+            _servers = servers;
             Play.LoginAs(game, "act_hero");
             _hero = servers.PlayerNamed(Hero);
             CloseAll(game);
@@ -81,10 +83,10 @@ public class ActivitiesTests
         Press(closes > 1 ? "Close#" + closes : "Close");
     }
 
-    // Lets game time pass until the servers' stand-in holds it (at most five seconds).
-    private void Until(Func<bool> done)
+    // Lets game time pass until the servers' stand-in holds it (by default at most five seconds).
+    private void Until(Func<bool> done, int seconds = 5)
     {
-        for (int i = 0; i < 50 && !done(); i++) _game.Wait(0.1f);
+        for (int i = 0; i < seconds * 10 && !done(); i++) _game.Wait(0.1f);
         Assert.True(done(), _game.Screen());
     }
 
@@ -289,6 +291,61 @@ public class ActivitiesTests
             for (int i = 0; i < 50 && !_hero.RoleList()[0].Artifacts.Contains(101); i++) _game.Wait(0.1f);
             Assert.Contains(101, _hero.RoleList()[0].Artifacts);
             Assert.Equal(0, _hero.Items[102]);
+            CloseAll(_game);
+        });
+    }
+    // A test's own call: the SDK and the billing side answer paid; then the player recharges 30 yuan.
+    private void PayThirty()
+    {
+        AndroidBilling.Paid = true;
+        _servers.BillingPaid = true;
+        Press("VIP", "Pay", "ButtonBuy");
+        Until(() => _hero.Payments.Count == 1, 30);   // the client polls the order's result
+        CloseAll(_game);
+    }
+
+    [Fact]
+    public void AnUnpaidOrderCountsForNothingAndAPaidOneGivesLotteryDraws()
+    {
+        Run(() =>
+        {
+            Press("VIP", "Pay", "ButtonBuy");   // 30 yuan, unpaid: nothing counts
+            _game.Wait(3);
+            Assert.Empty(_hero.Payments);
+            CloseAll(_game);
+            PayThirty();
+            Press("Activity", "ActivityBar");   // the lottery: one draw for each 30 yuan
+            Form("UIActivityLotteryForm", "再充值30元可获得1次抽奖");
+            var tickets = _hero.Items[6601];
+            Press("SkipAnimationToggle", "One");
+            Until(() => Record(1).Count == 1);
+            Assert.True(_hero.Items[6601] >= tickets + 1);   // each draw's ticket, besides the prize
+            Form("UIFlopCardRewardForm");
+            CloseTop();
+            Press("Ten");   // no ten draws left: the recharge page
+            Form("UIChargeForm");
+            Assert.Equal(1, Record(1).Count);
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void APaidOrderPaysTheRechargeTotalTheDailyRechargeAndTheRebate()
+    {
+        Run(() =>
+        {
+            PayThirty();
+            Press("Activity", "ActivityBar(Clone)#3", "Receive");   // the recharge total's first standard: 30 yuan
+            Until(() => Record(5).Record.Count > 0 && Record(5).Record[0] == 1);
+            Press("Receive#2");   // 300 not reached
+            Play.Until(_game, "未达到领取条件");
+            CloseTop();
+            Press("ActivityBar(Clone)#5", "Receive");   // the daily recharge's 6 yuan: today's reward
+            Until(() => Record(7).Daily.Count > 0 && Record(7).Daily[0][0] == 1);
+            CloseAll(_game);
+            Press("SevenDay", "RebateTab", "Get");   // 30 yuan paid today: the first rebate
+            Until(() => _hero.SevenDays[1][2][0] == 1);
+            Assert.Equal(0, _hero.SevenDays[1][2][1]);
             CloseAll(_game);
         });
     }

@@ -3,6 +3,7 @@ using Assets.Scripts.Core.Items;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
+using Assets.Scripts.UI.Event;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -118,6 +119,7 @@ namespace Assets.Scripts.UI.PopUp.Activity
                     items.Add(ItemTransformer.TransformItem((int)rewards[i][j][0], (int)rewards[i][j][1], (int)rewards[i][j][2]));
                 }
                 height += bar.Init(i, _received[i], _config.Standard[i], items, _myRecharge, _myRecharge >= _config.Standard[i]);
+                EventTriggerListener.Get(bar._receivedGameObject).OnClick = OnClick;   // the copies' button too
             });
             _activityRechargeBar.transform.parent.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
         }

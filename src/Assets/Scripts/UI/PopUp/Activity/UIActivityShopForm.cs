@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.UI.Base;
+using Assets.Scripts.UI.Event;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
@@ -83,6 +84,7 @@ namespace Assets.Scripts.UI.PopUp.Activity
             {
                 int count = bought != null && i < bought.Count && bought[i] != null ? (int)bought[i] : 0;
                 item.Init(shopList[i], i + 1, count, this);
+                EventTriggerListener.Get(item.gameObject).OnClick = OnClick;   // the copies too
             });
         }
 

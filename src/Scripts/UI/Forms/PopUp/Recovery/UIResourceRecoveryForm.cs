@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.UI.Base;
+using Assets.Scripts.UI.Event;
 using Assets.Scripts.UI.Forms.Main;
 using LitJson;
 using UnityEngine;
@@ -80,6 +81,10 @@ namespace Assets.Scripts.UI.PopUp.Recovery
                 if (i < datas.Count)
                 {
                     _recoveryItems[i].Init(datas[i], this);
+                    foreach (var button in _recoveryItems[i].GetComponentsInChildren<UnityEngine.UI.Button>(true))
+                    {
+                        EventTriggerListener.Get(button.gameObject).OnClick = OnClick;   // the copies' buttons too
+                    }
                 }
                 else
                 {

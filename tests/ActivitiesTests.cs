@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using Assets.Scripts.UI;
 using GameServer;
+using LitJson;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -346,6 +347,83 @@ public class ActivitiesTests
             Press("SevenDay", "RebateTab", "Get");   // 30 yuan paid today: the first rebate
             Until(() => _hero.SevenDays[1][2][0] == 1);
             Assert.Equal(0, _hero.SevenDays[1][2][1]);
+            CloseAll(_game);
+        });
+    }
+    // The code of the answer to a request the client sends (its own ConnectServer call, for what its screens never send).
+    private int Answer(Action<Action<int, JsonData>> send)
+    {
+        var code = -1;
+        send((c, data) => code = c);
+        for (int i = 0; i < 50 && code == -1; i++) _game.Wait(0.1f);
+        return code;
+    }
+
+    [Fact]
+    public void ATaskOrAchievementStepIsRewardedOnceAndNotBeforeItIsDone()
+    {
+        Run(() =>
+        {
+            Assert.Equal(800, Answer(back => ConnectServer.Instance.GetTaskTask(5, back)));   // not signed yet
+            Assert.Equal(800, Answer(back => ConnectServer.Instance.GetAchievementReward(15, back)));
+            Press("SignIn", "Sign");
+            Until(() => _hero.Counts[15] == 1);
+            Assert.Equal(1, _hero.TodayCounts[15]);
+            Assert.Equal(0, Answer(back => ConnectServer.Instance.GetTaskTask(5, back)));
+            Assert.Equal(854, Answer(back => ConnectServer.Instance.GetTaskTask(5, back)));
+            Assert.Equal(800, Answer(back => ConnectServer.Instance.GetTaskLive(1, back)));   // 20 points of 40
+            Assert.Equal(0, Answer(back => ConnectServer.Instance.GetAchievementReward(15, back)));   // 1 sign: the first step
+            Assert.Equal(800, Answer(back => ConnectServer.Instance.GetAchievementReward(15, back)));   // 3 for the next
+            Assert.Equal(1, _hero.AchievementLevels[3]);
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void ANewDayStartsTheTasksAgainAndYesterdaysMissedRewardsAreRetrievedOnce()
+    {
+        Run(() =>
+        {
+            // act_hero's last day is long past: every task and chest of yesterday was missed. The recovery (its main-screen
+            // button shows by a red dot the main screen's view does not hold) opened as that button opens it.
+            UIManager.Instance.ShowForm(UIFormId.UIResourceRecoveryForm, UIManager.Instance.GetForm(UIFormId.UIMainForm));
+            var list = Form("UIResourceRecoveryForm", "活跃宝箱");
+            Assert.Contains("\"日常任务\"  \"0/6\"  \"6\"", list);
+            Press("Diamond", "CannotRecovery");   // diamonds need VIP
+            Play.Until(_game, "VIP等级不足");
+            var gold = _hero.Gold;
+            Press("Gold", "Recovery");
+            Form("UIResourceRecoveryConfirmForm", "12000");
+            Press("Confirm");
+            Until(() => _hero.Missed[1].Count == 0);
+            Assert.Equal(new long[] { 9001, 12000 }, _hero.Spends.Last().Skip(1));
+            Assert.Equal(800, Answer(back => ConnectServer.Instance.GetResourcesRecoveryReward(1, 0, back)));   // once
+            CloseAll(_game);
+            Press("SignIn", "Sign");
+            Until(() => _hero.TodayCounts.GetValueOrDefault(15) == 1);
+            _hero.TaskDate = DateTime.Now.Date.AddDays(-1).ToString("yyyy-MM-dd");   // the day turns
+            Press("Task");
+            Tab("TaskToggle");
+            Form("UITaskForm", "\"每日签到\"  \"完成1次签到\"  \"活跃度+20\"  \"0/1\"");
+            Assert.Equal(6, _hero.Missed[1].Count);   // yesterday's sign was done but not rewarded
+            Assert.Equal(1, _hero.Counts[15]);
+            CloseAll(_game);
+        });
+    }
+
+    [Fact]
+    public void TheStandAloneSignScreenSignsAndShowsItsBoxes()
+    {
+        Run(() =>
+        {
+            UIManager.Instance.ShowForm(UIFormId.UISignForm);   // nothing in the code opens it
+            Form("UISignForm", "7天");
+            Press("Sign");
+            Until(() => _hero.Signs[1].Days == 1);
+            Press("PlatinumCard", "Sign");
+            Play.Until(_game, "需要购买对应月卡才能签到");
+            Press("OrdinaryCard", "1");   // 7 days needed: the box's rewards
+            Form("UITipsForm", "5000");
             CloseAll(_game);
         });
     }

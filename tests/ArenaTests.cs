@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Assets.Scripts.Core.Manager;
+using Assets.Scripts.General;
+using Assets.Scripts.NetWork;
+using GameServer;
+using Start;
+using Xunit;
+
+// Online PK, the ranked arena, the peak arena with its king weapons and shop as a player plays them: one boot for the
+// class, logged in as the kept level-60 player arenahero (data/players.json), each test starting and ending on the main screen.
+public sealed class ArenaGame : IDisposable
+{
+    public readonly GameServers Servers;
+    public readonly Game Game;
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
+
+    public ArenaGame()
+    {
+        var root = Play.Root();
+        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+        Servers = new GameServers(root);
+        Servers.Start(new Uri(url));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+        Game = new Game { RealTime = true };   // the fights take minutes of game time: at a device's pace (SecurityGuard)
+        Game.Boot();
+        Play.LoginAs(Game, "arenahero", "arena123");
+        Game.Wait(2);
+    }
+
+    public void Dispose()
+    {
+        Servers.Stop();
+        HttpClient.IsInGameScene = false;
+        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
+    }
+}
+
+[Collection("Boot")]
+public class ArenaTests : IClassFixture<ArenaGame>
+{
+    private static readonly string[] Popups = { "[UIPvP", "[UIArena", "[UIServerArena", "[UIRankReward", "[UIConfirm", "[UIBuy", "[UIBox", "[UIStartNotification" };
+    private readonly Game _game;
+    private readonly GameServers _servers;
+    private readonly Player _hero;
+
+    public ArenaTests(ArenaGame arena)
+    {
+        _game = arena.Game;
+        _servers = arena.Servers;
+        _hero = arena.Servers.PlayerNamed("擂台新秀");
+    }
+
+    private void Press(params string[] names)
+    {
+        foreach (var name in names)
+        {
+            var pressed = _game.Press(name);
+            for (int i = 0; i < 50 && !pressed; i++)   // a button shown a moment later waits for it
+            {
+                _game.Wait(0.1f);
+                pressed = _game.Press(name);
+            }
+            Assert.True(pressed, "No " + name + " on the screen:\n" + _game.Screen());
+            _game.Wait(0.5f);
+        }
+    }
+
+    // The screen's part from a form's header on (the forms shown after it included).
+    private string Form(string form)
+    {
+        var screen = Play.Until(_game, "[" + form + "]");
+        return screen.Substring(screen.IndexOf("[" + form + "]"));
+    }
+
+    // Lets the fight run on the game's clock until one of the two result forms shows; true for the first.
+    private bool Fight(string win, string lose)
+    {
+        for (int i = 0; i < 3000; i++)
+        {
+            var screen = _game.Screen();
+            if (screen.Contains("[" + win + "]")) return true;
+            if (screen.Contains("[" + lose + "]")) return false;
+            _game.Wait(0.1f);
+        }
+        throw new Exception("No fight result:\n" + _game.Screen());
+    }
+
+    // Closes the shown pop-ups, the last shown first, until the main screen is alone.
+    private void Home()
+    {
+        for (int i = 0; i < 10 && Popups.Any(_game.Screen().Contains); i++)
+        {
+            var closes = _game.Screen().Split("Close").Length - 1;
+            if (closes == 0 || !_game.Press(closes > 1 ? "Close#" + closes : "Close")) _game.Wait(1);
+            _game.Wait(0.5f);
+        }
+    }
+
+    // The PK tries as the server has them, the client told.
+    private void PkTries(int count)
+    {
+        _hero.PkCount = count;
+        _hero.PkNextTry = count < GameServers.PkTries ? DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1800 : 0;
+        MonoBehaviourSingleton<PkManager>.Instance.RefreshPkData(null);
+        _game.Wait(1);
+    }
+
+    [Fact]
+    public void PkChallengeRunsToAResultAndRecord()
+    {
+        Home();
+        PkTries(10);
+        var points = _hero.PkScore;
+        var records = _hero.PkRecords.Count;
+        Press("Pk");
+        Assert.Contains("\"10/10\"", Form("UIPvPForm"));
+        Press("Rival1");
+        Form("UIPvPPlayerInfoForm");
+        Press("Start");
+        var won = Fight("UIPvPWinForm", "UIPvPFailedForm");
+        Assert.Equal(records + 1, _hero.PkRecords.Count);
+        var record = _hero.PkRecords.Last();
+        Assert.Equal(won ? 1 : 0, (int)record[0]);
+        Assert.Equal(9, _hero.PkCount);
+        if (won) Assert.Contains("\"积分+" + (_hero.PkScore - points) + "\"", Form("UIPvPWinForm"));
+        Assert.Contains("\"9/10\"", Form("UIPvPForm"));   // the result form counts down and goes back to the hub
+        Press("Record");
+        Assert.Contains((won ? "\"你挑战了" + record[2] + "，获得了胜利\"" : "\"你挑战了" + record[2] + "，很遗憾失败了\""), Form("UIPvPRecordForm"));
+        Home();
+    }
+
+    [Fact]
+    public void PkWithNoTriesLeftBuysOneForDiamonds()
+    {
+        Home();
+        PkTries(0);
+        _hero.PkBought = 0;
+        Press("Pk");
+        Assert.Contains("\"0/10\"", Form("UIPvPForm"));
+        var money = _hero.Money;
+        Press("Rival2", "Start");
+        Assert.Contains("\"挑战次数不足，是否花费10钻石购买一次挑战次数？（今日已购买0次）\"", Form("UIConfirmForm"));
+        Press("Confirm");
+        Fight("UIPvPWinForm", "UIPvPFailedForm");
+        Assert.Equal(money - 10, _hero.Money);
+        Assert.Equal(1, _hero.PkBought);
+        Assert.Equal(0, _hero.PkCount);
+        Assert.Contains("\"今日已购买1次，再次购买需要15钻石\"", Form("UIPvPForm"));
+        Home();
+    }
+
+    [Fact]
+    public void PkRankingRewardsAndRevengeList()
+    {
+        Home();
+        var rival = _servers.PlayerNamed("擂台射手");
+        if (!_hero.PkEnemies.Contains(rival.Uid)) _hero.PkEnemies.Add(rival.Uid);   // he beat the player when he attacked him
+        Press("Pk");
+        Form("UIPvPForm");
+        Press("Rank#2");
+        var rank = Form("UIPvPRankForm");
+        Assert.True(rank.IndexOf("\"擂台剑圣\"") < rank.IndexOf("\"擂台法神\""), rank);   // 60 points before 40
+        Press("Reward");
+        Assert.Contains("\"第1名\"  \"500\"  \"100000\"  \"第2-3名\"", Form("UIRankRewardForm"));
+        Press("Close#3", "Close#2", "Enemy");
+        Assert.Contains("\"擂台射手\"  \"62级\"", Form("UIPvPEnemyForm"));
+        Home();
+    }
+
+    [Fact]
+    public void ArenaWinClimbsAndHonourBuysInTheShop()
+    {
+        Home();
+        Press("Arena");
+        var arena = Form("UIArenaForm");
+        Assert.Contains("\"16\"", arena);   // the player joins below the fifteen robots
+        Press("RivalBar");
+        var won = Fight("UIArenaWinForm", "UIArenaFailedForm");
+        Assert.Contains(won ? "\"挑战成功，排名上升至第12名\"" : "\"挑战失败，当前排名第16名\"", _game.Screen());
+        Assert.Equal(won ? 30 : 10, _hero.Honor);
+        Form("UIArenaForm");
+        Press("Shop#2");
+        Assert.Contains("\"强化石\"  \"30\"", Form("UIArenaShopForm"));
+        Press("Exchange#3");
+        Play.Until(_game, "\"所需货币不足\"");   // 80 honour: more than the player has
+        if (won)
+        {
+            var stones = _hero.Items.GetValueOrDefault(11);
+            Press("Exchange");
+            Form("UIBuyItemForm");
+            Press("Buy#2");
+            Play.Until(_game, "强化石</color> x 5");
+            Assert.Equal(stones + 5, _hero.Items[11]);
+            Assert.Equal(0, _hero.Honor);
+        }
+        Home();
+    }
+
+    [Fact]
+    public void PeakArenaChallengeCoolDownAndChest()
+    {
+        Home();
+        Press("ServerArena");
+        Assert.Contains("\"今日挑战次数：5/5\"", Form("UIServerArenaForm"));
+        var kills = _hero.PeakKills;
+        Press("Challenge");
+        var won = Fight("UIServerArenaWinForm", "UIServerArenaFailedForm");
+        Assert.Equal(1, _hero.PeakUsed);
+        Assert.Equal(kills + (won ? 1 : 0), _hero.PeakKills);
+        Play.Until(_game, "\"今日挑战次数：4/5\"");
+        var money = _hero.Money;
+        Press("Challenge");   // in the cool-down: the code asks to clear it
+        Assert.Contains("\"是否花费钻石清除挑战冷却时间？\"", Form("UIConfirmForm"));
+        Press("Confirm");
+        Play.Until(_game, "\"可以挑战\"");
+        Assert.Equal(money - 20, _hero.Money);
+        Assert.Equal(0, _hero.PeakCd);
+        Press("Record");
+        Assert.Contains(won ? "获胜" : "失败了", Form("UIServerArenaRecord"));
+        Press("Close#2");
+        if (_hero.PeakKills > 0)
+        {
+            var gold = _hero.Gold;
+            Press("BoxItem");
+            Play.Until(_game, "金币</color> x 20000");
+            Assert.Equal(gold + 20000, _hero.Gold);
+            Assert.Equal(1, _hero.PeakBoxes[0]);
+        }
+        Home();
+    }
+
+    [Fact]
+    public void KingWeaponActivatesLevelsUpAndIsWielded()
+    {
+        Home();
+        _hero.PeakKills = Math.Max(1, _hero.PeakKills);   // a peak arena win this season: the second condition
+        Press("ServerArena");
+        Form("UIServerArenaForm");
+        Press("ShopTab", "BuyBtn");
+        Form("UIBuyItemForm");
+        Press("Plus", "Buy#2");
+        Play.Until(_game, "王者之魂</color> x 2");
+        Assert.Equal(2, _hero.Items[36]);
+        Press("WeaponTab", "WeaponRight");
+        Assert.Contains("\"拥有王者之魂 已完成\"", Form("UIServerArenaForm"));
+        Press("Active");
+        var role = _hero.RoleList().First(r => r.Career == 2);
+        Play.Until(_game, "UpLv");
+        Assert.Equal(1, role.KingWeaponLevel);
+        Press("UpLv");   // level 1 goes up for sure (UpgradeProb 1)
+        for (int i = 0; i < 50 && role.KingWeaponLevel < 2; i++) _game.Wait(0.1f);
+        Assert.Equal(2, role.KingWeaponLevel);
+        Assert.Equal(0, _hero.Items[36]);
+        Press("UpLv");
+        Play.Until(_game, "王者之魂</color>不足");   // level 2 needs two more
+        Press("Put");
+        Play.Until(_game, "\"装备成功\"");
+        Assert.True(role.HandKingWeapon);
+        Home();
+    }
+
+}

@@ -244,8 +244,7 @@ namespace GameServer
                 drops[3] = null;
                 if (chest > 0 && Row("ItemChests", chest) != null)
                 {
-                    player.Chests[chest] = (player.Chests.TryGetValue(chest, out var held) ? held : 0) + 1;
-                    drops[3] = new JsonArray(new JsonArray(chest, 1));
+                    drops[3] = Give(player, new[] { (chest, 1L) })[3].DeepClone();   // a chest that opens in its OpenTime
                     player.PkEvents.Add(new JsonArray(0, rival.Name, chest, now));
                 }
                 return Ok(new JsonObject { ["d"] = drops, ["z"] = TokensJson(player) });

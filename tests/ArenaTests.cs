@@ -127,7 +127,8 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Assert.Equal(won ? 1 : 0, (int)record[0]);
         Assert.Equal(9, _hero.PkCount);
         if (won) Assert.Contains("\"积分+" + (_hero.PkScore - points) + "\"", Form("UIPvPWinForm"));
-        Assert.Contains("\"9/10\"", Form("UIPvPForm"));   // the result form counts down and goes back to the hub
+        Form("UIPvPForm");   // the result form counts down and goes back to the hub
+        Play.Until(_game, "\"9/10\"");
         Press("Record");
         Assert.Contains((won ? "\"你挑战了" + record[2] + "，获得了胜利\"" : "\"你挑战了" + record[2] + "，很遗憾失败了\""), Form("UIPvPRecordForm"));
         Home();

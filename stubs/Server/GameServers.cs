@@ -89,7 +89,8 @@ namespace GameServer
                 ["/pay/pay"] = r => Err(895), // payments: the order is never made, nothing is ever paid
                 ["/pay/result"] = r => Err(882),
             };
-            // Each area's requests, in its own file (a route set there replaces one above).
+            LoadPlayers(Path.Combine(_dataDir, "players.json"));
+            // Each area's requests, in its own file (a route set there replaces one above); the players are loaded.
             AddMainRoutes();
             AddLoginRoutes();
             AddItemRoutes();
@@ -101,7 +102,6 @@ namespace GameServer
             AddBossRoutes();
             AddTransportRoutes();
             AddCombatRoutes();
-            LoadPlayers(Path.Combine(_dataDir, "players.json"));
         }
 
         partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials (issue 10)

@@ -64,6 +64,7 @@ namespace GameServer
                 ["m"] = Pairs(Titles),
                 ["p"] = new JsonArray(),
                 ["l"] = 0,
+                ["g"] = GuildJson(),
             };
         }
 

@@ -1219,6 +1219,26 @@ public class ConnectServer
         Request(UrlData.GetGuildBoxUseUrl(boxId), callBack);
     }
 
+    public void GetGuildMemberManage(long playerId, int place, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetGuildMemberManage(playerId, place), callBack);
+    }
+
+    public void GetGuildBossCall(int bossId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetGuildBossCallUrl(bossId), callBack);
+    }
+
+    public void GetGuildRankTop(Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetGuildRankTopUrl(), callBack);
+    }
+
+    public void GetGuildRankList(int type, int guildId, Action<int, JsonData> callBack)
+    {
+        Request(UrlData.GetGuildRankUrl(type, guildId), callBack);
+    }
+
     #endregion
 
     #region 军团战

@@ -93,6 +93,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 
 		private void CreateGuild()
 		{
+			_guildNameText.text = _nameInputField.text;
 			if (string.IsNullOrEmpty(_guildNameText.text))
 			{
 				MonoBehaviourSingleton<TipControl>.Instance.Tip_One(GameConst.StringTipGuildNameError);

@@ -299,7 +299,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
             }
             DataManager.Instance.PlayerData.QuitGuild();
             CloseForm();
-            CloseForm(UIFormId.UIGuildPopForm);
+            CloseForm(UIFormId.UIGuildForm);
             MonoBehaviourSingleton<TipControl>.Instance.Tip_One(GameConst.StringDemissGuildSuccess, true);
         }
         private void GetGuildExitBack(int code, JsonData jsonData)
@@ -314,7 +314,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
             DataManager.Instance.PlayerData.QuitGuild();
             //退出公会
             CloseForm();
-            CloseForm(UIFormId.UIGuildPopForm);
+            CloseForm(UIFormId.UIGuildForm);
             MonoBehaviourSingleton<TipControl>.Instance.Tip_One(GameConst.StringExitGuildSuccess, true);
         }
 

@@ -1,0 +1,587 @@
+// Stand-in for the game servers (see GameServers.cs): guilds (list, apply, create, members and titles, the event log,
+// donation, skills, shop, tasks, treasure boxes, ranking), the guild boss and the guild war, on the guilds it keeps
+// (data/guilds.json, the guilds of the players in data/players.json) and the ones its players create.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
+
+namespace GameServer
+{
+    public class Guild
+    {
+        public int Id;
+        public string Name = string.Empty;
+        public int Icon = 1;
+        public int Notice = 1;   // GuildNotices: the manifesto
+        public int Level = 1;
+        public int Exp;
+        public int Money;        // the guild's fund
+        public int Score;
+        public readonly List<(long Uid, int Title)> Members = new List<(long, int)>();   // GuildTittle: 1 member, 2 vice, 3 chairman
+        public readonly List<long> Applicants = new List<long>();
+        public readonly Dictionary<int, int> Skills = new Dictionary<int, int>();   // researched level by GuildSkills Id (1 at first)
+        public readonly List<JsonArray> Events = new List<JsonArray>();             // [GuildMsgs Id, [args], time], newest first
+        public readonly List<JsonArray> WarLogs = new List<JsonArray>();
+    }
+
+    public partial class Player
+    {
+        [JsonIgnore] public Guild Guild;    // null: in none
+        public long QuitGuildTime;          // when the player last left a guild (GameConfigs 1606: hours before applying again)
+        public long LastOnline;
+        public long GuildContribution;      // all the player gave the guild (the member list's), beside the spendable 9004
+        public int[] Donations = new int[4];            // GuildTributes done today (Id 1..4)
+        public Dictionary<int, int> GuildSkills = new Dictionary<int, int>();   // learned level by GuildSkills Id
+        public List<int> GuildShopBought = new List<int>();                     // GuildShops Ids bought today
+        public Dictionary<int, int> GuildTasks = new Dictionary<int, int>();    // progress by GuildTasks Id, today
+        public int GuildDay;                // the day the daily counts above belong to
+        public List<int> GuildBossRewards = new List<int>();   // GuildDungeons whose reward the player took
+        public int GuildBossTimes;          // guild boss challenges today
+        public int GuildBossBought;         // guild boss challenges bought today
+        public long GuildWarScore;          // the player's score in the guild war
+
+        // "g", what BasePlayerData.InitGuildData reads: [guild id, guild name, [[skill, learned level]...]], null out of a guild.
+        public JsonArray GuildJson()
+        {
+            if (Guild == null) return null;
+            return new JsonArray(Guild.Id, Guild.Name, new JsonArray(GuildSkills.Select(s => (JsonNode)new JsonArray(s.Key, s.Value)).ToArray()));
+        }
+    }
+
+    public partial class GameServers
+    {
+        private readonly List<Guild> _guilds = new List<Guild>();
+
+        partial void AddGuildRoutes()
+        {
+            _routes["/guild/info"] = r => WithPlayer(r, p => InGuild(p, g => Ok(GuildInfo(p, g))));
+            _routes["/guild/list"] = GuildList;
+            _routes["/guild/search"] = GuildSearch;
+            _routes["/guild/apply"] = GuildApply;
+            _routes["/guild/create"] = GuildCreate;
+            _routes["/guild/member"] = GuildMembers;
+            _routes["/guild/agree"] = GuildAgree;
+            _routes["/guild/kick"] = GuildKick;
+            _routes["/guild/place"] = GuildPlace;
+            _routes["/guild/exit"] = GuildExit;
+            _routes["/guild/dismiss"] = GuildDismiss;
+            _routes["/guild/event"] = r => WithPlayer(r, p => InGuild(p, g => Ok(new JsonArray((r.Query["t"] == "1" ? g.WarLogs : g.Events).Select(e => e.DeepClone()).ToArray()))));
+            _routes["/guild/icon"] = GuildIcon;
+            _routes["/guild/manifesto"] = GuildManifesto;
+            _routes["/guild/donate"] = GuildDonate;
+            _routes["/guild/skill"] = GuildSkill;
+            _routes["/guild/research"] = GuildResearch;
+            _routes["/guild/study"] = GuildStudy;
+            _routes["/guild/shop"] = GuildShop;
+            _routes["/guild/purchase"] = GuildPurchase;
+            _routes["/guild/task"] = r => WithPlayer(r, p => InGuild(p, g => Ok(TaskJson(p))));
+            _routes["/guild/rankTops"] = GuildRankTops;
+            _routes["/guild/rankList"] = GuildRankList;
+            LoadGuilds(Path.Combine(_dataDir, "guilds.json"));
+        }
+
+        // The guilds this server keeps from before: data/guilds.json, a list of {"Name", "Icon", "Notice", "Level", "Exp",
+        // "Money", "Score", "Members": [[username, title]...] (the chairman first), "Applicants": [username...]}.
+        private void LoadGuilds(string file)
+        {
+            if (!File.Exists(file)) return;
+            foreach (var entry in JsonNode.Parse(File.ReadAllText(file)).AsArray())
+            {
+                var guild = new Guild
+                {
+                    Id = _guilds.Count + 1, Name = Text(entry, "Name"), Icon = (int)entry["Icon"], Notice = (int)entry["Notice"],
+                    Level = (int)entry["Level"], Exp = (int)entry["Exp"], Money = (int)entry["Money"], Score = (int)entry["Score"],
+                };
+                foreach (var member in entry["Members"].AsArray())
+                {
+                    var player = PlayerByName((string)member[0]);
+                    player.Guild = guild;
+                    guild.Members.Add((player.Uid, (int)member[1]));
+                }
+                foreach (var name in entry["Applicants"].AsArray()) guild.Applicants.Add(PlayerByName((string)name).Uid);
+                _guilds.Add(guild);
+            }
+        }
+
+        private Player PlayerByName(string userName)
+        {
+            var account = _accounts.First(a => a.UserName == userName);
+            return _players[(account.Id, ServerId)];
+        }
+
+        private Player PlayerByUid(long uid)
+        {
+            return _players.Values.FirstOrDefault(p => p.Uid == uid);
+        }
+
+        // 945: the player is in no guild.
+        private JsonObject InGuild(Player player, Func<Guild, JsonObject> answer)
+        {
+            player.LastOnline = Now();
+            NewDay(player);
+            var guild = player.Guild;
+            return guild == null ? Err(945) : answer(guild);
+        }
+
+        // The daily counts start again on a new day.
+        private void NewDay(Player player)
+        {
+            var day = (int)(Now() / 86400);
+            if (player.GuildDay == day) return;
+            player.GuildDay = day;
+            player.Donations = new int[4];
+            player.GuildShopBought.Clear();
+            player.GuildTasks.Clear();
+        }
+
+        private static int TitleOf(Guild guild, Player player)
+        {
+            return guild.Members.FirstOrDefault(m => m.Uid == player.Uid).Title;
+        }
+
+        private int Config(int id)
+        {
+            return (int)Row("GameConfigs", id)["Value"];
+        }
+
+        private int MaxMembers(Guild guild)
+        {
+            return (int)Row("GuildUpgrades", guild.Level)["member"];
+        }
+
+        // Adds guild exp, fund and score; the level rises at GuildUpgrades' Upgrade while a next level is there.
+        private void GuildGain(Guild guild, int exp, int money, int score)
+        {
+            guild.Exp += exp;
+            guild.Money += money;
+            guild.Score += score;
+            while (Row("GuildUpgrades", guild.Level + 1) != null && guild.Exp >= (int)Row("GuildUpgrades", guild.Level)["Upgrade"])
+            {
+                guild.Exp -= (int)Row("GuildUpgrades", guild.Level)["Upgrade"];
+                guild.Level++;
+            }
+        }
+
+        private static void Event(List<JsonArray> log, int msgId, params JsonNode[] args)
+        {
+            log.Insert(0, new JsonArray(msgId, new JsonArray(args), Now()));
+            if (log.Count > 50) log.RemoveAt(log.Count - 1);
+        }
+
+        // What GuildData.AsynicsServerData reads: [0] id, [1] name, [2] icon, [3] manifesto, [4] chairman's name, [5] members,
+        // [6] level, [7] exp, [8] -, [9] the player's contribution in all, [10] title, [11] fund, [12] score, [13] donations done
+        // today, [14] guild bosses whose reward the player took, [15] boss challenges today, [16] boss challenges bought.
+        private JsonArray GuildInfo(Player player, Guild guild)
+        {
+            var leader = PlayerByUid(guild.Members.First(m => m.Title == 3).Uid);
+            return new JsonArray(guild.Id, guild.Name, guild.Icon, guild.Notice.ToString(), leader.Name, guild.Members.Count,
+                guild.Level, guild.Exp, 0, player.GuildContribution, TitleOf(guild, player), guild.Money, guild.Score,
+                Player.Ints(player.Donations), Player.Ints(player.GuildBossRewards), player.GuildBossTimes, player.GuildBossBought);
+        }
+
+        // A guild in the list: [id, icon, name, level, members, manifesto, chairman's name].
+        private JsonArray GuildRow(Guild guild)
+        {
+            var leader = PlayerByUid(guild.Members.First(m => m.Title == 3).Uid);
+            return new JsonArray(guild.Id, guild.Icon, guild.Name, guild.Level, guild.Members.Count, Text(Row("GuildNotices", guild.Notice), "Desc"), leader.Name);
+        }
+
+        // {d: the guilds, t: when the player last left a guild (0: never)}; the player is then in none.
+        private JsonObject GuildList(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                if (player.Guild != null) return Err(943);
+                return Ok(new JsonObject { ["d"] = new JsonArray(_guilds.Select(g => (JsonNode)GuildRow(g)).ToArray()), ["t"] = player.QuitGuildTime });
+            });
+        }
+
+        // ?n=<name, URL-encoded>: the guilds whose name holds it.
+        private JsonObject GuildSearch(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var name = request.Query["n"] ?? string.Empty;
+                return Ok(new JsonArray(_guilds.Where(g => name.Length > 0 && g.Name.Contains(name)).Select(g => (JsonNode)GuildRow(g)).ToArray()));
+            });
+        }
+
+        // ?i=<guild id>. 943: already in a guild, 963: left one less than GameConfigs 1606 hours ago, 948: the guild is full.
+        private JsonObject GuildApply(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var guild = _guilds.FirstOrDefault(g => g.Id.ToString() == request.Query["i"]);
+                if (guild == null) return Err(945);
+                if (player.Guild != null) return Err(943);
+                if (player.QuitGuildTime + Config(1606) * 3600L > Now()) return Err(963);
+                if (guild.Members.Count >= MaxMembers(guild)) return Err(948);
+                if (!guild.Applicants.Contains(player.Uid)) guild.Applicants.Add(player.Uid);
+                return Ok(new JsonArray());
+            });
+        }
+
+        // Body {name, icon, manifesto}: pays GameConfigs 1601 diamonds. 943: in a guild, 810: too few diamonds, 804: the name
+        // is taken, 888: a bad name (under 2 letters, digits only, other than letters and digits). ret {z: tokens}.
+        private JsonObject GuildCreate(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var json = JsonNode.Parse(request.Body);
+                var name = Text(json, "name");
+                if (player.Guild != null) return Err(943);
+                if (name.Length < 2 || name.All(char.IsDigit) || !name.All(char.IsLetterOrDigit)) return Err(888);
+                if (_guilds.Any(g => g.Name == name)) return Err(804);
+                if (player.QuitGuildTime + Config(1606) * 3600L > Now()) return Err(963);
+                if (!Take(player, 9002, Config(1601))) return Err(810);
+                var guild = new Guild { Id = _guilds.Count == 0 ? 1 : _guilds.Max(g => g.Id) + 1, Name = name, Icon = (int)json["icon"], Notice = int.Parse(Text(json, "manifesto")) };
+                guild.Members.Add((player.Uid, 3));
+                _guilds.Add(guild);
+                foreach (var other in _guilds) other.Applicants.Remove(player.Uid);
+                player.Guild = guild;
+                Event(guild.Events, 5, player.Name);
+                return Ok(new JsonObject { ["z"] = TokensJson(player) });
+            });
+        }
+
+        // A player row: [uid, level, name, vip, frame*10000+avatar, power, month cards, last online, war score,
+        // contribution, title] (the applicants' rows stop at last online).
+        private JsonArray MemberRow(Player player, int title)
+        {
+            var row = new JsonArray(player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, Power(player), null, player.LastOnline);
+            if (title > 0)
+            {
+                row.Add(player.GuildWarScore);
+                row.Add(player.GuildContribution);
+                row.Add(title);
+            }
+            return row;
+        }
+
+        // The combat power the server counts for a player it keeps: by level.
+        private static long Power(Player player)
+        {
+            return player.Level * 1000L;
+        }
+
+        // ?i=<guild id>&t=<GuildListType: 0 members, 1 applicants (admins), 2 the war score rank>.
+        private JsonObject GuildMembers(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                switch (request.Query["t"])
+                {
+                    case "1":
+                        if (TitleOf(guild, player) < 2) return Err(944);
+                        return Ok(new JsonArray(guild.Applicants.Select(uid => (JsonNode)MemberRow(PlayerByUid(uid), 0)).ToArray()));
+                    case "2":
+                        return Ok(new JsonArray(guild.Members.Select(m => (Player: PlayerByUid(m.Uid), m.Title)).Where(m => m.Player.GuildWarScore > 0)
+                            .OrderByDescending(m => m.Player.GuildWarScore).Select(m => (JsonNode)MemberRow(m.Player, m.Title)).ToArray()));
+                    default:
+                        return Ok(new JsonArray(guild.Members.OrderByDescending(m => m.Title).Select(m => (JsonNode)MemberRow(PlayerByUid(m.Uid), m.Title)).ToArray()));
+                }
+            }));
+        }
+
+        // ?i=<uid>&y=<1 agree, 0 refuse>, by an admin. 947: no such application, 943: the player joined another guild meanwhile,
+        // 948: full.
+        private JsonObject GuildAgree(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                if (TitleOf(guild, player) < 2) return Err(944);
+                var uid = long.Parse(request.Query["i"] ?? "0");
+                if (!guild.Applicants.Remove(uid)) return Err(947);
+                if (request.Query["y"] != "1") return Ok(new JsonArray());
+                var applicant = PlayerByUid(uid);
+                if (applicant.Guild != null) return Err(943);
+                if (guild.Members.Count >= MaxMembers(guild)) return Err(948);
+                guild.Members.Add((uid, 1));
+                applicant.Guild = guild;
+                foreach (var other in _guilds) other.Applicants.Remove(uid);
+                Event(guild.Events, 1, applicant.Name);
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // ?i=<uid>: an admin sends a member of a lower title out. 944: not allowed.
+        private JsonObject GuildKick(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var uid = long.Parse(request.Query["i"] ?? "0");
+                var member = guild.Members.FirstOrDefault(m => m.Uid == uid);
+                if (member.Uid == 0) return Err(946);
+                if (TitleOf(guild, player) < 2 || member.Title >= TitleOf(guild, player)) return Err(944);
+                guild.Members.Remove(member);
+                var kicked = PlayerByUid(uid);
+                kicked.Guild = null;
+                kicked.QuitGuildTime = Now();
+                Event(guild.Events, 3, kicked.Name, player.Name);
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // ?i=<uid>&p=<title>: the chairman appoints a member vice chairman (at most GameConfigs 1607), back to member, or hands
+        // over the chair (he becomes a member). 944: not the chairman, 968: no vice chairman place left.
+        private JsonObject GuildPlace(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var uid = long.Parse(request.Query["i"] ?? "0");
+                var place = int.Parse(request.Query["p"] ?? "0");
+                var index = guild.Members.FindIndex(m => m.Uid == uid);
+                if (index < 0) return Err(946);
+                if (TitleOf(guild, player) != 3 || uid == player.Uid || place < 1 || place > 3) return Err(944);
+                if (place == 2 && guild.Members.Count(m => m.Title == 2) >= Config(1607)) return Err(968);
+                guild.Members[index] = (uid, place);
+                if (place == 3)
+                {
+                    var mine = guild.Members.FindIndex(m => m.Uid == player.Uid);
+                    guild.Members[mine] = (player.Uid, 1);
+                }
+                Event(guild.Events, 4, PlayerByUid(uid).Name, Text(Row("Infos", place == 3 ? 4033 : place == 2 ? 4034 : 4035), "Text"));
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // A member leaves; the chairman can't (he dismisses the guild): 949.
+        private JsonObject GuildExit(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                if (TitleOf(guild, player) == 3) return Err(949);
+                guild.Members.RemoveAll(m => m.Uid == player.Uid);
+                player.Guild = null;
+                player.QuitGuildTime = Now();
+                Event(guild.Events, 2, player.Name);
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // The chairman dismisses the guild, when he is its last member (949 else, 944 not the chairman).
+        private JsonObject GuildDismiss(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                if (TitleOf(guild, player) != 3) return Err(944);
+                if (guild.Members.Count > 1) return Err(949);
+                _guilds.Remove(guild);
+                player.Guild = null;
+                player.QuitGuildTime = Now();
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // ?t=<GuildIcons Id>, by the chairman.
+        private JsonObject GuildIcon(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var icon = int.Parse(request.Query["t"] ?? "0");
+                if (TitleOf(guild, player) != 3) return Err(944);
+                if (Row("GuildIcons", icon) == null) return Err(800);
+                guild.Icon = icon;
+                Event(guild.Events, 6, player.Name);
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // ?t=<GuildNotices Id>, by the chairman.
+        private JsonObject GuildManifesto(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var notice = int.Parse(request.Query["t"] ?? "0");
+                if (TitleOf(guild, player) != 3) return Err(944);
+                if (Row("GuildNotices", notice) == null) return Err(800);
+                guild.Notice = notice;
+                Event(guild.Events, 7, player.Name);
+                return Ok(new JsonArray());
+            }));
+        }
+
+        // ?t=<GuildTributes Id>: pays its Price ([kind, token, amount]) at most Time times a day; the player gets the
+        // Reputation (9004) and Contribution, the guild Exp, Fund and Score. 957: no times left, 810/811: too few diamonds/gold.
+        // ret {z: tokens, y: [level, exp, fund, score, members, the player's contribution]}.
+        private JsonObject GuildDonate(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var id = int.Parse(request.Query["t"] ?? "0");
+                var row = Row("GuildTributes", id);
+                if (row == null) return Err(800);
+                if (player.Donations[id - 1] >= (int)row["Time"]) return Err(957);
+                var price = JsonNode.Parse((string)row["Price"]);
+                if (!Take(player, (int)price[1], (int)price[2])) return Err((int)price[1] == 9002 ? 810 : 811);
+                player.Donations[id - 1]++;
+                player.Contribution += (int)row["Reputation"];
+                player.GuildContribution += (int)row["Contribution"];
+                GuildGain(guild, (int)row["Exp"], (int)row["Fund"], (int)row["Score"]);
+                Event(guild.Events, 9, player.Name, id);
+                Progress(player, guild, 1);
+                return Ok(new JsonObject
+                {
+                    ["z"] = TokensJson(player),
+                    ["y"] = new JsonArray(guild.Level, guild.Exp, guild.Money, guild.Score, guild.Members.Count, player.GuildContribution),
+                });
+            }));
+        }
+
+        // [{skill: the level the player learned}, {skill: the level the guild researched}] for the guild's skills.
+        private JsonObject GuildSkill(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild => Ok(new JsonArray(Levels(player.GuildSkills), Levels(guild.Skills)))));
+        }
+
+        private static JsonObject Levels(Dictionary<int, int> levels)
+        {
+            var json = new JsonObject();
+            foreach (var pair in levels) json[pair.Key.ToString()] = pair.Value;
+            return json;
+        }
+
+        // ?i=<skill>: an admin raises the guild's level of a skill (from 1, up to 10 per guild level) with the guild's fund:
+        // ConsumeFundA + ConsumeFundB * (level - 1). 944: not an admin, 959: the guild's level is too low, 960: too little fund.
+        // ret {y: [level, fund]}.
+        private JsonObject GuildResearch(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var id = int.Parse(request.Query["i"] ?? "0");
+                var row = Row("GuildSkills", id);
+                if (row == null) return Err(800);
+                if (TitleOf(guild, player) < 2) return Err(944);
+                var level = guild.Skills.TryGetValue(id, out var l) ? l : 1;
+                if (guild.Level < (int)row["OpenLevel"] || level >= guild.Level * 10) return Err(959);
+                var cost = (int)row["ConsumeFundA"] + (int)row["ConsumeFundB"] * (level - 1);
+                if (guild.Money < cost) return Err(960);
+                guild.Money -= cost;
+                guild.Skills[id] = level + 1;
+                Event(guild.Events, 10, player.Name, id);
+                return Ok(new JsonObject { ["y"] = new JsonArray(guild.Level, guild.Money) });
+            }));
+        }
+
+        // ?i=<skill>: the player learns the next level of a skill, up to the guild's researched level, for contribution:
+        // ConsumeRptA + level * ConsumeRptB. 961: not researched that far, 958: too little contribution. ret {z: tokens}.
+        private JsonObject GuildStudy(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var id = int.Parse(request.Query["i"] ?? "0");
+                var row = Row("GuildSkills", id);
+                if (row == null || guild.Level < (int)row["OpenLevel"]) return Err(800);
+                var level = player.GuildSkills.TryGetValue(id, out var l) ? l : 0;
+                if (level >= (guild.Skills.TryGetValue(id, out var max) ? max : 1)) return Err(961);
+                if (!Take(player, 9004, (int)row["ConsumeRptA"] + level * (int)row["ConsumeRptB"])) return Err(958);
+                player.GuildSkills[id] = level + 1;
+                return Ok(new JsonObject { ["z"] = TokensJson(player) });
+            }));
+        }
+
+        // The GuildShops the guild's level opens: [[shop id, 1 if bought today else 0]...].
+        private List<JsonNode> ShopRows(Guild guild)
+        {
+            return _tables["GuildShops"].AsArray().Where(r => (int)r["OpenLevel"] <= guild.Level).ToList();
+        }
+
+        private JsonObject GuildShop(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+                Ok(new JsonArray(ShopRows(guild).Select(r => (JsonNode)new JsonArray((int)r["Id"], player.GuildShopBought.Contains((int)r["Id"]) ? 1 : 0)).ToArray()))));
+        }
+
+        // ?i=<index in the shop's list>: buys the goods once a day for its Price in contribution. 4099: bought today,
+        // 958: too little contribution. ret {z: tokens, d: the reward list}.
+        private JsonObject GuildPurchase(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var rows = ShopRows(guild);
+                var index = int.Parse(request.Query["i"] ?? "-1");
+                if (index < 0 || index >= rows.Count) return Err(800);
+                var id = (int)rows[index]["Id"];
+                if (player.GuildShopBought.Contains(id)) return Err(4099);
+                var price = JsonNode.Parse((string)rows[index]["Price"]);
+                var item = JsonNode.Parse((string)rows[index]["Item"]);
+                if (!Take(player, (int)price[1], (int)price[2])) return Err(958);
+                player.GuildShopBought.Add(id);
+                var reward = Give(player, new[] { ((int)item[1], (long)(int)item[2]) });
+                return Ok(new JsonObject { ["z"] = TokensJson(player), ["d"] = reward });
+            }));
+        }
+
+        // {task id: progress today}.
+        private JsonObject TaskJson(Player player)
+        {
+            return Levels(player.GuildTasks);
+        }
+
+        // A step of a guild task (GuildTasks Id: 1 donate, 2 guild war fight, 3 guild boss challenge): at its Time the player
+        // gets its Reputation (9004) and Contribution, the guild its Exp, Fund and Score.
+        private void Progress(Player player, Guild guild, int task)
+        {
+            var row = Row("GuildTasks", task);
+            if (row == null) return;
+            var done = player.GuildTasks.TryGetValue(task, out var d) ? d : 0;
+            if (done >= (int)row["Time"]) return;
+            player.GuildTasks[task] = ++done;
+            if (done < (int)row["Time"]) return;
+            player.Contribution += (int)row["Reputation"];
+            player.GuildContribution += (int)row["Contribution"];
+            GuildGain(guild, (int)row["Exp"], (int)row["Fund"], (int)row["Score"]);
+        }
+
+        // The guild ranks (GameConst.GetGuildRankTittle): 0 level, 1 score, 2 war score, 3 members.
+        private long RankValue(Guild guild, int type)
+        {
+            switch (type)
+            {
+                case 0: return guild.Level;
+                case 1: return guild.Score;
+                case 2: return guild.Members.Sum(m => PlayerByUid(m.Uid).GuildWarScore);
+                default: return guild.Members.Count;
+            }
+        }
+
+        private List<Guild> Ranked(int type)
+        {
+            return _guilds.OrderByDescending(g => RankValue(g, type)).ThenBy(g => g.Id).ToList();
+        }
+
+        // The first guild of each rank: [[guild id, value, name, icon, chairman's name] or null, ...] (4).
+        private JsonObject GuildRankTops(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var tops = new JsonArray();
+                for (int type = 0; type < 4; type++)
+                {
+                    var top = Ranked(type).FirstOrDefault();
+                    tops.Add(top == null ? null : new JsonArray(top.Id, RankValue(top, type), top.Name, top.Icon, PlayerByUid(top.Members.First(m => m.Title == 3).Uid).Name));
+                }
+                return Ok(tops);
+            });
+        }
+
+        // ?t=<rank type>&i=<the player's guild id>: {d: [[rank, guild id, value, name, icon, chairman's name]...] (the first 20),
+        // m: [rank, value] of the player's guild (rank 0: none)}.
+        private JsonObject GuildRankList(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var type = int.Parse(request.Query["t"] ?? "0");
+                var ranked = Ranked(type);
+                var list = new JsonArray();
+                for (int i = 0; i < ranked.Count && i < 20; i++)
+                    list.Add(new JsonArray(i + 1, ranked[i].Id, RankValue(ranked[i], type), ranked[i].Name, ranked[i].Icon, PlayerByUid(ranked[i].Members.First(m => m.Title == 3).Uid).Name));
+                var mine = player.Guild;
+                return Ok(new JsonObject { ["d"] = list, ["m"] = mine == null ? new JsonArray(0, 0) : new JsonArray(ranked.IndexOf(mine) + 1, RankValue(mine, type)) });
+            });
+        }
+    }
+}

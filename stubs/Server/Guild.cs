@@ -99,6 +99,7 @@ namespace GameServer
                 {
                     var player = PlayerByName((string)member[0]);
                     player.Guild = guild;
+                    player.LastOnline = Now();   // seen when the server started
                     guild.Members.Add((player.Uid, (int)member[1]));
                 }
                 foreach (var name in entry["Applicants"].AsArray()) guild.Applicants.Add(PlayerByName((string)name).Uid);
@@ -248,12 +249,15 @@ namespace GameServer
         }
 
         // A player row: [uid, level, name, vip, frame*10000+avatar, power, month cards, last online, war score,
-        // contribution, title] (the applicants' rows stop at last online).
+        // contribution, title]; the applicants' rows stop at last online (a time), the members' give it as the text shown.
         private JsonArray MemberRow(Player player, int title)
         {
             var row = new JsonArray(player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, Power(player), null, player.LastOnline);
             if (title > 0)
             {
+                var away = Now() - player.LastOnline;
+                row[7] = away < 600 ? Text(Row("Infos", 2812), "Text") : away >= 86400 ? string.Format(Text(Row("Infos", 2813), "Text"), away / 86400)
+                    : away >= 3600 ? string.Format(Text(Row("Infos", 2814), "Text"), away / 3600) : string.Format(Text(Row("Infos", 2815), "Text"), away / 60);
                 row.Add(player.GuildWarScore);
                 row.Add(player.GuildContribution);
                 row.Add(title);

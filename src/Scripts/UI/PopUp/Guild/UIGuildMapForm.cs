@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace Assets.Scripts.UI.PopUp.Guild
 {
     /// <summary>
-    /// 公会主界面（地图）：各建筑按钮打开对应页签的界面，排行页签显示各榜第一的公会
+    /// 公会主界面（地图）：各建筑按钮（以GoToPage命名）打开对应页签的界面，排行页签显示各榜第一的公会
     /// </summary>
     public class UIGuildMapForm : BaseForm
     {
@@ -61,10 +61,10 @@ namespace Assets.Scripts.UI.PopUp.Guild
                 guildData.GetGuildBattleLogs(() => ShowForm(UIFormId.UIGuildBattleLogListForm));
                 return;
             }
-            GuildTab tab;
-            if (System.Enum.TryParse(button.name, out tab))
+            GoToPage page;
+            if (System.Enum.TryParse(button.name, out page) && page > GoToPage.GuildMap && page <= GoToPage.GuildWar)
             {
-                OpenTab(tab);
+                OpenTab((GuildTab)(page - GoToPage.GuildMap));
             }
         }
 

@@ -25,6 +25,14 @@ namespace GameServer
         public readonly Dictionary<int, int> Skills = new Dictionary<int, int>();   // researched level by GuildSkills Id (1 at first)
         public readonly List<JsonArray> Events = new List<JsonArray>();             // [GuildMsgs Id, [args], time], newest first
         public readonly List<JsonArray> WarLogs = new List<JsonArray>();
+        public Guild Enemy;                 // the guild this one is at war with (its members defend), null out of a war
+        public long WarEnd;                 // the war's end; after it, the end of the time its chests may be claimed
+        public int WarCount;                // wars fought
+        public int Inspire;                 // inspire points (GuildBattleInspires) of the current war
+        public bool Revenge;                // the war is a revenge
+        public readonly List<int> Chests = new List<int>();   // GuildBattleChests won in the war
+        public readonly Dictionary<long, (int Progress, long Since)> Guards = new Dictionary<long, (int, long)>();   // the enemy's defenders
+        public readonly List<(Guild Guild, bool Revenged)> Attackers = new List<(Guild, bool)>();                      // guilds that attacked this one
     }
 
     public partial class Player
@@ -42,6 +50,13 @@ namespace GameServer
         public int GuildBossTimes;          // guild boss challenges today
         public int GuildBossBought;         // guild boss challenges bought today
         public long GuildWarScore;          // the player's score in the guild war
+        public int WarChallenges = -1;      // guild war challenges in hand (-1: the full GuildBattleParams 2), one more each interval
+        public long WarChallengeTime;       // when the last challenge came back
+        public int WarPaid;                 // challenges bought with diamonds
+        public long FrozenUntil;            // a teammate rests after a fight until then
+        public bool WarBonusTaken;          // the war's rank reward was claimed
+        public List<long[]> GuildBoxes = new List<long[]>();  // [box id, GuildBattleChests Id, opens at, gone at]
+        [JsonIgnore] public (int Guard, long[] Team) WarFight;   // the guard and the team of the fight under way
 
         // "g", what BasePlayerData.InitGuildData reads: [guild id, guild name, [[skill, learned level]...]], null out of a guild.
         public JsonArray GuildJson()
@@ -80,15 +95,31 @@ namespace GameServer
             _routes["/guild/task"] = r => WithPlayer(r, p => InGuild(p, g => Ok(TaskJson(p))));
             _routes["/guild/rankTops"] = GuildRankTops;
             _routes["/guild/rankList"] = GuildRankList;
+            _routes["/guild/timebox"] = r => WithPlayer(r, p => InGuild(p, g => Ok(BoxesJson(p))));
+            _routes["/guild/openbox"] = GuildOpenBox;
+            _routes["/guild/war"] = r => WithPlayer(r, p => InGuild(p, g => Ok(WarJson(p, g))));
+            _routes["/guild/defend"] = GuildDefend;
+            _routes["/guild/team"] = GuildTeam;
+            _routes["/user/image"] = GuildMateImage;
+            _routes["/guild/unfreeze"] = GuildUnfreeze;
+            _routes["/guild/fight"] = GuildFight;
+            _routes["/guild/result"] = GuildFightResult;
+            _routes["/guild/inspire"] = GuildInspire;
+            _routes["/guild/bonus"] = GuildBonus;
+            _routes["/guild/enemies"] = GuildEnemies;
+            _routes["/guild/revenge"] = GuildRevenge;
             LoadGuilds(Path.Combine(_dataDir, "guilds.json"));
         }
 
         // The guilds this server keeps from before: data/guilds.json, a list of {"Name", "Icon", "Notice", "Level", "Exp",
-        // "Money", "Score", "Members": [[username, title]...] (the chairman first), "Applicants": [username...]}.
+        // "Money", "Score", "Members": [[username, title]...] (the chairman first), "Applicants": [username...]}, and of their
+        // guild war: "Enemy" (the guild it is at war with), "WarHours" (the hours left of the war, or after it of claiming its
+        // "Chests": GuildBattleChests Ids), "Attackers" (guilds that attacked it, to take revenge on).
         private void LoadGuilds(string file)
         {
             if (!File.Exists(file)) return;
-            foreach (var entry in JsonNode.Parse(File.ReadAllText(file)).AsArray())
+            var entries = JsonNode.Parse(File.ReadAllText(file)).AsArray();
+            foreach (var entry in entries)
             {
                 var guild = new Guild
                 {
@@ -103,7 +134,20 @@ namespace GameServer
                     guild.Members.Add((player.Uid, (int)member[1]));
                 }
                 foreach (var name in entry["Applicants"].AsArray()) guild.Applicants.Add(PlayerByName((string)name).Uid);
+                guild.WarEnd = entry["WarHours"] == null ? 0 : Now() + (int)entry["WarHours"] * 3600L;
+                guild.WarCount = guild.WarEnd > 0 ? 1 : 0;
+                foreach (var chest in entry["Chests"]?.AsArray() ?? new JsonArray()) guild.Chests.Add((int)chest);
                 _guilds.Add(guild);
+            }
+            foreach (var entry in entries)
+            {
+                var guild = _guilds.First(g => g.Name == Text(entry, "Name"));
+                guild.Enemy = _guilds.FirstOrDefault(g => g.Name == Text(entry, "Enemy"));
+                foreach (var name in entry["Attackers"]?.AsArray() ?? new JsonArray())
+                {
+                    guild.Attackers.Add((_guilds.First(g => g.Name == (string)name), false));
+                    Event(guild.WarLogs, 33, (string)name);
+                }
             }
         }
 
@@ -547,7 +591,7 @@ namespace GameServer
             {
                 case 0: return guild.Level;
                 case 1: return guild.Score;
-                case 2: return guild.Members.Sum(m => PlayerByUid(m.Uid).GuildWarScore);
+                case 2: return WarScore(guild);
                 default: return guild.Members.Count;
             }
         }
@@ -587,5 +631,334 @@ namespace GameServer
                 return Ok(new JsonObject { ["d"] = list, ["m"] = mine == null ? new JsonArray(0, 0) : new JsonArray(ranked.IndexOf(mine) + 1, RankValue(mine, type)) });
             });
         }
+
+        #region Guild war
+
+        private int Param(int id)
+        {
+            return int.Parse(Text(Row("GuildBattleParams", id), "Value"));
+        }
+
+        // A war ends at its time; the guild may then claim its chests for a day.
+        private void WarPhase(Guild guild)
+        {
+            if (guild.Enemy == null || guild.WarEnd > Now()) return;
+            guild.Enemy = null;
+            guild.WarEnd = Now() + 86400;
+        }
+
+        private long WarScore(Guild guild)
+        {
+            return guild.Members.Sum(m => PlayerByUid(m.Uid).GuildWarScore);
+        }
+
+        // The player's place among the members who scored in the war (0: none).
+        private int WarRank(Player player, Guild guild)
+        {
+            if (player.GuildWarScore <= 0) return 0;
+            return guild.Members.Count(m => PlayerByUid(m.Uid).GuildWarScore > player.GuildWarScore) + 1;
+        }
+
+        // What GuildData.AsynicsBattleServerData reads: [0] wars, [1] the guild's war score, [2] [enemy's name, icon, level],
+        // [3] 1 at war (GuildBattleState), [4] the chests won, [5] the war's end (or of claiming), [6] -, [7] now, [8] 1 if the
+        // rank reward was claimed, [9] the player's rank, [10] inspire points, [11] 0, [12] 1 for a revenge.
+        private JsonArray WarJson(Player player, Guild guild)
+        {
+            WarPhase(guild);
+            var enemy = guild.Enemy == null ? new JsonArray(string.Empty, 0, 0) : new JsonArray(guild.Enemy.Name, guild.Enemy.Icon, guild.Enemy.Level);
+            return new JsonArray(guild.WarCount, WarScore(guild), enemy, guild.Enemy == null ? 0 : 1, Player.Ints(guild.Chests),
+                guild.WarEnd, 0, Now(), player.WarBonusTaken ? 1 : 0, WarRank(player, guild), guild.Inspire, 0, 0);
+        }
+
+        // The enemy's defenders: its 4 strongest members.
+        private List<Player> Defenders(Guild enemy)
+        {
+            return enemy.Members.Select(m => PlayerByUid(m.Uid)).OrderByDescending(Power).ThenBy(p => p.Uid).Take(4).ToList();
+        }
+
+        // A defender's durability (GuildBattleParams 204 at most), back by one every 205 seconds once hit but not down; and the
+        // seconds to the next.
+        private (int Progress, int Next) Guard(Guild guild, long uid)
+        {
+            int max = Param(204), interval = Param(205);
+            if (!guild.Guards.TryGetValue(uid, out var guard)) guard = (max, Now());
+            if (guard.Progress > 0 && guard.Progress < max)
+            {
+                var back = (int)Math.Min(max - guard.Progress, (Now() - guard.Since) / interval);
+                guard = (guard.Progress + back, guard.Since + back * (long)interval);
+            }
+            guild.Guards[uid] = guard;
+            return (guard.Progress, guard.Progress > 0 && guard.Progress < max ? (int)(guard.Since + interval - Now()) : interval);
+        }
+
+        // The row OnBattlePlayerData reads: [uid, level, name, vip, frame*10000+avatar, power, [0, class, suit, weapon, wing]].
+        private static JsonArray FighterRow(Player player)
+        {
+            return new JsonArray(player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, Power(player), new JsonArray(0, player.Career, 0, 0, 0));
+        }
+
+        // 998: the guild is at no war.
+        private JsonObject AtWar(Request request, Func<Player, Guild, JsonObject> answer)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                WarPhase(guild);
+                return guild.Enemy == null ? Err(998) : answer(player, guild);
+            }));
+        }
+
+        // {d: the enemy's defenders, p: [[durability, seconds to the next point back]...]}.
+        private JsonObject GuildDefend(Request request)
+        {
+            return AtWar(request, (player, guild) =>
+            {
+                var defenders = Defenders(guild.Enemy);
+                return Ok(new JsonObject
+                {
+                    ["d"] = new JsonArray(defenders.Select(d => (JsonNode)FighterRow(d)).ToArray()),
+                    ["p"] = new JsonArray(defenders.Select(d => { var g = Guard(guild, d.Uid); return (JsonNode)new JsonArray(g.Progress, g.Next); }).ToArray()),
+                });
+            });
+        }
+
+        // The player's challenges: GuildBattleParams 2 at most, one back every 18 seconds.
+        private int Challenges(Player player)
+        {
+            int max = Param(2), interval = Param(18);
+            if (player.WarChallenges < 0) player.WarChallenges = max;
+            if (player.WarChallenges >= max) player.WarChallengeTime = Now();
+            var back = (int)Math.Min(max - player.WarChallenges, (Now() - player.WarChallengeTime) / interval);
+            player.WarChallenges += back;
+            player.WarChallengeTime += back * (long)interval;
+            return player.WarChallenges;
+        }
+
+        // The enemy team of a defender: he and his guild's next strongest, 5 at most.
+        private List<Player> EnemyTeam(Guild guild, int index)
+        {
+            var defenders = Defenders(guild.Enemy);
+            var defender = defenders[index];
+            return new[] { defender }.Concat(guild.Enemy.Members.Select(m => PlayerByUid(m.Uid)).Where(p => p != defender)
+                .OrderByDescending(Power).ThenBy(p => p.Uid)).Take(5).ToList();
+        }
+
+        // ?i=<defender index>: {e: the enemy team, p: [], c: [challenges, bought, seconds to the next], t: now,
+        // i: {uid: frozen until} of the player's guild mates}. 997: the defender is down.
+        private JsonObject GuildTeam(Request request)
+        {
+            return AtWar(request, (player, guild) =>
+            {
+                var index = int.Parse(request.Query["i"] ?? "-1");
+                var defenders = Defenders(guild.Enemy);
+                if (index < 0 || index >= defenders.Count) return Err(800);
+                if (Guard(guild, defenders[index].Uid).Progress <= 0) return Err(997);
+                var frozen = new JsonObject();
+                foreach (var mate in guild.Members.Select(m => PlayerByUid(m.Uid)).Where(p => p.FrozenUntil > Now())) frozen[mate.Uid.ToString()] = mate.FrozenUntil;
+                var challenges = Challenges(player);
+                return Ok(new JsonObject
+                {
+                    ["e"] = new JsonArray(EnemyTeam(guild, index).Select(p => (JsonNode)FighterRow(p)).ToArray()),
+                    ["p"] = new JsonArray(),
+                    ["c"] = new JsonArray(challenges, player.WarPaid, (int)(player.WarChallengeTime + Param(18) - Now())),
+                    ["t"] = Now(),
+                    ["i"] = frozen,
+                });
+            });
+        }
+
+        // ?i=<uid>: a guild mate's fighter row, to invite him. 990: not a mate, 991: he rests.
+        private JsonObject GuildMateImage(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var mate = PlayerByUid(long.Parse(request.Query["i"] ?? "0"));
+                if (mate == null || mate.Guild != guild || mate == player) return Err(990);
+                if (mate.FrozenUntil > Now()) return Err(991);
+                return Ok(FighterRow(mate));
+            }));
+        }
+
+        // ?i=<uid>: ends a guild mate's rest for GuildBattleParams 6 diamonds. ret {z: tokens}.
+        private JsonObject GuildUnfreeze(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var mate = PlayerByUid(long.Parse(request.Query["i"] ?? "0"));
+                if (mate == null || mate.Guild != guild) return Err(990);
+                if (!Take(player, 9002, Param(6))) return Err(810);
+                mate.FrozenUntil = 0;
+                return Ok(new JsonObject { ["z"] = TokensJson(player) });
+            }));
+        }
+
+        // A player's data as PkManager.InitBattleMemberDatas reads it: what /user/info gives, with "i" his uid.
+        private static JsonObject FighterJson(Player player)
+        {
+            var json = player.ToJson(Now());
+            json["i"] = player.Uid;
+            return json;
+        }
+
+        // ?i=<defender index>&p=<mates' uids, or 0>: a challenge (or, with none in hand, GuildBattleParams 3 + 4 per one bought
+        // before in diamonds); the mates then rest for 18 seconds. 997: the defender is down, 990/991: a mate is no mate or
+        // rests, 810: too few diamonds. ret {t: fight token, p: the player's team, e: the enemy team, i: inspire points}.
+        private JsonObject GuildFight(Request request)
+        {
+            return AtWar(request, (player, guild) =>
+            {
+                var index = int.Parse(request.Query["i"] ?? "-1");
+                var defenders = Defenders(guild.Enemy);
+                if (index < 0 || index >= defenders.Count) return Err(800);
+                if (Guard(guild, defenders[index].Uid).Progress <= 0) return Err(997);
+                var mates = (request.Query["p"] ?? "0").Split(',').Select(long.Parse).Where(uid => uid != 0).Distinct().Select(PlayerByUid).ToList();
+                if (mates.Count > 4 || mates.Any(m => m == null || m.Guild != guild || m == player)) return Err(990);
+                if (mates.Any(m => m.FrozenUntil > Now())) return Err(991);
+                if (Challenges(player) > 0)
+                {
+                    if (player.WarChallenges == Param(2)) player.WarChallengeTime = Now();
+                    player.WarChallenges--;
+                }
+                else
+                {
+                    if (!Take(player, 9002, Param(3) + Param(4) * player.WarPaid)) return Err(810);
+                    player.WarPaid++;
+                }
+                foreach (var mate in mates) mate.FrozenUntil = Now() + Param(18);
+                player.FightToken = Guid.NewGuid().ToString("N");
+                player.WarFight = (index, mates.Select(m => m.Uid).ToArray());
+                return Ok(new JsonObject
+                {
+                    ["t"] = player.FightToken,
+                    ["p"] = new JsonArray(new[] { player }.Concat(mates).Select(p => (JsonNode)FighterJson(p)).ToArray()),
+                    ["e"] = new JsonArray(EnemyTeam(guild, index).Select(p => (JsonNode)FighterJson(p)).ToArray()),
+                    ["i"] = guild.Inspire,
+                });
+            });
+        }
+
+        // ?w=<1 won, 0 lost>, the fight token of /guild/fight in the "token" header (847 without it). A win takes
+        // GuildBattleParams 206 from the defender's durability, gives the player GuildBattleScores 1's score (Min to Max) and
+        // 5000 gold, a chest (its Drop: to open in OpenTime, gone PastTime after) that the guild counts too, and the logs of
+        // both guilds; a loss gives 1000 gold. Both count for guild task 2. ret {z: tokens, d: the reward list, y: [score]}.
+        private JsonObject GuildFightResult(Request request)
+        {
+            return AtWar(request, (player, guild) =>
+            {
+                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+                player.FightToken = null;
+                var defender = Defenders(guild.Enemy)[player.WarFight.Guard];
+                Progress(player, guild, 2);
+                if (request.Query["w"] != "1")
+                    return Ok(new JsonObject { ["d"] = Give(player, new[] { (9001, 1000L) }), ["z"] = TokensJson(player), ["y"] = new JsonArray(0) });
+                var guard = Guard(guild, defender.Uid);
+                guild.Guards[defender.Uid] = (Math.Max(0, guard.Progress - Param(206)), Now());
+                var scores = Row("GuildBattleScores", 1);
+                var score = _random.Next((int)scores["Min"], (int)scores["Max"] + 1);
+                player.GuildWarScore += score;
+                var chest = Row("GuildBattleChests", (int)scores["Drop"]);
+                var id = player.GuildBoxes.Count == 0 ? 1 : (int)player.GuildBoxes.Max(b => b[0]) + 1;
+                var opens = Now() + (int)chest["OpenTime"];
+                player.GuildBoxes.Add(new long[] { id, (int)chest["Id"], opens, opens + (int)chest["PastTime"] });
+                guild.Chests.Add((int)chest["Id"]);
+                Event(guild.WarLogs, 21, player.Name, guild.Enemy.Name, defender.Name);
+                Event(guild.WarLogs, 41, player.Name, (string)chest["Name"]);
+                Event(guild.Enemy.WarLogs, 31, guild.Name, player.Name, defender.Name);
+                Event(guild.Enemy.WarLogs, 33, guild.Name);
+                if (!guild.Enemy.Attackers.Any(a => a.Guild == guild)) guild.Enemy.Attackers.Add((guild, false));
+                return Ok(new JsonObject { ["d"] = Give(player, new[] { (9001, 5000L) }), ["z"] = TokensJson(player), ["y"] = new JsonArray(score) });
+            });
+        }
+
+        // ?t=<9001 gold or 9002 diamonds>: GuildBattleParams 7 gold for 8 points, or 9 diamonds for 10, to the guild's inspire.
+        // 811/810: too little gold/diamonds. ret {z: tokens, y: [inspire points]}.
+        private JsonObject GuildInspire(Request request)
+        {
+            return AtWar(request, (player, guild) =>
+            {
+                var gold = request.Query["t"] == "9001";
+                if (!Take(player, gold ? 9001 : 9002, Param(gold ? 7 : 9))) return Err(gold ? 811 : 810);
+                guild.Inspire += Param(gold ? 8 : 10);
+                return Ok(new JsonObject { ["z"] = TokensJson(player), ["y"] = new JsonArray(guild.Inspire) });
+            });
+        }
+
+        // After the war: the player's rank reward (GuildBattleRewards' RewardWin for his rank, rank 0 the joining reward),
+        // once. 998: the war is on or long over, 994: claimed.
+        private JsonObject GuildBonus(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                WarPhase(guild);
+                if (guild.Enemy != null || guild.WarEnd <= Now()) return Err(998);
+                if (player.WarBonusTaken) return Err(994);
+                var rank = WarRank(player, guild);
+                var row = _tables["GuildBattleRewards"].AsArray().FirstOrDefault(r => rank >= (int)r["RankMin"] && rank <= (int)r["RankMax"]);
+                if (row == null) return Err(800);
+                player.WarBonusTaken = true;
+                var items = JsonNode.Parse((string)row["RewardWin"]).AsArray().Select(i => ((int)i[1], (long)(int)i[2]));
+                return Ok(new JsonObject { ["d"] = Give(player, items), ["z"] = TokensJson(player) });
+            }));
+        }
+
+        // The guilds that attacked the player's: [[guild id, 1 if revenged, icon, name, chairman's name, score, level]...].
+        private JsonObject GuildEnemies(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild => Ok(new JsonArray(guild.Attackers.Where(a => _guilds.Contains(a.Guild)).Select(a =>
+                (JsonNode)new JsonArray(a.Guild.Id, a.Revenged ? 1 : 0, a.Guild.Icon, a.Guild.Name, PlayerByUid(a.Guild.Members.First(m => m.Title == 3).Uid).Name,
+                    a.Guild.Score, a.Guild.Level)).ToArray()))));
+        }
+
+        // ?i=<guild id>: an admin starts a war (GuildBattleTime, 2 days) on a guild that attacked his, for GuildBattleParams
+        // 16 + 17 per war before of the guild's fund. 944: not an admin, 993: at war already, 960: too little fund.
+        // ret {y: [wars, fund]}.
+        private JsonObject GuildRevenge(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                WarPhase(guild);
+                var index = guild.Attackers.FindIndex(a => a.Guild.Id.ToString() == request.Query["i"] && !a.Revenged && _guilds.Contains(a.Guild));
+                if (index < 0) return Err(988);
+                if (TitleOf(guild, player) < 2) return Err(944);
+                if (guild.Enemy != null) return Err(993);
+                var cost = Param(16) + guild.WarCount * Param(17);
+                if (guild.Money < cost) return Err(960);
+                guild.Money -= cost;
+                guild.Enemy = guild.Attackers[index].Guild;
+                guild.Attackers[index] = (guild.Enemy, true);
+                guild.WarEnd = Now() + 172800;
+                guild.WarCount++;
+                guild.Revenge = true;
+                guild.Inspire = 0;
+                guild.Guards.Clear();
+                guild.Chests.Clear();
+                foreach (var member in guild.Members) PlayerByUid(member.Uid).WarBonusTaken = false;
+                return Ok(new JsonObject { ["y"] = new JsonArray(guild.WarCount, guild.Money) });
+            }));
+        }
+
+        // The player's war chests: [[box id, GuildBattleChests Id, seconds until it opens, seconds from then until it is gone]...].
+        private static JsonArray BoxesJson(Player player)
+        {
+            player.GuildBoxes.RemoveAll(b => b[3] <= Now());
+            return new JsonArray(player.GuildBoxes.Select(b => (JsonNode)new JsonArray(b[0], b[1], Math.Max(0, b[2] - Now()), b[3] - Math.Max(b[2], Now()))).ToArray());
+        }
+
+        // ?i=<box id>: opens a chest whose time has come: its Content. 994: not there (opened or gone), 800: not yet.
+        // ret {d: the reward list}.
+        private JsonObject GuildOpenBox(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                BoxesJson(player);
+                var box = player.GuildBoxes.FirstOrDefault(b => b[0].ToString() == request.Query["i"]);
+                if (box == null) return Err(994);
+                if (box[2] > Now()) return Err(800);
+                player.GuildBoxes.Remove(box);
+                var items = JsonNode.Parse((string)Row("GuildBattleChests", (int)box[1])["Content"]).AsArray().Select(i => ((int)i[1], (long)(int)i[2]));
+                return Ok(new JsonObject { ["d"] = Give(player, items) });
+            }));
+        }
+
+        #endregion
     }
 }

@@ -50,8 +50,17 @@ namespace Assets.Scripts.UI.PopUp.Guild
         public override void OnFormShow(params object[] param)
         {
             base.OnFormShow(param);
+            var guildData = MonoBehaviourSingleton<DataManager>.Instance.PlayerData.GuildData;
+            ShowLogs(_attackLogItems, _attackLogItem, _attackNoLog, guildData.GetAttackLogs());
+            ShowLogs(_defendLogItems, _defendLogItem, _defendNoLog, guildData.GetDefendLogs());
             _attackToggle.isOn = true;
             OnToggleChange(true);
+        }
+
+        private void ShowLogs(List<Text> items, Text template, GameObject noLog, List<GuildBattleLog> logs)
+        {
+            ShowListItems(items, template, logs.Count, (item, i) => item.text = logs[i].Content);
+            noLog.SetActive(logs.Count == 0);
         }
 
         public void OnToggleChange(bool flag)

@@ -83,10 +83,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
                         DataManager.Instance.PlayerData.GuildData.GuildMoney = (int)data["y"][1];
                     }
                     MonoBehaviourSingleton<UIManager>.Instance.HideForm(UIFormId.UIGuildBattleRevengeForm);
-                    if (!MonoBehaviourSingleton<UIManager>.Instance.GetForm(UIFormId.UIBattleForm))
-                    {
-                        MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIBattleForm);
-                    }
+                    SingletonObject<UIGotoManager>.Instance.ShowForm(GoToPage.GuildBattle);
                     TipControl.Instance.Tip_One(GameConst.StringGuildBattleMatchSuccessfully);
                     break;
                 default:

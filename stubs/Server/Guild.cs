@@ -39,7 +39,6 @@ namespace GameServer
     {
         [JsonIgnore] public Guild Guild;    // null: in none
         public long QuitGuildTime;          // when the player last left a guild (GameConfigs 1606: hours before applying again)
-        public long LastOnline;
         public long GuildContribution;      // all the player gave the guild (the member list's), beside the spendable 9004
         public int[] Donations = new int[4];            // GuildTributes done today (Id 1..4)
         public Dictionary<int, int> GuildSkills = new Dictionary<int, int>();   // learned level by GuildSkills Id
@@ -155,11 +154,6 @@ namespace GameServer
         {
             var account = _accounts.First(a => a.UserName == userName);
             return _players[(account.Id, ServerId)];
-        }
-
-        private Player PlayerByUid(long uid)
-        {
-            return _players.Values.FirstOrDefault(p => p.Uid == uid);
         }
 
         // 945: the player is in no guild.
@@ -307,12 +301,6 @@ namespace GameServer
                 row.Add(title);
             }
             return row;
-        }
-
-        // The combat power the server counts for a player it keeps: by level.
-        private static long Power(Player player)
-        {
-            return player.Level * 1000L;
         }
 
         // ?i=<guild id>&t=<GuildListType: 0 members, 1 applicants (admins), 2 the war score rank>.

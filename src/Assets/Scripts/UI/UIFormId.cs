@@ -164,6 +164,7 @@ namespace Assets.Scripts.UI
         UIPvPPlayerInfoForm,
         UIPvPRankForm,
         UIPvPRecordForm,
+        UIPvPRewardForm,
         UIPvPWinForm,
         UIRankForm,
         UIRankHeadForm,

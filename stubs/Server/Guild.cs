@@ -181,11 +181,6 @@ namespace GameServer
             return guild.Members.FirstOrDefault(m => m.Uid == player.Uid).Title;
         }
 
-        private int Config(int id)
-        {
-            return (int)Row("GameConfigs", id)["Value"];
-        }
-
         private int MaxMembers(Guild guild)
         {
             return (int)Row("GuildUpgrades", guild.Level)["member"];

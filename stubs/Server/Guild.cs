@@ -55,7 +55,7 @@ namespace GameServer
         public long FrozenUntil;            // a teammate rests after a fight until then
         public bool WarBonusTaken;          // the war's rank reward was claimed
         public List<long[]> GuildBoxes = new List<long[]>();  // [box id, GuildBattleChests Id, opens at, gone at]
-        [JsonIgnore] public (int Guard, long[] Team) WarFight;   // the guard and the team of the fight under way
+        [JsonIgnore] public (int Guard, long[] Team, string Token) WarFight;   // the guard, team and token of the fight under way
 
         // "g", what BasePlayerData.InitGuildData reads: [guild id, guild name, [[skill, learned level]...]], null out of a guild.
         public JsonArray GuildJson()
@@ -148,6 +148,12 @@ namespace GameServer
                     Event(guild.WarLogs, 33, (string)name);
                 }
             }
+        }
+
+        // A guild by name (what a test reads of the stand-in's state).
+        public Guild GuildNamed(string name)
+        {
+            lock (_lock) return _guilds.FirstOrDefault(g => g.Name == name);
         }
 
         private Player PlayerByName(string userName)
@@ -807,11 +813,10 @@ namespace GameServer
                     player.WarPaid++;
                 }
                 foreach (var mate in mates) mate.FrozenUntil = Now() + Param(18);
-                player.FightToken = Guid.NewGuid().ToString("N");
-                player.WarFight = (index, mates.Select(m => m.Uid).ToArray());
+                player.WarFight = (index, mates.Select(m => m.Uid).ToArray(), Guid.NewGuid().ToString("N"));
                 return Ok(new JsonObject
                 {
-                    ["t"] = player.FightToken,
+                    ["t"] = player.WarFight.Token,
                     ["p"] = new JsonArray(new[] { player }.Concat(mates).Select(p => (JsonNode)FighterJson(p)).ToArray()),
                     ["e"] = new JsonArray(EnemyTeam(guild, index).Select(p => (JsonNode)FighterJson(p)).ToArray()),
                     ["i"] = guild.Inspire,
@@ -827,8 +832,8 @@ namespace GameServer
         {
             return AtWar(request, (player, guild) =>
             {
-                if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
-                player.FightToken = null;
+                if (player.WarFight.Token == null || request.Headers["token"] != player.WarFight.Token) return Err(847);
+                player.WarFight.Token = null;
                 var defender = Defenders(guild.Enemy)[player.WarFight.Guard];
                 Progress(player, guild, 2);
                 if (request.Query["w"] != "1")

@@ -18,6 +18,8 @@ namespace Assets.Scripts.UI.PopUp.Guild
         [SerializeField] private GameObject _rankPanel;
         [SerializeField] private GuildRankTopItem[] _rankTops;
 
+        private GuildTab _tab;
+
         private GuildData guildData
         {
             get { return MonoBehaviourSingleton<DataManager>.Instance.PlayerData.GuildData; }
@@ -27,7 +29,13 @@ namespace Assets.Scripts.UI.PopUp.Guild
         {
             base.OnFormShow(param);
             RefreshGuild();
-            OpenTab(param != null && param.Length > 0 ? (GuildTab)param[0] : GuildTab.Map);
+            _tab = param != null && param.Length > 0 ? (GuildTab)param[0] : GuildTab.Map;
+            Invoke("OpenShownTab", 0f);   //地图入栈后再打开页签的界面，否则其会压在地图下
+        }
+
+        private void OpenShownTab()
+        {
+            OpenTab(_tab);
         }
 
         public override void OnFormDiscover()

@@ -1,0 +1,365 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Assets.Scripts.NetWork;
+using GameServer;
+using Start;
+using Xunit;
+
+// The guild and the guild war as a player plays them: one boot for each class, logged in as a kept player
+// (data/players.json) of the kept guilds (data/guilds.json), each test starting and ending on the main screen.
+public abstract class GuildGame : IDisposable
+{
+    public readonly GameServers Servers;
+    public readonly Game Game;
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "guild-" + Guid.NewGuid().ToString("N"));
+
+    protected GuildGame(string userName)
+    {
+        var root = Play.Root();
+        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+        Servers = new GameServers(root);
+        Servers.Start(new Uri(url));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+        Game = new Game();
+        Game.Boot();
+        Play.LoginAs(Game, userName);
+        Game.Wait(5);   // the main screen takes touches once the stage is under way
+    }
+
+    public void Dispose()
+    {
+        Servers.Stop();
+        HttpClient.IsInGameScene = false;
+        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
+    }
+}
+
+public sealed class NoGuildGame : GuildGame { public NoGuildGame() : base("guild_free") { } }
+public sealed class GuildLeaderGame : GuildGame { public GuildLeaderGame() : base("guild_lead") { } }
+public sealed class GuildStoreGame : GuildGame { public GuildStoreGame() : base("guild_c_lead") { } }
+
+public abstract class GuildPlay
+{
+    protected readonly Game Game;
+    protected readonly GameServers Servers;
+
+    protected GuildPlay(GuildGame guild)
+    {
+        Game = guild.Game;
+        Servers = guild.Servers;
+    }
+
+    protected void Press(params string[] names)
+    {
+        foreach (var name in names)
+        {
+            Assert.True(Game.Press(name), "No " + name + " on the screen:\n" + Game.Screen());
+            Game.Wait(0.5f);
+        }
+    }
+
+    // The screen's part from a form's header on (the forms shown after it included), once it shows the text.
+    protected string Form(string form, string text = "")
+    {
+        var screen = Play.Until(Game, "[" + form + "]");
+        for (int i = 0; i < 100 && !screen.Substring(screen.IndexOf("[" + form + "]")).Contains(text); i++)
+        {
+            Game.Wait(0.1f);
+            screen = Play.Until(Game, "[" + form + "]");
+        }
+        screen = screen.Substring(screen.IndexOf("[" + form + "]"));
+        Assert.True(screen.Contains(text), "No " + text + " in " + form + ":\n" + screen);
+        return screen;
+    }
+
+    // Lets game time pass until the text is off the screen.
+    protected void Gone(string text)
+    {
+        for (int i = 0; i < 100 && Game.Screen().Contains(text); i++) Game.Wait(0.1f);
+        Assert.DoesNotContain(text, Game.Screen());
+    }
+
+    // How many buttons of that name the screen shows.
+    protected static int Count(string screen, string name)
+    {
+        return screen.Split('\n').Where(line => line.StartsWith("  buttons:")).Sum(line => line.Substring(10).Split(", ").Count(n => n.Trim() == name));
+    }
+
+    // Closes the top form: the last "Close" on the screen.
+    protected void Back()
+    {
+        Press("Close#" + Count(Game.Screen(), "Close"));
+    }
+
+    // Closes forms until the main screen is alone.
+    protected void Home()
+    {
+        for (int i = 0; i < 8 && Game.Screen().Contains("Close"); i++) Back();
+        Assert.DoesNotContain("Close", Game.Screen());
+    }
+}
+
+[Collection("Boot")]
+public class NoGuildTests : GuildPlay, IClassFixture<NoGuildGame>
+{
+    public NoGuildTests(NoGuildGame guild) : base(guild) { }
+
+    [Fact]
+    public void ListSearchApplyThenCreateRefusingBadNames()
+    {
+        var player = Servers.Kept("流浪剑客");
+        Press("Guild");
+        Assert.Contains("\"烈焰堂\"", Form("UINoGuildForm", "\"龙之谷\"  \"5/20\""));
+        Press("Search");
+        Play.Until(Game, "\"输入不能为空\"");
+        Assert.True(Game.Type("SearchName", "星辰"));
+        Press("Search");
+        Assert.DoesNotContain("龙之谷", Form("UINoGuildForm", "\"星辰殿\"  \"4/15\""));
+        Press("Apply");
+        Form("UINoGuildForm", "\"已申请\"");
+        Assert.Contains(player.Uid, Servers.GuildNamed("星辰殿").Applicants);
+
+        Press("Create");
+        Assert.Contains("\"800/500\"", Form("UICreateGuild"));
+        Press("Confirm");
+        Play.Until(Game, "\"公会名称不合法或已被使用\"");
+        Assert.True(Game.Type("NameInput", "龙之谷"));
+        Press("Confirm");
+        Play.Until(Game, "\"昵称已存在\"");
+        Assert.True(Game.Type("NameInput", "风云阁"));
+        Press("Notice", "Pick#2");
+        Form("UICreateGuild", "\"每日捐献，一起升级公会。\"");
+        Press("Confirm");
+        Form("UIGuildMapForm", "\"风云阁\"  \"1级\"");
+        var guild = Servers.GuildNamed("风云阁");
+        Assert.Equal(2, guild.Notice);
+        Assert.Equal((player.Uid, 3), guild.Members.Single());
+        Assert.Equal(300, player.Money);
+        Assert.DoesNotContain(player.Uid, Servers.GuildNamed("星辰殿").Applicants);
+        Home();
+    }
+}
+
+[Collection("Boot")]
+public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
+{
+    public GuildLeaderTests(GuildLeaderGame guild) : base(guild) { }
+
+    private Guild Dragons { get { return Servers.GuildNamed("龙之谷"); } }
+
+    private void Open(string building)
+    {
+        Press("Guild");
+        Form("UIGuildMapForm", "\"龙之谷\"");
+        Press(building);
+    }
+
+    [Fact]
+    public void InfoDonatesChangesManifestoAndIconAndLogsIt()
+    {
+        var leader = Servers.Kept("龙骑士");
+        Open("GuildInfo");
+        Form("UIGuildForm", "\"团结一心，共创辉煌！\"  \"龙骑士\"  \"5/20\"");
+        var (money, gold, reputation) = (Dragons.Money, leader.Gold, leader.Contribution);
+        Press("Donate", "Donate");
+        Play.Until(Game, "个人贡献 x 20");
+        Press("Donate");
+        Play.Until(Game, "\"捐献次数不足\"");
+        Assert.Equal(money + 400 + 300, Dragons.Money);   // and the day's donation task done
+        Assert.Equal(gold - 40000, leader.Gold);
+        Assert.Equal(reputation + 40 + 30, leader.Contribution);
+        Press("ChangeNotice", "Pick#4");
+        Form("UIGuildForm", "\"公会战全员出击，胜利属于我们！\"");
+        Press("ChangeIcon", "Pick#5", "Confirm");
+        Assert.Equal(4, Dragons.Notice);
+        Assert.Equal(5, Dragons.Icon);
+        Form("UIGuildForm", "龙骑士更换了公会图标\"  ");
+        Assert.Contains("龙骑士进行了金币捐献", Game.Screen());
+        Home();
+    }
+
+    [Fact]
+    public void MembersApproveRefuseAppointAndKickByTheirTitles()
+    {
+        Open("GuildMember");
+        Form("UIMemberListForm", "\"铁壁守卫\"");
+        Press("Guild_Requst");
+        Form("UIMemberListForm", "\"见习法师\"");
+        Press("Agree#6");   // the applicants' come after the 5 members'
+        Form("UIMemberListForm", "\"新手弓手\"  \"25000\"  \"0\"  \"成员\"");
+        Press("Refuse");
+        Gone("见习法师");
+        Assert.Contains(Dragons.Members, m => m.Uid == Servers.Kept("新手弓手").Uid);
+        Assert.Empty(Dragons.Applicants);
+        Press("Agree#3");   // the members in title order: chairman, vice chairman, then members
+        Form("UIGuildManageForm", "\"烈焰法师\"  \"成员\"");
+        Press("Appoint");
+        Form("UIMemberListForm", "\"烈焰法师\"  \"38000\"  \"0\"  \"副会长\"");
+        Press("Agree#4");
+        Form("UIGuildManageForm", "\"疾风射手\"");
+        Press("Appoint");
+        Play.Until(Game, "\"副会长人数已满\"");
+        Back();
+        Press("Agree#5");
+        Form("UIGuildManageForm", "\"铁壁守卫\"");
+        Press("Kick");
+        Play.Until(Game, "\"5/20\"");
+        Assert.DoesNotContain(Dragons.Members, m => m.Uid == Servers.Kept("铁壁守卫").Uid);
+        Assert.Null(Servers.Kept("铁壁守卫").Guild);
+        Press("Exit");
+        Play.Until(Game, "\"请先将其他成员请出公会后再解散\"");
+        Home();
+    }
+
+    [Fact]
+    public void TasksShowTheDaysProgressAndJump()
+    {
+        Open("GuildTask");
+        var tasks = Form("UIGuildTaskForm", "\"公会战\"  \"在公会战中挑战2次\"");
+        var order = new[] { "\"公会捐献\"", "\"公会战\"", "\"公会首领\"" }.OrderBy(name => tasks.IndexOf(name)).ToList();
+        Press("Goto#" + (order.IndexOf("\"公会战\"") + 1));   // the war's (a finished task goes last)
+        Form("UIGuildBattleForm", "\"星辰之主\"");
+        Home();
+    }
+
+    [Fact]
+    public void SkillsAreLearnedByTheMemberUpToTheGuildsResearch()
+    {
+        var leader = Servers.Kept("龙骑士");
+        Open("GuildSkill");
+        Form("UiGuildSkillForm", "\"坚韧\"  \"全体成员暴击抵抗提高0%\"");
+        var (reputation, money) = (leader.Contribution, Dragons.Money);
+        Press("Learn");
+        Form("UiGuildSkillForm", "\"坚韧\"  \"全体成员暴击抵抗提高1%\"  \"1\"  \"已达公会研究上限\"");
+        Assert.Equal(reputation - 100, leader.Contribution);
+        Assert.Equal(1, leader.GuildSkills[1]);
+        Press("StudyTab", "Research");
+        Play.Until(Game, "\"研究成功\"");
+        Assert.Equal(2, Dragons.Skills[1]);
+        Assert.Equal(money - 2000, Dragons.Money);
+        Home();
+    }
+
+    [Fact]
+    public void ShopSellsEachGoodsOnceADayForContribution()
+    {
+        var leader = Servers.Kept("龙骑士");
+        Open("GuildShop");
+        Assert.Equal(4, Count(Form("UIGuildShopForm", "Purchase"), "Purchase"));
+        var (reputation, essence) = (leader.Contribution, leader.Items.TryGetValue(3001, out var held) ? held : 0);
+        Press("Purchase");
+        Play.Until(Game, "徽章精华</color> x 5");
+        Assert.Equal(3, Count(Form("UIGuildShopForm"), "Purchase"));
+        Assert.Equal(reputation - 200, leader.Contribution);
+        Assert.Equal(essence + 5, leader.Items[3001]);
+        Assert.Contains(1, leader.GuildShopBought);
+        Home();
+    }
+
+    [Fact]
+    public void RankTopsAndAList()
+    {
+        Open("GuildRank");
+        Form("UIGuildMapForm", "\"龙之谷\"  \"龙骑士\"  \"公会等级3\"");
+        Press("Top2");
+        var list = Form("UIGuildRankForm", "\"烈焰堂\"  \"烈焰堂主\"  \"公会积分:\"  \"900\"  \"3\"");
+        Assert.Contains("\"星辰殿\"  \"星辰之主\"  \"公会积分:\"  \"2100\"  \"2\"", list);
+        Home();
+    }
+
+    [Fact]
+    public void WarShowsTheDefendersInspiresAndRanks()
+    {
+        var leader = Servers.Kept("龙骑士");
+        Open("GuildBattle");
+        Form("UIGuildBattleForm", "\"星辰之主\"  \"32000\"  \"3/3\"");
+        Press("Record");
+        var (inspire, gold, money) = (Dragons.Inspire, leader.Gold, leader.Money);
+        Press("Gold");
+        Play.Until(Game, "\"鼓舞成功，鼓舞值+1\"");
+        Press("Diamond");
+        Play.Until(Game, "\"鼓舞成功，鼓舞值+5\"");
+        Assert.Equal(inspire + 6, Dragons.Inspire);
+        Assert.Equal(gold - 20000, leader.Gold);
+        Assert.Equal(money - 20, leader.Money);
+        Back();
+        Press("Rank#2");   // the main screen's is the first
+        Form("UIGulidBattleRankForm", "\"我的排名：");
+        Home();
+    }
+
+    [Fact]
+    public void WarChallengeWithMatesWinsAChestThatOpensInTime()
+    {
+        var leader = Servers.Kept("龙骑士");
+        Open("GuildBattle");
+        Form("UIGuildBattleForm", "\"3/3\"");
+        Press("Challenge");
+        Form("UIGuildBattleTeamForm", "Assist, Assist");
+        Press("Invite");
+        Form("UIGuildBattleTeamForm", "Kick, Kick, Kick, Kick, Kick, Fight");
+        var score = leader.GuildWarScore;
+        Press("Fight");
+        Play.Until(Game, "[UIGuildBattleWinForm]");
+        Form("UIGuildBattleForm", "\"星辰之主\"  \"32000\"  \"2/3\"");
+        Assert.True(leader.GuildWarScore >= score + 80);
+        Assert.True(Dragons.Members.Select(m => Servers.Kept().First(p => p.Uid == m.Uid)).Count(p => p.FrozenUntil > 0) >= 1);
+        Home();
+        Open("GuildBox");
+        Form("UIGuildBoxForm", "\"守护宝箱\"");
+        System.Threading.Thread.Sleep(10000);   // the chest opens 10 s after it was won (GuildBattleChests 1), on the servers' clock
+        Game.Wait(10);
+        Press("Box", "Sell");
+        Play.Until(Game, "徽章精华</color> x 2");
+        Assert.Empty(leader.GuildBoxes);
+        Home();
+        Open("Log");
+        Form("UIGuildBattleLogListForm", "龙骑士击败了星辰殿的守卫星辰之主");
+        Home();
+    }
+}
+
+[Collection("Boot")]
+public class GuildStoreTests : GuildPlay, IClassFixture<GuildStoreGame>
+{
+    public GuildStoreTests(GuildStoreGame guild) : base(guild) { }
+
+    [Fact]
+    public void AfterTheWarTheStoreShowsChestsAndTheRankRewardOnce()
+    {
+        var chief = Servers.Kept("烈焰堂主");
+        Press("Guild");
+        Form("UIGuildMapForm", "\"烈焰堂\"");
+        Press("GuildBattle");
+        Form("UIGuildBattleForm", "Chest, Chest(Clone), Claim");
+        Press("Chest");
+        Form("UIGuildBoxInfoForm", "\"守护宝箱\"");
+        Back();
+        var reputation = chief.Contribution;
+        Press("Claim");
+        Form("UIRewardItemsForm", "\"50\"");
+        Assert.True(chief.WarBonusTaken);
+        Assert.Equal(reputation + 50, chief.Contribution);
+        Home();
+    }
+
+    [Fact]
+    public void RevengeFromTheBoxLogStartsAWarOnTheAttacker()
+    {
+        var flames = Servers.GuildNamed("烈焰堂");
+        Press("Guild");
+        Press("GuildBox");
+        Form("UIGuildBoxForm", "星辰殿公会向我们发起了进攻");
+        Press("Revenge");
+        Form("UIGuildBattleRevengeForm", "\"星辰殿\"  \"星辰之主\"");
+        Press("Revenge#2");   // the box log's is the first
+        Form("UIConfirmForm", "\"复仇需要花费公会资金1500，确定发起复仇吗？\"");
+        Press("Confirm");
+        Form("UIGuildBattleForm", "\"星辰之主\"  \"32000\"  \"3/3\"");
+        Assert.Equal("星辰殿", flames.Enemy.Name);
+        Assert.Equal(6500, flames.Money);
+        Home();
+    }
+}

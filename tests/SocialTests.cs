@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Assets.Scripts.NetWork;
+using Assets.Scripts.UI.PopUp.Trump;
+using UnityEngine;
 using GameServer;
 using Start;
 using Xunit;
@@ -54,7 +57,13 @@ public class SocialTests : IClassFixture<SocialGame>
     {
         foreach (var name in names)
         {
-            Assert.True(_game.Press(name), "No " + name + " on the screen:\n" + _game.Screen());
+            var pressed = _game.Press(name);
+            for (int i = 0; i < 50 && !pressed; i++)   // a button shown a moment later waits for it
+            {
+                _game.Wait(0.1f);
+                pressed = _game.Press(name);
+            }
+            Assert.True(pressed, "No " + name + " on the screen:\n" + _game.Screen());
             _game.Wait(0.5f);
         }
     }
@@ -82,45 +91,46 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.Contains("\"维护公告\"", box);
         Press("ButtonSelect#2");
         Assert.Contains("\"徽章精华补给，请查收。\"", Form("UIMailBoxForm"));
+        var badges = _servers.PlayerNamed("社交测试者").Items.GetValueOrDefault(3001);
         Press("Receive");
         Play.Until(_game, "徽章精华</color> x 5");
-        Assert.Equal(5, _servers.Kept("社交测试者").Items[3001]);
+        Assert.Equal(badges + 5, _servers.PlayerNamed("社交测试者").Items[3001]);
         Press("Receive");
         Play.Until(_game, "\"附件已全部领取\"");
-        var money = _servers.Kept("社交测试者").Money;
+        var money = _servers.PlayerNamed("社交测试者").Money;
         Press("ReceiveAll");
         Play.Until(_game, "钻石</color> x 200");
-        Assert.Equal(money + 200, _servers.Kept("社交测试者").Money);
+        Assert.Equal(money + 200, _servers.PlayerNamed("社交测试者").Money);
         Press("ReceiveAll");
         Play.Until(_game, "\"附件已全部领取\"");
         Press("ButtonSelect#3", "Delete");
         Gone("维护公告");
-        Assert.Equal(2, _servers.Kept("社交测试者").Mails.Count(mail => mail.State == 2));
+        Assert.Equal(2, _servers.PlayerNamed("社交测试者").Mails.Count(mail => mail.State == 2));
         Press("Close");
     }
 
     [Fact]
     public void FriendsTabsRequestAcceptRefuseAndRemove()
     {
-        var host = _servers.Kept("社交测试者");
+        var host = _servers.PlayerNamed("社交测试者");
         Press("Friends");
         Assert.Contains("\"社交好友甲\"", Play.Until(_game, "\"2/50\""));
         Press("RecommendTab");
         Play.Until(_game, "AddFriend, AddFriend");
         Press("AddFriend");
-        Assert.Single(_servers.Kept().Where(player => player.FriendRequests.Contains(host.Uid)));
+        Assert.Single(_servers.Kept(), player => player.FriendRequests.Contains(host.Uid));
         Press("RequestTab");
         Play.Until(_game, "\"求友者丁\"");
         Press("Agree", "Refuse");
-        Assert.Contains(_servers.Kept("求友者丙").Uid, host.Friends);
-        Assert.Contains(host.Uid, _servers.Kept("求友者丙").Friends);
-        Assert.DoesNotContain(_servers.Kept("求友者丁").Uid, host.Friends);
+        Assert.Contains(_servers.PlayerNamed("求友者丙").Uid, host.Friends);
+        Assert.Contains(host.Uid, _servers.PlayerNamed("求友者丙").Friends);
+        Assert.DoesNotContain(_servers.PlayerNamed("求友者丁").Uid, host.Friends);
         Assert.Empty(host.FriendRequests);
         Press("FriendTab", "FriendTab");
         Play.Until(_game, "\"3/50\"");
         Press("Remove");
-        Assert.DoesNotContain(_servers.Kept("社交好友甲").Uid, host.Friends);
-        Assert.DoesNotContain(host.Uid, _servers.Kept("社交好友甲").Friends);
+        Assert.DoesNotContain(_servers.PlayerNamed("社交好友甲").Uid, host.Friends);
+        Assert.DoesNotContain(host.Uid, _servers.PlayerNamed("社交好友甲").Friends);
         Press("Close");
     }
 
@@ -130,19 +140,19 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("Rank");
         var heads = Form("UIRankHeadForm");
         Assert.Contains("\"战力：", heads);
-        Assert.Contains("\"关卡：幽暗森林-", heads);
+        Assert.Contains("\"关卡：", heads);   // the stage leader: a kept player may be past chapter 1
         Press("Rank#3");
         var list = Play.Until(_game, "\"等级榜\"");
         Assert.Contains("\"路人戊\"  \"等级：52级\"", list);
         Assert.True(list.IndexOf("\"路人戊\"  \"等级：52级\"") < list.IndexOf("\"社交好友甲\"  \"等级：45级\""), list);
         Assert.Contains("\"社交测试者\"  \"等级：40级\"", list);
-        Press("Close", "Close");
+        Press("Close#2", "Close");
     }
 
     [Fact]
     public void RedPacketsPopTakeSendAndRecords()
     {
-        var host = _servers.Kept("社交测试者");
+        var host = _servers.PlayerNamed("社交测试者");
         var money = host.Money;
         Play.Until(_game, "[UIRedPacketButtonForm]");   // RedPacketManager's polling found packets to take
         Press("RedPacketButton");
@@ -164,6 +174,96 @@ public class SocialTests : IClassFixture<SocialGame>
         Play.Until(_game, "\"手快有手慢无\"");
         Press("RecordTab");
         Assert.Contains("\"1\"  \"200\"", Play.Until(_game, "\"0\"  \"0\""));
+        Press("Close");
+    }
+
+    // VIP2 opens the one-key upgrades (GameConfigs 153): this test's own call makes the billing pay a 30-yuan package.
+    private void ReachVip2(Player host)
+    {
+        if (host.Vip >= 2) return;
+        AndroidBilling.Paid = true;
+        _servers.BillingPaid = true;
+        try
+        {
+            Press("VIP", "Pay", "ButtonBuy");   // 30 yuan
+            for (int i = 0; i < 100 && host.Vip < 2; i++) _game.Wait(0.1f);
+            Assert.True(host.Vip >= 2, _game.Screen());
+        }
+        finally
+        {
+            AndroidBilling.Paid = false;
+            _servers.BillingPaid = false;
+        }
+        while (!_game.Screen().EndsWith("[UIGlobalForm]\n") && _game.Press("Close")) _game.Wait(0.5f);
+    }
+
+
+    [Fact]
+    public void TitlesActivateUpgradeEquipAndDecompose()
+    {
+        var host = _servers.PlayerNamed("社交测试者");
+        Press("Title", "ListTab", "Active", "Active");
+        Assert.Equal(new[] { 7001, 7002 }, host.TitleLevels.Keys.OrderBy(id => id));
+        Assert.Equal(4, host.Titles[7001]);
+        Press("Upgrade#2", "Intensity", "Intensity");
+        Assert.Equal(2, host.TitleLevels[7002]);
+        Press("Intensity");   // the next level takes a copy of the title, and none is left
+        Play.Until(_game, "\"材料不足\"");
+        Press("Close#2", "Close");
+        ReachVip2(host);
+        Press("Title", "ListTab", "Upgrade", "IntensityAll");
+        Play.Until(_game, "\"+5\"");
+        Assert.Equal(5, host.TitleLevels[7001]);
+        Assert.Equal(200 - 30 - 150, host.Items[101]);
+        Press("Close#2", "MainTab", "Replace", "Choose");
+        Assert.Equal(7002, host.MainTitle);
+        Assert.True(ModelShown<Assets.Scripts.UI.TitleBar.PlayerTitleBar>(7002));   // over the player's head
+        Press("CollectionTab");
+        Assert.Contains("\"至尊王者\"  \"未激活\"", Form("UIPlayerTitleForm"));
+        Press("Disenchant", "Decompose");
+        Play.Until(_game, "勋章</color> x 20");
+        Assert.Equal(0, host.Titles[7001]);
+        Press("Decompose");
+        Play.Until(_game, "\"没有可分解的称号\"");
+        Press("Close#2", "Close");
+    }
+
+    // A hub holding a model whose name starts with the id (TitleHub, TrumpHub: the model of "Title/<id>", "Trump/<id>").
+    private static bool ModelShown<T>(int id) where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Any(hub =>
+            hub.GetComponentsInChildren<Transform>(true).Any(t => t != hub.transform && t.name.StartsWith(id.ToString())));
+    }
+
+    [Fact]
+    public void TrumpsActivateUpgradeBreakThroughAndShowTheirModel()
+    {
+        var host = _servers.PlayerNamed("社交测试者");
+        ReachVip2(host);
+        Press("Trump");
+        Assert.Contains("\"总览\"  \"0\"", Form("UITrumpForm"));
+        Press("ListTab", "ActiveButton#2");   // 天机镜, 8 fragments
+        Assert.Equal(new[] { 1, 0 }, host.Trumps[1202]);
+        Assert.Equal(7, host.Items[4202]);
+        Press("GotoInfo");
+        Assert.Contains("\"1/30\"", Form("UIInfoTrumpForm"));
+        Assert.True(ModelShown<TrumpHub>(1202));
+        Press("Intensity");
+        for (int level = 2; level <= 10; level++)
+        {
+            Press("Intensity#2");
+            Assert.Equal(level, host.Trumps[1202][0]);
+        }
+        Press("Button_Breach");
+        Assert.Equal(new[] { 10, 1 }, host.Trumps[1202]);
+        Assert.Equal(6, host.Items[4202]);
+        Press("IntensityAll");   // levels and breakthroughs while the stones last
+        Play.Until(_game, "\"2转\"");
+        Assert.True(host.Trumps[1202][0] > 20 && host.Trumps[1202][1] == 2);
+        Press("Intensity#2");   // the stones are short: where to get them
+        Form("UIItemObtainForm");
+        Press("Close#4", "Close#3", "Close#2", "LinkTab");
+        Assert.Contains("\"天机套\"", Form("UITrumpForm"));
         Press("Close");
     }
 }

@@ -17,9 +17,10 @@ namespace GameServer
 {
     public partial class GameServers
     {
-        public const string Version = "1.9.0"; // the client's Application.version: no new apk
-        public const int CodeVersion = 68; // ScriptVersionChecker.CurrentVersion: no script download
-        public const int ResourceVersion = 1;
+        // The release the servers announce (a newer one is published by the server's arguments or a test's own call):
+        public string Version = "1.9.0"; // the client's Application.version: no new apk (else /apk/sycq<Version>.apk)
+        public int CodeVersion = 68; // ScriptVersionChecker.CurrentVersion: no script download (else ScriptUpdate's)
+        public int ResourceVersion = 1; // the config tables' folder on the resource host
         public const int ServerId = 1;
         private const string ResourcePrefix = "/res/";
         private const string NoticeTitle = "本地服公告";
@@ -161,6 +162,11 @@ namespace GameServer
             try
             {
                 var path = context.Request.Url.AbsolutePath;
+                if (path == "/apk/sycq" + Version + ".apk")
+                {
+                    Send(response, 200, "application/vnd.android.package-archive", Encoding.UTF8.GetBytes("placeholder apk " + Version));
+                    return;
+                }
                 if (path.StartsWith(ResourcePrefix))
                 {
                     ServeResource(path.Substring(ResourcePrefix.Length), response);
@@ -186,21 +192,28 @@ namespace GameServer
             }
             catch (Exception e)
             {
+                if (!_listener.IsListening) return;   // stopped while answering: the response is gone with the listener
                 Console.Error.WriteLine("500 " + context.Request.Url.PathAndQuery + ": " + e);
                 Send(response, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
             }
         }
 
-        // <res>/<version>/data/<platform>/<file>: files of data/; any asset bundle (<dir>/<id>.data) an empty 200.
+        // <res>/<version>/data/<platform>/<file>: files of data/ (the announced version only); any asset bundle (<dir>/<id>.data) an
+        // empty 200.
         private void ServeResource(string path, HttpListenerResponse response)
         {
             var parts = path.Split('/');
-            if (parts.Length < 4 || parts[1] != "data")
+            if (parts.Length < 4 || parts[0] != ResourceVersion.ToString() || parts[1] != "data")
             {
                 NotFound("resource " + path, response);
                 return;
             }
             var file = string.Join("/", parts.Skip(3));
+            if (IsScriptUpdate(file))
+            {
+                Send(response, 200, "application/octet-stream", ScriptUpdate);
+                return;
+            }
             if (file.EndsWith(".data"))
             {
                 Send(response, 200, "application/octet-stream", new byte[0]);
@@ -345,6 +358,7 @@ namespace GameServer
             account.Guest = false;
             account.UserName = name;
             account.PassWord = password;
+            SendBindReward(request.Session);
             return Ok(new JsonObject());
         }
 
@@ -538,15 +552,17 @@ namespace GameServer
             return new JsonArray(new JsonArray(player.Gold, player.Money, new JsonArray(player.Exp, player.Level)), new JsonArray(), new JsonArray(), new JsonArray(), tokens);
         }
 
-        // ?sid=<stage>: the boss fight of the current stage, once its waves are done (all but the last counted by /stage/fight);
-        // ret {t: fight token}.
+        // ?sid=<stage>: the boss fight of the current stage, once its waves are done (all but the last counted by /stage/fight),
+        // or of a stage passed before (the world map's jump); ret {t: fight token}.
         private JsonObject StageEnter(Request request)
         {
             return WithPlayer(request, player =>
             {
                 JsonNode stage;
-                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
-                if (player.Wave < (int)stage["NeedKill"] - 1) return Err(800);   // the last wave sends no /stage/fight (LevelManager)
+                int sid;
+                if (!int.TryParse(request.Query["sid"], out sid) || sid > player.StageId || !_stages.TryGetValue(sid, out stage)) return Err(800);
+                if (sid == player.StageId && player.Wave < (int)stage["NeedKill"] - 1) return Err(800);   // the last wave sends no /stage/fight (LevelManager)
+                player.FightStage = sid;
                 player.FightToken = Guid.NewGuid().ToString("N");
                 return Ok(new JsonObject { ["t"] = player.FightToken });
             });
@@ -554,17 +570,18 @@ namespace GameServer
 
         // ?sid=<stage>&w=<1 won, 0 lost>, the fight token of /stage/enter in the "token" header (847 without it); a win brings
         // the battle log {t, d, l: [{t: target, h: hit, ld: damage}...]}: one target must have taken the boss's BossHp in hits,
-        // else 1037 (an invalid battle). A win moves the player to the next stage, wave 0, with the StageDrops boss drops:
-        // ret {d: drops}; a loss keeps the stage: ret {}.
+        // else 1037 (an invalid battle). A win moves the player to the stage after the one fought, wave 0, with the StageDrops
+        // boss drops: ret {d: drops}; a loss (sent with the current stage) keeps the stage: ret {}.
         private JsonObject StageBoss(Request request)
         {
             return WithPlayer(request, player =>
             {
                 JsonNode stage;
-                if (request.Query["sid"] != player.StageId.ToString() || !_stages.TryGetValue(player.StageId, out stage)) return Err(800);
+                var won = request.Query["w"] == "1";
+                if (request.Query["sid"] != (won ? player.FightStage : player.StageId).ToString() || !_stages.TryGetValue(player.FightStage, out stage)) return Err(800);
                 if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
                 player.FightToken = null;
-                if (request.Query["w"] != "1") return Ok(new JsonObject());
+                if (!won) return Ok(new JsonObject());
                 var damage = new Dictionary<string, double>();
                 try
                 {
@@ -581,8 +598,8 @@ namespace GameServer
                 }
                 if (damage.Count == 0 || damage.Values.Max() < (double)stage["BossHp"]) return Err(1037);
                 JsonNode drop;
-                _stageDrops.TryGetValue(player.StageId, out drop);
-                if (_stages.ContainsKey(player.StageId + 1)) player.StageId++;
+                _stageDrops.TryGetValue(player.FightStage, out drop);
+                player.StageId = _stages.ContainsKey(player.FightStage + 1) ? player.FightStage + 1 : player.FightStage;
                 player.Wave = 0;
                 var tokens = drop == null ? new JsonArray() : new JsonArray(new JsonArray(9001, (int)drop["BossDropCoin"]), new JsonArray(9002, (int)drop["BossDropDiamond"]));
                 return Ok(new JsonObject { ["d"] = Drops(player, drop == null ? 0 : (long)drop["BossExp"], tokens) });

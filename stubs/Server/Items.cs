@@ -11,6 +11,8 @@ namespace GameServer
         public long Contribution;    // 9004, u[24]
         public long LeagueCurrency;  // 9007, u[33]
         public long RebornExp;       // 9006, reborn exp (修为), /user/reborn "d"
+        public int RebornLvBuys;     // levels traded for reborn exp today (/user/turnexp)
+        public long RebornLvBuyDay;
         public Dictionary<int, long> Items = new Dictionary<int, long>();   // consumables (Items table), "i"
         public Dictionary<int, long> Chests = new Dictionary<int, long>();  // chests (ItemChests), "b"
         public Dictionary<int, long> Titles = new Dictionary<int, long>();  // titles (ItemTitles), "m"
@@ -22,10 +24,17 @@ namespace GameServer
         public int ExpandTimes;          // u[12]
         public int Captain;              // the leading class, u[22] (0: the first role's)
 
-        // The player's characters; the first (the class chosen at /user/init) is made on first use.
+        public static Dictionary<int, int> SkillOpenLevels = new Dictionary<int, int>();   // Skills: id -> OpenLevel
+
+        // The player's characters; the first (the class chosen at /user/init) is made on first use. A skill opens (level 1)
+        // once the level within the reborn reaches its OpenLevel, or after a reborn.
         public List<Role> RoleList()
         {
             if (Roles.Count == 0 && Career > 0) Roles.Add(new Role { Id = 1, Career = Career, Gender = Gender });
+            foreach (var role in Roles)
+                for (int i = 0; i < role.Skills.Length; i++)
+                    if (role.Skills[i][0] == 0 && SkillOpenLevels.TryGetValue(role.SkillId(i), out var open) && (Level >= 10000 || Level >= open))
+                        role.Skills[i][0] = 1;
             return Roles;
         }
 
@@ -114,6 +123,17 @@ namespace GameServer
         public bool HandKingWeapon;
         public int KingWeaponLevel;
 
+        // The id (Skills) of the class's skill at that index: 1-5 for the first class, 101-105 for the second...
+        public int SkillId(int index)
+        {
+            return (Career - 1) * 100 + index + 1;
+        }
+
+        public JsonArray SkillLevels()
+        {
+            return new JsonArray(Skills.Select(skill => (JsonNode)skill[0]).ToArray());
+        }
+
         // RoleData's shape.
         public JsonArray ToJson()
         {
@@ -170,6 +190,7 @@ namespace GameServer
         private bool Take(Player player, int id, long amount)
         {
             if (Amount(player, id) < amount) return false;
+            Spent(player, id, amount);
             if (TokenIds.Contains(id)) AddToken(player, id, -amount);
             else Bag(player, id)[id] -= amount;
             return true;
@@ -222,6 +243,7 @@ namespace GameServer
 
         partial void AddItemRoutes()
         {
+            foreach (var skill in _tables["Skills"].AsArray()) Player.SkillOpenLevels[(int)skill["Id"]] = (int)skill["OpenLevel"];
             _routes["/bag/lock"] = r => WithPlayer(r, p => LockGear(p, r, true));
             _routes["/bag/unlock"] = r => WithPlayer(r, p => LockGear(p, r, false));
             _routes["/bag/partequip"] = r => WithPlayer(r, p => Decompose(p, BagGear(p, r) is Gear g && !g.Locked ? new[] { g } : null));
@@ -241,6 +263,30 @@ namespace GameServer
             _routes["/bag/useitem"] = r => WithPlayer(r, p => Use(p, r));
             _routes["/bag/timebox"] = r => WithPlayer(r, p => Ok(new JsonArray(p.TimedChests.Select(c => (JsonNode)new JsonArray(c.ItemId, Math.Max(0, c.OpenAt - Now()))).ToArray())));
             _routes["/bag/usebox"] = r => WithPlayer(r, p => OpenChest(p, r));
+            _routes["/role/skillUp"] = r => WithPlayer(r, p => SkillUp(p, r.Query["r"], r.Query["i"]));
+            _routes["/role/skillsUp"] = r => WithPlayer(r, p => SkillUp(p, r.Query["r"], null));
+            _routes["/role/skillGradeUp"] = r => WithPlayer(r, p => SkillEvolve(p, r));
+            _routes["/role/levelUp"] = r => WithPlayer(r, p => Forge(p, r, Strengthen, true));
+            _routes["/role/levelsUp"] = r => WithPlayer(r, p => Forge(p, r, Strengthen, false));
+            _routes["/role/starUp"] = r => WithPlayer(r, p => Forge(p, r, Star, true));
+            _routes["/role/starsUp"] = r => WithPlayer(r, p => Forge(p, r, Star, false));
+            _routes["/role/gemUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, true));
+            _routes["/role/gemsUp"] = r => WithPlayer(r, p => Forge(p, r, Gem, false));
+            _routes["/role/redEquip"] = r => WithPlayer(r, p => RedEquip(p, r));
+            _routes["/user/reborn"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = RebornConditions(p), ["d"] = new JsonArray(p.RebornExp, RebornLvBuys(p)) }));
+            _routes["/user/turnexp"] = r => WithPlayer(r, RebornExpByLevel);
+            _routes["/user/turn"] = r => WithPlayer(r, Reborn);
+            _routes["/user/data"] = r => WithPlayer(r, p =>
+            {
+                long uid;
+                var other = long.TryParse(r.Query["i"], out uid) ? _players.Values.FirstOrDefault(x => x.Uid == uid && x.Created) : null;
+                if (other == null) return Err(803);
+                var json = other.ToJson(Now());   // another player's profile (UIUserCheckForm): its data, its worn equipment, "i" its uid
+                json["e"] = new JsonArray(json["e"].AsArray().Where(gear => (int)gear[4] == 1).Select(gear => gear.DeepClone()).ToArray());
+                json["i"] = uid;
+                json["u"][5] = Power(other);
+                return Ok(json);
+            });
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);
@@ -401,6 +447,228 @@ namespace GameServer
             var items = new List<(int, long)>();
             for (int i = 0; i + 2 < fix.Count; i += 3) items.Add(((int)(float)fix[i + 1], (long)(float)fix[i + 2] * amount));
             return Ok(new JsonObject { ["d"] = Give(player, items) });
+        }
+
+        private Role RoleOf(Player player, string roleId)
+        {
+            int id;
+            return int.TryParse(roleId, out id) ? player.RoleById(id) : null;
+        }
+
+        // A skill's top level: the reborn's TopSkill, before the first reborn no higher than the player's level.
+        private int TopSkill(Player player)
+        {
+            int top = (int)Row("Reborns", player.Level / LevelOrder)["TopSkill"];
+            return player.Level < LevelOrder ? Math.Min(top, player.Level) : top;
+        }
+
+        // ?r=<role>&i=<skill 1-5>: one level up for its SkillUpgrades Gold; without i (/role/skillsUp) the lowest open skill
+        // again and again while the gold lasts. ret {y: the 5 levels, z: the tokens}; 821 not open, 820 at the top, 809 gold.
+        private JsonObject SkillUp(Player player, string roleId, string skill)
+        {
+            var role = RoleOf(player, roleId);
+            int index = 0;
+            if (role == null || skill != null && (!int.TryParse(skill, out index) || index < 1 || index > 5)) return Err(800);
+            int top = TopSkill(player), raised = 0;
+            while (true)
+            {
+                var open = role.Skills.Where(s => s[0] > 0 && s[0] < top).ToList();
+                var next = skill != null ? role.Skills[index - 1] : open.OrderBy(s => s[0]).FirstOrDefault();
+                if (next == null || next[0] == 0 || next[0] >= top) break;
+                if (!Take(player, 9001, (int)Row("SkillUpgrades", next[0])["Gold"])) break;
+                next[0]++;
+                raised++;
+                if (skill != null) break;
+            }
+            if (raised == 0)
+            {
+                if (skill != null && role.Skills[index - 1][0] == 0) return Err(821);
+                return role.Skills.Any(s => s[0] > 0 && s[0] < top) ? Err(809) : Err(820);
+            }
+            return Ok(new JsonObject { ["y"] = role.SkillLevels(), ["z"] = TokensJson(player) });
+        }
+
+        // ?r=<role>&i=<skill 1-5>&t=<evolution 1-3>: the skill's next level of that evolution (SkillAdaptUpgrades: up to MaxLv,
+        // the skill at its Condition level, for CostItem of ItemId and CostCoin gold). ret {y: the 3 evolution levels, z: the
+        // tokens}; 818 skill level too low, 813 at the top, 811 items, 809 gold.
+        private JsonObject SkillEvolve(Player player, Request request)
+        {
+            var role = RoleOf(player, request.Query["r"]);
+            int index, branch;
+            if (role == null || !int.TryParse(request.Query["i"], out index) || index < 1 || index > 5 || !int.TryParse(request.Query["t"], out branch)
+                || branch < 1 || branch > 3) return Err(800);
+            var row = Row("SkillAdaptUpgrades", role.SkillId(index - 1));
+            var skill = role.Skills[index - 1];
+            int level = skill[branch];
+            Func<string, int> cost = field => (int)JsonNode.Parse((string)row[field])[branch - 1][level];
+            if (level >= (int)JsonNode.Parse((string)row["MaxLv"])[branch - 1]) return Err(813);
+            if (skill[0] < cost("Condition")) return Err(818);
+            int item = (int)row["ItemId"];
+            if (Amount(player, item) < cost("CostItem")) return Err(811);
+            if (Amount(player, 9001) < cost("CostCoin")) return Err(809);
+            Take(player, item, cost("CostItem"));
+            Take(player, 9001, cost("CostCoin"));
+            skill[branch]++;
+            return Ok(new JsonObject { ["y"] = new JsonArray(skill[1], skill[2], skill[3]), ["z"] = TokensJson(player) });
+        }
+
+        // A kind of forging of the slots: the role's levels of it, the reborn's top field (Reborns), and for a level its cost
+        // [item, items, gold] (null past the table).
+        private sealed class ForgeKind
+        {
+            public Func<Role, int[]> Levels;
+            public string Top;
+            public Func<GameServers, int, int, int[]> Cost;   // (server, slot type, level)
+        }
+
+        private static readonly ForgeKind Strengthen = new ForgeKind
+        {
+            Levels = role => role.Intensities, Top = "TopStreng",
+            Cost = (s, slot, level) => s.Row("ForgeStrengthens", level) is JsonNode row
+                ? new[] { (int)s.Row("Forges", slot)["StrengthenID"], (int)row["UpgradeNeedStone"], (int)row["UpgradeNeedMoney"] } : null
+        };
+
+        private static readonly ForgeKind Star = new ForgeKind
+        {
+            Levels = role => role.Stars, Top = "TopStar",
+            Cost = (s, slot, level) => s.Row("ForgeStars", level) is JsonNode row
+                ? new[] { (int)s.Row("Forges", slot)["StarID"], (int)row["StarNeedStone"], (int)row["StarNeedMoney"] } : null
+        };
+
+        // Gems: levels 0-9 the slot's first gem (GemID[0]), 10-19 the second...
+        private static readonly ForgeKind Gem = new ForgeKind
+        {
+            Levels = role => role.Stones, Top = "TopGem",
+            Cost = (s, slot, level) => s.Row("ForgeGems", level) is JsonNode row && level / 10 < 4
+                ? new[] { (int)s.Row("Forges", slot)["GemID"][level / 10], (int)row["UpgradeNeedGem"], (int)row["UpgradeNeedMoney"] } : null
+        };
+
+        // ?r=<role>&s=<slot type>: one level of the slot (one); without s (all), the lowest of the worn slots again and again
+        // while the items and gold last. The slot needs a worn piece; its level stays below the table's last and the reborn's
+        // top. ret {x: the item left (all gems: [the 4 gems left]), y: [the 8 slots' levels], z: the tokens}; 820 at the top,
+        // 811 not enough items, 809 gold, 800 no piece worn there.
+        private JsonObject Forge(Player player, Request request, ForgeKind kind, bool one)
+        {
+            var role = RoleOf(player, request.Query["r"]);
+            int slot = 0;
+            if (role == null || one && (!int.TryParse(request.Query["s"], out slot) || slot < 1 || slot > 8)) return Err(800);
+            if (one && role.Slots[slot - 1] == 0) return Err(800);
+            var levels = kind.Levels(role);
+            int top = (int)Row("Reborns", player.Level / LevelOrder)[kind.Top], err = 820, raised = 0, item = 0;
+            while (true)
+            {
+                var slots = Enumerable.Range(1, 8).Where(s => (one ? s == slot : role.Slots[s - 1] != 0) && levels[s - 1] < top
+                    && Cost(kind, s, levels[s - 1]) != null).OrderBy(s => levels[s - 1]).ToList();
+                int next = slots.FirstOrDefault(s => Amount(player, Cost(kind, s, levels[s - 1])[0]) >= Cost(kind, s, levels[s - 1])[1]
+                    && Amount(player, 9001) >= Cost(kind, s, levels[s - 1])[2]);
+                if (next == 0)
+                {
+                    if (slots.Count > 0) err = Amount(player, 9001) >= Cost(kind, slots[0], levels[slots[0] - 1])[2] ? 811 : 809;
+                    break;
+                }
+                var cost = Cost(kind, next, levels[next - 1]);
+                Take(player, cost[0], cost[1]);
+                Take(player, 9001, cost[2]);
+                item = cost[0];
+                levels[next - 1]++;
+                raised++;
+                if (one) break;
+            }
+            if (raised == 0) return Err(err);
+            JsonNode left = kind == Gem && !one ? new JsonArray(Enumerable.Range(0, 4).Select(i => (JsonNode)Amount(player, 21 + i)).ToArray()) : Amount(player, item);
+            return Ok(new JsonObject { ["x"] = left, ["y"] = Player.Ints(levels), ["z"] = TokensJson(player) });
+        }
+
+        private int[] Cost(ForgeKind kind, int slot, int level)
+        {
+            return kind.Cost(this, slot, level);
+        }
+
+        // ?r=<role>&i=<slot type>: makes the slot's red piece (EquipmentSlot.GetTargetRedEquip: a red one worn, the next band's;
+        // else the band of the player's level, or of the reborn) of the role's class, 100000 above the plain piece's id, for the
+        // plain piece's Compose in red-equipment pieces (34), less a worn red piece's Decompose; the worn piece goes into it.
+        // ret {y: the pieces left, e: [the red piece, as a reward list's]}; 818 level too low, 811 not enough pieces.
+        private JsonObject RedEquip(Player player, Request request)
+        {
+            var role = RoleOf(player, request.Query["r"]);
+            int slot;
+            if (role == null || !int.TryParse(request.Query["i"], out slot) || Row("Forges", slot) == null) return Err(800);
+            var worn = player.GearById(role.Slots[slot - 1]);
+            int type = (int)Row("Forges", slot)["EquipSlot"], reborn = player.Level / LevelOrder;
+            int plain = worn != null && worn.Quality >= 6 ? worn.ItemId % 100000 + 100
+                : role.Career * 10000 + (reborn > 0 ? (10 + reborn) * 100 : Math.Min(100, player.Level % LevelOrder) / 10 * 100) + type;
+            var row = Row("Equipments", plain);
+            if (row == null || Row("Equipments", 100000 + plain) == null) return Err(800);
+            if (player.Level < (int)row["NeedLevel"]) return Err(818);
+            int cost = (int)row["Compose"] - (worn != null && worn.Quality >= 6 ? (int)Row("Equipments", worn.ItemId)["Decompose"] : 0);
+            if (!Take(player, 34, cost)) return Err(811);
+            if (worn != null) player.Equipments.Remove(worn);
+            var red = NewGear(player, 100000 + plain, 6);
+            role.Slots[slot - 1] = red.Id;
+            return Ok(new JsonObject { ["y"] = Amount(player, 34), ["e"] = new JsonArray(red.RewardJson()) });
+        }
+
+        // The reborn's conditions (its Reborns Cond: [task type, target]...): [[type, progress, 1 done / 0]...]; progress of a
+        // player level (1) or stage (2), after a reborn counted with the reborn's 10000s (24, 23), or of the highest skill (8).
+        private JsonArray RebornConditions(Player player)
+        {
+            var cond = Row("Reborns", player.Level / LevelOrder)["Cond"].AsArray();
+            var ret = new JsonArray();
+            for (int i = 0; i + 1 < cond.Count; i += 2)
+            {
+                int type = (int)cond[i], target = (int)cond[i + 1];
+                long progress = type switch
+                {
+                    1 or 24 => player.Level,
+                    2 => player.StageId,
+                    23 => player.Level / LevelOrder * LevelOrder + player.StageId,
+                    8 => player.RoleList().SelectMany(role => role.Skills).Max(skill => skill[0]),
+                    _ => 0
+                };
+                ret.Add(new JsonArray(type, progress, progress >= target ? 1 : 0));
+            }
+            return ret;
+        }
+
+        private int RebornLvBuys(Player player)
+        {
+            long day = Now() / 86400;
+            if (player.RebornLvBuyDay != day) player.RebornLvBuys = 0;
+            player.RebornLvBuyDay = day;
+            return player.RebornLvBuys;
+        }
+
+        // A level traded for reborn exp: the level's RoleUpgrades Cultivate by the reborn's CultivatePer, when the level is above
+        // the reborn's Lv, GameConfig 3108 times a day. ret [exp, level, reborn exp, trades today]; 818 level, 817 no trades left.
+        private JsonObject RebornExpByLevel(Player player)
+        {
+            var reborn = Row("Reborns", player.Level / LevelOrder);
+            if (player.Level % LevelOrder <= (int)reborn["Lv"]) return Err(818);
+            if (RebornLvBuys(player) >= Config(3108)) return Err(817);
+            player.RebornExp += (long)((long)Row("RoleUpgrades", player.Level % LevelOrder)["Cultivate"] * (float)reborn["CultivatePer"]);
+            player.Level--;
+            player.RebornLvBuys++;
+            return Ok(new JsonArray(player.Exp, player.Level, player.RebornExp, player.RebornLvBuys));
+        }
+
+        // The reborn, when its conditions are done and the reborn exp reaches its Cultivate (spent): the next reborn's level 1,
+        // its Reward. ret {d: the reward list, y: [level, reborns, exp, stage]}; 830 conditions not done, 831 not enough reborn
+        // exp, 813 no next reborn.
+        private JsonObject Reborn(Player player)
+        {
+            int times = player.Level / LevelOrder;
+            var row = Row("Reborns", times);
+            var next = Row("Reborns", times + 1);
+            if (next == null) return Err(813);
+            if (RebornConditions(player).Any(cond => (int)cond[2] == 0)) return Err(830);
+            if (player.RebornExp < (int)row["Cultivate"]) return Err(831);
+            player.RebornExp -= (int)row["Cultivate"];
+            player.Level = (times + 1) * LevelOrder + (int)next["LastLv"];
+            player.Exp = 0;
+            var reward = next["Reward"].AsArray();
+            var items = new List<(int, long)>();
+            for (int i = 0; i + 2 < reward.Count; i += 3) items.Add(((int)reward[i + 1], (int)reward[i + 2]));
+            return Ok(new JsonObject { ["d"] = Give(player, items), ["y"] = new JsonArray(player.Level, times + 1, player.Exp, player.StageId) });
         }
 
         private static List<int> Ids(string list)

@@ -49,6 +49,22 @@ namespace GameServer
     {
         public List<Mail> Mails = new List<Mail>();
         public List<RedPacket> SentPackets = new List<RedPacket>();   // the players' file's red packets this player sent
+        public int MainTitle;                                         // u[19]
+        public Dictionary<int, int> TitleLevels = new Dictionary<int, int>();   // the activated titles' levels, u[20]
+
+        public Dictionary<int, int[]> Trumps = new Dictionary<int, int[]>();   // the activated trumps' [level, star], u[23]
+
+        // u[23]: [[trump id, level, star], ...]
+        public JsonArray TrumpsJson()
+        {
+            return new JsonArray(Trumps.Select(pair => (JsonNode)new JsonArray(pair.Key, pair.Value[0], pair.Value[1])).ToArray());
+        }
+
+        // u[20]: [[title id, level], ...]
+        public JsonArray TitlesJson()
+        {
+            return new JsonArray(TitleLevels.Select(pair => (JsonNode)new JsonArray(pair.Key, pair.Value)).ToArray());
+        }
         public long LastOnline;
         public List<long> Friends = new List<long>();          // the friends' uids
         public List<long> FriendRequests = new List<long>();   // the uids of those who asked to be friends, oldest first
@@ -74,15 +90,10 @@ namespace GameServer
         // CommonRankType in the order of the leaderboard heads: combat power, level, kills, arena, stage, wing.
         private static readonly int[] RankTypes = { 1, 2, 3, 4, 5, 6 };
 
-        // The players the servers keep with their roles made (what a test reads of the stand-in's state), or one by role name.
+        // The players the servers keep with their roles made (what a test reads of the stand-in's state).
         public List<Player> Kept()
         {
             lock (_lock) return _players.Values.Where(p => p.Created).ToList();
-        }
-
-        public Player Kept(string name)
-        {
-            return Kept().FirstOrDefault(p => p.Name == name);
         }
 
         partial void AddSocialRoutes()
@@ -105,6 +116,21 @@ namespace GameServer
             _routes["/redbag/record"] = r => Social(r, p => Ok(new JsonArray(_redPackets.SelectMany(packet => packet.Taken.Where(t => t[0] == p.Uid)
                 .Select(t => (JsonNode)new JsonArray(Sender(packet)?.Name ?? string.Empty, packet.Words, t[1], t[2]))).ToArray())));
             _routes["/redbag/history"] = PacketHistory;
+            _routes["/medal/activate"] = TitleActivate;
+            _routes["/medal/equip"] = r => Social(r, p =>
+            {
+                if (!p.TitleLevels.ContainsKey(Query(r, "t"))) return Err(800);
+                p.MainTitle = Query(r, "t");
+                return Ok(new JsonObject());
+            });
+            _routes["/medal/levelUp"] = r => TitleLevelUp(r, false);
+            _routes["/medal/levelsUp"] = r => TitleLevelUp(r, true);
+            _routes["/medal/partmedals"] = TitleDecompose;
+            _routes["/trump/activate"] = TrumpActivate;
+            _routes["/trump/levelUp"] = r => TrumpLevelUp(r, Query(r, "t"), false, false);
+            _routes["/trump/gradeUp"] = r => TrumpLevelUp(r, Query(r, "t"), true, false);
+            _routes["/trump/levelsUp"] = r => TrumpLevelUp(r, Query(r, "i"), Query(r, "t") == 0, true);
+            _routes["/trump/parttrumps"] = TrumpDecompose;
         }
 
         // The player's mails, newest first; those from the players' file get their ids and times here.
@@ -225,7 +251,7 @@ namespace GameServer
             var rows = new JsonArray();
             foreach (var other in others)
             {
-                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, 10000 + other.Avatar, Power(other), new JsonArray());
+                var row = new JsonArray(other.Uid, other.Level, other.Name, 0, other.AvatarFrame, Power(other), new JsonArray());
                 if (type != 3) row.Add(other.LastOnline);
                 if (type != 1) row.Add(type == 2 && other.FriendRequests.Contains(player.Uid) ? 1 : 0);
                 rows.Add(row);
@@ -297,13 +323,14 @@ namespace GameServer
             });
         }
 
-        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. Kills and arena ranks are the arena's.
+        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it (the arena's ladder ranks no one here).
         private long RankScore(Player player, int type)
         {
             switch (type)
             {
                 case 1: return Power(player);
                 case 2: return player.Level;
+                case 3: return player.PkScore;
                 case 5: return player.StageId;
                 case 6: return player.RoleList().Max(role => role.WingOrder);
             }
@@ -320,8 +347,8 @@ namespace GameServer
         // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
         private JsonArray RankRow(Player player, int type, bool first)
         {
-            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, 10000 + player.Avatar, 0, new JsonArray());
-            if (first) row.Add(0);
+            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.AvatarFrame, 0, new JsonArray());
+            if (first) row.Add(player.MainTitle);
             row.Add("0");
             return row;
         }
@@ -386,7 +413,7 @@ namespace GameServer
             var owner = Sender(packet);
             return new JsonArray(packet.Id, packet.Owner, packet.Type, packet.Words, packet.Taken.Any(t => t[0] == player.Uid) ? 1 : 0,
                 packet.Taken.Count >= packet.Count || packet.OverTime <= Now() ? 1 : 0, packet.OverTime,
-                owner?.Name ?? string.Empty, 10000 + (owner?.Avatar ?? 1), 0, owner?.Level ?? 0, "0");
+                owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, "0");
         }
 
         // ?t=<1 guild, 2 world>&a=<diamonds>&n=<shares>&d=<1 lucky, 2 even>&w=<RedBagMsgs Id>: the diamonds and a shell are
@@ -440,8 +467,8 @@ namespace GameServer
                 {
                     ["d"] = new JsonArray(packet.Owner, packet.Type, Player.Longs(packet.Taken.Select(t => t[1])), packet.Id, packet.Words,
                         packet.OverTime, packet.Count, packet.Total),
-                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, 10000 + (owner?.Avatar ?? 1), 0, owner?.Level ?? 0, "0"),
-                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, 10000 + p.Avatar, 0, p.Level, p.Uid)).ToArray()),
+                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, "0"),
+                    ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, p.AvatarFrame, 0, p.Level, p.Uid)).ToArray()),
                 });
             });
         }
@@ -456,6 +483,151 @@ namespace GameServer
                     .Select(t => (Share: t[1], Lucky: !packet.Even && packet.Taken.Count == packet.Count && t[1] == packet.Shares.Max()))).ToList();
                 return Ok(new JsonArray(sent.Count(p => p.Type == 2), sent.Where(p => p.Type == 2).Sum(p => p.Total),
                     sent.Count(p => p.Type == 1), sent.Where(p => p.Type == 1).Sum(p => p.Total), taken.Sum(t => t.Share), taken.Count(t => t.Lucky)));
+            });
+        }
+
+        // ?t=<title id>: one title of the bag activates it at level 0; ret {y: [the title's amount left]}. 909: active already.
+        private JsonObject TitleActivate(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "t");
+                if (player.TitleLevels.ContainsKey(id)) return Err(909);
+                if (!Take(player, id, 1)) return Err(811);
+                player.TitleLevels[id] = 0;
+                return Ok(new JsonObject { ["y"] = new JsonArray(Amount(player, id)) });
+            });
+        }
+
+        // The title's and the medals' (item 101) cost of the next level (TitleIntensifys by the title's IntensifyType), or
+        // null at the title's MaxLevel or the rebirth's TopTitle.
+        private (int Titles, int Medals)? TitleCost(Player player, int id)
+        {
+            var title = Row("ItemTitles", id);
+            var level = player.TitleLevels[id];
+            if (level >= (int)title["MaxLevel"] || level >= (int)Row("Reborns", player.Level / 10000)["TopTitle"]) return null;
+            var types = title["IntensifyType"].AsArray();
+            return ((int)Row("TitleIntensifys", (int)types[0])["ExpendNum"][level], (int)Row("TitleIntensifys", (int)types[1])["ExpendNum"][level]);
+        }
+
+        // ?t=<title id>: one level up (or, easy, as many as the player can pay); ret {y: [level, the title's amount, medals]}.
+        // 812: at the top level; 811: too few titles or medals.
+        private JsonObject TitleLevelUp(Request request, bool easy)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "t");
+                if (!player.TitleLevels.ContainsKey(id)) return Err(800);
+                var cost = TitleCost(player, id);
+                if (cost == null) return Err(812);
+                if (Amount(player, id) < cost.Value.Titles || Amount(player, 101) < cost.Value.Medals) return Err(811);
+                do
+                {
+                    Take(player, id, cost.Value.Titles);
+                    Take(player, 101, cost.Value.Medals);
+                    player.TitleLevels[id]++;
+                    cost = TitleCost(player, id);
+                }
+                while (easy && cost != null && Amount(player, id) >= cost.Value.Titles && Amount(player, 101) >= cost.Value.Medals);
+                return Ok(new JsonObject { ["y"] = new JsonArray(player.TitleLevels[id], Amount(player, id), Amount(player, 101)) });
+            });
+        }
+
+        // ?i=<title id>: the spare copies of a title at its top level become its Decompose reward ([[form, id, amount]] each);
+        // ret {d: the reward list}. 800: not at the top level, or no copy.
+        private JsonObject TitleDecompose(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "i");
+                var amount = Amount(player, id);
+                if (!player.TitleLevels.TryGetValue(id, out var level) || level < (int)Row("ItemTitles", id)["MaxLevel"] || amount == 0) return Err(800);
+                Take(player, id, amount);
+                var reward = JsonNode.Parse(Text(Row("ItemTitles", id), "Decompose")).AsArray();
+                return Ok(new JsonObject { ["d"] = Give(player, reward.Select(item => ((int)item[1], (long)(int)item[2] * amount))) });
+            });
+        }
+
+        private const int TrumpLevelStone = 102;   // ConsumableItemId.TrumpUpLevel
+        private const int TrumpGradeStone = 103;   // ConsumableItemId.TrumpUpGrade
+
+        // ?t=<trump id>: one of its fragments activates it at level 1 for the character of its class (its level reached);
+        // ret {y: [the fragments left]}. 909: active already; 818: level too low; 811: no fragment.
+        private JsonObject TrumpActivate(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "t");
+                var trump = Row("Trumps", id);
+                if (trump == null || player.RoleList().All(role => role.Career != (int)trump["Class"])) return Err(800);
+                if (player.Trumps.ContainsKey(id)) return Err(909);
+                if (player.Level % 10000 < (int)trump["Level"]) return Err(818);
+                if (!Take(player, (int)trump["Item"], 1)) return Err(811);
+                player.Trumps[id] = new[] { 1, 0 };
+                return Ok(new JsonObject { ["y"] = new JsonArray(Amount(player, (int)trump["Item"])) });
+            });
+        }
+
+        // The next step of an active trump: a level (its level not a tens' break its star hasn't reached, below MaxLevel and
+        // the rebirth's TopTrump) or a breakthrough (star up at a tens' level), with its fragments' and stones' cost
+        // (TrumpCosts by the trump's UpgradeCost or BreakCost); null when neither is open.
+        private (bool Grade, int Fragments, int Stones)? TrumpStep(Player player, JsonNode trump)
+        {
+            var state = player.Trumps[(int)trump["Id"]];
+            int level = state[0], star = state[1], max = (int)trump["MaxLevel"];
+            bool grade = level % 10 == 0 && star < level / 10;
+            if (grade ? star >= max / 10 : level >= max || level >= (int)Row("Reborns", player.Level / 10000)["TopTrump"]) return null;
+            var costs = trump[grade ? "BreakCost" : "UpgradeCost"].AsArray();
+            var step = grade ? star : level;
+            return (grade, (int)Row("TrumpCosts", (int)costs[0])["CostList"][step], (int)Row("TrumpCosts", (int)costs[1])["CostList"][step]);
+        }
+
+        // ?t=<trump id>: one level up, or (grade) one breakthrough; easy: as many steps as the bag pays (breakthroughs too
+        // when grade). ret {y}: level [level, fragments, level stones], grade [star, fragments, grade stones], easy [level,
+        // star, fragments, level stones, grade stones]. 812: no such step open; 811: too few fragments or stones.
+        private JsonObject TrumpLevelUp(Request request, int id, bool grade, bool easy)
+        {
+            return Social(request, player =>
+            {
+                var trump = Row("Trumps", id);
+                if (trump == null || !player.Trumps.ContainsKey(id)) return Err(800);
+                var state = player.Trumps[id];
+                var fragment = (int)trump["Item"];
+                var step = TrumpStep(player, trump);
+                if (step == null || !easy && step.Value.Grade != grade) return Err(812);
+                int steps = 0;
+                while (step != null && (grade || !step.Value.Grade) && (steps == 0 || easy))
+                {
+                    var stone = step.Value.Grade ? TrumpGradeStone : TrumpLevelStone;
+                    if (Amount(player, fragment) < step.Value.Fragments || Amount(player, stone) < step.Value.Stones) break;
+                    Take(player, fragment, step.Value.Fragments);
+                    Take(player, stone, step.Value.Stones);
+                    state[step.Value.Grade ? 1 : 0]++;
+                    steps++;
+                    step = TrumpStep(player, trump);
+                }
+                if (steps == 0) return Err(811);
+                JsonArray y;
+                if (easy) y = new JsonArray(state[0], state[1], Amount(player, fragment), Amount(player, TrumpLevelStone), Amount(player, TrumpGradeStone));
+                else if (grade) y = new JsonArray(state[1], Amount(player, fragment), Amount(player, TrumpGradeStone));
+                else y = new JsonArray(state[0], Amount(player, fragment), Amount(player, TrumpLevelStone));
+                return Ok(new JsonObject { ["y"] = y });
+            });
+        }
+
+        // ?i=<trump id>: the fragments of a trump at its top level and star become its Decompose reward ([[form, id, amount]]
+        // each); ret {d: the reward list}. 800: not at the top, or no fragment.
+        private JsonObject TrumpDecompose(Request request)
+        {
+            return Social(request, player =>
+            {
+                var id = Query(request, "i");
+                var trump = Row("Trumps", id);
+                var amount = trump == null ? 0 : Amount(player, (int)trump["Item"]);
+                if (amount == 0 || !player.Trumps.TryGetValue(id, out var state) || state[0] < (int)trump["MaxLevel"] || state[1] < (int)trump["MaxLevel"] / 10) return Err(800);
+                Take(player, (int)trump["Item"], amount);
+                var reward = JsonNode.Parse(Text(trump, "Decompose")).AsArray();
+                return Ok(new JsonObject { ["d"] = Give(player, reward.Select(item => ((int)item[1], (long)(int)item[2] * amount))) });
             });
         }
     }

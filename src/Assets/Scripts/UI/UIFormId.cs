@@ -248,6 +248,9 @@ namespace Assets.Scripts.UI
         UIBossGrowthRewardForm,
         UIBossDamageRankRewardForm,
         UIBossDamageRewardForm,
-        UILoseFirstPayForm
+        UILoseFirstPayForm,
+        UIStageInfoForm,
+        UIFunctionUnlockForm,
+        UISavePowerForm
     }
 }

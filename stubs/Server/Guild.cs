@@ -166,13 +166,13 @@ namespace GameServer
         private JsonObject InGuild(Player player, Func<Guild, JsonObject> answer)
         {
             player.LastOnline = Now();
-            NewDay(player);
+            NewGuildDay(player);
             var guild = player.Guild;
             return guild == null ? Err(945) : answer(guild);
         }
 
-        // The daily counts start again on a new day.
-        private void NewDay(Player player)
+        // The guild's daily counts start again on a new day.
+        private static void NewGuildDay(Player player)
         {
             var day = (int)(Now() / 86400);
             if (player.GuildDay == day) return;

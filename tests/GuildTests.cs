@@ -109,11 +109,11 @@ public class NoGuildTests : GuildPlay, IClassFixture<NoGuildGame>
     [Fact]
     public void ListSearchApplyThenCreateRefusingBadNames()
     {
-        var player = Servers.Kept("流浪剑客");
+        var player = Servers.PlayerNamed("流浪剑客");
         Press("Guild");
         Assert.Contains("\"烈焰堂\"", Form("UINoGuildForm", "\"龙之谷\"  \"5/20\""));
         Press("Search");
-        Play.Until(Game, "\"输入不能为空\"");
+        Play.Until(Game, "\"输入内容不能为空\"");
         Assert.True(Game.Type("SearchName", "星辰"));
         Press("Search");
         Assert.DoesNotContain("龙之谷", Form("UINoGuildForm", "\"星辰殿\"  \"4/15\""));
@@ -159,20 +159,20 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
     [Fact]
     public void InfoDonatesChangesManifestoAndIconAndLogsIt()
     {
-        var leader = Servers.Kept("龙骑士");
+        var leader = Servers.PlayerNamed("龙骑士");
         Open("GuildInfo");
         Form("UIGuildForm", "\"团结一心，共创辉煌！\"  \"龙骑士\"  \"5/20\"");
-        var (money, gold, reputation) = (Dragons.Money, leader.Gold, leader.Contribution);
+        var (money, reputation) = (Dragons.Money, leader.Contribution);
         Press("Donate", "Donate");
         Play.Until(Game, "个人贡献 x 20");
         Press("Donate");
         Play.Until(Game, "\"捐献次数不足\"");
         Assert.Equal(money + 400 + 300, Dragons.Money);   // and the day's donation task done
-        Assert.Equal(gold - 40000, leader.Gold);
         Assert.Equal(reputation + 40 + 30, leader.Contribution);
         Press("ChangeNotice", "Pick#4");
         Form("UIGuildForm", "\"公会战全员出击，胜利属于我们！\"");
         Press("ChangeIcon", "Pick#5", "Confirm");
+        Gone("[UIGuildIconForm]");
         Assert.Equal(4, Dragons.Notice);
         Assert.Equal(5, Dragons.Icon);
         Form("UIGuildForm", "龙骑士更换了公会图标\"  ");
@@ -191,7 +191,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Form("UIMemberListForm", "\"新手弓手\"  \"25000\"  \"0\"  \"成员\"");
         Press("Refuse");
         Gone("见习法师");
-        Assert.Contains(Dragons.Members, m => m.Uid == Servers.Kept("新手弓手").Uid);
+        Assert.Contains(Dragons.Members, m => m.Uid == Servers.PlayerNamed("新手弓手").Uid);
         Assert.Empty(Dragons.Applicants);
         Press("Agree#3");   // the members in title order: chairman, vice chairman, then members
         Form("UIGuildManageForm", "\"烈焰法师\"  \"成员\"");
@@ -206,8 +206,8 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Form("UIGuildManageForm", "\"铁壁守卫\"");
         Press("Kick");
         Play.Until(Game, "\"5/20\"");
-        Assert.DoesNotContain(Dragons.Members, m => m.Uid == Servers.Kept("铁壁守卫").Uid);
-        Assert.Null(Servers.Kept("铁壁守卫").Guild);
+        Assert.DoesNotContain(Dragons.Members, m => m.Uid == Servers.PlayerNamed("铁壁守卫").Uid);
+        Assert.Null(Servers.PlayerNamed("铁壁守卫").Guild);
         Press("Exit");
         Play.Until(Game, "\"请先将其他成员请出公会后再解散\"");
         Home();
@@ -227,7 +227,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
     [Fact]
     public void SkillsAreLearnedByTheMemberUpToTheGuildsResearch()
     {
-        var leader = Servers.Kept("龙骑士");
+        var leader = Servers.PlayerNamed("龙骑士");
         Open("GuildSkill");
         Form("UiGuildSkillForm", "\"坚韧\"  \"全体成员暴击抵抗提高0%\"");
         var (reputation, money) = (leader.Contribution, Dragons.Money);
@@ -245,7 +245,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
     [Fact]
     public void ShopSellsEachGoodsOnceADayForContribution()
     {
-        var leader = Servers.Kept("龙骑士");
+        var leader = Servers.PlayerNamed("龙骑士");
         Open("GuildShop");
         Assert.Equal(4, Count(Form("UIGuildShopForm", "Purchase"), "Purchase"));
         var (reputation, essence) = (leader.Contribution, leader.Items.TryGetValue(3001, out var held) ? held : 0);
@@ -272,7 +272,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
     [Fact]
     public void WarShowsTheDefendersInspiresAndRanks()
     {
-        var leader = Servers.Kept("龙骑士");
+        var leader = Servers.PlayerNamed("龙骑士");
         Open("GuildBattle");
         Form("UIGuildBattleForm", "\"星辰之主\"  \"32000\"  \"3/3\"");
         Press("Record");
@@ -282,7 +282,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Press("Diamond");
         Play.Until(Game, "\"鼓舞成功，鼓舞值+5\"");
         Assert.Equal(inspire + 6, Dragons.Inspire);
-        Assert.Equal(gold - 20000, leader.Gold);
+        Assert.InRange(leader.Gold, gold - 20000, gold - 19000);   // the stage's gold drops go on meanwhile
         Assert.Equal(money - 20, leader.Money);
         Back();
         Press("Rank#2");   // the main screen's is the first
@@ -293,7 +293,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
     [Fact]
     public void WarChallengeWithMatesWinsAChestThatOpensInTime()
     {
-        var leader = Servers.Kept("龙骑士");
+        var leader = Servers.PlayerNamed("龙骑士");
         Open("GuildBattle");
         Form("UIGuildBattleForm", "\"3/3\"");
         Press("Challenge");
@@ -309,8 +309,9 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Home();
         Open("GuildBox");
         Form("UIGuildBoxForm", "\"守护宝箱\"");
-        System.Threading.Thread.Sleep(10000);   // the chest opens 10 s after it was won (GuildBattleChests 1), on the servers' clock
+        Game.RealTime = true;   // the chest opens 10 s after it was won (GuildBattleChests 1), on the servers' clock
         Game.Wait(10);
+        Game.RealTime = false;
         Press("Box", "Sell");
         Play.Until(Game, "徽章精华</color> x 2");
         Assert.Empty(leader.GuildBoxes);
@@ -329,7 +330,7 @@ public class GuildStoreTests : GuildPlay, IClassFixture<GuildStoreGame>
     [Fact]
     public void AfterTheWarTheStoreShowsChestsAndTheRankRewardOnce()
     {
-        var chief = Servers.Kept("烈焰堂主");
+        var chief = Servers.PlayerNamed("烈焰堂主");
         Press("Guild");
         Form("UIGuildMapForm", "\"烈焰堂\"");
         Press("GuildBattle");

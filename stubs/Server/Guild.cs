@@ -931,7 +931,7 @@ namespace GameServer
             return new JsonArray(player.GuildBoxes.Select(b => (JsonNode)new JsonArray(b[0], b[1], Math.Max(0, b[2] - Now()), b[3] - Math.Max(b[2], Now()))).ToArray());
         }
 
-        // ?i=<box id>: opens a chest whose time has come: its Content. 994: not there (opened or gone), 800: not yet.
+        // ?i=<box id>: opens a chest whose time has come: its Content. 994: not there (opened or gone), 996: not yet.
         // ret {d: the reward list}.
         private JsonObject GuildOpenBox(Request request)
         {
@@ -940,7 +940,7 @@ namespace GameServer
                 BoxesJson(player);
                 var box = player.GuildBoxes.FirstOrDefault(b => b[0].ToString() == request.Query["i"]);
                 if (box == null) return Err(994);
-                if (box[2] > Now()) return Err(800);
+                if (box[2] > Now()) return Err(996);
                 player.GuildBoxes.Remove(box);
                 var items = JsonNode.Parse((string)Row("GuildBattleChests", (int)box[1])["Content"]).AsArray().Select(i => ((int)i[1], (long)(int)i[2]));
                 return Ok(new JsonObject { ["d"] = Give(player, items) });

@@ -55,7 +55,13 @@ public abstract class GuildPlay
     {
         foreach (var name in names)
         {
-            Assert.True(Game.Press(name), "No " + name + " on the screen:\n" + Game.Screen());
+            var pressed = Game.Press(name);
+            for (int i = 0; i < 50 && !pressed; i++)   // a form still waiting for its answer takes no touch
+            {
+                Game.Wait(0.1f);
+                pressed = Game.Press(name);
+            }
+            Assert.True(pressed, "No " + name + " on the screen:\n" + Game.Screen());
             Game.Wait(0.5f);
         }
     }

@@ -122,7 +122,8 @@ public class NoGuildTests : GuildPlay, IClassFixture<NoGuildGame>
         Play.Until(Game, "\"输入内容不能为空\"");
         Assert.True(Game.Type("SearchName", "星辰"));
         Press("Search");
-        Assert.DoesNotContain("龙之谷", Form("UINoGuildForm", "\"星辰殿\"  \"4/15\""));
+        Gone("\"龙之谷\"");
+        Form("UINoGuildForm", "\"星辰殿\"  \"4/15\"");
         Press("Apply");
         Form("UINoGuildForm", "\"已申请\"");
         Assert.Contains(player.Uid, Servers.GuildNamed("星辰殿").Applicants);

@@ -82,7 +82,8 @@ namespace GameServer
                 ["/stage/boss"] = StageBoss,
                 ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
             };
-            // Each area's requests, in its own file (a route set there replaces one above).
+            LoadPlayers(Path.Combine(_dataDir, "players.json"));
+            // Each area's requests, in its own file (a route set there replaces one above); the players are loaded.
             AddMainRoutes();
             AddLoginRoutes();
             AddItemRoutes();
@@ -94,7 +95,6 @@ namespace GameServer
             AddBossRoutes();
             AddTransportRoutes();
             AddCombatRoutes();
-            LoadPlayers(Path.Combine(_dataDir, "players.json"));
         }
 
         partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials (issue 10)
@@ -189,7 +189,7 @@ namespace GameServer
             }
             catch (Exception e)
             {
-                if (!_listener.IsListening) return;   // stopped while answering: the response is gone with the listener
+                if (!_listener.IsListening || e is ObjectDisposedException) return;   // stopped while answering: the response is gone with the listener
                 Console.Error.WriteLine("500 " + context.Request.Url.PathAndQuery + ": " + e);
                 Send(response, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
             }

@@ -51,7 +51,7 @@ namespace GameServer
             var u = new JsonArray(
                 Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, Vip,
                 Capacity, Frame * 10000 + Avatar, ExpandTimes, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, MainTitle,
-                TitlesJson(), 0, Captain > 0 ? Captain : Career, TrumpsJson(), Contribution, 0, MonthCardEnds[0], MonthCardEnds[1], MonthCardEnds[2], GiftsJson(),
+                TitlesJson(), 0, Captain > 0 ? Captain : Career, TrumpsJson(), Contribution, EquipedPet, MonthCardEnds[0], MonthCardEnds[1], MonthCardEnds[2], GiftsJson(),
                 FirstPaid ? 1 : 0, 0, StageId, LeagueCurrency, now);
             return new JsonObject
             {
@@ -61,12 +61,13 @@ namespace GameServer
                 ["i"] = Pairs(Items),
                 ["b"] = Pairs(Chests),
                 ["m"] = Pairs(Titles),
-                ["p"] = new JsonArray(),
+                ["p"] = PetsJson(),
                 ["l"] = 0,
                 ["guide"] = AchievementId,
                 ["o"] = OnlineJson(now),
                 ["s"] = new JsonArray(ShopDay == (int)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays ? BuyGoldCount : 0),
                 ["q"] = new JsonArray(PayFree, PaidMoney, PayFreeEnd),   // pay-free credit (a test's call only), paid in all, credit's end
+                ["g"] = GuildJson(),
             };
         }
 

@@ -67,7 +67,7 @@ namespace GameServer
         // The world bosses take turns: a growth boss (limited Hp), an infinite one ranked by damage, an infinite one
         // rewarding the damage; each opens BossLead seconds after the last ended and lasts its config's Time.
         private static readonly (int HpType, int Tid)[] BossTurns = { (2, 101), (1, 1), (1, 10) };
-        private const int BossLead = 15, BossDying = 10, BossReviveCd = 10, BossInspireCost = 20, BossReviveCost = 10;
+        private const int BossLead = 30, BossDying = 10, BossReviveCd = 10, BossInspireCost = 20, BossReviveCost = 10;
         private WorldBossFight _worldBoss, _lastBoss;
         private const int VipRift = 1, EquipRift = 2, TowerRift = 6;   // RiftType
         private static readonly string[] RiftTables = { null, "DungeonVips", "DungeonEquipments", "DungeonGolds", "DungeonFeathers", "DungeonItems" };

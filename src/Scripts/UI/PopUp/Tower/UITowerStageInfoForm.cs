@@ -141,6 +141,10 @@ namespace Assets.Scripts.UI.PopUp.Tower
                                     EnableFormTouch();
                                 }
                             }
+                            else
+                            {
+                                EnableFormTouch();   // the tip says why; the form takes touches again
+                            }
                         }
                     }
                     break;

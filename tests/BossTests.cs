@@ -1,0 +1,216 @@
+using System.Linq;
+using GameServer;
+using Xunit;
+
+// The rifts, the endless tower and the world boss as a player plays them (the guild tests' way of booting and pressing):
+// one boot for each class, logged in as a kept player (data/players.json), each test starting and ending on the main screen.
+
+// The fights take minutes of game time: at a device's pace from the main screen on (SecurityGuard checks it).
+public sealed class RiftGame : GuildGame { public RiftGame() : base("boss_hero") { Game.RealTime = true; } }
+public sealed class TowerGame : GuildGame { public TowerGame() : base("boss_hero") { Game.RealTime = true; } }
+
+public abstract class BossPlay : GuildPlay
+{
+    protected BossPlay(GuildGame game) : base(game) { }
+
+    // Presses the form's button that starts a fight until the form is gone: while the idle stage's request is on its
+    // way the game changes no mode (the code's tip says so).
+    protected void Enter(string button, string form)
+    {
+        for (int i = 0; i < 5 && Game.Screen().Contains("[" + form + "]"); i++)
+        {
+            Press(button);
+            Game.Wait(1);
+        }
+    }
+}
+
+[Collection("Boot")]
+public class RiftTests : BossPlay, IClassFixture<RiftGame>
+{
+    public RiftTests(RiftGame rift) : base(rift) { }
+
+    private Player Hero { get { return Servers.PlayerNamed("深渊挑战者"); } }
+
+    // Main "Rift", then the dungeon type's bar.
+    private string Open(string rift, string form)
+    {
+        Press("Rift");
+        Form("UIFurySystemForm", "VipRift");
+        Press(rift);
+        return Form(form);
+    }
+
+    [Fact]
+    public void GoldRiftFightsSweepsAndSellsAttempts()
+    {
+        var screen = Open("GoldRift", "UIRiftTypeForm");
+        Assert.Contains("\"黄金矿洞\"  \"黄金宝库\"  \"黄金神殿\"  \"70级开启\"  \"今日次数：2/2\"", screen);
+        Press("Stage(Clone)#3");
+        Play.Until(Game, "\"等级不足\"");   // 70 levels wanted
+        Press("Stage(Clone)#2");
+        Play.Until(Game, "\"请先通关上一关\"");
+        Press("Stage(Clone)");
+        Form("UIStageRiftForm", "\"2/2\"  \"黄金矿洞\"");
+        Press("Sweep");
+        Play.Until(Game, "\"通关后才能扫荡\"");
+        var gold = Hero.Gold;
+        Enter("Confirm", "UIStageRiftForm");
+        Form("UILevelWinForm", "\"击败秘境黄金巨像\"  \"30000\"");
+        Form("UIRiftTypeForm", "\"今日次数：1/2\"");   // back once the win shows
+        Assert.Contains(3101, Hero.RiftCleared);
+        Assert.True(Hero.Gold >= gold + 30000);
+
+        Press("Stage(Clone)", "Sweep");
+        Form("UIRiftTypeForm", "\"今日次数：0/2\"");
+        Play.Until(Game, "金币</color> x 30000");
+        Press("Close#" + Count(Game.Screen(), "Close"));   // the stage
+        Press("Stage(Clone)");
+        Form("UIConfirmForm", "\"是否花费15钻石购买1次挑战次数？\"");
+        Press("Confirm");
+        Form("UIRiftTypeForm", "\"今日次数：1/2\"");
+        Assert.Equal(3000 - 15, Hero.Money);
+        Assert.Equal(1, Hero.RiftBought[3]);
+        Home();
+    }
+
+    [Fact]
+    public void EquipmentRiftTakesAStoneAFightAndSweepsUpToTheAttemptsLeft()
+    {
+        var screen = Open("EquipRift", "UIRiftEquipForm");
+        Assert.Contains("\"神兵秘境60级\"  \"神装秘境60级\"  \"首领秘境60级\"", screen);
+        Press("Stage");
+        Form("UIRiftEquipGroup", "\"3/3\"  \"神兵秘境60级\"  \"5/1\"");
+        Enter("Confirm", "UIRiftEquipGroup");
+        Form("UILevelWinForm", "\"击败秘境宝库守卫\"");
+        Assert.Equal(4, Hero.Items[1]);
+        Assert.Contains(Hero.Equipments, gear => gear.ItemId == 10601);
+        Home();
+        Press("Rift");
+        Press("EquipRift", "Stage");
+        Form("UIRiftEquipGroup", "\"2/3\"  \"神兵秘境60级\"  \"4/1\"  \"扫荡2次\"");
+        Press("SweepMore");
+        Form("UIRiftEquipGroup", "\"0/3\"  \"神兵秘境60级\"  \"2/1\"");
+        Assert.Equal(2, Hero.Items[1]);
+        Assert.Equal(3, Hero.Equipments.Count(gear => gear.ItemId == 10601));
+        Press("Confirm");
+        Play.Until(Game, "\"挑战次数不足\"");
+        Home();
+    }
+
+    [Fact]
+    public void VipRiftWantsAVipAndOffersToPay()
+    {
+        var screen = Open("VipRift", "UIRiftVipStageForm");
+        Assert.Contains("ItemIcon", screen);   // the VIP's gifts
+        Press("Pay");
+        Form("UIPayForm");
+        Home();
+    }
+
+    [Fact]
+    public void AnItemRiftWithoutAttemptsSellsNoneAndTheStandInRefusesAnother()
+    {
+        Open("ItemRift", "UIRiftTypeForm");
+        Press("Stage(Clone)");
+        Enter("Confirm", "UIStageRiftForm");
+        Form("UILevelWinForm", "\"击败秘境秘宝魔像\"");
+        Form("UIRiftTypeForm", "\"今日次数：1/2\"");
+        Press("Stage(Clone)", "Sweep");
+        Form("UIRiftTypeForm", "\"今日次数：0/2\"");
+        Press("Close#" + Count(Game.Screen(), "Close"));
+        Press("Stage(Clone)");
+        Play.Until(Game, "\"今日次数已用完，提升VIP等级可获得更多次数\"");   // CanBuy 0
+        Assert.False(Hero.RiftBought.ContainsKey(5));
+        Assert.Equal(2 * 5, Hero.Items[11]);   // 5 strengthening stones a clear
+        Home();
+    }
+}
+
+[Collection("Boot")]
+public class TowerTests : BossPlay, IClassFixture<TowerGame>
+{
+    public TowerTests(TowerGame tower) : base(tower) { }
+
+    private Player Hero { get { return Servers.PlayerNamed("深渊挑战者"); } }
+
+    private string Tower()
+    {
+        Press("Rift");
+        Press("TowerRift");
+        return Form("UITowerForm");
+    }
+
+    // The floor's challenge: again while the idle stage's request keeps the game from changing modes (the code's tip).
+    private void Climb(int floor)
+    {
+        Press("Challenge");
+        Form("UITowerStageInfoForm", "\"推荐战力：0\"  \"" + (10 + floor) + "\"");   // the floor's first diamonds
+        Enter("Challenge#2", "UITowerStageInfoForm");
+    }
+
+    [Fact]
+    public void FloorsAreClimbedFreeThenForDiamondsWithTheirFirstRewards()
+    {
+        var screen = Tower();
+        Assert.Contains("\"第1层\"  \"今日免费次数：3/3\"", screen);
+        Press("Floor2");
+        Form("UITowerStageInfoForm", "\"深渊魔卫\"");   // a later floor: its info, no challenge
+        Assert.Equal(1, Count(Game.Screen(), "Challenge"));
+        Back();
+        var money = Hero.Money;
+        for (int floor = 1; floor <= 3; floor++)
+        {
+            Climb(floor);
+            Form("UILevelWinForm", "\"击败深渊深渊魔卫\"");
+            Form("UITowerForm", "\"第" + (floor + 1) + "层\"");
+        }
+        Assert.Equal(4, Hero.TowerLevel);
+        Assert.Equal(money + 11 + 12 + 13, Hero.Money);
+        Form("UITowerForm", "\"今日免费次数：0/3\"");
+        Press("Floor1");
+        Play.Until(Game, "\"该层已通关\"");
+        Press("Challenge");
+        Press("Challenge#2");
+        Form("UIConfirmForm", "\"免费次数已用完，是否花费20钻石挑战？\"");
+        Press("Confirm");
+        Form("UILevelWinForm", "\"击败深渊深渊魔卫\"");
+        Form("UITowerForm", "\"第5层\"");
+        Assert.Equal(money + 11 + 12 + 13 - 20 + 14, Hero.Money);
+        Home();
+    }
+
+    [Fact]
+    public void SweepRankAndVipJump()
+    {
+        Tower();
+        if (Hero.TowerLevel == 1)   // else the other test has climbed
+        {
+            Climb(1);
+            Form("UILevelWinForm");
+        }
+        var floors = Hero.TowerLevel - 1;
+        Form("UITowerForm", "\"第" + (floors + 1) + "层\"");
+        Press("Reward");
+        Form("TowerRewardFormId", "\"已通关" + floors + "层\"");
+        var gold = Hero.Gold;
+        Press("Start");
+        Form("UIVipReturnDropForm", "\"" + 2000 * floors + "\"");
+        Assert.Equal(gold + 2000 * floors, Hero.Gold);
+        Back();
+        Form("TowerRewardFormId", "\"20\"");   // the next sweep costs diamonds
+        Back();
+
+        Press("Rank#2");   // the main screen's is the first
+        var rank = Form("TowerRankFormId", "\"屠龙勇士\"");   // 8 floors, 火焰法师 3
+        var place = 1 + (floors < 8 ? 1 : 0) + (floors < 3 ? 1 : 0);
+        Assert.True(rank.IndexOf("屠龙勇士") < rank.IndexOf("火焰法师"));
+        Press("Reward#2");
+        Form("UIRankRewardForm", "\"我的排名：" + place + "\"  \"第1名\"  \"300\"");
+        Back();
+        Back();
+        Press("VipJump");
+        Form("UIVipConfirmForm", "\"VIP等级不足，是否前往充值？\"");
+        Home();
+    }
+}

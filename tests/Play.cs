@@ -37,25 +37,43 @@ internal static class Play
     // The same, with the servers' stand-in at hand (its players' state, and the billing side a test may set to paid).
     internal static void Run(Action<Game, GameServers> play)
     {
-        var root = Root();
-        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
-        var servers = new GameServers(root);
-        servers.Start(new Uri(url));
-        var folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-        try
+        using (var session = new Session()) play(session.Game, session.Servers);
+    }
+
+    // A boot: the servers' stand-in at the address Resources/BuildSetting.json names and the start's Game on a new device;
+    // Dispose stops them (a test class's fixture may hold one for all its tests).
+    internal sealed class Session : IDisposable
+    {
+        internal readonly GameServers Servers;
+        internal readonly Game Game;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+
+        internal Session()
         {
-            var game = new Game();
-            game.Boot();
-            play(game, servers);
+            var root = Root();
+            var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+            Servers = new GameServers(root);
+            Servers.Start(new Uri(url));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+            try
+            {
+                Game = new Game();
+                Game.Boot();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
-        finally
+
+        public void Dispose()
         {
-            servers.Stop();
+            Servers.Stop();
             HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene,
             typeof(UseJsonData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);   // with its own UseJsonData
             UnityEngine.AndroidBilling.Paid = false;
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
         }
     }
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Assets.Scripts.Core.Pet;
 using Assets.Scripts.Core.Player;
-using Assets.Scripts.NetWork;
 using Assets.Scripts.UI.PopUp.Trump;
 using UnityEngine;
 using GameServer;
@@ -16,19 +13,12 @@ using Xunit;
 // the kept player soc_host (data/players.json), each test starting and ending on the main screen.
 public sealed class SocialGame : IDisposable
 {
-    public readonly GameServers Servers;
-    public readonly Game Game;
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"));
+    private readonly Play.Session _session = new Play.Session();
+    public GameServers Servers => _session.Servers;
+    public Game Game => _session.Game;
 
     public SocialGame()
     {
-        var root = Play.Root();
-        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
-        Servers = new GameServers(root);
-        Servers.Start(new Uri(url));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
-        Game = new Game();
-        Game.Boot();
         Play.LoginAs(Game, "soc_host");
         Play.Until(Game, "[UIChapterStoryForm]");   // stage 1's story, once
         Game.Press("Close");
@@ -37,9 +27,7 @@ public sealed class SocialGame : IDisposable
 
     public void Dispose()
     {
-        Servers.Stop();
-        HttpClient.IsInGameScene = false;
-        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
+        _session.Dispose();
     }
 }
 

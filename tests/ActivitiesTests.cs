@@ -187,7 +187,7 @@ public class ActivitiesTests
             Press("GoTask#" + (before + 1));   // the sign achievement goes to the sign guide
             var guide = Form("UIGuideForm", "每日签到");
             Assert.Contains("\"每天签到一次\"", guide);
-            Press("GoTo");   // the guide's unit jumps to the sign tab
+            Press("Goto");   // the guide's unit jumps to the sign tab
             Form("UITaskForm", "7天");
             CloseAll(_game);
         });

@@ -541,7 +541,7 @@ namespace GameServer
             {
                 case 2: return Spent(player, activity);
                 case 5: return Paid(player, activity.Start, activity.End);
-                case 7: return Paid(player, new DateTimeOffset(DateTime.Now.Date).ToUnixTimeSeconds(), Now());
+                case 7: return Paid(player, new DateTimeOffset(DateTime.Now.Date).ToUnixTimeSeconds(), new DateTimeOffset(DateTime.Now.Date.AddDays(1)).ToUnixTimeSeconds());
                 case 8:
                 case 9: return Amount(player, (int)activity.Config["ItemId"]);
             }

@@ -68,6 +68,7 @@ namespace GameServer
                 ["o"] = OnlineJson(now),
                 ["s"] = new JsonArray(ShopDay == (int)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays ? BuyGoldCount : 0),
                 ["q"] = new JsonArray(PayFree, PaidMoney, PayFreeEnd),   // pay-free credit (a test's call only), paid in all, credit's end
+                ["g"] = GuildJson(),
             };
         }
 

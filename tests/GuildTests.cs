@@ -277,6 +277,21 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
     }
 
     [Fact]
+    public void BossIsCalledWithTheGuildsFundAndRanked()
+    {
+        Open("GuildBoss");
+        Form("UIGuildBossForm", "\"狼王巢穴\"  \"未开启\"");
+        var money = Dragons.Money;
+        Press("Call");
+        Form("UIGuildBossForm", "\"狼王巢穴\"  \"已开启\"  \"30000\"  \"100\"  \"今日挑战次数：3/3\"");
+        Assert.Equal(money - 5000, Dragons.Money);
+        Assert.Equal(1, Dragons.Bosses.Single().Config);
+        Press("DamageRank");
+        Form("UIGulidBossRankForm", "\"我的排名：无\"");
+        Home();
+    }
+
+    [Fact]
     public void WarShowsTheDefendersInspiresAndRanks()
     {
         var leader = Servers.PlayerNamed("龙骑士");

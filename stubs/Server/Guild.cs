@@ -33,6 +33,19 @@ namespace GameServer
         public readonly List<int> Chests = new List<int>();   // GuildBattleChests won in the war
         public readonly Dictionary<long, (int Progress, long Since)> Guards = new Dictionary<long, (int, long)>();   // the enemy's defenders
         public readonly List<(Guild Guild, bool Revenged)> Attackers = new List<(Guild, bool)>();                      // guilds that attacked this one
+        public readonly List<GuildBossFight> Bosses = new List<GuildBossFight>();   // the bosses called
+    }
+
+    // A guild boss called (GuildDungeons Config): its fighters' damage, until its Time is up.
+    public class GuildBossFight
+    {
+        public int Id;
+        public int Config;
+        public long Hp;
+        public long CloseAt;
+        public readonly Dictionary<long, long> Damages = new Dictionary<long, long>();
+
+        public long Total => Damages.Values.Sum();
     }
 
     public partial class Player
@@ -107,6 +120,20 @@ namespace GameServer
             _routes["/guild/bonus"] = GuildBonus;
             _routes["/guild/enemies"] = GuildEnemies;
             _routes["/guild/revenge"] = GuildRevenge;
+            _routes["/guild/boss"] = r => WithPlayer(r, p => InGuild(p, g => Ok(new JsonObject
+            {
+                ["c"] = Now(),
+                ["d"] = new JsonArray(g.Bosses.Select(b => (JsonNode)new JsonArray(b.Id, b.Config, b.Total >= b.Hp ? 1 : 0, b.Total, b.CloseAt)).ToArray()),
+            })));
+            _routes["/guild/call"] = GuildBossCall;
+            _routes["/guild/reward"] = GuildBossReward;
+            _routes["/boss/info"] = r => WithPlayer(r, p => GuildBoss(r) is GuildBossFight b ? Ok(GuildBossInfo(p, b)) : Err(916));
+            _routes["/boss/enter"] = GuildBossEnter;
+            _routes["/boss/damage"] = GuildBossDamage;
+            _routes["/boss/record"] = r => WithPlayer(r, p => GuildBoss(r) is GuildBossFight b
+                ? Ok(new JsonArray(b.Damages.OrderByDescending(d => d.Value).Select(d => (JsonNode)new JsonArray(PlayerByUid(d.Key).Name, d.Value, d.Key)).ToArray()))
+                : Err(916));
+            _routes["/boss/exit"] = r => WithPlayer(r, p => Ok(new JsonObject()));
             LoadGuilds(Path.Combine(_dataDir, "guilds.json"));
         }
 
@@ -180,6 +207,7 @@ namespace GameServer
             player.Donations = new int[4];
             player.GuildShopBought.Clear();
             player.GuildTasks.Clear();
+            player.GuildBossTimes = player.GuildBossBought = 0;
         }
 
         private static int TitleOf(Guild guild, Player player)
@@ -944,6 +972,114 @@ namespace GameServer
                 player.GuildBoxes.Remove(box);
                 var items = JsonNode.Parse((string)Row("GuildBattleChests", (int)box[1])["Content"]).AsArray().Select(i => ((int)i[1], (long)(int)i[2]));
                 return Ok(new JsonObject { ["d"] = Give(player, items) });
+            }));
+        }
+
+        #endregion
+
+        #region Guild boss
+
+        private int _nextBossId = 100001;   // guild bosses' ids, apart from the world boss's
+
+        // ?b=<boss id>: a boss of a guild.
+        private GuildBossFight GuildBoss(Request request)
+        {
+            return _guilds.SelectMany(g => g.Bosses).FirstOrDefault(b => b.Id.ToString() == request.Query["b"]);
+        }
+
+        // ?i=<GuildDungeons Id>: an admin calls the boss for its ConsumeFund of the guild's fund, once its OpenLevel is reached
+        // and while it is not up already. 944: not an admin, 959: the guild's level is too low, 960: too little fund,
+        // 993: it is up. ret {y: [fund, the boss's id]}.
+        private JsonObject GuildBossCall(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var row = Row("GuildDungeons", int.Parse(request.Query["i"] ?? "0"));
+                if (row == null) return Err(945);
+                if (TitleOf(guild, player) < 2) return Err(944);
+                if (guild.Level < (int)row["OpenLevel"]) return Err(959);
+                if (guild.Bosses.Any(b => b.Config == (int)row["Id"] && b.CloseAt > Now() && b.Total < b.Hp)) return Err(993);
+                if (guild.Money < (int)row["ConsumeFund"]) return Err(960);
+                guild.Money -= (int)row["ConsumeFund"];
+                guild.Bosses.RemoveAll(b => b.Config == (int)row["Id"]);
+                foreach (var member in guild.Members) PlayerByUid(member.Uid).GuildBossRewards.Remove((int)row["Id"]);
+                var boss = new GuildBossFight { Id = _nextBossId++, Config = (int)row["Id"], Hp = (long)row["Hp"], CloseAt = Now() + (int)row["Time"] };
+                guild.Bosses.Add(boss);
+                Event(guild.Events, 11, player.Name, boss.Config);
+                return Ok(new JsonObject { ["y"] = new JsonArray(guild.Money, boss.Id) });
+            }));
+        }
+
+        // What BossProgress reads: {b: {t: GuildDungeons Id, h: 2 (limited hp), s: BossStatus (0 alive, 2 dead, 3 ended),
+        // d: its damage, c: seconds to its end}, p: [the player's place, damage, 0, 0], r: the first [uid, frame*10000+avatar,
+        // name, damage], n: now}.
+        private JsonObject GuildBossInfo(Player player, GuildBossFight boss)
+        {
+            var ranking = boss.Damages.OrderByDescending(d => d.Value).Select(d => d.Key).ToList();
+            var first = ranking.Count == 0 ? null : PlayerByUid(ranking[0]);
+            return new JsonObject
+            {
+                ["b"] = new JsonObject
+                {
+                    ["t"] = boss.Config, ["h"] = 2, ["s"] = boss.Total >= boss.Hp ? 2 : boss.CloseAt <= Now() ? 3 : 0, ["d"] = boss.Total,
+                    ["c"] = Math.Max(0, boss.CloseAt - Now()),
+                },
+                ["p"] = new JsonArray(ranking.IndexOf(player.Uid) + 1, boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0, 0, 0),
+                ["r"] = first == null ? null : new JsonArray(first.Uid, 10000 + first.Avatar, first.Name, boss.Damages[first.Uid]),
+                ["n"] = Now(),
+            };
+        }
+
+        // ?b=<boss id>: a challenge of the player's guild's boss: GameConfigs 1605 a day, then each bought for 1608 * 1609^bought
+        // diamonds (counts for guild task 3). 916: not up, 810: too few diamonds. ret {t: fight token, z: tokens}.
+        private JsonObject GuildBossEnter(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var boss = guild.Bosses.FirstOrDefault(b => b.Id.ToString() == request.Query["b"]);
+                if (boss == null || boss.CloseAt <= Now() || boss.Total >= boss.Hp) return Err(916);
+                if (player.GuildBossTimes < Config(1605)) player.GuildBossTimes++;
+                else if (Take(player, 9002, (long)(Math.Pow(Config(1609), player.GuildBossBought) * Config(1608)))) player.GuildBossBought++;
+                else return Err(810);
+                Progress(player, guild, 3);
+                player.WarFight = (0, new long[0], Guid.NewGuid().ToString("N"));
+                boss.Damages[player.Uid] = boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0;
+                return Ok(new JsonObject { ["t"] = player.WarFight.Token, ["z"] = TokensJson(player) });
+            }));
+        }
+
+        // ?b=<boss id>&v=<damage>, the fight token in the "token" header: the damage dealt since the last report (the boss
+        // dies at its Hp). 847: not in its fight, 916: it takes no damage any more. ret {}.
+        private JsonObject GuildBossDamage(Request request)
+        {
+            return WithPlayer(request, player =>
+            {
+                var boss = GuildBoss(request);
+                if (boss == null || player.WarFight.Token == null || request.Headers["token"] != player.WarFight.Token
+                    || !long.TryParse(request.Query["v"], out var damage) || damage <= 0) return Err(847);
+                if (boss.CloseAt <= Now() || boss.Total >= boss.Hp) return Err(916);
+                boss.Damages[player.Uid] = (boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0) + damage;
+                return Ok(new JsonObject());
+            });
+        }
+
+        // ?i=<GuildDungeons Id>: once the boss is dead or gone, the reward of one who fought it: WinReward if killed, else
+        // JoinReward. 945: none to claim, 994: claimed. ret {y: the bosses whose reward the player took, d: the reward list}.
+        private JsonObject GuildBossReward(Request request)
+        {
+            return WithPlayer(request, player => InGuild(player, guild =>
+            {
+                var config = int.Parse(request.Query["i"] ?? "0");
+                var boss = guild.Bosses.FirstOrDefault(b => b.Config == config);
+                if (boss == null || !boss.Damages.ContainsKey(player.Uid) || boss.CloseAt > Now() && boss.Total < boss.Hp) return Err(945);
+                if (player.GuildBossRewards.Contains(config)) return Err(994);
+                player.GuildBossRewards.Add(config);
+                var reward = JsonNode.Parse((string)Row("GuildDungeons", config)[boss.Total >= boss.Hp ? "WinReward" : "JoinReward"]).AsArray();
+                return Ok(new JsonObject
+                {
+                    ["y"] = Player.Ints(player.GuildBossRewards),
+                    ["d"] = Give(player, reward.Select(i => ((int)i[1], (long)(int)i[2]))),
+                });
             }));
         }
 

@@ -238,6 +238,13 @@ namespace Assets.Scripts.UI.PopUp.Guild
 			}
 		}
 
+		//召唤Boss（未开启时）
+		public void CallBoss()
+		{
+			_parenForm.DisableFormTouch();
+			ConnectServer.Instance.GetGuildBossCall(_config.Id, ServerBack);
+		}
+
 		private void ServerBack(int code, JsonData data)
 		{
 			_parenForm.EnableFormTouch();

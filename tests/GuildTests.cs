@@ -182,6 +182,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Gone("[UIGuildIconForm]");
         Assert.Equal(4, Dragons.Notice);
         Assert.Equal(5, Dragons.Icon);
+        Press("Guild_LogBtn");
         Form("UIGuildForm", "龙骑士更换了公会图标\"  ");
         Assert.Contains("龙骑士进行了金币捐献", Game.Screen());
         Home();

@@ -38,6 +38,7 @@ public abstract class GuildGame : IDisposable
 
 public sealed class NoGuildGame : GuildGame { public NoGuildGame() : base("guild_free") { } }
 public sealed class GuildLeaderGame : GuildGame { public GuildLeaderGame() : base("guild_lead") { } }
+public sealed class GuildWarGame : GuildGame { public GuildWarGame() : base("guild_lead") { } }
 public sealed class GuildStoreGame : GuildGame { public GuildStoreGame() : base("guild_c_lead") { } }
 
 public abstract class GuildPlay
@@ -290,6 +291,22 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Press("DamageRank");
         Form("UIGulidBossRankForm", "\"我的排名：无\"");
         Home();
+    }
+}
+
+// The war in a boot of its own: the game's speed check stops a boot whose game time runs ahead of the clock too long.
+[Collection("Boot")]
+public class GuildWarTests : GuildPlay, IClassFixture<GuildWarGame>
+{
+    public GuildWarTests(GuildWarGame guild) : base(guild) { }
+
+    private Guild Dragons { get { return Servers.GuildNamed("龙之谷"); } }
+
+    private void Open(string building)
+    {
+        Press("Guild");
+        Form("UIGuildMapForm", "\"龙之谷\"");
+        Press(building);
     }
 
     [Fact]

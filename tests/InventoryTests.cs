@@ -287,6 +287,16 @@ public class InventoryTests
             Tap(game, "IntensityAll");
             Form(game, "UIIntensityForm", "攻击宝石 攻击");
             Assert.True(role.Stones[0] > 0 && hero.Items[21] < gems);
+
+            // Out of attack gems: the quick buy of one (the main screen has a "Buy" too).
+            Until(game, () => hero.Items[21] == 0, "gems used");
+            Tap(game, "Intensity");
+            Form(game, "UIItemObtainForm", "攻击宝石");
+            gold = hero.Gold;
+            Tap(game, "Buy#2");
+            Play.Until(game, "攻击宝石</color> x 1");
+            Assert.Equal(1, hero.Items[21]);
+            Assert.Equal(gold - 50000, hero.Gold);
             Tap(game, "Close");
 
             // Red equipment: the weapon made for 50 pieces into its slot; raising it wants level 70.

@@ -544,9 +544,10 @@ namespace GameServer
         {
             foreach (var token in tokens) AddToken(player, (int)token[0], long.Parse(token[1].ToJsonString()));
             player.Exp += exp;
-            while (_levelExp.ContainsKey(player.Level) && _levelExp.ContainsKey(player.Level + 1) && player.Exp >= _levelExp[player.Level])
+            int level;   // the level within the reborn (the level id: reborns * 10000 + level)
+            while (_levelExp.ContainsKey(level = player.Level % 10000) && _levelExp.ContainsKey(level + 1) && player.Exp >= _levelExp[level])
             {
-                player.Exp -= _levelExp[player.Level];
+                player.Exp -= _levelExp[level];
                 player.Level++;
             }
             return new JsonArray(new JsonArray(player.Gold, player.Money, new JsonArray(player.Exp, player.Level)), new JsonArray(), new JsonArray(), new JsonArray(), tokens);

@@ -122,6 +122,7 @@ public class MainTests
             Assert.Contains("\"8小时0秒\"  \"经验:12万\"  \"金币:19万\"", offline);
             Assert.True(servers.PlayerNamed("挂机的法师").Gold >= 1000 + 194400);   // 8640 enemies, half of them 30-60 gold
             Assert.True(game.Press("Close"));
+            Assert.Contains("red dots: Mail", Play.Until(game, "red dots:"));   // an unclaimed mail: the servers' red dot
 
             var again = new Game();                                       // the same device, the same day: no banners
             again.Boot();

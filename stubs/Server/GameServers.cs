@@ -85,7 +85,8 @@ namespace GameServer
                 ["/stage/boss"] = StageBoss,
                 ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
             };
-            // Each area's requests, in its own file (a route set there replaces one above).
+            LoadPlayers(Path.Combine(_dataDir, "players.json"));
+            // Each area's requests, in its own file (a route set there replaces one above); the players are loaded.
             AddMainRoutes();
             AddLoginRoutes();
             AddItemRoutes();
@@ -97,7 +98,6 @@ namespace GameServer
             AddBossRoutes();
             AddTransportRoutes();
             AddCombatRoutes();
-            LoadPlayers(Path.Combine(_dataDir, "players.json"));
         }
 
         partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials (issue 10)

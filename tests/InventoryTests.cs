@@ -320,6 +320,19 @@ public class InventoryTests
         Play.Run((game, servers) =>
         {
             var player = Enter(game, servers, "item_reborn", "转生勇者");
+
+            // Its first skill (level 20) learns the first level of its first evolution: a skill book, 10000 gold.
+            Tap(game, "PowerUp");
+            Tap(game, "SkillPage");
+            Tap(game, "Evolution");
+            long gold = player.Gold;
+            Tap(game, "Get_Btn");
+            Until(game, () => player.Roles[0].Skills[0][1] == 1, "evolved");
+            Assert.Equal(2, player.Items[7]);
+            Assert.Equal(gold - 10000, player.Gold);
+            Tap(game, "Close#2");
+            Tap(game, "Close");   // back to the main screen
+
             Tap(game, "ReBorn");
             Form(game, "UIReBornForm", "3000");
             Tap(game, "Reward");

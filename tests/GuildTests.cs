@@ -81,6 +81,16 @@ public abstract class GuildPlay
         return screen;
     }
 
+    protected Guild Dragons { get { return Servers.GuildNamed("龙之谷"); } }
+
+    // The main screen's "Guild", then a building of the chairman's guild map.
+    protected void Open(string building)
+    {
+        Press("Guild");
+        Form("UIGuildMapForm", "\"龙之谷\"");
+        Press(building);
+    }
+
     // Lets game time pass until the text is off the screen.
     protected void Gone(string text)
     {
@@ -154,15 +164,6 @@ public class NoGuildTests : GuildPlay, IClassFixture<NoGuildGame>
 public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
 {
     public GuildLeaderTests(GuildLeaderGame guild) : base(guild) { }
-
-    private Guild Dragons { get { return Servers.GuildNamed("龙之谷"); } }
-
-    private void Open(string building)
-    {
-        Press("Guild");
-        Form("UIGuildMapForm", "\"龙之谷\"");
-        Press(building);
-    }
 
     [Fact]
     public void InfoDonatesChangesManifestoAndIconAndLogsIt()
@@ -299,15 +300,6 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
 public class GuildWarTests : GuildPlay, IClassFixture<GuildWarGame>
 {
     public GuildWarTests(GuildWarGame guild) : base(guild) { }
-
-    private Guild Dragons { get { return Servers.GuildNamed("龙之谷"); } }
-
-    private void Open(string building)
-    {
-        Press("Guild");
-        Form("UIGuildMapForm", "\"龙之谷\"");
-        Press(building);
-    }
 
     [Fact]
     public void WarShowsTheDefendersInspiresAndRanks()

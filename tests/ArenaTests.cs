@@ -1,41 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.NetWork;
 using GameServer;
 using Start;
 using Xunit;
 
 // Online PK, the ranked arena, the peak arena with its king weapons and shop as a player plays them: one boot for the
 // class, logged in as the kept level-60 player arenahero (data/players.json), each test starting and ending on the main screen.
-public sealed class ArenaGame : IDisposable
+public sealed class ArenaGame : KeptPlayerGame
 {
-    public readonly GameServers Servers;
-    public readonly Game Game;
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
-
-    public ArenaGame()
+    public ArenaGame() : base("arenahero", "arena123", true)   // its fights take minutes of game time
     {
-        var root = Play.Root();
-        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
-        Servers = new GameServers(root);
-        Servers.Start(new Uri(url));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
-        Game = new Game { RealTime = true };   // the fights take minutes of game time: at a device's pace (SecurityGuard)
-        Game.Boot();
-        Play.LoginAs(Game, "arenahero", "arena123");
-        Game.Wait(2);
-    }
-
-    public void Dispose()
-    {
-        Servers.Stop();
-        HttpClient.IsInGameScene = false;
-        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
     }
 }
 
@@ -56,17 +33,7 @@ public class ArenaTests : IClassFixture<ArenaGame>
 
     private void Press(params string[] names)
     {
-        foreach (var name in names)
-        {
-            var pressed = _game.Press(name);
-            for (int i = 0; i < 50 && !pressed; i++)   // a button shown a moment later waits for it
-            {
-                _game.Wait(0.1f);
-                pressed = _game.Press(name);
-            }
-            Assert.True(pressed, "No " + name + " on the screen:\n" + _game.Screen());
-            _game.Wait(0.5f);
-        }
+        Play.Press(_game, names);
     }
 
     // The screen's part from a form's header on (the forms shown after it included).

@@ -68,6 +68,22 @@ internal static class Play
         return screen;
     }
 
+    // Presses the buttons in turn, each once it shows (one shown a moment later is waited for), half a second apart.
+    internal static void Press(Game game, params string[] names)
+    {
+        foreach (var name in names)
+        {
+            var pressed = game.Press(name);
+            for (int i = 0; i < 50 && !pressed; i++)
+            {
+                game.Wait(0.1f);
+                pressed = game.Press(name);
+            }
+            Assert.True(pressed, "No " + name + " on the screen:\n" + game.Screen());
+            game.Wait(0.5f);
+        }
+    }
+
     // Logs in at the account login as a player the servers keep (data/players.json) and enters the game: the main screen.
     internal static string LoginAs(Game game, string userName, string password = "secret123")
     {
@@ -77,5 +93,33 @@ internal static class Play
         Until(game, userName + "</color>");
         Assert.True(game.Press("Button_Login"));
         return Until(game, "[UIMainForm]");
+    }
+}
+
+// One boot for a test class (its fixture), logged in as a player the servers keep, with the servers' stand-in at hand.
+public abstract class KeptPlayerGame : IDisposable
+{
+    public readonly GameServers Servers;
+    public readonly Game Game;
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "kept-" + Guid.NewGuid().ToString("N"));
+
+    // realTime: frames paced to real time, as on a device, for classes whose play takes minutes of game time (SecurityGuard).
+    protected KeptPlayerGame(string userName, string password, bool realTime)
+    {
+        var root = Play.Root();
+        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+        Servers = new GameServers(root);
+        Servers.Start(new Uri(url));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+        Game = new Game { RealTime = realTime };
+        Game.Boot();
+        Play.LoginAs(Game, userName, password);
+    }
+
+    public void Dispose()
+    {
+        Servers.Stop();
+        HttpClient.IsInGameScene = false;
+        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
     }
 }

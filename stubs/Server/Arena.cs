@@ -87,12 +87,6 @@ namespace GameServer
 
         #region Players and robots
 
-        private long Minutes(int configId)
-        {
-            var row = Row("GameConfigs", configId);
-            return row == null ? 0 : (long)row["Value"] * 60;
-        }
-
         // A kept player (by uid) or a DuelRobots robot (by its rank); null if neither.
         private Player Rival(long uid)
         {
@@ -141,7 +135,7 @@ namespace GameServer
         {
             Daily(player);
             var now = Now();
-            var period = Math.Max(60, Minutes(PkTimeConfig));
+            var period = Config(PkTimeConfig) * 60L;
             while (player.PkCount < PkTries && player.PkNextTry > 0 && now >= player.PkNextTry)
             {
                 player.PkCount++;
@@ -189,10 +183,10 @@ namespace GameServer
                 var rival = uid == player.Uid ? null : Rival(uid);
                 var allowed = type == 0 ? player.PkRivals.Contains(uid) : type == 1 ? PkRanking(player).Contains(rival) : type == 2 && player.PkEnemies.Contains(uid);
                 if (rival == null || !allowed) return Err(800);
-                var tries = PkTriesJson(player);
+                PkTriesJson(player);   // the tries that came back first
                 if (player.PkCount > 0)
                 {
-                    if (player.PkCount-- == PkTries) player.PkNextTry = Now() + Math.Max(60, Minutes(PkTimeConfig));
+                    if (player.PkCount-- == PkTries) player.PkNextTry = Now() + Config(PkTimeConfig) * 60L;
                 }
                 else
                 {
@@ -429,8 +423,7 @@ namespace GameServer
         private JsonObject PeakUnfreeze(Player player)
         {
             if (player.PeakCd <= Now()) return Err(800);
-            var row = Row("GameConfigs", ClearCdConfig);
-            if (!Take(player, 9002, row == null ? 0 : (long)row["Value"])) return Err(811);
+            if (!Take(player, 9002, Config(ClearCdConfig))) return Err(811);
             player.PeakCd = 0;
             return Ok(new JsonObject { ["z"] = TokensJson(player) });
         }
@@ -538,7 +531,7 @@ namespace GameServer
             if (request.Query["f"] == "1") costs.Add((WeaponProtectItem, 1));
             if (costs.Any(c => Amount(player, c.Item1) < c.Item2)) return Err(811);
             foreach (var (id, amount) in costs) Take(player, id, amount);
-            var chance = (double)row["UpgradeProb"] + (charm > 0 ? (long)Row("GameConfigs", WeaponRateConfig + charm - 1)["Value"] / 100.0 : 0);
+            var chance = (double)row["UpgradeProb"] + (charm > 0 ? Config(WeaponRateConfig + charm - 1) / 100.0 : 0);
             var up = _random.NextDouble() < chance;
             if (up) role.KingWeaponLevel++;
             return Ok(new JsonObject { ["s"] = up ? 1 : 0, ["l"] = role.KingWeaponLevel, ["z"] = TokensJson(player) });

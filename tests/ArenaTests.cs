@@ -7,8 +7,9 @@ using GameServer;
 using Start;
 using Xunit;
 
-// Online PK, the ranked arena, the peak arena with its king weapons and shop as a player plays them: one boot for the
-// class, logged in as the kept level-60 player arenahero (data/players.json), each test starting and ending on the main screen.
+// Online PK, the ranked arena, the peak arena with its king weapons and shop, the king battle as a player plays them: one
+// boot for the class, logged in as the kept level-60 player arenahero (data/players.json), chairman of the guild 擂台盟
+// (data/guilds.json), each test starting and ending on the main screen.
 public sealed class ArenaGame : KeptPlayerGame
 {
     public ArenaGame() : base("arenahero", "arena123", true)   // its fights take minutes of game time
@@ -19,7 +20,7 @@ public sealed class ArenaGame : KeptPlayerGame
 [Collection("Boot")]
 public class ArenaTests : IClassFixture<ArenaGame>
 {
-    private static readonly string[] Popups = { "[UIPvP", "[UIArena", "[UIServerArena", "[UIRankReward", "[UIConfirm", "[UIBuy", "[UIBox", "[UIStartNotification" };
+    private static readonly string[] Popups = { "[UIPvP", "[UIArena", "[UIServerArena", "[UIRankReward", "[UIConfirm", "[UIBuy", "[UIBox", "[UIStartNotification", "[UIKing", "[UIGuildBattle", "[UIItemObtain" };
     private readonly Game _game;
     private readonly GameServers _servers;
     private readonly Player _hero;
@@ -231,4 +232,46 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Home();
     }
 
+    [Fact]
+    public void KingBattleChallengeWorshipBenefitsAndShop()
+    {
+        Home();
+        var throne = _servers.Throne;
+        var holder = _servers.PlayerNamed("擂台法神");   // chairman of 王座会, on the throne a moment ago
+        throne.King = holder.Uid;
+        throne.Since = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        throne.Crowned = false;
+        Press("Overlord");
+        Form("UIKingBattleForm");
+        Play.Until(_game, "\"擂台法神\"  \"公会：王座会\"");
+        Press("Challenge");
+        var won = Fight("UIGuildBattleWinForm", "UIGuildBattleFailForm");
+        Assert.Equal(won ? 2 : 3, (int)throne.Logs.Last()[0]);
+        Assert.Equal(won ? _hero.Uid : holder.Uid, throne.King);
+        Form("UIKingBattleForm");   // the result's count down goes back to the king battle
+        Play.Until(_game, won ? "击败了【王座会】的擂台法神，夺得王座" : "挑战【王座会】的擂台法神失败");
+        Home();
+
+        throne.King = _hero.Uid;   // the player's guild has held the throne long enough: the battle is over
+        throne.Since -= 600;
+        var league = _hero.LeagueCurrency;
+        Press("Overlord");
+        Form("UIKingBattleForm");
+        Press("Worship");
+        Play.Until(_game, "辉煌之证</color> x 100");
+        Assert.Equal(league + 100, _hero.LeagueCurrency);
+        Press("Worship");
+        Play.Until(_game, "\"今日已膜拜过霸主\"");
+        Press("GuildTab", "Recieve");
+        Play.Until(_game, "辉煌之证</color> x 500");
+        Assert.Equal(league + 600, _hero.LeagueCurrency);
+        var souls = _hero.Items.GetValueOrDefault(36);
+        Press("ShopTab", "BuyBtn");
+        Form("UIBuyItemForm");
+        Press("Buy#2");
+        Play.Until(_game, "王者之魂</color> x 1");
+        Assert.Equal(league + 300, _hero.LeagueCurrency);
+        Assert.Equal(souls + 1, _hero.Items[36]);
+        Home();
+    }
 }

@@ -33,7 +33,22 @@ namespace GameServer
         [JsonIgnore] public long ArenaDay;                                   // the day the daily counts are of
         [JsonIgnore] public Dictionary<int, int> PeakShopBought = new Dictionary<int, int>(); // peak shop goods bought, by PeakShops Id
 
+        [JsonIgnore] public long KingWorshipDay;                             // the day the player last worshipped the king
+        [JsonIgnore] public long KingBenefitsOf;                             // the reign (its start) whose guild benefits he took
+
         public int AvatarFrame => Frame * 10000 + Avatar;
+    }
+
+    // The king battle's throne, one a server: its holder, since when, its cool-down, the battle's start, the logs.
+    public class KingThrone
+    {
+        public long King;                 // the holder's uid, 0: none
+        public long Since;                // when he took it
+        public long FrozenUntil;          // a challenge before then costs diamonds
+        public long Start;                // the battle's start (the server's first look at it)
+        public bool Crowned;              // the battle is over and its king logged
+        public int Worships;              // the king's worships
+        public readonly List<JsonArray> Logs = new List<JsonArray>();   // [RoyalContendMsgs Id, [names], time]
     }
 
     public partial class GameServers
@@ -52,6 +67,7 @@ namespace GameServer
         private const int WeaponProtectItem = 42; // keeps the level on a failed level-up
         private readonly List<long> _arenaLadder = new List<long>();  // uids by ranked-arena rank
         private readonly List<long> _peakLadder = new List<long>();   // uids by peak-arena rank
+        public readonly KingThrone Throne = new KingThrone();
 
         partial void AddArenaRoutes()
         {
@@ -78,6 +94,14 @@ namespace GameServer
             _routes["/arena/levelUp"] = r => WithPlayer(r, p => WeaponLevelUp(r, p));
             _routes["/arena/model"] = r => WithPlayer(r, p => WeaponPut(r, p));
             _routes["/arena/shop"] = r => WithPlayer(r, PeakShop);
+            _routes["/sabug/info"] = r => WithPlayer(r, KingInfo);
+            _routes["/sabug/enter"] = r => WithPlayer(r, KingEnter);
+            _routes["/sabug/fight"] = r => WithPlayer(r, KingFight);
+            _routes["/sabug/result"] = r => WithPlayer(r, p => KingResult(r, p));
+            _routes["/sabug/thumbsup"] = r => WithPlayer(r, KingWorship);
+            _routes["/sabug/benefits"] = r => WithPlayer(r, KingBenefits);
+            _routes["/sabug/event"] = r => WithPlayer(r, p => Ok(Newest(Throne.Logs)));
+            _routes["/sabug/shop"] = r => WithPlayer(r, p => KingShopBuy(r, p));
             var userData = _routes.TryGetValue("/user/data", out var data) ? data : null;
             _routes["/user/data"] = r => Cross(r) || userData == null ? WithPlayer(r, p => PeakPlayer(r)) : userData(r);
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
@@ -570,6 +594,158 @@ namespace GameServer
             var item = JsonNode.Parse((string)row["Item"]);
             if (!Take(player, (int)price[1], (long)price[2] * count)) return Err(811);
             player.PeakShopBought[id] = bought + count;
+            return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)item[1], (long)item[2] * count) }), ["z"] = TokensJson(player) });
+        }
+
+        #endregion
+
+        #region King battle
+
+        // ?: [state, seconds to the battle's end, king uid, name, level, vip, guild id, guild name, seconds held, cool-down
+        // seconds, the player's worships today, the king's worships, 1 if the player took his guild's benefits, 1 if he is a
+        // guild chairman, the king's team (his guild's players, him first) or null].
+        private JsonObject KingInfo(Player player)
+        {
+            var now = Now();
+            var throne = Throne;
+            var state = KingState(now);
+            var king = throne.King > 0 ? PlayerByUid(throne.King) : null;
+            var team = king == null ? null : new JsonArray(Team(king).Select(p => (JsonNode)Fighter(p)).ToArray());
+            return Ok(new JsonArray(state, state == 1 ? Math.Max(0, throne.Start + KingParam(3) * 60 - now) : 0, throne.King, king?.Name, king?.Level ?? 0, 0,
+                king?.Guild?.Id ?? 0, king?.Guild?.Name, king == null ? 0 : now - throne.Since, Math.Max(0, throne.FrozenUntil - now),
+                player.KingWorshipDay == now / 86400 ? 1 : 0, throne.Worships, player.KingBenefitsOf == throne.Since && king != null ? 1 : 0,
+                IsChairman(player) ? 1 : 0, team));
+        }
+
+        private long KingParam(int id)
+        {
+            var row = Row("RoyalContendParams", id);
+            return row == null ? 0 : long.Parse((string)row["Value"]);
+        }
+
+        // 1 battling (from the server's start, RoyalContendParams 3 minutes long, or until a king has held the throne for
+        // param 4 seconds), 2 over.
+        private int KingState(long now)
+        {
+            var throne = Throne;
+            if (throne.Start == 0) throne.Start = now;
+            var held = throne.King > 0 && now - throne.Since >= KingParam(4);
+            var over = held || now >= throne.Start + KingParam(3) * 60;
+            if (over && !throne.Crowned && throne.King > 0)
+            {
+                throne.Crowned = true;
+                var king = PlayerByUid(throne.King);
+                KingLog(102, king.Guild?.Name, king.Name);
+            }
+            return over ? 2 : 1;
+        }
+
+        private static bool IsChairman(Player player)
+        {
+            return player.Guild != null && player.Guild.Members.Any(m => m.Uid == player.Uid && m.Title == 3);
+        }
+
+        // A guild's fighters: the player and four more of his guild.
+        private List<Player> Team(Player player)
+        {
+            var others = player.Guild == null ? new List<Player>() : player.Guild.Members.Where(m => m.Uid != player.Uid).Select(m => PlayerByUid(m.Uid)).Where(p => p != null).Take(4).ToList();
+            others.Insert(0, player);
+            return others;
+        }
+
+        private void KingLog(int type, params string[] names)
+        {
+            Throne.Logs.Add(new JsonArray(type, new JsonArray(names.Select(n => (JsonNode)(n ?? string.Empty)).ToArray()), Now()));
+        }
+
+        // A guild chairman takes the empty throne (1003: the battle is over, 1005: it has a king, 800: not a chairman).
+        private JsonObject KingEnter(Player player)
+        {
+            var now = Now();
+            if (KingState(now) != 1) return Err(1003);
+            if (Throne.King > 0) return Err(1005);
+            if (!IsChairman(player)) return Err(800);
+            Throne.King = player.Uid;
+            Throne.Since = now;
+            KingLog(4, player.Guild.Name, player.Name);
+            return Ok(new JsonObject());
+        }
+
+        // A chairman challenges the king's team with his own (1003: over, 1007: no king, 800: not a chairman or the king
+        // himself); while the throne cools down, for RoyalContendParams 6 diamonds (811: not enough).
+        // ret {t: fight token, p: his team, e: the king's, i: 0 (no inspire)}, each fighter with "i" his uid.
+        private JsonObject KingFight(Player player)
+        {
+            var now = Now();
+            if (KingState(now) != 1) return Err(1003);
+            var king = Throne.King > 0 ? PlayerByUid(Throne.King) : null;
+            if (king == null) return Err(1007);
+            if (!IsChairman(player) || king == player) return Err(800);
+            if (Throne.FrozenUntil > now && !Take(player, 9002, KingParam(6))) return Err(811);
+            player.PkRival = king.Uid;
+            player.FightToken = Guid.NewGuid().ToString("N");
+            JsonArray Fighters(Player leader) => new JsonArray(Team(leader).Select(p => { var json = Fighter(p); json["i"] = p.Uid; return (JsonNode)json; }).ToArray());
+            return Ok(new JsonObject { ["t"] = player.FightToken, ["p"] = Fighters(player), ["e"] = Fighters(king), ["i"] = 0, ["z"] = TokensJson(player) });
+        }
+
+        // ?w=<1 won, 0 lost> with the fight token: a win takes the throne (if the same king still holds it; it then cools
+        // down a minute); 20000 gold for a win, 5000 for a loss. ret {d: the reward list, z: tokens}.
+        private JsonObject KingResult(Request request, Player player)
+        {
+            if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+            player.FightToken = null;
+            var win = request.Query["w"] == "1";
+            var king = PlayerByUid(player.PkRival);
+            KingLog(win ? 2 : 3, player.Guild?.Name, player.Name, king?.Guild?.Name, king?.Name);
+            if (win && Throne.King == player.PkRival && KingState(Now()) == 1)
+            {
+                Throne.King = player.Uid;
+                Throne.Since = Now();
+                Throne.FrozenUntil = Now() + 60;
+            }
+            var drops = Drops(player, 0, new JsonArray(new JsonArray(9001, win ? 20000L : 5000L)));
+            drops[1] = null;
+            drops[3] = null;
+            return Ok(new JsonObject { ["d"] = drops, ["z"] = TokensJson(player) });
+        }
+
+        // Once the battle is over, once a day: worships the king for 100 辉煌之证 and 10000 gold (1004: battling, 1007: no
+        // king, 1008: done today).
+        private JsonObject KingWorship(Player player)
+        {
+            var now = Now();
+            if (KingState(now) != 2) return Err(1004);
+            var king = Throne.King > 0 ? PlayerByUid(Throne.King) : null;
+            if (king == null) return Err(1007);
+            if (player.KingWorshipDay == now / 86400) return Err(1008);
+            player.KingWorshipDay = now / 86400;
+            Throne.Worships++;
+            KingLog(101, player.Name, king.Name);
+            return Ok(new JsonObject { ["d"] = Give(player, new[] { (9007, 100L), (9001, 10000L) }) });
+        }
+
+        // Once the battle is over, a member of the king's guild takes the guild's benefits (RoyalContendParams 10) once a reign.
+        private JsonObject KingBenefits(Player player)
+        {
+            var king = Throne.King > 0 ? PlayerByUid(Throne.King) : null;
+            if (KingState(Now()) != 2) return Err(1004);
+            if (king == null || player.Guild == null || king.Guild != player.Guild || player.KingBenefitsOf == Throne.Since) return Err(800);
+            player.KingBenefitsOf = Throne.Since;
+            var list = JsonNode.Parse(Row("RoyalContendParams", 10)["Value"].ToString()).AsArray();
+            return Ok(new JsonObject { ["d"] = Give(player, list.Select(item => ((int)item[1], (long)item[2]))) });
+        }
+
+        // ?i=<KingShops row, by its place>&a=<count>: its Item [kind, id, amount] for its Price [kind, 9007, price] each.
+        private JsonObject KingShopBuy(Request request, Player player)
+        {
+            int index, count;
+            int.TryParse(request.Query["i"], out index);
+            int.TryParse(request.Query["a"], out count);
+            var rows = _tables["KingShops"].AsArray();
+            if (index < 0 || index >= rows.Count || count < 1) return Err(800);
+            var price = JsonNode.Parse((string)rows[index]["Price"]);
+            var item = JsonNode.Parse((string)rows[index]["Item"]);
+            if (!Take(player, (int)price[1], (long)price[2] * count)) return Err(811);
             return Ok(new JsonObject { ["d"] = Give(player, new[] { ((int)item[1], (long)item[2] * count) }), ["z"] = TokensJson(player) });
         }
 

@@ -38,6 +38,7 @@ public abstract class GuildGame : IDisposable
 
 public sealed class NoGuildGame : GuildGame { public NoGuildGame() : base("guild_free") { } }
 public sealed class GuildLeaderGame : GuildGame { public GuildLeaderGame() : base("guild_lead") { } }
+public sealed class GuildWarGame : GuildGame { public GuildWarGame() : base("guild_lead") { } }
 public sealed class GuildStoreGame : GuildGame { public GuildStoreGame() : base("guild_c_lead") { } }
 
 public abstract class GuildPlay
@@ -182,6 +183,7 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Gone("[UIGuildIconForm]");
         Assert.Equal(4, Dragons.Notice);
         Assert.Equal(5, Dragons.Icon);
+        Press("Guild_LogBtn");
         Form("UIGuildForm", "龙骑士更换了公会图标\"  ");
         Assert.Contains("龙骑士进行了金币捐献", Game.Screen());
         Home();
@@ -274,6 +276,37 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         var list = Form("UIGuildRankForm", "\"烈焰堂\"  \"烈焰堂主\"  \"公会积分:\"  \"900\"  \"3\"");
         Assert.Contains("\"星辰殿\"  \"星辰之主\"  \"公会积分:\"  \"2100\"  \"2\"", list);
         Home();
+    }
+
+    [Fact]
+    public void BossIsCalledWithTheGuildsFundAndRanked()
+    {
+        Open("GuildBoss");
+        Form("UIGuildBossForm", "\"狼王巢穴\"  \"未开启\"");
+        var money = Dragons.Money;
+        Press("Call");
+        Form("UIGuildBossForm", "\"狼王巢穴\"  \"已开启\"  \"30000\"  \"100\"  \"今日挑战次数：3/3\"");
+        Assert.Equal(money - 5000, Dragons.Money);
+        Assert.Equal(1, Dragons.Bosses.Single().Config);
+        Press("DamageRank");
+        Form("UIGulidBossRankForm", "\"我的排名：无\"");
+        Home();
+    }
+}
+
+// The war in a boot of its own: the game's speed check stops a boot whose game time runs ahead of the clock too long.
+[Collection("Boot")]
+public class GuildWarTests : GuildPlay, IClassFixture<GuildWarGame>
+{
+    public GuildWarTests(GuildWarGame guild) : base(guild) { }
+
+    private Guild Dragons { get { return Servers.GuildNamed("龙之谷"); } }
+
+    private void Open(string building)
+    {
+        Press("Guild");
+        Form("UIGuildMapForm", "\"龙之谷\"");
+        Press(building);
     }
 
     [Fact]

@@ -31,14 +31,15 @@ namespace GameServer
         private const long OfflineMaxSeconds = 8 * 3600;    // the idle fight goes on for at most this long
         private const int OfflineWaveSeconds = 10;          // one wave of the current stage cleared every this many seconds
 
-        // The server's red dots (/user/badge) by kind (the client's RedDotType): its value for the player; a kind no area
-        // registered here is 0. Each area may add its kinds in its Add...Routes.
-        private readonly Dictionary<int, Func<Player, int>> _badges = new Dictionary<int, Func<Player, int>>();
+        // The server's red dots (/user/badge) by kind (the client's RedDotType): its value for the player (a number, or the
+        // array a kind reads, e.g. KingBattle's [state, seconds left]); a kind no area registered here is 0. Each area may
+        // add its kinds in its Add...Routes.
+        private readonly Dictionary<int, Func<Player, JsonNode>> _badges = new Dictionary<int, Func<Player, JsonNode>>();
 
         partial void AddMainRoutes()
         {
             _routes["/user/badge"] = Badges;
-            _badges[3] = p => Mails(p).Any(m => m.State == 0 || m.State != 2 && m.Items.Count > 0) ? 1 : 0;   // MailRed: unread or unclaimed
+            _badges[3] = p => Mails(p).Any(m => m.State == 0 || m.State != 2 && m.Items.Count > 0) ? 1 : 0;  // MailRed: unread or unclaimed
             Player.OnlineRewardRows = _tables["OnlineRewards"].AsArray();
             _routes["/achievement/guide"] = AchievementGuide;
             _routes["/achievement/next"] = AchievementNext;

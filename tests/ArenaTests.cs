@@ -1,48 +1,26 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
-using Assets.Scripts.NetWork;
 using GameServer;
 using Start;
 using Xunit;
 
-// Online PK, the ranked arena, the peak arena with its king weapons and shop as a player plays them: one boot for the
-// class, logged in as the kept level-60 player arenahero (data/players.json), each test starting and ending on the main screen.
-public sealed class ArenaGame : IDisposable
+// Online PK, the ranked arena, the peak arena with its king weapons and shop, the king battle as a player plays them: one
+// boot for the class, logged in as the kept level-60 player arenahero (data/players.json), chairman of the guild 擂台盟
+// (data/guilds.json), each test starting and ending on the main screen.
+public sealed class ArenaGame : KeptPlayerGame
 {
-    public readonly GameServers Servers;
-    public readonly Game Game;
-    private readonly string _folder = Path.Combine(Path.GetTempPath(), "arena-" + Guid.NewGuid().ToString("N"));
-
-    public ArenaGame()
+    public ArenaGame() : base("arenahero", "arena123", true)   // its fights take minutes of game time
     {
-        var root = Play.Root();
-        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
-        Servers = new GameServers(root);
-        Servers.Start(new Uri(url));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
-        Game = new Game { RealTime = true };   // the fights take minutes of game time: at a device's pace (SecurityGuard)
-        Game.Boot();
-        Play.LoginAs(Game, "arenahero", "arena123");
-        Game.Wait(2);
-    }
-
-    public void Dispose()
-    {
-        Servers.Stop();
-        HttpClient.IsInGameScene = false;
-        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
     }
 }
 
 [Collection("Boot")]
 public class ArenaTests : IClassFixture<ArenaGame>
 {
-    private static readonly string[] Popups = { "[UIPvP", "[UIArena", "[UIServerArena", "[UIRankReward", "[UIConfirm", "[UIBuy", "[UIBox", "[UIStartNotification" };
+    private static readonly string[] Popups = { "[UIPvP", "[UIArena", "[UIServerArena", "[UIRankReward", "[UIConfirm", "[UIBuy", "[UIBox", "[UIStartNotification", "[UIKing", "[UIGuildBattle", "[UIItemObtain" };
     private readonly Game _game;
     private readonly GameServers _servers;
     private readonly Player _hero;
@@ -56,17 +34,7 @@ public class ArenaTests : IClassFixture<ArenaGame>
 
     private void Press(params string[] names)
     {
-        foreach (var name in names)
-        {
-            var pressed = _game.Press(name);
-            for (int i = 0; i < 50 && !pressed; i++)   // a button shown a moment later waits for it
-            {
-                _game.Wait(0.1f);
-                pressed = _game.Press(name);
-            }
-            Assert.True(pressed, "No " + name + " on the screen:\n" + _game.Screen());
-            _game.Wait(0.5f);
-        }
+        Play.Press(_game, names);
     }
 
     // The screen's part from a form's header on (the forms shown after it included).
@@ -264,4 +232,46 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Home();
     }
 
+    [Fact]
+    public void KingBattleChallengeWorshipBenefitsAndShop()
+    {
+        Home();
+        var throne = _servers.Throne;
+        var holder = _servers.PlayerNamed("擂台法神");   // chairman of 王座会, on the throne a moment ago
+        throne.King = holder.Uid;
+        throne.Since = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        throne.Crowned = false;
+        Press("Overlord");
+        Form("UIKingBattleForm");
+        Play.Until(_game, "\"擂台法神\"  \"公会：王座会\"");
+        Press("Challenge");
+        var won = Fight("UIGuildBattleWinForm", "UIGuildBattleFailForm");
+        Assert.Equal(won ? 2 : 3, (int)throne.Logs.Last()[0]);
+        Assert.Equal(won ? _hero.Uid : holder.Uid, throne.King);
+        Form("UIKingBattleForm");   // the result's count down goes back to the king battle
+        Play.Until(_game, won ? "击败了【王座会】的擂台法神，夺得王座" : "挑战【王座会】的擂台法神失败");
+        Home();
+
+        throne.King = _hero.Uid;   // the player's guild has held the throne long enough: the battle is over
+        throne.Since -= 600;
+        var league = _hero.LeagueCurrency;
+        Press("Overlord");
+        Form("UIKingBattleForm");
+        Press("Worship");
+        Play.Until(_game, "辉煌之证</color> x 100");
+        Assert.Equal(league + 100, _hero.LeagueCurrency);
+        Press("Worship");
+        Play.Until(_game, "\"今日已膜拜过霸主\"");
+        Press("GuildTab", "Recieve");
+        Play.Until(_game, "辉煌之证</color> x 500");
+        Assert.Equal(league + 600, _hero.LeagueCurrency);
+        var souls = _hero.Items.GetValueOrDefault(36);
+        Press("ShopTab", "BuyBtn");
+        Form("UIBuyItemForm");
+        Press("Buy#2");
+        Play.Until(_game, "王者之魂</color> x 1");
+        Assert.Equal(league + 300, _hero.LeagueCurrency);
+        Assert.Equal(souls + 1, _hero.Items[36]);
+        Home();
+    }
 }

@@ -287,6 +287,16 @@ public class InventoryTests
             Tap(game, "IntensityAll");
             Form(game, "UIIntensityForm", "攻击宝石 攻击");
             Assert.True(role.Stones[0] > 0 && hero.Items[21] < gems);
+
+            // Out of attack gems: the quick buy of one (the main screen has a "Buy" too).
+            Until(game, () => hero.Items[21] == 0, "gems used");
+            Tap(game, "Intensity");
+            Form(game, "UIItemObtainForm", "攻击宝石");
+            gold = hero.Gold;
+            Tap(game, "Buy#2");
+            Play.Until(game, "攻击宝石</color> x 1");
+            Assert.Equal(1, hero.Items[21]);
+            Assert.Equal(gold - 50000, hero.Gold);
             Tap(game, "Close");
 
             // Red equipment: the weapon made for 50 pieces into its slot; raising it wants level 70.
@@ -310,6 +320,19 @@ public class InventoryTests
         Play.Run((game, servers) =>
         {
             var player = Enter(game, servers, "item_reborn", "转生勇者");
+
+            // Its first skill (level 20) learns the first level of its first evolution: a skill book, 10000 gold.
+            Tap(game, "PowerUp");
+            Tap(game, "SkillPage");
+            Tap(game, "Evolution");
+            long gold = player.Gold;
+            Tap(game, "Get_Btn");
+            Until(game, () => player.Roles[0].Skills[0][1] == 1, "evolved");
+            Assert.Equal(2, player.Items[7]);
+            Assert.Equal(gold - 10000, player.Gold);
+            Tap(game, "Close#2");
+            Tap(game, "Close");   // back to the main screen
+
             Tap(game, "ReBorn");
             Form(game, "UIReBornForm", "3000");
             Tap(game, "Reward");

@@ -37,25 +37,43 @@ internal static class Play
     // The same, with the servers' stand-in at hand (its players' state, and the billing side a test may set to paid).
     internal static void Run(Action<Game, GameServers> play)
     {
-        var root = Root();
-        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
-        var servers = new GameServers(root);
-        servers.Start(new Uri(url));
-        var folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-        try
+        using (var session = new Session()) play(session.Game, session.Servers);
+    }
+
+    // A boot: the servers' stand-in at the address Resources/BuildSetting.json names and the start's Game on a new device;
+    // Dispose stops them (a test class's fixture may hold one for all its tests).
+    internal sealed class Session : IDisposable
+    {
+        internal readonly GameServers Servers;
+        internal readonly Game Game;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
+
+        internal Session()
         {
-            var game = new Game();
-            game.Boot();
-            play(game, servers);
+            var root = Root();
+            var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+            Servers = new GameServers(root);
+            Servers.Start(new Uri(url));
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+            try
+            {
+                Game = new Game();
+                Game.Boot();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
-        finally
+
+        public void Dispose()
         {
-            servers.Stop();
+            Servers.Stop();
             HttpClient.IsInGameScene = false;   // the next boot in this process starts as a new app would: in the login scene,
             typeof(UseJsonData).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);   // with its own UseJsonData
             UnityEngine.AndroidBilling.Paid = false;
-            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
         }
     }
 
@@ -68,6 +86,22 @@ internal static class Play
         return screen;
     }
 
+    // Presses the buttons in turn, each once it shows (one shown a moment later is waited for), half a second apart.
+    internal static void Press(Game game, params string[] names)
+    {
+        foreach (var name in names)
+        {
+            var pressed = game.Press(name);
+            for (int i = 0; i < 50 && !pressed; i++)
+            {
+                game.Wait(0.1f);
+                pressed = game.Press(name);
+            }
+            Assert.True(pressed, "No " + name + " on the screen:\n" + game.Screen());
+            game.Wait(0.5f);
+        }
+    }
+
     // Logs in at the account login as a player the servers keep (data/players.json) and enters the game: the main screen.
     internal static string LoginAs(Game game, string userName, string password = "secret123")
     {
@@ -77,5 +111,33 @@ internal static class Play
         Until(game, userName + "</color>");
         Assert.True(game.Press("Button_Login"));
         return Until(game, "[UIMainForm]");
+    }
+}
+
+// One boot for a test class (its fixture), logged in as a player the servers keep, with the servers' stand-in at hand.
+public abstract class KeptPlayerGame : IDisposable
+{
+    public readonly GameServers Servers;
+    public readonly Game Game;
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "kept-" + Guid.NewGuid().ToString("N"));
+
+    // realTime: frames paced to real time, as on a device, for classes whose play takes minutes of game time (SecurityGuard).
+    protected KeptPlayerGame(string userName, string password, bool realTime)
+    {
+        var root = Play.Root();
+        var url = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "Resources", "BuildSetting.json"))).RootElement.GetProperty("UrlOffical").GetString();
+        Servers = new GameServers(root);
+        Servers.Start(new Uri(url));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", _folder);
+        Game = new Game { RealTime = realTime };
+        Game.Boot();
+        Play.LoginAs(Game, userName, password);
+    }
+
+    public void Dispose()
+    {
+        Servers.Stop();
+        HttpClient.IsInGameScene = false;
+        if (Directory.Exists(_folder)) Directory.Delete(_folder, true);
     }
 }

@@ -128,6 +128,7 @@ public class RiftTests : BossPlay, IClassFixture<RiftGame>
 }
 
 [Collection("Boot")]
+[TestCaseOrderer("ByName", "Tests")]
 public class TowerTests : BossPlay, IClassFixture<TowerGame>
 {
     public TowerTests(TowerGame tower) : base(tower) { }
@@ -183,12 +184,7 @@ public class TowerTests : BossPlay, IClassFixture<TowerGame>
     [Fact]
     public void SweepRankAndVipJump()
     {
-        Tower();
-        if (Hero.TowerLevel == 1)   // else the other test has climbed
-        {
-            Climb(1);
-            Form("UILevelWinForm");
-        }
+        Tower();   // after the climb of the test before
         var floors = Hero.TowerLevel - 1;
         Form("UITowerForm", "\"第" + (floors + 1) + "层\"");
         Press("Reward");
@@ -211,6 +207,125 @@ public class TowerTests : BossPlay, IClassFixture<TowerGame>
         Back();
         Press("VipJump");
         Form("UIVipConfirmForm", "\"VIP等级不足，是否前往充值？\"");
+        Home();
+    }
+}
+
+public sealed class WorldBossGame : GuildGame { public WorldBossGame() : base("boss_lord") { Game.RealTime = true; } }
+
+// The world boss's tests follow its schedule on the stand-in (real time): in the order of their names.
+public sealed class ByName : Xunit.Sdk.ITestCaseOrderer
+{
+    public System.Collections.Generic.IEnumerable<T> OrderTestCases<T>(System.Collections.Generic.IEnumerable<T> testCases) where T : Xunit.Abstractions.ITestCase
+    {
+        return testCases.OrderBy(test => test.TestMethod.Method.Name);
+    }
+}
+
+[Collection("Boot")]
+[TestCaseOrderer("ByName", "Tests")]
+public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
+{
+    public WorldBossTests(WorldBossGame boss) : base(boss) { }
+
+    private Player Lord { get { return Servers.PlayerNamed("首领猎手"); } }
+
+    // Lets (real) time pass until the screen shows the text; a form opened and closed on the main screen has it ask the
+    // servers for news (the next world boss).
+    private string Await(string text, int seconds)
+    {
+        for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < seconds && !Game.Screen().Contains(text);)
+        {
+            Game.Wait(5);
+            if (!Game.Screen().Contains(text) && !Game.Screen().Contains("[UIBoss") && Game.Press("Rift")) Home();
+        }
+        return Play.Until(Game, text);
+    }
+
+    [Fact]
+    public void Boss1LobbyBeforeTheOpeningShowsTheBossItsRewardsAndTheCodesTips()
+    {
+        Await("LimitBoss", 60);   // in the 10 minutes before the opening
+        Press("LimitBoss");
+        Form("UIBossForm", "\"远古巨龙  60级\"  \"100000/100000\"");
+        Press("Reward");
+        Form("UIBossGrowthRewardForm", "\"第1名\"  \"300\"  \"20\"");
+        Press("Fail");
+        Form("UIBossGrowthRewardForm", "\"第1名\"  \"100\"  \"5\"");   // not killed
+        Back();
+        Press("Rank#2");   // the main screen's is the first
+        Form("UIBossRankForm", "\"我的伤害：0\"");   // nobody has fought yet
+        Back();
+        Press("AddBuff");
+        Play.Until(Game, "\"首领尚未开启\"");
+        Assert.Equal(3000, Lord.Money);
+    }
+
+    [Fact]
+    public void Boss2FightsWithTheOthersTheStandInSendsAndReportsTheDamage()
+    {
+        Form("UIBossForm");
+        for (int i = 0; i < 60 && !Game.Screen().Contains("[UIBossFightForm]"); i++)   // the lobby's count down, then in
+        {
+            Game.Press("Start");
+            Game.Wait(1);
+        }
+        Form("UIBossFightForm", "PKON");
+        Assert.Contains("[BossTip]\n  \"远古巨龙\"", Game.Screen());   // the arrival banner
+        Assert.Equal(1, Lord.BossFight);
+        Play.Until(Game, "\"1\"\n  buttons: AddBuff");   // first in damage
+        for (int i = 0; i < 20 && Assets.Scripts.Core.Manager.ActivityBossManager.Instance.Players.Count == 0; i++) Game.Wait(1);
+        Assert.NotEmpty(Assets.Scripts.Core.Manager.ActivityBossManager.Instance.BattlePlayerUid);   // 屠龙勇士, 火焰法师
+    }
+
+    [Fact]
+    public void Boss3HudRanksInspiresAndSwitchesPk()
+    {
+        Press("Rank#2");
+        var rank = Form("UIBossRankForm", "\"屠龙勇士\"");
+        Assert.True(rank.IndexOf("首领猎手") < rank.IndexOf("屠龙勇士") && rank.IndexOf("屠龙勇士") < rank.IndexOf("火焰法师"));
+        Back();
+        Press("AddBuff");
+        Play.Until(Game, ":5");   // a minute of inspiration counts down
+        Assert.Equal(3000 - 20, Lord.Money);
+        Press("PKON");
+        Form("UIBossFightForm", "PKOFF");
+        Press("PKOFF");
+        Form("UIBossFightForm", "PKON");
+    }
+
+    [Fact]
+    public void Boss4KilledTheBossEndsAndItsRewardsComeByMail()
+    {
+        Await("[UIBossEndForm]", 90);
+        Form("UIBossEndForm", "\"300\"  \"20\"  \"排名奖励将通过邮件发放\"");
+        var mail = Lord.Mails.Single(m => m.Pretype == 301);
+        Assert.Equal(new[] { "远古巨龙", "1" }, mail.Args);
+        Assert.Equal(new[] { 4L, 9002, 300 }, mail.Items[0]);
+        Assert.Contains(Lord.Mails, m => m.Pretype == 303);   // the last blow was the player's
+        Assert.Equal(new[] { "远古巨龙", "2" }, Servers.PlayerNamed("屠龙勇士").Mails.Single(m => m.Pretype == 301).Args);
+        Home();
+    }
+
+    [Fact]
+    public void Boss5TheNextBossRewardsByPlaceAndIsLeftByExit()
+    {
+        Await("LimitBoss", 120);
+        Press("LimitBoss");
+        Form("UIBossForm", "\"深渊魔神  60级\"");
+        Press("Reward");
+        Form("UIBossDamageRankRewardForm", "\"第1名\"  \"300\"  \"300000\"  \"第2-3名\"");
+        Back();
+        for (int i = 0; i < 60 && !Game.Screen().Contains("[UIBossFightForm]"); i++)
+        {
+            Game.Press("Start");
+            Game.Wait(1);
+        }
+        Form("UIBossFightForm");
+        Assert.Equal(2, Lord.BossFight);
+        Press("Exit");
+        Press("Confirm");
+        Gone("[UIBossFightForm]");
         Home();
     }
 }

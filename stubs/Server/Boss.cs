@@ -84,13 +84,19 @@ namespace GameServer
             _routes["/infinite/enter"] = r => WithPlayer(r, p => TowerEnter(p, r));
             _routes["/infinite/result"] = r => WithPlayer(r, p => TowerResult(p, r));
             _routes["/infinite/sweep"] = r => WithPlayer(r, p => TowerSweep(p));
-            _routes["/boss/info"] = r => WithPlayer(r, p => BossById(r) is WorldBossFight b ? Ok(BossInfo(p, b)) : Err(916));
-            _routes["/boss/enter"] = r => WithPlayer(r, p => BossEnter(p, r));
-            _routes["/boss/damage"] = r => WithPlayer(r, p => BossDamageReport(p, r));
-            _routes["/boss/record"] = r => WithPlayer(r, p => BossById(r) is WorldBossFight b ? Ok(BossRecord(b)) : Err(916));
-            _routes["/boss/inspire"] = r => WithPlayer(r, p => BossPay(p, r, BossInspireCost, b => b.Inspired[p.Uid] = Math.Max(Now(), Get(b.Inspired, p.Uid)) + 60));
-            _routes["/boss/unfreeze"] = r => WithPlayer(r, p => BossPay(p, r, BossReviveCost, b => b.Revive.Remove(p.Uid)));
-            _routes["/boss/exit"] = r => WithPlayer(r, p => { p.BossFight = 0; return Ok(new JsonObject()); });
+            // The world boss's requests; another boss's id (a guild boss's, Guild.cs) goes on to the route set before.
+            WorldBossRoute("/boss/info", (p, r, b) => Ok(BossInfo(p, b)));
+            WorldBossRoute("/boss/enter", BossEnter);
+            WorldBossRoute("/boss/damage", BossDamageReport);
+            WorldBossRoute("/boss/record", (p, r, b) => Ok(BossRecord(b)));
+            WorldBossRoute("/boss/inspire", (p, r, b) => BossPay(p, b, BossInspireCost, () => b.Inspired[p.Uid] = Math.Max(Now(), Get(b.Inspired, p.Uid)) + 60));
+            WorldBossRoute("/boss/unfreeze", (p, r, b) => BossPay(p, b, BossReviveCost, () => b.Revive.Remove(p.Uid)));
+            var exit = _routes.TryGetValue("/boss/exit", out var guildExit) ? guildExit : null;
+            _routes["/boss/exit"] = r => WithPlayer(r, p =>
+            {
+                p.BossFight = 0;
+                return exit == null ? Ok(new JsonObject()) : exit(r);
+            });
             var badges = _routes["/user/badge"];
             _routes["/user/badge"] = r => WithPlayer(r, p =>
             {
@@ -252,6 +258,12 @@ namespace GameServer
 
         private const string LimitBossDot = "17";   // RedDotType.LimitBoss: the world boss's id
 
+        private void WorldBossRoute(string path, Func<Player, Request, WorldBossFight, JsonObject> answer)
+        {
+            var other = _routes.TryGetValue(path, out var before) ? before : null;
+            _routes[path] = r => BossById(r) is WorldBossFight boss ? WithPlayer(r, p => answer(p, r, boss)) : other != null ? other(r) : Err(916);
+        }
+
         private static long Get(Dictionary<long, long> values, long key)
         {
             return values.TryGetValue(key, out var value) ? value : 0;
@@ -345,11 +357,10 @@ namespace GameServer
 
         // ?b=<boss>&t=<0 by hand, 1 auto>: into the open boss's fight, a revive cool-down starting. ret {t: fight token};
         // 916: not open (not yet, ended, dead) or still cooling down.
-        private JsonObject BossEnter(Player player, Request request)
+        private JsonObject BossEnter(Player player, Request request, WorldBossFight boss)
         {
-            var boss = WorldBoss();
             var now = Now();
-            if (request.Query["b"] != boss.Id.ToString() || now < boss.OpenAt || boss.Status(now) != 0 || Get(boss.Revive, player.Uid) > now) return Err(916);
+            if (boss != _worldBoss || now < boss.OpenAt || boss.Status(now) != 0 || Get(boss.Revive, player.Uid) > now) return Err(916);
             boss.Revive[player.Uid] = now + BossReviveCd;
             player.BossFight = boss.Id;
             player.FightToken = Guid.NewGuid().ToString("N");
@@ -358,11 +369,10 @@ namespace GameServer
 
         // ?b=<boss>&v=<damage>, the fight token in the "token" header: the damage dealt since the last report. ret {};
         // 847: not in this boss's fight, 916: the boss no longer takes damage.
-        private JsonObject BossDamageReport(Player player, Request request)
+        private JsonObject BossDamageReport(Player player, Request request, WorldBossFight boss)
         {
-            var boss = BossById(request);
             long damage;
-            if (boss == null || player.BossFight != boss.Id || player.FightToken == null || request.Headers["token"] != player.FightToken
+            if (player.BossFight != boss.Id || player.FightToken == null || request.Headers["token"] != player.FightToken
                 || !long.TryParse(request.Query["v"], out damage) || damage <= 0) return Err(847);
             var now = Now();
             if (boss.Status(now) != 0) return Err(916);
@@ -372,12 +382,11 @@ namespace GameServer
 
         // ?b=<boss>: pays the diamonds for inspiration or a cleared cool-down while the boss is on. ret {z: tokens};
         // 810: not enough diamonds, 916: the boss is not on.
-        private JsonObject BossPay(Player player, Request request, int cost, Action<WorldBossFight> paid)
+        private JsonObject BossPay(Player player, WorldBossFight boss, int cost, Action paid)
         {
-            var boss = BossById(request);
-            if (boss == null || boss != _worldBoss || boss.Status(Now()) >= 2) return Err(916);
+            if (boss != _worldBoss || boss.Status(Now()) >= 2) return Err(916);
             if (!Take(player, 9002, cost)) return Err(810);
-            paid(boss);
+            paid();
             return Ok(new JsonObject { ["z"] = TokensJson(player) });
         }
 

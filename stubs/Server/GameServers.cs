@@ -183,7 +183,7 @@ namespace GameServer
                     var request = new Request { Path = path, Query = context.Request.QueryString, Headers = context.Request.Headers, Body = body };
                     var sessionId = request.Headers["session"];
                     if (sessionId != null) _sessions.TryGetValue(sessionId, out request.Session);
-                    answer = route(request); if (Environment.GetEnvironmentVariable("I18_DEBUG") != null) File.AppendAllText("/tmp/i18/req.log", "REQ " + context.Request.Url.PathAndQuery + " -> " + answer.ToJsonString().Substring(0, Math.Min(200, answer.ToJsonString().Length)) + "\n");
+                    answer = route(request);
                 }
                 Send(response, 200, "application/json", Encoding.UTF8.GetBytes(answer.ToJsonString(Plain)));
             }

@@ -272,6 +272,10 @@ public class ActivitiesTests
             Press("SaleBuy");   // the second sale needs VIP3: the VIP page
             Form("UIPayForm");
             Assert.Equal(new[] { 1, 0 }, _hero.SevenDays[1][1]);
+            CloseTop();
+            Press("Day2Tab", "TargetTab");   // tomorrow's theme, the level: not open yet
+            var tomorrow = Form("UISevenDayForm", "活动期间角色等级排名前三的玩家可获得排行奖励");
+            Assert.DoesNotContain("Get", tomorrow.Split('\n').First(line => line.StartsWith("  buttons:")));
             CloseAll(_game);
         });
     }

@@ -137,11 +137,14 @@ namespace GameServer
             return _players.Values.Where(p => p.Created && p != player && p.ServerId == player.ServerId);
         }
 
-        // A rival as the fight reads him (EnemyPlayerData): his player data, with the combat power the lists show.
-        private static JsonObject Fighter(Player rival)
+        // Another player as a fight or his profile reads him (EnemyPlayerData, UIUserCheckForm): his player data with only his
+        // worn equipment, "i" his uid, and the combat power the lists show.
+        private static JsonObject Fighter(Player other)
         {
-            var json = rival.ToJson(Now());
-            json["u"][5] = Power(rival);
+            var json = other.ToJson(Now());
+            json["e"] = new JsonArray(json["e"].AsArray().Where(gear => (int)gear[4] == 1).Select(gear => gear.DeepClone()).ToArray());
+            json["i"] = other.Uid;
+            json["u"][5] = Power(other);
             return json;
         }
 
@@ -684,7 +687,7 @@ namespace GameServer
             if (Throne.FrozenUntil > now && !Take(player, 9002, KingParam(6))) return Err(811);
             player.PkRival = king.Uid;
             player.FightToken = Guid.NewGuid().ToString("N");
-            JsonArray Fighters(Player leader) => new JsonArray(Team(leader).Select(p => { var json = Fighter(p); json["i"] = p.Uid; return (JsonNode)json; }).ToArray());
+            JsonArray Fighters(Player leader) => new JsonArray(Team(leader).Select(p => (JsonNode)Fighter(p)).ToArray());
             return Ok(new JsonObject { ["t"] = player.FightToken, ["p"] = Fighters(player), ["e"] = Fighters(king), ["i"] = 0, ["z"] = TokensJson(player) });
         }
 

@@ -280,12 +280,7 @@ namespace GameServer
             {
                 long uid;
                 var other = long.TryParse(r.Query["i"], out uid) ? _players.Values.FirstOrDefault(x => x.Uid == uid && x.Created) : null;
-                if (other == null) return Err(803);
-                var json = other.ToJson(Now());   // another player's profile (UIUserCheckForm): its data, its worn equipment, "i" its uid
-                json["e"] = new JsonArray(json["e"].AsArray().Where(gear => (int)gear[4] == 1).Select(gear => gear.DeepClone()).ToArray());
-                json["i"] = uid;
-                json["u"][5] = Power(other);
-                return Ok(json);
+                return other == null ? Err(803) : Ok(Fighter(other));   // another player's profile (UIUserCheckForm)
             });
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {

@@ -129,6 +129,41 @@ public class InventoryTests
         });
     }
 
+    // A shop good's equipment detail offers to buy it (its "Unlock" labelled 购买): bought for gold; one for diamonds that
+    // shop_saver (40) lacks shows where to get them.
+    [Fact]
+    public void ShopEquipmentDetailBuysTheGoodOrShowsWhereToGetTheToken()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_saver");
+            var saver = servers.PlayerNamed("精打细算");
+            Tap(game, "Shop");
+            Form(game, "UIShopForm", "BuyItem");
+            for (int i = 1; i <= 5 && !(saver.ShopGears.Any(g => g.Token == 9001) && saver.ShopGears.Any(g => g.Token == 9002)); i++)
+            {
+                Tap(game, "Refresh");
+                Until(game, () => saver.ShopRefreshes == i, "refreshed");
+                game.Wait(1);
+            }
+            var good = saver.ShopGears.First(g => g.Token == 9001);
+            long gold = saver.Gold;
+            var pieces = saver.Equipments.Count;
+            Tap(game, "ItemIcon00" + (saver.ShopGears.IndexOf(good) + 1));
+            Form(game, "UIEquipInfoForm", "\"购买\"");
+            Tap(game, "Unlock");
+            Until(game, () => saver.Equipments.Count == pieces + 1, "bought");
+            Assert.Equal(gold - good.Price, saver.Gold);
+            Assert.DoesNotContain(good, saver.ShopGears);
+            game.Wait(1);
+            Tap(game, "ItemIcon00" + (saver.ShopGears.FindIndex(g => g.Token == 9002) + 1));
+            Tap(game, "Unlock");
+            Form(game, "UIItemObtainForm", "\"钻石\"");
+            Assert.Equal(40, saver.Money);
+            Assert.Equal(pieces + 1, saver.Equipments.Count);
+        });
+    }
+
     [Fact]
     public void ConsumablesAreUsedSoldAndDecomposedAndChestsOpenWithKeysLevelAndTime()
     {

@@ -337,6 +337,23 @@ public class LoginTests
         });
     }
 
+    // The guild's marquee: its war log, fetched by the guild box, runs over the guild map once the box is closed, then goes.
+    [Fact]
+    public void GuildMarqueeRunsTheGuildsLogOverItsMap()
+    {
+        Play.Run(game =>
+        {
+            Play.LoginAs(game, "guild_c_lead");
+            Play.Press(game, "Guild", "GuildBox");
+            Play.Until(game, "[UIGuildBoxForm]");
+            Play.Press(game, "Close#2");
+            var screen = Play.Until(game, "[UIGuildNoticeForm]");
+            Assert.Contains("星辰殿公会向我们发起了进攻", screen.Substring(screen.IndexOf("[UIGuildNoticeForm]")));
+            for (int i = 0; i < 60 && game.Screen().Contains("[UIGuildNoticeForm]"); i++) game.Wait(1);
+            Assert.DoesNotContain("[UIGuildNoticeForm]", game.Screen());
+        });
+    }
+
     // The servers stop answering: the wait spinner after 3 s, the time-out's prompt after 30 s; it goes back to the login,
     // which logs in again once the servers answer; switching the account runs from there.
     [Fact]

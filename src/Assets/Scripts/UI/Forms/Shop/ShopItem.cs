@@ -38,7 +38,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 			}
 
 			_itemIcon.InitInShop(itemData.Item, ItemIconOption.HideNameEnableTouch,
-				itemData.Item is Equipment ? ShowType.TipWithCompareTouch : ShowType.Tip);
+				itemData.Item is Equipment ? ShowType.Buy : ShowType.Tip);
 			NameText.text = itemData.Item.ItemName;
 			NameText.color = itemData.Item.GetColor();
 			DescribeText.text = (itemData.Item.GetShopText());

@@ -10,8 +10,8 @@ namespace GameServer
     public static class Program
     {
         // Arguments: the repository root (holding Resources/ and data/; by default the one above the project folder), and a
-        // newer release to announce: version=<apk version>, code=<script version>, resource=<tables' version>; lines of
-        // standard input in that form publish one while the servers run.
+        // newer release to announce: version=<apk version>, code=<script version>, resource=<tables' version>, or the next
+        // defend-home event: defend=<minutes until it opens>; lines of standard input in that form publish one while the servers run.
         public static void Main(string[] args)
         {
             var root = args.Any(a => !a.Contains('=')) ? args.First(a => !a.Contains('=')) : FindRoot(AppContext.BaseDirectory) ?? FindRoot(Directory.GetCurrentDirectory());
@@ -37,6 +37,7 @@ namespace GameServer
             if (pair[0] == "version") servers.Version = pair[1];
             else if (pair[0] == "code") servers.CodeVersion = int.Parse(pair[1]);
             else if (pair[0] == "resource") servers.ResourceVersion = int.Parse(pair[1]);
+            else if (pair[0] == "defend") servers.OpenDefend(int.Parse(pair[1]));
             else return;
             Console.WriteLine("Published " + setting);
         }

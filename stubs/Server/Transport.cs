@@ -34,6 +34,28 @@ namespace GameServer
         public List<JsonArray> EscortLog = new List<JsonArray>();           // [event (0 arrived, 1 robbed), car, double, robber, permille, time, 0]
         [JsonIgnore] public readonly List<JsonArray> RobLog = new List<JsonArray>();    // [1, car, double, owner, permille, time, 1]
         [JsonIgnore] public readonly List<JsonArray> Arrived = new List<JsonArray>();   // the last arrival's entries, not yet shown
+
+        public int DefendScore;                                             // this defend event's score (the file's: the running one's)
+        public int DefendKills;                                             // and its kills
+        [JsonIgnore] public int DefendEvent;                                // the event those are of (0: the file's)
+        [JsonIgnore] public int DefendProcess = 1;                          // the monster now fought: 1 normal, 2 elite, 3 boss
+        [JsonIgnore] public int DefendStep;                                 // those of that kind killed in this round
+        [JsonIgnore] public int DefendSkip;                                 // 1 elites skipped, 2 bosses skipped
+        [JsonIgnore] public string[] DefendHp = { "100", "100", "100" };    // the roles' hp % at the last report
+        [JsonIgnore] public long DefendInspired;                            // inspired (more damage) until
+        [JsonIgnore] public long DefendCoolDown;                            // after a death, may enter again from
+    }
+
+    // A defend-home event: its difficulty (Defends Id), when it opens and closes, its state (DefenceStatus) and the kills
+    // of all who defend.
+    public class DefendEvent
+    {
+        public int Id;
+        public int Level;
+        public long Open;
+        public long Close;
+        public int Status;
+        public int Kills;
     }
 
     public partial class GameServers
@@ -57,6 +79,13 @@ namespace GameServer
             _routes["/escort/record"] = r => WithPlayer(r, p => EscortRecord(r, p));
             _routes["/escort/enter"] = r => WithPlayer(r, p => RobEnter(r, p));
             _routes["/escort/result"] = r => WithPlayer(r, p => RobResult(r, p));
+            _routes["/defend/info"] = r => WithPlayer(r, DefendInfo);
+            _routes["/defend/enter"] = r => WithPlayer(r, DefendEnter);
+            _routes["/defend/fight"] = r => WithPlayer(r, p => DefendFight(r, p));
+            _routes["/defend/unfreeze"] = r => WithPlayer(r, DefendUnfreeze);
+            _routes["/defend/inspire"] = r => WithPlayer(r, DefendInspire);
+            _routes["/defend/skip"] = r => WithPlayer(r, p => DefendSkip(r, p));
+            _routes["/defend/record"] = r => WithPlayer(r, p => Ok(new JsonArray(DefendRanking().Select(d => (JsonNode)DefendRow(d)).ToArray())));
         }
 
         #region Escort
@@ -285,6 +314,183 @@ namespace GameServer
             player.RobLog.Add(new JsonArray(1, car.Car, car.Double ? 1 : 0, owner.Name, got, now, 1));
             player.RobOffer = (0, 0);
             return Ok(new JsonObject { ["d"] = drops, ["z"] = TokensJson(player) });
+        }
+
+        #endregion
+
+        #region Defend home
+
+        private const int DefendMinutes = 30;        // an event lasts that long
+        private const int DefendCoolDown = 30;       // seconds after a death before entering again
+        private const int UnfreezePrice = 10, InspirePrice = 20, InspireSeconds = 60, SkipElitePrice = 20, SkipBossPrice = 30;
+        private DefendEvent _defend;
+
+        // The next defend event opens in that many minutes (the operator's call: a run's argument defend=<minutes>, or a test's),
+        // at the difficulty after the last one's (one up if it was cleared).
+        public void OpenDefend(int minutes)
+        {
+            lock (_lock)
+            {
+                var last = _defend;
+                var open = Now() + minutes * 60L;
+                var levels = _tables["Defends"].AsArray().Count;
+                _defend = new DefendEvent
+                {
+                    Id = (last?.Id ?? 0) + 1, Open = open, Close = open + DefendMinutes * 60,
+                    Level = last == null ? 1 : Math.Min(levels, last.Level + (last.Status == 1 ? 1 : 0)),
+                };
+                _defend.Kills = _players.Values.Sum(p => Defender(p).DefendKills);
+            }
+        }
+
+        // The player's part in the running event: a part of an earlier one starts over.
+        private Player Defender(Player player)
+        {
+            if (player.DefendEvent == 0) player.DefendEvent = _defend.Id;
+            if (player.DefendEvent == _defend.Id) return player;
+            player.DefendEvent = _defend.Id;
+            player.DefendScore = player.DefendKills = player.DefendStep = player.DefendSkip = 0;
+            player.DefendProcess = 1;
+            player.DefendHp = new[] { "100", "100", "100" };
+            player.DefendInspired = player.DefendCoolDown = 0;
+            return player;
+        }
+
+        // The event's state now: cleared once the kills reach its troops (Data), over at its close; either way the ranking's
+        // rewards go out by mail (DefendRewards by place, the -1 row to the others; won or lost, times the level's Reward).
+        private DefendEvent Defend()
+        {
+            var defend = _defend;
+            if (defend == null || defend.Status != 0) return defend;
+            var row = Row("Defends", defend.Level);
+            if (defend.Kills >= (int)row["Data"]) defend.Status = 1;
+            else if (Now() >= defend.Close) defend.Status = 2;
+            else return defend;
+            var ranking = DefendRanking();
+            for (int i = 0; i < ranking.Count; i++)
+            {
+                var reward = _tables["DefendRewards"].AsArray().FirstOrDefault(r => (int)r["RankMin"] <= i + 1 && i + 1 <= (int)r["RankMax"])
+                    ?? _tables["DefendRewards"].AsArray().FirstOrDefault(r => (int)r["RankMin"] == -1);
+                if (reward == null) continue;
+                var items = JsonNode.Parse(Text(reward, defend.Status == 1 ? "RewardWin" : "RewardFail")).AsArray()
+                    .Select(t => new[] { (long)t[0], (long)t[1], (long)((long)t[2] * (double)row["Reward"]) });
+                SendMail(ranking[i], 0, new string[0], items, "守卫家园奖励",
+                    "守卫家园" + (defend.Status == 1 ? "成功" : "失败") + "，你的积分排名第" + (i + 1) + "，请查收奖励。");
+            }
+            return defend;
+        }
+
+        // Who took part, best score first.
+        private List<Player> DefendRanking()
+        {
+            return _defend == null ? new List<Player>() : _players.Values.Where(p => p.Created && (Defender(p).DefendScore > 0 || p.DefendKills > 0))
+                .OrderByDescending(p => p.DefendScore).ThenBy(p => p.Uid).ToList();
+        }
+
+        // A ranking row: [name, score, level, monster fought, power, uid, frame*10000+avatar, vip, month cards (null: none)].
+        private static JsonArray DefendRow(Player player)
+        {
+            return new JsonArray(player.Name, player.DefendScore, player.Level, player.DefendProcess, Power(player), player.Uid, player.AvatarFrame, player.Vip, null);
+        }
+
+        // {l: difficulty, s: state, k: kills, o: opens, c: closes, p: [place (0 none), skips, [roles' hp %], score, kills, monster
+        // fought, inspired until, cool-down until, now], r: the first place [uid, frame*10000+avatar, name, score] or null}.
+        // 913: no event on (none, or it is over: cleared or closed).
+        private JsonObject DefendInfo(Player player)
+        {
+            var defend = Defend();
+            if (defend == null || defend.Status != 0) return Err(913);
+            Defender(player);
+            var ranking = DefendRanking();
+            var top = ranking.FirstOrDefault();
+            return Ok(new JsonObject
+            {
+                ["l"] = defend.Level, ["s"] = defend.Status, ["k"] = defend.Kills, ["o"] = defend.Open, ["c"] = defend.Close,
+                ["p"] = new JsonArray(ranking.IndexOf(player) + 1, player.DefendSkip, new JsonArray(player.DefendHp.Select(h => (JsonNode)h).ToArray()),
+                    player.DefendScore, player.DefendKills, player.DefendProcess, player.DefendInspired, player.DefendCoolDown, Now()),
+                ["r"] = top == null ? null : new JsonArray(top.Uid, top.AvatarFrame, top.Name, top.DefendScore),
+            });
+        }
+
+        // Into the fight: 913 unless the event is open, 810 in the cool-down after a death. {t: the fight token}.
+        private JsonObject DefendEnter(Player player)
+        {
+            var defend = Defend();
+            if (defend == null || defend.Status != 0 || Now() < defend.Open) return Err(913);
+            if (Defender(player).DefendCoolDown > Now()) return Err(810);
+            player.FightToken = Guid.NewGuid().ToString("N");
+            return Ok(new JsonObject { ["t"] = player.FightToken });
+        }
+
+        // ?w=<1 a monster killed, 0 the player died>&r=<the roles' hp %>, with the fight token (847 without it); 916 once the
+        // troops are all killed, 913 once the event is over. A kill scores by its kind (Score), drops the kind's Drop and
+        // ExpPer * 1000 exp, and brings the next monster: Army[kind] of each kind a round, normal, elite, boss (less the skipped
+        // kinds). A death starts the cool-down. {d: the drop, t: the next token, y: [kills, state, monster now]}.
+        private JsonObject DefendFight(Request request, Player player)
+        {
+            if (player.FightToken == null || request.Headers["token"] != player.FightToken) return Err(847);
+            var defend = Defend();
+            if (defend == null || defend.Status == 2) return Err(913);
+            if (defend.Status == 1) return Err(916);
+            Defender(player);
+            if (!string.IsNullOrEmpty(request.Query["r"])) player.DefendHp = request.Query["r"].Split(',');
+            player.FightToken = Guid.NewGuid().ToString("N");
+            var answer = new JsonObject { ["t"] = player.FightToken };
+            if (request.Query["w"] != "1")
+            {
+                player.DefendCoolDown = Now() + DefendCoolDown;
+                player.DefendHp = new[] { "100", "100", "100" };
+                return Ok(answer);
+            }
+            var row = Row("Defends", defend.Level);
+            var kind = player.DefendProcess - 1;
+            player.DefendScore += (int)row["Score"][kind];
+            player.DefendKills++;
+            defend.Kills++;
+            var drop = JsonNode.Parse(Text(row, "Drop")).AsArray()[kind];
+            answer["d"] = Give(player, new[] { ((int)drop[1], (long)drop[2]), (9003, (long)(1000 * (double)row["ExpPer"][kind])) });
+            if (++player.DefendStep >= (int)row["Army"][kind])
+            {
+                player.DefendStep = 0;
+                do player.DefendProcess = player.DefendProcess % 3 + 1;
+                while (player.DefendProcess > 1 && (player.DefendSkip & (1 << (player.DefendProcess - 2))) != 0);
+            }
+            Defend();
+            answer["y"] = new JsonArray(defend.Kills, defend.Status, player.DefendProcess);
+            return Ok(answer);
+        }
+
+        // The cool-down after a death ends now, for diamonds (810: not enough).
+        private JsonObject DefendUnfreeze(Player player)
+        {
+            if (Defend() == null) return Err(913);
+            if (Defender(player).DefendCoolDown > Now() && !Take(player, 9002, UnfreezePrice)) return Err(810);
+            player.DefendCoolDown = 0;
+            return Ok(new JsonObject { ["z"] = TokensJson(player) });
+        }
+
+        // A minute more of the inspiration (more damage), for diamonds (810: not enough).
+        private JsonObject DefendInspire(Player player)
+        {
+            if (Defend() == null || !Take(player, 9002, InspirePrice)) return Err(810);
+            Defender(player).DefendInspired = Math.Max(Now(), player.DefendInspired) + InspireSeconds;
+            return Ok(new JsonObject { ["z"] = TokensJson(player) });
+        }
+
+        // ?t=<2 elites, 3 bosses>&s=<1 skip, 0 fight them again>: skipping costs diamonds once (810: not enough).
+        private JsonObject DefendSkip(Request request, Player player)
+        {
+            int.TryParse(request.Query["t"], out var type);
+            if (Defend() == null || type < 2 || type > 3) return Err(800);
+            var bit = 1 << (type - 2);
+            Defender(player);
+            if (request.Query["s"] != "1") player.DefendSkip &= ~bit;
+            else if ((player.DefendSkip & bit) == 0)
+            {
+                if (!Take(player, 9002, type == 2 ? SkipElitePrice : SkipBossPrice)) return Err(810);
+                player.DefendSkip |= bit;
+            }
+            return Ok(new JsonObject { ["z"] = TokensJson(player) });
         }
 
         #endregion

@@ -331,6 +331,7 @@ namespace Assets.Scripts.UI.PopUp.DefendHome
                         if (CheckIsDefenceOpen())
                         {
                             DisableFormTouch();
+                            ConnectServer.Instance.GetDefendRecord(OnDefenceRankBack);
                         }
                         else
                         {

@@ -437,6 +437,14 @@ namespace Assets.Scripts.Core.Manager
                 EnemyManager.Instance.ClearEnemy();
                 PlayerController.Instance.StopAction();
                 LevelManager.Instance.ContinueGame(false);
+                if (GetDefenceProgress() != null && GetDefenceProgress().IsWin())
+                {
+                    UIManager.Instance.ShowForm(UIFormId.UIDefenceVictoryForm);
+                }
+                else
+                {
+                    UIManager.Instance.ShowForm(UIFormId.UIDefenceDefeatForm, 0);
+                }
             }
 
             //关闭倒计时界面

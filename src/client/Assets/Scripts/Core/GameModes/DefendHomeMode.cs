@@ -58,6 +58,11 @@ namespace Assets.Scripts.Core.GameModes
 
         public override void DelayShowForm(bool isPlayerDead)
         {
+            var process = MonoBehaviourSingleton<DefendHomeManager>.Instance.GetDefenceProgress();
+            if (isPlayerDead && process != null && !process.IsEnd())
+            {
+                MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIDefenceDefeatForm, 1, MonoBehaviourSingleton<DefendHomeManager>.Instance.GetCurrentEnemyName());
+            }
         }
 
         public override void SpawnEnemy()

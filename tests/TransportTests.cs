@@ -1,52 +1,227 @@
-using System;
 using System.Linq;
-using Assets.Scripts.UI;
-using UnityEngine;
-using UnityEngine.UI;
+using GameServer;
+using Start;
 using Xunit;
-using Xunit.Abstractions;
 
+// The escort (main "Transport": the road, starting, robbing, the logs, an arrival) and the defend home (main "Defend", the
+// event-start prompt, the fight and its HUD, the ranking, the victory and defeat) as the kept players esc_*/def_* play them.
 [Collection("Boot")]
 public class TransportTests
 {
-    private readonly ITestOutputHelper _out;
-    public TransportTests(ITestOutputHelper o) { _out = o; }
-
-    private void Dump(Transform t, string indent)
+    // Logs in as a kept player and closes the start notifications: the main screen.
+    private static void Login(Game game, string name)
     {
-        var text = t.GetComponent<Text>();
-        _out.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + (text != null ? " \"" + text.text + "\"" : ""));
-        for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), indent + "  ");
+        Play.LoginAs(game, name);
+        Play.Until(game, "[UIStartNotificationForm]");
+        for (int i = 0; i < 50 && game.Screen().Contains("[UIStartNotificationForm]"); i++)
+        {
+            game.Press("Close");
+            game.Wait(0.5f);
+        }
+    }
+
+    // Presses each and lets the answers come.
+    private static void Press(Game game, params string[] names)
+    {
+        foreach (var name in names)
+        {
+            var pressed = false;
+            for (int i = 0; i < 50 && !(pressed = game.Press(name)); i++) game.Wait(0.1f);   // a form waiting for an answer takes no touch
+            Assert.True(pressed, "No " + name + " on the screen:\n" + game.Screen());
+            game.Wait(1);
+        }
+    }
+
+    // The shown form's block of the screen, once it holds the text.
+    private static string Form(Game game, string form, string text)
+    {
+        string block = null;
+        for (int i = 0; i < 600; i++, game.Wait(0.1f))
+        {
+            var screen = game.Screen();
+            var at = screen.IndexOf("[" + form + "]");
+            block = at < 0 ? null : screen.Substring(at, (screen.IndexOf("\n[", at + 1) is var end && end > 0 ? end : screen.Length) - at);
+            if (block != null && block.Contains(text)) return block;
+        }
+        Assert.Fail("No " + text + " in " + form + ":\n" + game.Screen());
+        return null;
+    }
+
+    // Lets the fight run to its end: true if won.
+    private static bool Fight(Game game, string win, string lose)
+    {
+        for (int i = 0; i < 3000; i++, game.Wait(0.1f))
+        {
+            var screen = game.Screen();
+            if (screen.Contains("[" + win + "]")) return true;
+            if (screen.Contains("[" + lose + "]")) return false;
+        }
+        Assert.Fail("No fight result:\n" + game.Screen());
+        return false;
+    }
+
+    private static Player Kept(GameServers servers, string name)
+    {
+        return servers.PlayerNamed(name);
     }
 
     [Fact]
-    public void Dbg2()
+    public void HubShowsTheRoadTheArrivalSummaryAndTheLogs()
     {
         Play.Run((game, servers) =>
         {
-            servers.OpenDefend(0);
-            Play.LoginAs(game, "def_hero");
-            game.Wait(3);
-            game.Press("Close"); game.Wait(1); game.Press("Close"); game.Wait(2);
-            var main = UIManager.Instance.GetForm(UIFormId.UIMainForm);
-            var dm = Assets.Scripts.Core.Manager.DataManager.Instance;
-            var pr = Assets.Scripts.Core.Manager.DefendHomeManager.Instance.GetDefenceProgress();
-            _out.WriteLine(main.IsDiscover + " " + dm.IsAutoDefendReady + " " + dm.PlayerData.EnterDefendTime + " " + pr.OpenTime + " " + pr.DefenceOpen() + " " + Assets.Scripts.Core.Manager.GameManager.Instance.CurrentGameMode);
-            var st = (System.Collections.IEnumerable)typeof(UIManager).GetField("_formStack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIManager.Instance);
-            foreach (var f in st) _out.WriteLine("stack " + ((Assets.Scripts.UI.Base.BaseForm)f).FormId);
+            Login(game, "esc_hero");
+            var hero = Kept(servers, "押镖新手");
+            Press(game, "Transport");
+            // The car that arrived meanwhile: the blue car's reward less what 押镖客甲 took (15%), and his robbery on the way.
+            var finish = Form(game, "UITransportFinishForm", "押镖客甲劫走了你的");
+            Assert.Contains("\"102000\"  \"38250\"  \"-18000\"  \"-6750\"", finish);
+            Assert.InRange(hero.Gold, 100000 + 102000, 100000 + 102000 + 2000);   // and the idle fight's gold
+            Assert.Null(hero.Escort);
+            var hub = Form(game, "UITransportForm", "押镖客丙");
+            Assert.Contains("\"3\"  \"0\"  \"3\"", hub);   // escorts, robs and free refreshes left
+            Assert.Contains("押镖客甲", hub);
+            Press(game, "Close#2", "Refresh");
+            Form(game, "UITransportForm", "\"3\"  \"0\"  \"2\"");
+            Assert.Equal(1, hero.EscortRefreshes);
+            Press(game, "logList");
+            var log = Form(game, "UITransportLogListForm", "安全到达");
+            Assert.Contains("押镖客甲劫走了你的", log);
+            Press(game, "RobLog");
+            Assert.DoesNotContain("安全到达", Form(game, "UITransportLogListForm", "RobLog(on)"));
         });
     }
 
     [Fact]
-    public void Dbg()
+    public void StartingAnEscortTakesItsOrdersAndInsuranceAndCancelEndsIt()
     {
-        Play.Run(game =>
+        Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "esc_hero");
-            game.Wait(3);
-            Assert.True(game.Press("Transport"));
-            Play.Until(game, "[UITransportFinishForm]");
-            Dump(UIManager.Instance.GetForm(UIFormId.UITransportFinishForm).transform, "");
+            Login(game, "esc_hero");
+            var hero = Kept(servers, "押镖新手");
+            Press(game, "Transport");
+            Form(game, "UITransportFinishForm", "押镖客甲劫走了你的");
+            Press(game, "Close#2", "Auto");
+            Form(game, "UIConfirmForm", "VIP3可开启自动押镖");   // not VIP3: the code's gate
+            Press(game, "Cancel", "Go");
+            Form(game, "UITransportTypeForm", "Insure(on)");
+            Press(game, "Orange", "Go#2");   // five orders, three held: where to get more
+            Form(game, "UIItemObtainForm", "镖车令");
+            Assert.Null(hero.Escort);
+            Press(game, "Close#3", "Left", "Left");   // orange, purple, blue
+            Press(game, "Go#2");
+            var hub = Form(game, "UITransportForm", "蓝色镖车");
+            Assert.Contains("Cancel", hub);
+            Assert.Equal(3, hero.Escort.Car);
+            Assert.True(hero.Escort.Insured);
+            Assert.Equal(300 - 30, hero.Money);   // the blue car's insurance
+            Assert.Equal(1, hero.Items[51]);       // two orders
+            Assert.Equal(1, hero.Escorts);
+            Assert.DoesNotContain("Go,", hub);      // no Go while the car is on the road
+            Press(game, "Cancel");
+            Form(game, "UIConfirmForm", "取消押镖不返还任何消耗");
+            Press(game, "Confirm");
+            Form(game, "UITransportForm", "Go");
+            Assert.Null(hero.Escort);
+            Assert.Equal(270, hero.Money);
+        });
+    }
+
+    [Fact]
+    public void RobbingACarFightsItsOwnerAndTakesPartOfItsLoad()
+    {
+        Play.Run((game, servers) =>
+        {
+            Login(game, "esc_hero");
+            var hero = Kept(servers, "押镖新手");
+            var owner = Kept(servers, "押镖客乙");
+            Press(game, "Transport");
+            Form(game, "UITransportFinishForm", "押镖客甲劫走了你的");
+            Press(game, "Close#2", "Car(Clone)");
+            var info = Form(game, "UITransportInfoForm", "50级 押镖客乙");
+            Assert.Contains("绿色镖车", info);
+            Press(game, "Start");   // the day's five robs are used: one more for 20 diamonds
+            Form(game, "UIConfirmForm", "是否花费20钻石购买一次");
+            Press(game, "Confirm");
+            var won = Fight(game, "UIRobWinForm", "UIPvPFailedForm");
+            Assert.Equal(300 - 20, hero.Money);
+            Assert.Equal(6, hero.Robs);
+            Assert.Contains(hero.Uid, owner.Escort.Robbers);
+            var lost = (int)owner.EscortLog.Last()[4];
+            var got = (int)hero.RobLog.Last()[4];
+            if (won)
+            {
+                Assert.InRange(lost, 50, 100);    // LoseMin-LoseMax of the green car, halved: it is insured
+                Assert.InRange(got, 100, 200);    // GetMin-GetMax
+                Assert.InRange(hero.Gold, 100000 + 102000 + 80000 * got / 1000, 100000 + 102000 + 80000 * got / 1000 + 5000);
+            }
+            else Assert.Equal((0, 0), (lost, got));   // a lost fight takes nothing
+            Form(game, "UITransportForm", "押镖客乙");
+            Press(game, "Car(Clone)");
+            Form(game, "UITransportInfoForm", "押镖客乙");
+            Press(game, "Start", "Confirm");   // one try a car
+            Play.Until(game, "你已经劫过这辆镖车了");
+            Assert.Equal(280, hero.Money);
+            Press(game, "Close#2", "logList", "RobLog");
+            Assert.Contains(won ? "你劫走了押镖客乙的" : "你劫押镖客乙的", Form(game, "UITransportLogListForm", "RobLog(on)"));
+        });
+    }
+
+    [Fact]
+    public void WithNoEscortsOrRobsLeftBuyingOneNeedsTheDiamonds()
+    {
+        Play.Run((game, servers) =>
+        {
+            Login(game, "esc_poor");
+            Press(game, "Transport");
+            Form(game, "UITransportForm", "押镖客丙");
+            Assert.Contains("\"0\"  \"0\"  \"3\"", game.Screen());
+            Press(game, "Go", "Go#2");   // insured: the insurance's 10 diamonds first
+            Form(game, "UIItemObtainForm", "钻石");
+            Press(game, "Close#3", "Insure", "Go#2");
+            Form(game, "UIConfirmForm", "今日免费押镖次数已用完，是否花费50钻石购买一次");
+            Press(game, "Confirm");
+            Form(game, "UIItemObtainForm", "钻石");
+            Press(game, "Close#3", "Close#2", "Car", "Start");
+            Form(game, "UIConfirmForm", "今日免费劫镖次数已用完，是否花费20钻石购买一次");
+            Press(game, "Confirm");
+            Form(game, "UIItemObtainForm", "钻石");
+            var poor = Kept(servers, "穷镖师");
+            Assert.Null(poor.Escort);
+            Assert.Equal(5, poor.Money);
+            Assert.Equal(5, poor.Robs);
+        });
+    }
+
+    [Fact]
+    public void AVip3PlayerTurnsAutoEscortOnAndOff()
+    {
+        Play.Run((game, servers) =>
+        {
+            Login(game, "esc_hero");
+            var hero = Kept(servers, "押镖新手");
+            UnityEngine.AndroidBilling.Paid = true;   // this test's own call: the SDK and the billing side pay
+            servers.BillingPaid = true;
+            Press(game, "VIP");
+            Form(game, "UIVipForm", "再充值");
+            Press(game, "Pay");
+            Form(game, "UIPayForm", "ButtonBuy");
+            Press(game, "ButtonBuy#1");   // 30 yuan: VIP3
+            Play.Until(game, "钻石</color> x");
+            Assert.Equal(3, hero.Vip);
+            Press(game, "Close");
+            Press(game, "Transport");
+            Form(game, "UITransportFinishForm", "押镖客甲劫走了你的");
+            Press(game, "Close#2", "Go", "Go#2");   // a white car
+            Form(game, "UITransportForm", "白色镖车");
+            Press(game, "Auto");
+            Form(game, "UIConfirmForm", "开启自动押镖后");
+            Press(game, "Confirm");
+            Assert.True(hero.EscortAuto);
+            Press(game, "Auto");
+            Form(game, "UIConfirmForm", "确定关闭自动押镖吗");
+            Press(game, "Confirm");
+            Assert.False(hero.EscortAuto);
         });
     }
 }

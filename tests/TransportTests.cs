@@ -224,4 +224,100 @@ public class TransportTests
             Assert.False(hero.EscortAuto);
         });
     }
+
+    [Fact]
+    public void ThePromptJoinsTheEventAndClearingItWinsAndMailsTheRankRewards()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.OpenDefend(0);   // the operator's call: the event opens now
+            Login(game, "def_hero");
+            var hero = Kept(servers, "守城新兵");
+            Form(game, "UIActivityPrompt", "守卫家园已开启，是否立即前往");
+            Press(game, "Confirm");
+            Form(game, "UIDefenceFightForm", "\"6/62\"");   // the other defenders killed 56 of the 62
+            Form(game, "UIDefenceVictoryForm", "秒");         // five wolves and the elite: all killed
+            Assert.Equal(6, hero.DefendKills);
+            Assert.Equal(5 * 10 + 30, hero.DefendScore);
+            var mail = hero.Mails.Single();                  // third of four: 150 diamonds, 300000 gold
+            Assert.Contains("排名第3", mail.Content);
+            Assert.Equal(new[] { 150L, 300000L }, mail.Items.Select(i => i[2]));
+            Assert.Equal(2, servers.PlayerNamed("守城勇士甲").Mails.Single().Items.Count);
+        });
+    }
+
+    [Fact]
+    public void TheLobbyInspiresSkipsRanksAndTheHudExits()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.OpenDefend(0);
+            Login(game, "def_hero");
+            var hero = Kept(servers, "守城新兵");
+            Form(game, "UIActivityPrompt", "秒");
+            Press(game, "Close", "Defend");
+            var lobby = Form(game, "UIDefendHomeForm", "守城勇士甲");
+            Assert.Contains("\"1\"  \"6/62\"", lobby);     // difficulty 1, troops left
+            Assert.Contains("\"400\"", lobby);               // the first place's score
+            Press(game, "AddBuff");
+            Form(game, "UIDefendHomeForm", "鼓舞中");
+            Assert.Equal(200 - 20, hero.Money);
+            Press(game, "Rank#2");
+            var rank = Form(game, "UIDefenceRewardForm", "守城勇士丙");
+            Assert.Contains("\"1\"  \"守城勇士甲\"  \"400\"  \"2\"  \"守城勇士乙\"  \"250\"", rank);
+            Assert.Contains("\"第1名\"  \"200\"  \"500000\"", rank);   // a won event's rewards
+            Press(game, "SkipElite", "Close#2");                 // back in the lobby the skip is bought
+            Form(game, "UIDefendHomeForm", "SkipElite(on)");
+            Assert.Equal(1, hero.DefendSkip);
+            Assert.Equal(200 - 20 - 20, hero.Money);
+            Press(game, "Start");
+            Form(game, "UIDefenceFightForm", "PKON");
+            Press(game, "PKON");
+            Form(game, "UIDefenceFightForm", "PKOFF");
+            Press(game, "Rank#2");
+            Form(game, "UIDefenceRankForm", "守城勇士甲");
+            Press(game, "Close", "Exit");
+            Form(game, "UIConfirmForm", "确定退出吗");
+            Press(game, "Confirm");
+            for (int i = 0; i < 100 && game.Screen().Contains("[UIDefenceFightForm]"); i++) game.Wait(0.1f);
+            Assert.DoesNotContain("[UIDefenceFightForm]", game.Screen());
+        });
+    }
+
+    [Fact]
+    public void ADeathShowsTheDefeatAndReenteringInTheCoolDownPaysForTheRevive()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.OpenDefend(0);
+            Login(game, "def_weak");
+            var weak = Kept(servers, "守城学徒");
+            Form(game, "UIActivityPrompt", "秒");
+            Press(game, "Confirm");
+            Assert.Contains("击败了", Form(game, "UIDefenceDefeatForm", "击败了"));
+            Assert.True(weak.DefendCoolDown > 0);
+            Press(game, "Close", "Defend", "Start");
+            Form(game, "UIMessageBox", "复活冷却中，是否花费10钻石立即复活");
+            Press(game, "Confirm");
+            Form(game, "UIDefenceFightForm", "Exit");
+            Assert.Equal(45 - 10, weak.Money);
+            Assert.Equal(0, weak.DefendCoolDown);
+        });
+    }
+
+    [Fact]
+    public void AnEventNotOpenYetCountsDownAndCannotBeEntered()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.OpenDefend(10);   // opens in ten minutes
+            Login(game, "def_hero");
+            Assert.Contains("\"09:5", Form(game, "UIMainForm", "\"09:5"));   // the Defend button's count down
+            Press(game, "Defend");
+            Form(game, "UIDefendHomeForm", "Start");
+            Press(game, "Start");
+            Play.Until(game, "活动尚未开启");
+            Assert.Equal(0, Kept(servers, "守城新兵").DefendKills);
+        });
+    }
 }

@@ -41,7 +41,7 @@ namespace GameServer
         [JsonIgnore] public int DefendProcess = 1;                          // the monster now fought: 1 normal, 2 elite, 3 boss
         [JsonIgnore] public int DefendStep;                                 // those of that kind killed in this round
         [JsonIgnore] public int DefendSkip;                                 // 1 elites skipped, 2 bosses skipped
-        [JsonIgnore] public string[] DefendHp = { "100", "100", "100" };    // the roles' hp % at the last report
+        public string[] DefendHp = { "100", "100", "100" };                 // the roles' hp % at the last report (a fight starts with it)
         [JsonIgnore] public long DefendInspired;                            // inspired (more damage) until
         [JsonIgnore] public long DefendCoolDown;                            // after a death, may enter again from
     }

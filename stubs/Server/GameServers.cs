@@ -85,7 +85,8 @@ namespace GameServer
                 ["/stage/boss"] = StageBoss,
                 ["/defend/info"] = r => Err(913), // 913: the defend activity is not on (DefendHomeManager then ends it)
             };
-            // Each area's requests, in its own file (a route set there replaces one above).
+            LoadPlayers(Path.Combine(_dataDir, "players.json"));
+            // Each area's requests, in its own file (a route set there replaces one above); the players are loaded.
             AddMainRoutes();
             AddLoginRoutes();
             AddItemRoutes();
@@ -97,7 +98,6 @@ namespace GameServer
             AddBossRoutes();
             AddTransportRoutes();
             AddCombatRoutes();
-            LoadPlayers(Path.Combine(_dataDir, "players.json"));
         }
 
         partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials (issue 10)
@@ -192,7 +192,7 @@ namespace GameServer
             }
             catch (Exception e)
             {
-                if (!_listener.IsListening) return;   // stopped while answering: the response is gone with the listener
+                if (!_listener.IsListening || e is ObjectDisposedException) return;   // stopped while answering: the response is gone with the listener
                 Console.Error.WriteLine("500 " + context.Request.Url.PathAndQuery + ": " + e);
                 Send(response, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
             }
@@ -544,9 +544,10 @@ namespace GameServer
         {
             foreach (var token in tokens) AddToken(player, (int)token[0], long.Parse(token[1].ToJsonString()));
             player.Exp += exp;
-            while (_levelExp.ContainsKey(player.Level) && _levelExp.ContainsKey(player.Level + 1) && player.Exp >= _levelExp[player.Level])
+            int level;   // the level within the reborn (the level id: reborns * 10000 + level)
+            while (_levelExp.ContainsKey(level = player.Level % 10000) && _levelExp.ContainsKey(level + 1) && player.Exp >= _levelExp[level])
             {
-                player.Exp -= _levelExp[player.Level];
+                player.Exp -= _levelExp[level];
                 player.Level++;
             }
             return new JsonArray(new JsonArray(player.Gold, player.Money, new JsonArray(player.Exp, player.Level)), new JsonArray(), new JsonArray(), new JsonArray(), tokens);

@@ -280,12 +280,7 @@ namespace GameServer
             {
                 long uid;
                 var other = long.TryParse(r.Query["i"], out uid) ? _players.Values.FirstOrDefault(x => x.Uid == uid && x.Created) : null;
-                if (other == null) return Err(803);
-                var json = other.ToJson(Now());   // another player's profile (UIUserCheckForm): its data, its worn equipment, "i" its uid
-                json["e"] = new JsonArray(json["e"].AsArray().Where(gear => (int)gear[4] == 1).Select(gear => gear.DeepClone()).ToArray());
-                json["i"] = uid;
-                json["u"][5] = Power(other);
-                return Ok(json);
+                return other == null ? Err(803) : Ok(Fighter(other));   // another player's profile (UIUserCheckForm)
             });
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
@@ -482,8 +477,9 @@ namespace GameServer
             }
             if (raised == 0)
             {
-                if (skill != null && role.Skills[index - 1][0] == 0) return Err(821);
-                return role.Skills.Any(s => s[0] > 0 && s[0] < top) ? Err(809) : Err(820);
+                var asked = skill != null ? new[] { role.Skills[index - 1] } : role.Skills;
+                if (asked[0][0] == 0 && skill != null) return Err(821);
+                return asked.Any(s => s[0] > 0 && s[0] < top) ? Err(809) : Err(820);
             }
             return Ok(new JsonObject { ["y"] = role.SkillLevels(), ["z"] = TokensJson(player) });
         }
@@ -651,9 +647,9 @@ namespace GameServer
             return Ok(new JsonArray(player.Exp, player.Level, player.RebornExp, player.RebornLvBuys));
         }
 
-        // The reborn, when its conditions are done and the reborn exp reaches its Cultivate (spent): the next reborn's level 1,
-        // its Reward. ret {d: the reward list, y: [level, reborns, exp, stage]}; 830 conditions not done, 831 not enough reborn
-        // exp, 813 no next reborn.
+        // The reborn, when its conditions are done and the reborn exp reaches its Cultivate (spent): the next reborn's LastLv,
+        // the Reward of the reborn done (the one UIReBornForm lists). ret {d: the reward list, y: [level, reborns, exp, stage]};
+        // 830 conditions not done, 831 not enough reborn exp, 813 no next reborn.
         private JsonObject Reborn(Player player)
         {
             int times = player.Level / LevelOrder;
@@ -665,7 +661,7 @@ namespace GameServer
             player.RebornExp -= (int)row["Cultivate"];
             player.Level = (times + 1) * LevelOrder + (int)next["LastLv"];
             player.Exp = 0;
-            var reward = next["Reward"].AsArray();
+            var reward = row["Reward"].AsArray();
             var items = new List<(int, long)>();
             for (int i = 0; i + 2 < reward.Count; i += 3) items.Add(((int)reward[i + 1], (int)reward[i + 2]));
             return Ok(new JsonObject { ["d"] = Give(player, items), ["y"] = new JsonArray(player.Level, times + 1, player.Exp, player.StageId) });

@@ -257,7 +257,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Form("UIBossRankForm", "\"我的伤害：0\"");   // nobody has fought yet
         Back();
         Press("AddBuff");
-        Play.Until(Game, "\"首领尚未开启\"");
+        Play.Until(Game, "\"活动尚未开启\"");
         Assert.Equal(3000, Lord.Money);
     }
 

@@ -308,7 +308,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
     }
 
     [Fact]
-    public void Boss5TheNextBossRewardsByPlaceAndIsLeftByExit()
+    public void Boss5TheNextBossRewardsByPlaceDefeatsThePlayerWhoComesBackByAutoEnterAndExits()
     {
         Await("LimitBoss", 120);
         Press("LimitBoss");
@@ -316,16 +316,51 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Press("Reward");
         Form("UIBossDamageRankRewardForm", "\"第1名\"  \"300\"  \"300000\"  \"第2-3名\"");
         Back();
+        Press("AutoEnter");
         for (int i = 0; i < 60 && !Game.Screen().Contains("[UIBossFightForm]"); i++)
         {
             Game.Press("Start");
             Game.Wait(1);
         }
         Form("UIBossFightForm");
+        Await("[UIBossFailedForm]", 70);   // the boss's rage (RageTime 45)
+        Gone("[UIBossFightForm]");
+        Play.Until(Game, "[UIBossFightForm]");   // its count down, then in again
         Assert.Equal(2, Lord.BossFight);
         Press("Exit");
         Press("Confirm");
         Gone("[UIBossFightForm]");
+        Home();
+    }
+}
+
+public sealed class GuildBossGame : GuildGame { public GuildBossGame() : base("guild_lead") { } }
+
+// The guild boss's fight (issue 16's boss, the boss fight forms of this area): from the guild's boss screen and back.
+[Collection("Boot")]
+public class GuildBossFightTests : BossPlay, IClassFixture<GuildBossGame>
+{
+    public GuildBossFightTests(GuildBossGame guild) : base(guild) { }
+
+    [Fact]
+    public void TheGuildBossIsFoughtFromTheGuildScreen()
+    {
+        Press("Guild", "GuildBoss");
+        Form("UIGuildBossForm", "\"狼王巢穴\"  \"未开启\"");
+        Press("Call");
+        Form("UIGuildBossForm", "\"今日挑战次数：3/3\"");
+        Enter("Challenge", "UIGuildBossForm");
+        Form("UIBossFightForm", "\"200000/200000\"");
+        Assert.Contains("[BossTip]\n  \"狼王\"", Game.Screen());   // the arrival banner
+        Assert.DoesNotContain("PKON", Game.Screen());
+        var boss = Servers.GuildNamed("龙之谷").Bosses.Single();
+        for (int i = 0; i < 30 && boss.Total == 0; i++) Game.Wait(1);   // the damage reported
+        Press("Rank#2");   // the main screen's is the first
+        Assert.Contains("\"1\"  \"龙骑士\"", Form("UIBossRankForm", "\"我的排名：1\""));
+        Back();
+        Press("Exit", "Confirm");
+        Form("UIGuildBossForm", "\"今日挑战次数：2/3\"");
+        Assert.Equal(1, Servers.PlayerNamed("龙骑士").GuildBossTimes);
         Home();
     }
 }

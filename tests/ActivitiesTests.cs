@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Scripts.UI;
 using GameServer;
 using LitJson;
@@ -19,15 +20,15 @@ public class ActivitiesTests
     private GameServers _servers;
     private Player _hero;
 
-    // Boots, logs in as act_hero and closes what covers the main screen, then plays the test.
-    private void Run(Action test)
+    // Boots, logs in as act_hero (or another kept player) and closes what covers the main screen, then plays the test.
+    private void Run(Action test, string user = "act_hero", string hero = Hero)
     {
         Play.Run((game, servers) =>
         {
             _game = game;
             _servers = servers;
-            Play.LoginAs(game, "act_hero");
-            _hero = servers.PlayerNamed(Hero);
+            Play.LoginAs(game, user);
+            _hero = servers.PlayerNamed(hero);
             CloseAll(game);
             test();
         });
@@ -388,9 +389,8 @@ public class ActivitiesTests
     {
         Run(() =>
         {
-            // act_hero's last day is long past: every task and chest of yesterday was missed. The recovery (its main-screen
-            // button shows by a red dot the main screen's view does not hold) opened as that button opens it.
-            UIManager.Instance.ShowForm(UIFormId.UIResourceRecoveryForm, UIManager.Instance.GetForm(UIFormId.UIMainForm));
+            // act_hero's last day is long past: every task and chest of yesterday was missed.
+            Press("ResourcesBack");
             var list = Form("UIResourceRecoveryForm", "活跃宝箱");
             Assert.Contains("\"日常任务\"  \"0/6\"  \"6\"", list);
             Press("Diamond", "CannotRecovery");   // diamonds need VIP
@@ -413,6 +413,24 @@ public class ActivitiesTests
             Assert.Equal(1, _hero.Counts[15]);
             CloseAll(_game);
         });
+    }
+
+    [Fact]
+    public void TheRecoveryButtonShowsWhileItsRedDotSaysSomethingIsMissedAndGoesOnceAllIsRetrieved()
+    {
+        // act_back (level 55: the red dot is asked for) missed all of yesterday.
+        Run(() =>
+        {
+            Until(() => Regex.IsMatch(_game.Screen(), "red dots:[^\n]* ResourcesBack"));
+            Press("ResourcesBack");
+            Form("UIResourceRecoveryForm", "日常任务");
+            Press("Gold", "Recovery", "Confirm");
+            Until(() => _hero.Missed[1].Count == 0);
+            Form("UIResourceRecoveryForm", "活跃宝箱");
+            Press("Gold", "Recovery", "Confirm");
+            Until(() => _hero.Missed[2].Count == 0 && !Regex.IsMatch(_game.Screen(), "buttons:[^\n]* ResourcesBack"));
+            Assert.Equal(2, _hero.Spends.Count(spend => spend[1] == 9001));   // paid in gold, kind by kind
+        }, "act_back", "归来的剑客");
     }
 
     [Fact]

@@ -160,6 +160,10 @@ public class InventoryTests
             TapItem(game, "破军剑碎片");   // a trump's shard shows the trump it makes
             Form(game, "UIConsumableInfoSPForm", "破军剑·护体");
             Tap(game, "Close#2");
+            TapItem(game, "炎灵狐之魂");   // a pet's shard shows the pet: its attributes at the top level and its two skills
+            var pet = Form(game, "UIConsumableInfoSPForm", "\"宠物自身攻击提升10%\"  \"每10秒为主人每秒恢复5%生命，持续5秒\"");
+            Assert.Contains("\"炎灵狐\"  \"1200\"", pet);
+            Tap(game, "Close#2");
 
             Tap(game, "ChestTab");
             gold = hero.Gold;

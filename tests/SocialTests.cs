@@ -295,3 +295,32 @@ public class SocialTests : IClassFixture<SocialGame>
         Assert.True(healed);
     }
 }
+
+// A guild red packet between members of the kept guild 龙之谷 (data/guilds.json): 影舞者 (guild_vice) sends one and takes
+// the one 疾风射手 sent (data/players.json).
+[Collection("Boot")]
+public class GuildRedPacketTests
+{
+    [Fact]
+    public void AMemberSendsAGuildPacketAndTakesAnotherMembers()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "guild_vice");
+            var vice = servers.PlayerNamed("影舞者");
+            var sent = servers.PlayerNamed("疾风射手").SentPackets[0];
+            var money = vice.Money;
+            Play.Press(game, "RedPacket");
+            Play.Until(game, "\"疾风射手\"  \"手快有手慢无\"");
+            Play.Press(game, "GuildPacket(Clone)");
+            Play.Until(game, "\"行会红包\"  \"疾风射手\"  \"36级\"  \"龙之谷\"");
+            Assert.Equal(vice.Uid, sent.Taken.Single()[0]);
+            Assert.Equal(money + sent.Taken[0][1], vice.Money);
+            money = vice.Money;
+            Play.Press(game, "Close#2", "RedPacket#2", "GuildType", "Confirm");
+            Play.Until(game, "\"影舞者\"  \"恭喜发财\"");
+            Assert.Equal(money - 100, vice.Money);
+            Assert.Equal(1, vice.Items[33]);
+        });
+    }
+}

@@ -28,13 +28,15 @@ namespace GameServer
         }
     }
 
-    // A red packet: Owner the sender's uid (0: the system's), Type 1 guild, 2 world (RedPacketType; 0 system), Words a
-    // RedBagMsgs Id or a text, the diamonds split into Shares beforehand; Taken: [uid, diamonds, time] of who got a share.
+    // A red packet: Owner the sender's uid (0: the system's), Type 1 guild (for GuildId's members), 2 world (RedPacketType;
+    // 0 system), Words a RedBagMsgs Id or a text, the diamonds split into Shares beforehand; Taken: [uid, diamonds, time]
+    // of who got a share.
     public class RedPacket
     {
         public long Id;
         public long Owner;
         public int Type = 2;
+        public int GuildId;
         public string Words = "1";
         public int Total;
         public int Count;
@@ -396,6 +398,7 @@ namespace GameServer
             packet.Id = _redPackets.Count + 1;
             packet.Owner = owner?.Uid ?? 0;
             if (packet.Time == 0) packet.Time = Now();
+            if (packet.Type == 1) packet.GuildId = owner?.Guild?.Id ?? 0;
             packet.OverTime = packet.Time + 3600L * (int)Row("RedBags", packet.Type == 0 ? 2 : packet.Type)["Time"];
             var left = packet.Total;
             for (int i = packet.Count; i > 0; i--)
@@ -410,7 +413,7 @@ namespace GameServer
         // The packets a player sees: the system's and world ones, its guild's; or (mine) those it sent. Newest first.
         private IEnumerable<RedPacket> Packets(Player player, bool mine)
         {
-            return _redPackets.Where(packet => mine ? packet.Owner == player.Uid : packet.Type != 1 || Sender(packet) == player)
+            return _redPackets.Where(packet => mine ? packet.Owner == player.Uid : packet.Type != 1 || packet.GuildId == player.Guild?.Id)
                 .OrderByDescending(packet => packet.Time);
         }
 
@@ -421,7 +424,7 @@ namespace GameServer
             var owner = Sender(packet);
             return new JsonArray(packet.Id, packet.Owner, packet.Type, packet.Words, packet.Taken.Any(t => t[0] == player.Uid) ? 1 : 0,
                 packet.Taken.Count >= packet.Count || packet.OverTime <= Now() ? 1 : 0, packet.OverTime,
-                owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, "0");
+                owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, owner?.Guild?.Name ?? "0");
         }
 
         // ?t=<1 guild, 2 world>&a=<diamonds>&n=<shares>&d=<1 lucky, 2 even>&w=<RedBagMsgs Id>: the diamonds and a shell are
@@ -435,7 +438,7 @@ namespace GameServer
                 int amount = Query(request, "a"), count = Query(request, "n");
                 if (config == null || amount < (int)config["MoneyMin"] || amount > (int)config["MoneyMax"] || count < (int)config["PersonMin"]
                     || count > (int)config["PersonMax"] || count > amount || Query(request, "d") == 2 && amount % count != 0) return Err(800);
-                if (type == 1) return Err(945);   // no guild holds the player here
+                if (type == 1 && player.Guild == null) return Err(945);
                 if (Amount(player, 9002) < amount || Amount(player, PacketShell) < (int)config["Consume"]) return Err(811);
                 Take(player, 9002, amount);
                 Take(player, PacketShell, (int)config["Consume"]);
@@ -475,7 +478,7 @@ namespace GameServer
                 {
                     ["d"] = new JsonArray(packet.Owner, packet.Type, Player.Longs(packet.Taken.Select(t => t[1])), packet.Id, packet.Words,
                         packet.OverTime, packet.Count, packet.Total),
-                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, "0"),
+                    ["u"] = new JsonArray(owner?.Name ?? string.Empty, owner?.AvatarFrame ?? 10001, 0, owner?.Level ?? 0, owner?.Guild?.Name ?? "0"),
                     ["r"] = new JsonArray(takers.Select(p => (JsonNode)new JsonArray(p.Name, p.AvatarFrame, 0, p.Level, p.Uid)).ToArray()),
                 });
             });

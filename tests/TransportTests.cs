@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Scripts.Core.Manager;
 using GameServer;
 using Start;
 using Xunit;
@@ -237,6 +238,7 @@ public class TransportTests
             Press(game, "Confirm");
             Form(game, "UIDefenceFightForm", "\"6/62\"");   // the other defenders killed 56 of the 62
             Form(game, "UIDefenceVictoryForm", "秒");         // five wolves and the elite: all killed
+            Assert.DoesNotContain(" Defend,", Form(game, "UIMainForm", "buttons:"));   // a won event's button goes
             Assert.Equal(6, hero.DefendKills);
             Assert.Equal(5 * 10 + 30, hero.DefendScore);
             var mail = hero.Mails.Single();                  // third of four: 150 diamonds, 300000 gold
@@ -272,6 +274,10 @@ public class TransportTests
             Assert.Equal(200 - 20 - 20, hero.Money);
             Press(game, "Start");
             Form(game, "UIDefenceFightForm", "PKON");
+            var others = new[] { "守城勇士甲", "守城勇士乙", "守城勇士丙" }.Select(n => servers.PlayerNamed(n).Uid).ToList();
+            for (int i = 0; i < 100 && DefendHomeManager.Instance.BattlePlayerUid.Count == 0; i++) game.Wait(0.1f);
+            Assert.NotEmpty(DefendHomeManager.Instance.BattlePlayerUid);   // the ranking's other defenders fight beside
+            Assert.Subset(others.ToHashSet(), DefendHomeManager.Instance.BattlePlayerUid.ToHashSet());
             Press(game, "PKON");
             Form(game, "UIDefenceFightForm", "PKOFF");
             Press(game, "Rank#2");

@@ -326,4 +326,18 @@ public class TransportTests
             Assert.Equal(0, Kept(servers, "守城新兵").DefendKills);
         });
     }
+
+    [Fact]
+    public void UnderLevelTenTheOpenEventShowsNoButtonAndNoPrompt()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.OpenDefend(0);
+            Kept(servers, "守城新兵").Level = 9;   // the button's level gate (DefenceButton: 10)
+            Login(game, "def_hero");
+            game.Wait(3);
+            Assert.DoesNotContain(" Defend,", Form(game, "UIMainForm", "\"9级\""));
+            Assert.DoesNotContain("[UIActivityPrompt]", game.Screen());
+        });
+    }
 }

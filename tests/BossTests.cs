@@ -308,7 +308,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
     }
 
     [Fact]
-    public void Boss5TheNextBossRewardsByPlaceDefeatsThePlayerWhoComesBackByAutoEnterAndExits()
+    public void Boss5TheNextBossRewardsByPlaceDefeatsThePlayerWhoComesBackByAutoEnterExitsAndPaysTheCoolDown()
     {
         Await("LimitBoss", 120);
         Press("LimitBoss");
@@ -327,9 +327,14 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Gone("[UIBossFightForm]");
         Play.Until(Game, "[UIBossFightForm]");   // its count down, then in again
         Assert.Equal(2, Lord.BossFight);
-        Press("Exit");
-        Press("Confirm");
+        Press("Exit", "Confirm");
         Gone("[UIBossFightForm]");
+        Press("LimitBoss", "Start");   // the button stays while the boss is on; in again within the cool-down
+        Form("UISimpleConfirmForm", "\"复活冷却中，是否花费10钻石立即复活？\"");
+        var money = Lord.Money;
+        Press("Confirm");
+        Gone("复活倒计时");
+        Assert.Equal(money - 10, Lord.Money);
         Home();
     }
 }

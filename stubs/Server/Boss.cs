@@ -323,7 +323,7 @@ namespace GameServer
             }
         }
 
-        // {b: {t: config id, h: BossHPType, s: BossStatus, d: its damage, o: seconds to its opening, c: seconds to its end,
+        // {b: {t: config id, h: BossHPType, s: BossStatus, d: its damage, o: its opening (unix seconds), c: seconds to its end,
         // e: seconds of dying left}, p: [the player's place, damage, inspiration's end, revive cool-down's end], r: the first
         // [uid, frame*10000+avatar, name, damage] (null: none), n: now}.
         private JsonObject BossInfo(Player player, WorldBossFight boss)
@@ -335,7 +335,7 @@ namespace GameServer
             {
                 ["b"] = new JsonObject
                 {
-                    ["t"] = boss.Tid, ["h"] = boss.HpType, ["s"] = boss.Status(now), ["d"] = boss.Total, ["o"] = Math.Max(0, boss.OpenAt - now),
+                    ["t"] = boss.Tid, ["h"] = boss.HpType, ["s"] = boss.Status(now), ["d"] = boss.Total, ["o"] = boss.OpenAt,
                     ["c"] = Math.Max(0, boss.CloseAt - now), ["e"] = boss.DyingUntil == 0 ? 0 : Math.Max(0, boss.DyingUntil - now)
                 },
                 ["p"] = new JsonArray(ranking.IndexOf(player.Uid) + 1, Get(boss.Damages, player.Uid), Get(boss.Inspired, player.Uid), Get(boss.Revive, player.Uid)),

@@ -27,9 +27,13 @@ namespace Assets.Scripts.Core.ActivityBoss
         /// </summary>
         public ObscuredLong BossDamage;
         /// <summary>
-        /// 距离开放的秒数（0为没有开放时间）
+        /// 开放的时间戳（0为没有开放时间）
         /// </summary>
         public long OpenTime;
+        /// <summary>
+        /// 距离开放的秒数
+        /// </summary>
+        public long OpenSeconds;
         /// <summary>
         /// 距离关闭的秒数（0为不关闭）
         /// </summary>
@@ -42,9 +46,9 @@ namespace Assets.Scripts.Core.ActivityBoss
         private float _refreshTime;
 
         /// <summary>
-        /// 读取服务器下发的Boss数据：t配置Id，h血量类型，s状态，d总伤害，o距开放秒数，c距关闭秒数，e濒死剩余秒数
+        /// 读取服务器下发的Boss数据：t配置Id，h血量类型，s状态，d总伤害，o开放时间戳(now为服务器当前时间戳)，c距关闭秒数，e濒死剩余秒数
         /// </summary>
-        public void SetData(JsonData jsonData)
+        public void SetData(JsonData jsonData, long now)
         {
             var keys = jsonData.Keys;
             Tid = (int)jsonData["t"];
@@ -58,6 +62,7 @@ namespace Assets.Scripts.Core.ActivityBoss
             }
             BossDamage = keys.Contains("d") ? long.Parse(jsonData["d"].ToString()) : 0;
             OpenTime = keys.Contains("o") ? long.Parse(jsonData["o"].ToString()) : 0;
+            OpenSeconds = OpenTime > now ? OpenTime - now : 0;
             CloseTime = keys.Contains("c") ? long.Parse(jsonData["c"].ToString()) : 0;
             DyingTime = keys.Contains("e") ? long.Parse(jsonData["e"].ToString()) : 0;
             _refreshTime = Time.realtimeSinceStartup;
@@ -149,7 +154,7 @@ namespace Assets.Scripts.Core.ActivityBoss
         /// </summary>
         public bool CloseToStart()
         {
-            return OpenTime > 0 && GetLastSeconds(OpenTime) <= CloseToStartSeconds && !IsBossClose();
+            return OpenTime > 0 && GetLastSeconds(OpenSeconds) <= CloseToStartSeconds && !IsBossClose();
         }
 
         /// <summary>
@@ -157,7 +162,7 @@ namespace Assets.Scripts.Core.ActivityBoss
         /// </summary>
         public string GetBossLastTimeText()
         {
-            return GameConst.GetFormatTimeMinSec(GetLastSeconds(OpenTime));
+            return GameConst.GetFormatTimeMinSec(GetLastSeconds(OpenSeconds));
         }
 
         /// <summary>

@@ -64,8 +64,9 @@ namespace Assets.Scripts.Core.ActivityBoss
                 Debug.LogError("Boss " + (int)BossServerId + " info error: " + code);
                 return;
             }
-            CurrentBossData.SetData(jsonData["b"]);
-            PlayerData.Refresh(jsonData["p"], long.Parse(jsonData["n"].ToString()));
+            var now = long.Parse(jsonData["n"].ToString());
+            CurrentBossData.SetData(jsonData["b"], now);
+            PlayerData.Refresh(jsonData["p"], now);
             if (jsonData.Keys.Contains("r") && jsonData["r"] != null)
             {
                 RankTopPlayerData.Refresh(jsonData["r"]);
@@ -95,7 +96,7 @@ namespace Assets.Scripts.Core.ActivityBoss
             {
                 return false;
             }
-            return CurrentBossData.OpenTime - (long)(Time.realtimeSinceStartup - _refreshTime) <= 0;
+            return CurrentBossData.OpenSeconds - (long)(Time.realtimeSinceStartup - _refreshTime) <= 0;
         }
 
         /// <summary>

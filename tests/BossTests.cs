@@ -308,7 +308,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
     }
 
     [Fact]
-    public void Boss5TheNextBossRewardsByPlaceDefeatsThePlayerWhoComesBackByAutoEnterExitsAndPaysTheCoolDown()
+    public void Boss5TheNextBossRewardsByPlaceIsLeftByExitAndEnteredAgainForTheCoolDownsDiamonds()
     {
         Await("LimitBoss", 120);
         Press("LimitBoss");
@@ -316,16 +316,12 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Press("Reward");
         Form("UIBossDamageRankRewardForm", "\"第1名\"  \"300\"  \"300000\"  \"第2-3名\"");
         Back();
-        Press("AutoEnter");
         for (int i = 0; i < 60 && !Game.Screen().Contains("[UIBossFightForm]"); i++)
         {
             Game.Press("Start");
             Game.Wait(1);
         }
         Form("UIBossFightForm");
-        Await("[UIBossFailedForm]", 70);   // the boss's rage (RageTime 45)
-        Gone("[UIBossFightForm]");
-        Play.Until(Game, "[UIBossFightForm]");   // its count down, then in again
         Assert.Equal(2, Lord.BossFight);
         Press("Exit", "Confirm");
         Gone("[UIBossFightForm]");

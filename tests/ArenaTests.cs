@@ -68,6 +68,12 @@ public class ArenaTests : IClassFixture<ArenaGame>
         }
     }
 
+    // The main screen's buttons showing a red dot.
+    private string RedDots()
+    {
+        return _game.Screen().Split('\n').FirstOrDefault(line => line.StartsWith("  red dots:")) ?? string.Empty;
+    }
+
     // The PK tries as the server has them, the client told.
     private void PkTries(int count)
     {
@@ -230,6 +236,28 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Play.Until(_game, "\"装备成功\"");
         Assert.True(role.HandKingWeapon);
         Home();
+    }
+
+    // The main screen's king battle button (RedDotType 27): its count down while the throne is fought for; once the battle is
+    // over, its red dot while the king's guild (the player's) has benefits to take; it opens the king battle.
+    [Fact]
+    public void KingBattleButtonCountsDownThenCallsForTheBenefits()
+    {
+        Home();
+        var throne = _servers.Throne;
+        throne.King = 0;
+        throne.Crowned = false;
+        Play.Until(_game, "\"争夺中 / 1");
+        Assert.DoesNotContain("Overlord", RedDots());
+        throne.King = _hero.Uid;
+        throne.Since = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 600;
+        _hero.KingBenefitsOf = 0;
+        Press("Overlord");
+        Form("UIKingBattleForm");
+        Home();
+        for (int i = 0; i < 50 && !RedDots().Contains("Overlord"); i++) _game.Wait(0.1f);
+        Assert.Contains("Overlord", RedDots());
+        Assert.DoesNotContain("争夺中", _game.Screen());
     }
 
     [Fact]

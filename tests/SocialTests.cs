@@ -144,6 +144,31 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("Close#3", "Close#2", "Close");
     }
 
+    // The ranked arena's board: its ladder by rank (the DuelRobots robots first); the player, not on it yet, unranked.
+    [Fact]
+    public void ArenaLeaderboardListsTheLadderByRank()
+    {
+        Press("Rank");
+        Form("UIRankHeadForm");
+        Play.Until(_game, "\"排名：1\"");   // the arena's head: the ladder's first
+        Press("Rank#5");
+        var list = Play.Until(_game, "\"竞技榜\"");
+        Assert.True(list.IndexOf("\"排名：2\"") < list.IndexOf("\"排名：3\"") && list.IndexOf("\"排名：2\"") > 0, list);
+        Assert.Contains("\"社交测试者\"  \"排名：0\"", list);
+        Press("Close#2", "Close");
+    }
+
+    // The trumps' exchange shop tab: its goods (TrumpExchanges) and the 魂石 they are priced in, as many as the player holds.
+    [Fact]
+    public void TrumpExchangeShopShowsItsGoodsAndTheStonesHeld()
+    {
+        var host = _servers.PlayerNamed("社交测试者");
+        Press("Trump", "ShopTab");
+        var shop = Play.Until(_game, "\"破军剑碎片\"  \"不灭金身碎片\"  \"紫电锤碎片\"  \"追风弓碎片\"");
+        Assert.Contains("\"满级法宝的多余碎片可分解为魂石\"  \"" + host.Items[102] + "\"", shop);
+        Press("Close");
+    }
+
     [Fact]
     public void RedPacketsPopTakeSendAndRecords()
     {

@@ -102,6 +102,7 @@ namespace GameServer
             _routes["/sabug/benefits"] = r => WithPlayer(r, KingBenefits);
             _routes["/sabug/event"] = r => WithPlayer(r, p => Ok(Newest(Throne.Logs)));
             _routes["/sabug/shop"] = r => WithPlayer(r, p => KingShopBuy(r, p));
+            _badges[27] = KingBadge;   // RedDotType.KingBattle: the main screen's king battle button
             var userData = _routes.TryGetValue("/user/data", out var data) ? data : null;
             _routes["/user/data"] = r => Cross(r) || userData == null ? WithPlayer(r, p => PeakPlayer(r)) : userData(r);
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
@@ -281,12 +282,18 @@ namespace GameServer
             return request.Headers["server"] != null;
         }
 
-        // A ladder of uids by rank, the DuelRobots robots first; the player joins at its end.
+        // A ladder of uids by rank, the DuelRobots robots first; the player (if any) joins at its end.
         private List<long> Ladder(List<long> ladder, Player player)
         {
             if (ladder.Count == 0) ladder.AddRange(_tables["DuelRobots"].AsArray().OrderBy(r => (int)r["Rank"]).Select(r => (long)(int)r["Rank"]));
-            if (!ladder.Contains(player.Uid)) ladder.Add(player.Uid);
+            if (player != null && !ladder.Contains(player.Uid)) ladder.Add(player.Uid);
             return ladder;
+        }
+
+        // The ranked arena's ladder as its leaderboard reads it (no one joins by looking).
+        private List<long> ArenaLadder()
+        {
+            return Ladder(_arenaLadder, null);
         }
 
         // The count ranks above the player's (the best count + 1 but him when he is among them).
@@ -730,12 +737,27 @@ namespace GameServer
         // Once the battle is over, a member of the king's guild takes the guild's benefits (RoyalContendParams 10) once a reign.
         private JsonObject KingBenefits(Player player)
         {
-            var king = Throne.King > 0 ? PlayerByUid(Throne.King) : null;
             if (KingState(Now()) != 2) return Err(1004);
-            if (king == null || player.Guild == null || king.Guild != player.Guild || player.KingBenefitsOf == Throne.Since) return Err(800);
+            if (!BenefitsDue(player)) return Err(800);
             player.KingBenefitsOf = Throne.Since;
             var list = JsonNode.Parse(Row("RoyalContendParams", 10)["Value"].ToString()).AsArray();
             return Ok(new JsonObject { ["d"] = Give(player, list.Select(item => ((int)item[1], (long)item[2]))) });
+        }
+
+        // The king's guild's benefits not yet taken by the player.
+        private bool BenefitsDue(Player player)
+        {
+            var king = Throne.King > 0 ? PlayerByUid(Throne.King) : null;
+            return king != null && player.Guild != null && king.Guild == player.Guild && player.KingBenefitsOf != Throne.Since;
+        }
+
+        // [1, seconds to its end] while the throne is fought for (the button's countdown); once over, [3, 0] (its red dot)
+        // while the player's guild holds benefits he has not taken, else [0, 0].
+        private JsonNode KingBadge(Player player)
+        {
+            var now = Now();
+            if (KingState(now) == 1) return new JsonArray(1, Math.Max(0, Throne.Start + KingParam(3) * 60 - now));
+            return new JsonArray(BenefitsDue(player) ? 3 : 0, 0);
         }
 
         // ?i=<KingShops row, by its place>&a=<count>: its Item [kind, id, amount] for its Price [kind, 9007, price] each.

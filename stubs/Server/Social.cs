@@ -331,7 +331,7 @@ namespace GameServer
             });
         }
 
-        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it (the arena's ladder ranks no one here).
+        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. The arena's (4): his rank on its ladder.
         private long RankScore(Player player, int type)
         {
             switch (type)
@@ -339,6 +339,7 @@ namespace GameServer
                 case 1: return Power(player);
                 case 2: return player.Level;
                 case 3: return player.PkScore;
+                case 4: return ArenaLadder().IndexOf(player.Uid) + 1;
                 case 5: return player.StageId;
                 case 6: return player.RoleList().Max(role => role.WingOrder);
             }
@@ -347,6 +348,7 @@ namespace GameServer
 
         private List<Player> Ranking(Player near, int type)
         {
+            if (type == 4) return ArenaLadder().Select(Rival).Where(p => p != null).Take(RankSize).ToList();
             return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created && RankScore(p, type) > 0)
                 .OrderByDescending(p => RankScore(p, type)).ThenBy(p => p.Uid).Take(RankSize).ToList();
         }
@@ -355,7 +357,7 @@ namespace GameServer
         // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
         private JsonArray RankRow(Player player, int type, bool first)
         {
-            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.AvatarFrame, 0, new JsonArray());
+            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.AvatarFrame, type == 4 ? RankScore(player, type) : 0, new JsonArray());
             if (first) row.Add(player.MainTitle);
             row.Add("0");
             return row;
@@ -380,7 +382,7 @@ namespace GameServer
                 var rows = new JsonArray(ranking.Select((p, i) => (JsonNode)RankRow(p, type, i == 0)).ToArray());
                 var models = new JsonArray((ranking.FirstOrDefault()?.RoleList() ?? new List<Role>())
                     .Select(role => (JsonNode)new JsonArray(role.Id, role.Career, role.SuitId, 0, 0, 0, 0, 0)).ToArray());
-                var me = new JsonArray(ranking.IndexOf(player) + 1, RankScore(player, type), 0, "0");
+                var me = new JsonArray(ranking.IndexOf(player) + 1, RankScore(player, type), type == 4 ? RankScore(player, type) : 0, "0");
                 return Ok(new JsonObject { ["l"] = rows, ["t"] = models, ["m"] = me });
             });
         }

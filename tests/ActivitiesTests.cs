@@ -226,7 +226,7 @@ public class ActivitiesTests
     }
 
     [Fact]
-    public void ConsumptionRankingCountsTheDiamondsSpentInTheFlopsAndPaysItsStandard()
+    public void ConsumptionRankingCountsTheDiamondsSpentInTheFlopsAndPaysItsStandardAndItsPlaceAtTheEnd()
     {
         Run(() =>
         {
@@ -248,6 +248,15 @@ public class ActivitiesTests
             Press("Receive#2");   // 200 not reached
             Play.Until(_game, "未达到领取条件");
             Assert.Equal(1, Record(2).Record.Sum());
+            CloseAll(_game);
+            _servers.CloseActivity(2);   // the operator ends it: the first place's reward, 500 diamonds, by mail
+            var diamonds = _hero.Money;
+            Press("Mail");
+            Form("UIMailBoxForm", "消费排行奖励");
+            Press("ReceiveAll");
+            Until(() => _hero.Money == diamonds + 500);
+            Press("ReceiveAll");
+            Play.Until(_game, "\"附件已全部领取\"");
             CloseAll(_game);
         });
     }
@@ -330,6 +339,17 @@ public class ActivitiesTests
             Press("Ten");   // no ten draws left: the recharge page
             Form("UIChargeForm");
             Assert.Equal(1, Record(1).Count);
+            CloseAll(_game);
+            Press("VIP", "Pay", "ButtonBuy#5");   // 328 yuan more: 11 draws in all, ten left
+            Until(() => _hero.Payments.Count == 2, 30);
+            CloseAll(_game);
+            tickets = _hero.Items[6601];
+            Press("Activity", "ActivityBar");
+            Form("UIActivityLotteryForm", "再充值2元可获得1次抽奖");   // 358 yuan: 11 draws, 28 yuan toward the next
+            Press("Ten");
+            Until(() => Record(1).Count == 11);
+            Assert.True(_hero.Items[6601] >= tickets + 10);
+            Form("UIFlopCardRewardForm");
             CloseAll(_game);
         });
     }

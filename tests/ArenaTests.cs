@@ -254,6 +254,7 @@ public class ArenaTests : IClassFixture<ArenaGame>
         _hero.KingBenefitsOf = 0;
         Press("Overlord");
         Form("UIKingBattleForm");
+        _game.Wait(3);   // back on the main screen over two seconds after the last look, it asks the server's red dots again
         Home();
         for (int i = 0; i < 50 && !RedDots().Contains("Overlord"); i++) _game.Wait(0.1f);
         Assert.Contains("Overlord", RedDots());

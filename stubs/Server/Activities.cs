@@ -71,6 +71,8 @@ namespace GameServer
         };
 
         private readonly List<JsonArray> _lotteryNotices = new List<JsonArray>();   // the server's lottery records, newest first
+        private readonly Dictionary<int, long> _activityClosed = new Dictionary<int, long>();   // activities the operator closed: when
+        private readonly HashSet<int> _activityEnded = new HashSet<int>();                     // activities whose end was dealt with
 
         partial void AddActivityRoutes()
         {
@@ -496,10 +498,33 @@ namespace GameServer
                 {
                     var row = Row("Activitys", id);
                     var from = opened + ((int)start["Id"] - 1) * 86400L;
-                    var activity = new Activity { Id = id, Type = ActivityTypes[(string)row["ListName"]], Config = Row((string)row["ListName"], id), Start = from, End = from + (int)row["Duration"] * 86400L };
+                    var end = Math.Min(from + (int)row["Duration"] * 86400L, _activityClosed.GetValueOrDefault(id, long.MaxValue));
+                    var activity = new Activity { Id = id, Type = ActivityTypes[(string)row["ListName"]], Config = Row((string)row["ListName"], id), Start = from, End = end };
                     if (activity.Start <= Now() && Now() < activity.End) list.Add(activity);
+                    else if (Now() >= activity.End && _activityEnded.Add(id)) EndActivity(activity);
                 }
             return list;
+        }
+
+        // The operator's close=<activity id>: that running activity ends now, as at the end of its days.
+        public void CloseActivity(int id)
+        {
+            lock (_lock)
+            {
+                _activityClosed[id] = Now();
+                RunningActivities();
+            }
+        }
+
+        // An activity's end, dealt with once: a consumption ranking mails its first RankLimit players their place's RankBonus.
+        private void EndActivity(Activity activity)
+        {
+            if (activity.Type != 2) return;
+            var ranked = ConsumeRanked(activity);
+            var bonus = Parsed(activity.Config, "RankBonus").AsArray();
+            for (int i = 0; i < ranked.Count && i < (int)activity.Config["RankLimit"] && i < bonus.Count; i++)
+                SendMail(ranked[i].Player, 0, new string[0], bonus[i].AsArray().Select(t => new[] { (long)t[0], (long)t[1], (long)t[2] }),
+                    Text(activity.Config, "Name") + "奖励", Text(activity.Config, "Name") + "活动已结束，你的排名第" + (i + 1) + "，请查收奖励。");
         }
 
         private JsonObject WithActivity(Request request, Func<Player, Activity, JsonObject> answer)
@@ -698,14 +723,19 @@ namespace GameServer
         // Diamonds spent in the activity, ranked: {l: the first ten [uid, level, name, level, amount], m: [place (0: none), amount]}.
         private JsonObject ConsumeRanking(Player player, Activity activity)
         {
-            var ranked = _players.Values.Where(p => p.Created).Select(p => (Player: p, Spent: Spent(p, activity))).Where(e => e.Spent > 0)
-                .OrderByDescending(e => e.Spent).ToList();
+            var ranked = ConsumeRanked(activity);
             var place = ranked.FindIndex(e => e.Player == player) + 1;
             return new JsonObject
             {
                 ["l"] = new JsonArray(ranked.Take(10).Select(e => (JsonNode)new JsonArray(e.Player.Uid, e.Player.Level, e.Player.Name, e.Player.Level, e.Spent)).ToArray()),
                 ["m"] = new JsonArray(place, Spent(player, activity)),
             };
+        }
+
+        private List<(Player Player, long Spent)> ConsumeRanked(Activity activity)
+        {
+            return _players.Values.Where(p => p.Created).Select(p => (Player: p, Spent: Spent(p, activity))).Where(e => e.Spent > 0)
+                .OrderByDescending(e => e.Spent).ToList();
         }
 
         #endregion

@@ -11,7 +11,8 @@ namespace GameServer
     {
         // Arguments: the repository root (holding Resources/ and data/; by default the one above the project folder), and a
         // newer release to announce: version=<apk version>, code=<script version>, resource=<tables' version>, or the next
-        // defend-home event: defend=<minutes until it opens>; lines of standard input in that form publish one while the servers run.
+        // defend-home event: defend=<minutes until it opens>, or close=<activity id> to end a running activity now; lines of
+        // standard input in that form publish one while the servers run.
         public static void Main(string[] args)
         {
             var root = args.Any(a => !a.Contains('=')) ? args.First(a => !a.Contains('=')) : FindRoot(AppContext.BaseDirectory) ?? FindRoot(Directory.GetCurrentDirectory());
@@ -38,6 +39,7 @@ namespace GameServer
             else if (pair[0] == "code") servers.CodeVersion = int.Parse(pair[1]);
             else if (pair[0] == "resource") servers.ResourceVersion = int.Parse(pair[1]);
             else if (pair[0] == "defend") servers.OpenDefend(int.Parse(pair[1]));
+            else if (pair[0] == "close") servers.CloseActivity(int.Parse(pair[1]));
             else return;
             Console.WriteLine("Published " + setting);
         }

@@ -1,6 +1,17 @@
+using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Core.Manager;
+using Assets.Scripts.Core.Player;
+using Assets.Scripts.UI.TitleBar;
+using GameServer;
+using Start;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Assets.Scripts.Core.Pools;
+using Assets.Scripts.DCamera;
+using Assets.Scripts.UI.ModelStage;
+using Assets.Scripts.General;
 
 [Collection("Boot")]
 public class CombatTests
@@ -30,5 +41,160 @@ public class CombatTests
         manager.AddLog(2, log);
         manager.AddData(2, power, taken);
         return manager.IsPassClient();
+    }
+}
+
+// A team of three (data/players.json: cbt_team, a level-80 swordsman, mage and hunter, three waves short of stage 3's boss).
+public class CombatGame : KeptPlayerGame
+{
+    public CombatGame() : base("cbt_team", "secret123", false)
+    {
+    }
+}
+
+public sealed class CombatLeaderGame : CombatGame
+{
+}
+
+// Lets the fight run until the condition holds (at most a minute of game time: the speed guard counts fast frames) and
+// nothing on the way throws, noting the damage numbers shown, by kind (a skill's name with it).
+internal static class Fight
+{
+    internal static PlayerController Team => PlayerController.Instance;
+
+    internal static void Until(Game game, System.Func<bool> done, Dictionary<string, int> shown = null)
+    {
+        var errors = new List<string>();
+        System.Action<string, string> onLog = (kind, message) => { if (kind == "Exception") errors.Add(message); };
+        Debug.LogReceived += onLog;
+        for (int i = 0; i < 600 && !done() && errors.Count == 0; i++)
+        {
+            game.Wait(0.1f);
+            var pool = shown == null || i % 5 != 0 ? null : GameObject.Find("DamageText");
+            for (int j = 0; pool != null && j < pool.transform.childCount; j++)
+            {
+                var text = pool.transform.GetChild(j);
+                if (!text.gameObject.activeSelf) continue;
+                var kind = text.name.TrimEnd("0123456789".ToCharArray());
+                if (kind == "SkillName") kind += ":" + text.GetComponentsInChildren<Text>(true)[0].text;
+                shown[kind] = shown.TryGetValue(kind, out var n) ? n + 1 : 1;
+            }
+        }
+        Debug.LogReceived -= onLog;
+        Assert.Empty(errors);
+        Assert.True(done(), game.Screen());
+    }
+}
+
+// The game and the team's state on the servers' stand-in, for the classes below.
+public abstract class CombatPlay
+{
+    protected readonly Game _game;
+    protected readonly Player _team;
+
+    protected CombatPlay(CombatGame combat)
+    {
+        _game = combat.Game;
+        _team = combat.Servers.PlayerNamed("三英战队");
+    }
+}
+
+[Collection("Boot")]
+public class CombatTeamTests : CombatPlay, IClassFixture<CombatGame>
+{
+    public CombatTeamTests(CombatGame combat) : base(combat)
+    {
+    }
+
+    // Game modes, the team, skills, damage numbers, title bars, drops, the virtual players and the stage boss, in one run.
+    [Fact]
+    public void TeamFightsTheWavesWithSkillsAndDamageNumbersThenTheBossAndGoesOnToTheNextStage()
+    {
+        Fight.Until(_game, () => GameManager.Instance.CurrentGameMode == GameMode.LevelNormal);
+        var players = Fight.Team.GetPlayers().OfType<BasePlayer>().ToList();
+        Assert.Equal(new[] { "Warrior", "Wizard", "WitchHunter" }, players.Select(p => p.name.Replace("(Clone)", "")));
+        Assert.Contains("\"" + Fight.Team.CombatPower + "\"", _game.Screen());
+        Assert.Equal((long)Fight.Team.CombatPower, players.Sum(p => (long)p.MainPlayerStatus.CombatPower));
+        Play.Press(_game, "OpenMap", "Stage_2#3");                       // stage 3's boss before its waves are beaten
+        Play.Until(_game, "\"请先击败本关所有怪物\"");
+        Assert.True(_game.Press("Close"));
+
+        var shown = new Dictionary<string, int>();
+        var gold = _team.Gold;
+        Fight.Until(_game, () => LevelManager.Instance.IsLevelProgressComplete(), shown);
+        Assert.True(shown.ContainsKey("PlayerDamage") && shown.ContainsKey("SkillDamage"), string.Join(" ", shown.Keys));
+        Assert.True(shown.Keys.Count(k => k.StartsWith("SkillName:")) >= 6, string.Join(" ", shown.Keys));   // each class casts
+        Assert.True(_team.Gold > gold);                                  // the coins dropped, picked up and kept by the server
+        var bars = Object.FindObjectsOfType<PlayerTitleBar>().Select(b => string.Join("|", b.GetComponentsInChildren<Text>().Select(t => t.text))).ToList();
+        Assert.Contains(bars, b => b.Contains("80级 三英战队") && b.Contains("40000"));   // the captain's name, level and HP
+        Assert.Contains(Object.FindObjectsOfType<VirtualPlayer>(), v => v.gameObject.activeInHierarchy);
+
+        Play.Press(_game, "OpenMap", "Stage_2#3");                       // now the boss: its mode, then back to the waves
+        Fight.Until(_game, () => GameManager.Instance.CurrentGameMode == GameMode.LevelBoss);
+        Play.Until(_game, "\"3级  狼王\"");
+        var money = _team.Money;
+        Fight.Until(_game, () => GameManager.Instance.CurrentGameMode == GameMode.LevelNormal);
+        Assert.Contains("\"熔岩峡谷-1\"", Play.Until(_game, "\"距离首领还有10波\""));
+        Assert.Equal(4, _team.StageId);
+        Assert.Equal(money + 10, _team.Money);                          // stage 3's boss drops 10 diamonds
+    }
+}
+
+[Collection("Boot")]
+public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
+{
+    public CombatLeaderTests(CombatLeaderGame combat) : base(combat)
+    {
+        Fight.Until(_game, () => GameManager.Instance.CurrentGameMode == GameMode.LevelNormal && Fight.Team.GetAlivePlayers().Count == 3);
+    }
+
+    [Fact]
+    public void CaptainChosenOnTheLeaderFormLeadsTheTeamAndTheServerKeepsIt()
+    {
+        Play.Press(_game, "RolePage");
+        Assert.True(ModelMaker.Instance.HasModel());                     // the role form's 3D model stage
+        Play.Press(_game, "Leader", "Captain2");
+        Play.Until(_game, "已将法师设为队长");
+        Assert.Equal(2, _team.Captain);
+        Assert.Equal("Wizard(Clone)", Fight.Team.MainPlayer.name);
+        Assert.Same(Fight.Team.MainPlayer.CacheTransform, Camera.main.GetComponent<TopDownCamera>().Target);   // the camera follows
+        Play.Press(_game, "Captain2");                                   // the swordsman back
+        Play.Until(_game, "已将战士设为队长");
+        Assert.Equal(1, _team.Captain);
+        Play.Press(_game, "Close", "Close");
+    }
+
+    // A fallen captain hands the lead to the next one alive; once all have fallen the stage starts over with all alive.
+    [Fact]
+    public void FallenCaptainHandsOnTheLeadAndAFallenTeamRevives()
+    {
+        var captain = Fight.Team.MainPlayer;
+        captain.TackDamageDirectly(10000000);
+        Assert.False(captain.IsAlive());
+        Assert.NotSame(captain, Fight.Team.MainPlayer);
+        foreach (var player in Fight.Team.GetAlivePlayers().ToList()) player.TackDamageDirectly(10000000);
+        Assert.False(Fight.Team.IsAlive());
+        Fight.Until(_game, () => Fight.Team.GetAlivePlayers().Count == 3 && Fight.Team.GetPlayers().All(p => p.IsAlive()));
+        Assert.Same(captain, Fight.Team.MainPlayer);
+    }
+
+    // Crit rate from the level constant, buffs adding to it up to its cap and leaving at their end; an invincible buff.
+    [Fact]
+    public void CritBuffsStackUpToTheCapAndEndOnTime()
+    {
+        var status = Fight.Team.MainPlayer.MainPlayerStatus;
+        Assert.Equal(50f / 1050f, status.Crt, 4);                        // CrtNum 50 against the level constant 1000
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(1, 0.5f));
+        Assert.Equal(50f / 1050f + 0.5f, status.Crt, 4);
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(3, 0.6f));
+        Assert.Equal(0.99f, status.Crt, 4);                              // CombatSetting.MaxCrtOrCrtDef
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetInvincibleBuff(3));
+        _game.Wait(1.5f);
+        Assert.Equal(50f / 1050f + 0.6f, status.Crt, 4);                 // the first has ended
+        Fight.Team.MainPlayer.TackDamageDirectly(10000000);
+        Assert.True(Fight.Team.MainPlayer.IsAlive());
+        _game.Wait(2);
+        Assert.Equal(50f / 1050f, status.Crt, 4);
+        Assert.False(status.IsInvincible());
     }
 }

@@ -51,7 +51,7 @@ namespace GameServer
         {
             var u = new JsonArray(
                 Level, Exp, Gold, Money, Name, 0, StageId, Wave, null, Vip,
-                Capacity, Frame * 10000 + Avatar, ExpandTimes, 0, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, MainTitle,
+                Capacity, Frame * 10000 + Avatar, ExpandTimes, StageSpeed, 0, Ints(Guides), new JsonArray(new JsonArray(), (int)now), VipMoney, 0, MainTitle,
                 TitlesJson(), 0, Captain > 0 ? Captain : Career, TrumpsJson(), Contribution, EquipedPet, MonthCardEnds[0], MonthCardEnds[1], MonthCardEnds[2], GiftsJson(),
                 FirstPaid ? 1 : 0, 0, StageId, LeagueCurrency, now);
             return new JsonObject

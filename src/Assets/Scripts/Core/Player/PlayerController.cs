@@ -51,6 +51,7 @@ namespace Assets.Scripts.Core.Player
 
             InitPet();
             SetUpRoles();
+            ReSetLcc();
             CalculateCombatPower();
 
             _playerData.OnPlayerWaveChanged += SupplyPlayer;

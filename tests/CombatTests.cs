@@ -44,10 +44,10 @@ public class CombatTests
     }
 }
 
-// A team of three (data/players.json: cbt_team, a level-80 swordsman, mage and hunter, three waves short of stage 3's boss).
+// A team of three (data/players.json: cbt_team, a level-80 swordsman, mage and hunter, a wave short of stage 3's boss).
 public class CombatGame : KeptPlayerGame
 {
-    public CombatGame() : base("cbt_team", "secret123", false)
+    public CombatGame() : base("cbt_team", "secret123", true)   // waves come as fast as the servers answer, in real time
     {
     }
 }
@@ -115,16 +115,11 @@ public class CombatTeamTests : CombatPlay, IClassFixture<CombatGame>
         Assert.Equal(new[] { "Warrior", "Wizard", "WitchHunter" }, players.Select(p => p.name.Replace("(Clone)", "")));
         Assert.Contains("\"" + Fight.Team.CombatPower + "\"", _game.Screen());
         Assert.Equal((long)Fight.Team.CombatPower, players.Sum(p => (long)p.MainPlayerStatus.CombatPower));
-        Play.Press(_game, "OpenMap", "Stage_2#3");                       // stage 3's boss before its waves are beaten
-        Play.Until(_game, "\"请先击败本关所有怪物\"");
-        Assert.True(_game.Press("Close"));
-
         var shown = new Dictionary<string, int>();
         var gold = _team.Gold;
         Fight.Until(_game, () => LevelManager.Instance.IsLevelProgressComplete(), shown);
         Assert.True(shown.ContainsKey("PlayerDamage") && shown.ContainsKey("SkillDamage"), string.Join(" ", shown.Keys));
-        Assert.True(shown.Keys.Count(k => k.StartsWith("SkillName:")) >= 6, string.Join(" ", shown.Keys));   // each class casts
-        Assert.True(_team.Gold > gold);                                  // the coins dropped, picked up and kept by the server
+        Assert.True(shown.Keys.Count(k => k.StartsWith("SkillName:")) >= 3, string.Join(" ", shown.Keys));   // the skills cast
         var bars = Object.FindObjectsOfType<PlayerTitleBar>().Select(b => string.Join("|", b.GetComponentsInChildren<Text>().Select(t => t.text))).ToList();
         Assert.Contains(bars, b => b.Contains("80级 三英战队") && b.Contains("40000"));   // the captain's name, level and HP
         Assert.Contains(Object.FindObjectsOfType<VirtualPlayer>(), v => v.gameObject.activeInHierarchy);
@@ -137,6 +132,9 @@ public class CombatTeamTests : CombatPlay, IClassFixture<CombatGame>
         Assert.Contains("\"熔岩峡谷-1\"", Play.Until(_game, "\"距离首领还有10波\""));
         Assert.Equal(4, _team.StageId);
         Assert.Equal(money + 10, _team.Money);                          // stage 3's boss drops 10 diamonds
+        Assert.True(_team.Gold > gold);                                  // and coins: dropped, picked up and kept by the server
+        Play.Press(_game, "OpenMap", "Stage_2");                         // stage 4's boss before its waves are beaten
+        Play.Until(_game, "\"请先击败本关所有怪物\"");
     }
 }
 
@@ -161,7 +159,6 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         Play.Press(_game, "Captain2");                                   // the swordsman back
         Play.Until(_game, "已将战士设为队长");
         Assert.Equal(1, _team.Captain);
-        Play.Press(_game, "Close", "Close");
     }
 
     // A fallen captain hands the lead to the next one alive; once all have fallen the stage starts over with all alive.

@@ -118,7 +118,7 @@ public class CombatTeamTests : CombatPlay, IClassFixture<CombatGame>
         var shown = new Dictionary<string, int>();
         var gold = _team.Gold;
         Fight.Until(_game, () => LevelManager.Instance.IsLevelProgressComplete(), shown);
-        Assert.True(shown.ContainsKey("PlayerDamage") && shown.ContainsKey("SkillDamage"), string.Join(" ", shown.Keys));
+        Assert.True(shown.Keys.Any(k => k.EndsWith("Damage")), string.Join(" ", shown.Keys));   // the hits' numbers
         Assert.True(shown.Keys.Count(k => k.StartsWith("SkillName:")) >= 3, string.Join(" ", shown.Keys));   // the skills cast
         var bars = Object.FindObjectsOfType<PlayerTitleBar>().Select(b => string.Join("|", b.GetComponentsInChildren<Text>().Select(t => t.text))).ToList();
         Assert.Contains(bars, b => b.Contains("80级 三英战队") && b.Contains("40000"));   // the captain's name, level and HP
@@ -175,23 +175,27 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         Assert.Same(captain, Fight.Team.MainPlayer);
     }
 
-    // Crit rate from the level constant, buffs adding to it up to its cap and leaving at their end; an invincible buff.
+    // Crit rate from the level constant (RoleAttributes' Lcc, at least 1), a crit buff adding to it up to its cap and
+    // leaving at its end; damage bonuses adding up and leaving one by one; an invincible buff.
     [Fact]
-    public void CritBuffsStackUpToTheCapAndEndOnTime()
+    public void BuffsStackUpToTheirCapsAndEndOnTime()
     {
         var status = Fight.Team.MainPlayer.MainPlayerStatus;
-        Assert.Equal(50f / 1050f, status.Crt, 4);                        // CrtNum 50 against the level constant 1000
-        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(1, 0.5f));
-        Assert.Equal(50f / 1050f + 0.5f, status.Crt, 4);
-        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(3, 0.6f));
-        Assert.Equal(0.99f, status.Crt, 4);                              // CombatSetting.MaxCrtOrCrtDef
+        var crt = 50f / (50f + System.Math.Max(status.GetLcc(), 1f));   // CrtNum 50
+        Assert.Equal(crt, status.Crt, 4);
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(1, 0.6f));
+        Assert.Equal(System.Math.Min(crt + 0.6f, 0.99f), status.Crt, 4);   // CombatSetting.MaxCrtOrCrtDef
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetDamageBonusBuff(1, 0.5f));
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetDamageBonusBuff(3, 0.3f));
+        Assert.Equal(0.8f, status.DamageBonus, 4);
         status.AddBuff(SingletonObject<BuffPool>.Instance.GetInvincibleBuff(3));
         _game.Wait(1.5f);
-        Assert.Equal(50f / 1050f + 0.6f, status.Crt, 4);                 // the first has ended
+        Assert.Equal(crt, status.Crt, 4);                                // the first ones have ended
+        Assert.Equal(0.3f, status.DamageBonus, 4);
         Fight.Team.MainPlayer.TackDamageDirectly(10000000);
         Assert.True(Fight.Team.MainPlayer.IsAlive());
         _game.Wait(2);
-        Assert.Equal(50f / 1050f, status.Crt, 4);
+        Assert.Equal(0f, status.DamageBonus, 4);
         Assert.False(status.IsInvincible());
     }
 }

@@ -275,3 +275,28 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Home();
     }
 }
+
+// The king weapon's luck charms picked one by one, as the kept player arena_king (data/players.json: his sword at level 1,
+// three king's souls, one charm of the first and one of the second kind).
+[Collection("Boot")]
+public class KingWeaponCharmTests
+{
+    [Fact]
+    public void APickedCharmIsSpentOnTheLevelUpAndAMissingOneIsRefused()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "arena_king", "arena123");
+            var king = servers.PlayerNamed("王者剑客");
+            var sword = king.RoleList().First();
+            Play.Press(game, "ServerArena", "WeaponTab", "AddCharm", "Charm3");
+            Play.Until(game, "\"材料不足\"");   // no charm of the third kind
+            Play.Press(game, "Charm1", "CharmConfirm", "UpLv");
+            for (int i = 0; i < 50 && sword.KingWeaponLevel < 2; i++) game.Wait(0.1f);
+            Assert.Equal(2, sword.KingWeaponLevel);
+            Assert.Equal(0, king.Items[39]);
+            Assert.Equal(1, king.Items[40]);
+            Assert.Equal(2, king.Items[36]);
+        });
+    }
+}

@@ -98,6 +98,26 @@ public class ShopTests
     }
 
     [Fact]
+    public void ALostBossFightOffersTheFirstPayAgainAndItsOrderStaysUnpaid()
+    {
+        Play.Run((game, servers) =>
+        {
+            Play.LoginAs(game, "shop_loser");   // level 6, no pay yet, at the boss of a stage whose wolf king is too strong
+            var player = servers.PlayerNamed("屡败的猎人");
+            long diamonds = player.Money;
+            Play.Press(game, "OpenMap", "Stage_2#2");
+            Play.Until(game, "\"挑战首领狼王失败\"");
+            Assert.Contains("\"200\"  \"50000\"", Form(game, "UILoseFirstPayForm", "\"200\""));   // after the count down
+            Play.Press(game, "Confirm");   // 6 yuan: the order is made, the billing answers unpaid
+            for (int i = 0; i < 50 && servers.OrdersOf(player).Count == 0; i++) game.Wait(0.1f);
+            game.Wait(3);
+            Assert.Equal((2, false), servers.OrdersOf(player).Select(o => (o.Level, o.Granted)).Single());
+            Assert.Equal(diamonds, player.Money);
+            Assert.False(player.FirstPaid);
+        });
+    }
+
+    [Fact]
     public void MainShopListsTabsRefreshesAndSellsIntoTheBag()
     {
         Play.Run((game, servers) =>

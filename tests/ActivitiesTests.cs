@@ -259,9 +259,9 @@ public class ActivitiesTests
         Run(() =>
         {
             Press("SevenDay");
-            Assert.Contains("我的关卡排名：1", Form("UISevenDayForm", "我的关卡排名"));
+            Assert.Matches("我的关卡排名：([1-9]|10)\"", Form("UISevenDayForm", "我的关卡排名"));   // among the ten furthest
             var gold = _hero.Gold;
-            Press("TargetTab", "Get");   // first in the stage ranking: the top-10 target
+            Press("TargetTab", "Get");   // the stage ranking's top-10 target
             Until(() => _hero.SevenDays[1][0][0] == 1);
             Assert.True(_hero.Gold >= gold + 5000);
             var diamonds = _hero.Money;

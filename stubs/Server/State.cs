@@ -40,7 +40,6 @@ namespace GameServer
         [JsonIgnore] public long VipMoney; // only a payment gives it, never the players' file
         public int StageId = 1;
         public int Wave;
-        public int TowerLevel = 1;
         public string FightToken;
         public readonly List<int> Guides = new List<int>();
 
@@ -70,12 +69,6 @@ namespace GameServer
                 ["q"] = new JsonArray(PayFree, PaidMoney, PayFreeEnd),   // pay-free credit (a test's call only), paid in all, credit's end
                 ["g"] = GuildJson(),
             };
-        }
-
-        // /infinite/info: [level, [challenge, sweep] times, [bought challenge, sweep] times] (null: none).
-        public JsonArray TowerJson()
-        {
-            return new JsonArray(TowerLevel, null, null);
         }
 
         public static JsonArray Ints(IEnumerable<int> values)

@@ -295,7 +295,8 @@ public class TransportTests
     {
         Play.Run((game, servers) =>
         {
-            servers.OpenDefend(0);
+            foreach (var other in new[] { "守城勇士甲", "守城勇士乙", "守城勇士丙" }) Kept(servers, other).DefendKills = 0;
+            servers.OpenDefend(0);   // all 62 to kill: the weak one dies before the event is cleared
             Login(game, "def_weak");
             var weak = Kept(servers, "守城学徒");
             Form(game, "UIActivityPrompt", "秒");

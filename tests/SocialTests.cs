@@ -155,7 +155,9 @@ public class SocialTests : IClassFixture<SocialGame>
         var list = Play.Until(_game, "\"竞技榜\"");
         Assert.True(list.IndexOf("\"排名：2\"") < list.IndexOf("\"排名：3\"") && list.IndexOf("\"排名：2\"") > 0, list);
         Assert.Contains("\"社交测试者\"  \"排名：0\"", list);
-        Press("Close#2", "Close");
+        Press("RankPlayer");   // a robot's profile
+        Assert.Contains("级 ", Form("UIUserCheckForm"));
+        Press("Close#3", "Close#2", "Close");
     }
 
     // The trumps' exchange shop tab: its goods (TrumpExchanges) and the 魂石 they are priced in, as many as the player holds.

@@ -279,7 +279,7 @@ namespace GameServer
             _routes["/user/data"] = r => WithPlayer(r, p =>
             {
                 long uid;
-                var other = long.TryParse(r.Query["i"], out uid) ? _players.Values.FirstOrDefault(x => x.Uid == uid && x.Created) : null;
+                var other = long.TryParse(r.Query["i"], out uid) ? Rival(uid) : null;   // a kept player or an arena robot
                 return other == null ? Err(803) : Ok(Fighter(other));   // another player's profile (UIUserCheckForm)
             });
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>

@@ -103,8 +103,6 @@ namespace GameServer
             _routes["/sabug/event"] = r => WithPlayer(r, p => Ok(Newest(Throne.Logs)));
             _routes["/sabug/shop"] = r => WithPlayer(r, p => KingShopBuy(r, p));
             _badges[27] = KingBadge;   // RedDotType.KingBattle: the main screen's king battle button
-            var userData = _routes.TryGetValue("/user/data", out var data) ? data : null;
-            _routes["/user/data"] = r => Cross(r) || userData == null ? WithPlayer(r, p => PeakPlayer(r)) : userData(r);
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
             _routes["/rank/list"] = r => Cross(r) ? WithPlayer(r, PeakRank)
                 : r.Query["t"] == PkRankType.ToString() && r.Query["c"] == PkCategory.ToString() || rankList == null ? WithPlayer(r, PkRank) : rankList(r);
@@ -776,7 +774,7 @@ namespace GameServer
 
         #endregion
 
-        // ?i=<uid>&s=<server>: a player of the peak arena's ranking as his profile reads him (his player data); 803: none.
+        // ?i=<uid>&s=<server>: a kept player or an arena robot as his profile reads him (his player data); 803: none.
         private JsonObject PeakPlayer(Request request)
         {
             long uid;

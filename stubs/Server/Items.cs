@@ -276,12 +276,7 @@ namespace GameServer
             _routes["/user/reborn"] = r => WithPlayer(r, p => Ok(new JsonObject { ["c"] = RebornConditions(p), ["d"] = new JsonArray(p.RebornExp, RebornLvBuys(p)) }));
             _routes["/user/turnexp"] = r => WithPlayer(r, RebornExpByLevel);
             _routes["/user/turn"] = r => WithPlayer(r, Reborn);
-            _routes["/user/data"] = r => WithPlayer(r, p =>
-            {
-                long uid;
-                var other = long.TryParse(r.Query["i"], out uid) ? Rival(uid) : null;   // a kept player or an arena robot
-                return other == null ? Err(803) : Ok(Fighter(other));   // another player's profile (UIUserCheckForm)
-            });
+            _routes["/user/data"] = r => WithPlayer(r, p => PeakPlayer(r));   // another player's profile (UIUserCheckForm)
             _routes["/bag/partequips"] = r => WithPlayer(r, p =>
             {
                 var keep = Ids(r.Query["i"]);

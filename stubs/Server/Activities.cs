@@ -556,7 +556,7 @@ namespace GameServer
         private long Spent(Player player, Activity activity)
         {
             var token = activity.Config["ItemId"] == null ? 9002 : (int)activity.Config["ItemId"];
-            return player.Spends.Where(s => s[1] == token && s[0] >= activity.Start && s[0] < activity.End).Sum(s => s[2]);
+            return player.Spends.Where(s => s[1] == token && s[0] >= activity.Start && s[0] <= activity.End).Sum(s => s[2]);
         }
 
         // The amount that a standard-reward activity measures: diamonds spent, money paid, the collected item held.

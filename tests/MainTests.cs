@@ -170,4 +170,23 @@ public class MainTests
             Assert.DoesNotContain("[UIBattleListForm]", game.Screen());
         });
     }
+
+    [Fact]
+    public void ThePetsSkillInABossFightShowsInTheBuffListForItsTime()
+    {
+        Play.Run(game =>
+        {
+            Play.LoginAs(game, "main_pet");                              // 雷鹰 beside him: every 10 s a cry of 8 s
+            Play.Until(game, "[UIStartNotificationForm]");
+            Assert.True(game.Press("Close") && game.Press("Close"));
+            Play.Press(game, "OpenMap", "Stage_2");                      // the boss of stage 1
+            Play.Until(game, "[UIBuffListForm]\n  \"雷鹰战吼\"");
+            game.Wait(8.5f);
+            var list = game.Screen();                                    // its 8 s are out: the row is hidden
+            Assert.Contains("[UIBuffListForm]", list);
+            Assert.DoesNotContain("雷鹰战吼", list);
+            Play.Until(game, "距离首领还有");                            // back at the stage: the list is hidden
+            Assert.DoesNotContain("[UIBuffListForm]", game.Screen());
+        });
+    }
 }

@@ -106,10 +106,10 @@ public class ActivitiesTests
             Form("UIActivityForm", "——");
             Press("ActivityBar(Clone)#2");   // the flop-card game: one free flop a day, then 20 diamonds
             Form("UIActivityFlopCardForm", "幸运值达到50必得幸运大奖");
-            var diamonds = _hero.Money - (Record(4).Date == DateTime.Now.ToString("yyyy-MM-dd") && Record(4).Count > 0 ? 20 : 0);
-            Press("Card1");
+            var spent = _hero.Spends.Where(s => s[1] == 9002).Sum(s => s[2]) + (Record(4).Date == DateTime.Now.ToString("yyyy-MM-dd") && Record(4).Count > 0 ? 20 : 0);
+            Press("Card1");   // (a card may itself hold 100 diamonds: what was spent is counted, not the purse)
             _game.Wait(5);
-            Assert.Equal(diamonds, _hero.Money);
+            Assert.Equal(spent, _hero.Spends.Where(s => s[1] == 9002).Sum(s => s[2]));
             CloseAll(_game);
             Press("SignIn");
             Form("UITaskForm", "7天");

@@ -12,6 +12,7 @@ using Assets.Scripts.Core.Pools;
 using Assets.Scripts.DCamera;
 using Assets.Scripts.UI.ModelStage;
 using Assets.Scripts.General;
+using Assets.Scripts.Core.Statistic;
 
 [Collection("Boot")]
 public class CombatTests
@@ -173,6 +174,19 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         Assert.False(Fight.Team.IsAlive());
         Fight.Until(_game, () => Fight.Team.GetAlivePlayers().Count == 3 && Fight.Team.GetPlayers().All(p => p.IsAlive()));
         Assert.Same(captain, Fight.Team.MainPlayer);
+    }
+
+    // The idle fight's kill speed, as GameStatistics measures it wave by wave (ten surveys of ten waves), goes to the servers.
+    [Fact]
+    public void KillSpeedMeasuredOverAHundredWavesIsKeptByTheServers()
+    {
+        for (int i = 0; i < 150 && _team.StageSpeed == 0; i++)
+        {
+            SingletonObject<GameStatistics>.Instance.CheckAddSample();   // as LevelNormalMode.SpawnEnemy at each wave
+            _game.Wait(0.1f);
+        }
+        Assert.True(_team.StageSpeed > 0);
+        Assert.Equal(_team.StageSpeed, (int)DataManager.Instance.PlayerData.PlayerVelocityPerHour);
     }
 
     // Crit rate from the level constant (RoleAttributes' Lcc, at least 1), a crit buff adding to it up to its cap and

@@ -189,7 +189,7 @@ namespace GameServer
             }
             catch (Exception e)
             {
-                if (!_listener.IsListening || e is ObjectDisposedException || e is HttpListenerException) return;   // stopped or the client gone while answering: no one to answer
+                if (!_listener.IsListening || e is ObjectDisposedException || e is HttpListenerException || e.TargetSite?.DeclaringType == typeof(HttpListenerResponse)) return;   // stopped or the client gone while answering: no one to answer
                 Console.Error.WriteLine("500 " + context.Request.Url.PathAndQuery + ": " + e);
                 Send(response, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
             }

@@ -106,10 +106,11 @@ public class ActivitiesTests
             Form("UIActivityForm", "——");
             Press("ActivityBar(Clone)#2");   // the flop-card game: one free flop a day, then 20 diamonds
             Form("UIActivityFlopCardForm", "幸运值达到50必得幸运大奖");
-            var diamonds = _hero.Money - (Record(4).Date == DateTime.Now.ToString("yyyy-MM-dd") && Record(4).Count > 0 ? 20 : 0);
+            var cost = Record(4).Date == DateTime.Now.ToString("yyyy-MM-dd") && Record(4).Count > 0 ? 20 : 0;
+            var spends = _hero.Spends.Count;
             Press("Card1");
             _game.Wait(5);
-            Assert.Equal(diamonds, _hero.Money);
+            Assert.Equal(cost, _hero.Spends.Skip(spends).Where(s => s[1] == 9002).Sum(s => s[2]));   // the card drawn may be diamonds (ItemList)
             CloseAll(_game);
             Press("SignIn");
             Form("UITaskForm", "7天");

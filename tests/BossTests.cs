@@ -297,7 +297,14 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
     [Fact]
     public void Boss4KilledTheBossEndsAndItsRewardsComeByMail()
     {
-        Await("[UIBossEndForm]", 90);
+        // Players joining with PK on (GameConfigs 1207: 30% each) may kill him first: he goes back in until the boss dies.
+        for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 300 && !Game.Screen().Contains("[UIBossEndForm]");)
+        {
+            Game.Wait(1);
+            var screen = Game.Screen();
+            if (!screen.Contains("[UIBossFightForm]") && !screen.Contains("[UIBossEndForm]"))
+                Game.Press(screen.Contains("[UISimpleConfirmForm]") ? "Confirm" : screen.Contains("[UIBossForm]") ? "Start" : "LimitBoss");
+        }
         Form("UIBossEndForm", "\"300\"  \"20\"  \"排名奖励将通过邮件发放\"");
         var mail = Lord.Mails.Single(m => m.Pretype == 301);
         Assert.Equal(new[] { "远古巨龙", "1" }, mail.Args);

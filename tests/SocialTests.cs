@@ -23,6 +23,7 @@ public sealed class SocialGame : IDisposable
         Play.Until(Game, "[UIChapterStoryForm]");   // stage 1's story, once
         Game.Press("Close");
         for (int i = 0; i < 100 && Game.Screen().Contains("[UIChapterStoryForm]"); i++) Game.Wait(0.1f);
+        Game.RealTime = true;   // the class's play takes over a minute of game time: at a device's pace (SecurityGuard)
     }
 
     public void Dispose()

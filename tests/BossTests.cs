@@ -211,7 +211,8 @@ public class TowerTests : BossPlay, IClassFixture<TowerGame>
     }
 }
 
-public sealed class WorldBossGame : GuildGame { public WorldBossGame() : base("boss_lord") { Game.RealTime = true; } }
+// The others join without PK (GameConfigs 1207, 30% each by chance): one with PK on may kill the lord before the boss dies.
+public sealed class WorldBossGame : GuildGame { public WorldBossGame() : base("boss_lord") { Game.RealTime = true; GameConfigConfig.Get(1207).Value = 0; } }
 
 // The world boss's tests follow its schedule on the stand-in (real time): in the order of their names.
 public sealed class ByName : Xunit.Sdk.ITestCaseOrderer
@@ -297,14 +298,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
     [Fact]
     public void Boss4KilledTheBossEndsAndItsRewardsComeByMail()
     {
-        // Players joining with PK on (GameConfigs 1207: 30% each) may kill him first: he goes back in until the boss dies.
-        for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 300 && !Game.Screen().Contains("[UIBossEndForm]");)
-        {
-            Game.Wait(1);
-            var screen = Game.Screen();
-            if (!screen.Contains("[UIBossFightForm]") && !screen.Contains("[UIBossEndForm]"))
-                Game.Press(screen.Contains("[UISimpleConfirmForm]") ? "Confirm" : screen.Contains("[UIBossForm]") ? "Start" : "LimitBoss");
-        }
+        Await("[UIBossEndForm]", 300);
         Form("UIBossEndForm", "\"300\"  \"20\"  \"排名奖励将通过邮件发放\"");
         var mail = Lord.Mails.Single(m => m.Pretype == 301);
         Assert.Equal(new[] { "远古巨龙", "1" }, mail.Args);

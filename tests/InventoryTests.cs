@@ -70,7 +70,8 @@ public class InventoryTests
         for (int i = 0; i < 30; i++)   // the day's banners, if they show
         {
             game.Wait(0.1f);
-            if (game.Screen().Contains("[UIStartNotificationForm]")) Tap(game, "Close");
+            if (game.Screen().Contains("[UIStartNotificationForm]"))   // its Close the last: the tutorial may have opened the role form beneath
+                Tap(game, "Close#" + game.Screen().Split('\n').Where(l => l.StartsWith("  buttons:")).Sum(l => l.Substring(10).Split(", ").Count(n => n.Trim() == "Close")));
         }
         if (page != null)
         {

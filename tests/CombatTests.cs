@@ -175,6 +175,19 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         Assert.Same(captain, Fight.Team.MainPlayer);
     }
 
+    // Crit and dodge chances by the level constant (RoleAttributes' Lcc 1000): CrtNum 50 and AgiNum 100 give about 5% and
+    // 9%, far below their caps (0.99, 0.8).
+    [Fact]
+    public void PlayersCritAndDodgeRarely()
+    {
+        foreach (var status in Fight.Team.GetPlayers().OfType<BasePlayer>().Select(p => p.MainPlayerStatus))
+        {
+            Assert.Equal(1000f, status.GetLcc());
+            Assert.InRange((float)status.Crt, 0.04f, 0.06f);
+            Assert.InRange((float)status.Agi, 0.08f, 0.1f);
+        }
+    }
+
     // Crit rate from the level constant (RoleAttributes' Lcc, at least 1), a crit buff adding to it up to its cap and
     // leaving at its end; damage bonuses adding up and leaving one by one; an invincible buff.
     [Fact]
@@ -183,8 +196,8 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         var status = Fight.Team.MainPlayer.MainPlayerStatus;
         var crt = 50f / (50f + System.Math.Max(status.GetLcc(), 1f));   // CrtNum 50
         Assert.Equal(crt, status.Crt, 4);
-        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(1, 0.6f));
-        Assert.Equal(System.Math.Min(crt + 0.6f, 0.99f), status.Crt, 4);   // CombatSetting.MaxCrtOrCrtDef
+        status.AddBuff(SingletonObject<BuffPool>.Instance.GetCrtBaseAdditionBuff(1, 1f));
+        Assert.Equal(0.99f, status.Crt, 4);                              // CombatSetting.MaxCrtOrCrtDef
         status.AddBuff(SingletonObject<BuffPool>.Instance.GetDamageBonusBuff(1, 0.5f));
         status.AddBuff(SingletonObject<BuffPool>.Instance.GetDamageBonusBuff(3, 0.3f));
         Assert.Equal(0.8f, status.DamageBonus, 4);

@@ -309,7 +309,7 @@ public class LoginTests
             game.Wait(1);
             Press(game, "ReceiveAll");
             game.Wait(1);
-            Assert.Equal(gold + 20000, servers.PlayerNamed(name).Gold);
+            Assert.InRange(servers.PlayerNamed(name).Gold, gold + 20000, gold + 21000);   // once; stage 1's gold drops go on meanwhile
             Assert.Equal(1, servers.PlayerNamed(name).Items[4]);
         });
     }

@@ -328,4 +328,17 @@ public class KingWeaponCharmTests
             Assert.Equal(2, king.Items[36]);
         });
     }
+
+    // The king battle's crowned king (the throne held long enough) logs in as the overlord: his roles get its addition.
+    [Fact]
+    public void TheCrownedKingLogsInAsTheOverlord()
+    {
+        Play.Run((game, servers) =>
+        {
+            servers.Throne.King = servers.PlayerNamed("王者剑客").Uid;
+            servers.Throne.Since = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 600;
+            Play.LoginAs(game, "arena_king", "arena123");
+            Assert.True(DataManager.Instance.PlayerData.IsOverlord);
+        });
+    }
 }

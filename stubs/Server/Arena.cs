@@ -103,6 +103,13 @@ namespace GameServer
             _routes["/sabug/event"] = r => WithPlayer(r, p => Ok(Newest(Throne.Logs)));
             _routes["/sabug/shop"] = r => WithPlayer(r, p => KingShopBuy(r, p));
             _badges[27] = KingBadge;   // RedDotType.KingBattle: the main screen's king battle button
+            var info = _routes["/user/info"];   // "l": 1 for the king battle's crowned king (PlayerServerData.SetOverlord: the overlord's addition)
+            _routes["/user/info"] = r => WithPlayer(r, p =>
+            {
+                var answer = info(r);
+                if (answer["ret"] is JsonObject ret) ret["l"] = Throne.King == p.Uid && KingState(Now()) == 2 ? 1 : 0;
+                return answer;
+            });
             var rankList = _routes.TryGetValue("/rank/list", out var other) ? other : null;
             _routes["/rank/list"] = r => Cross(r) ? WithPlayer(r, PeakRank)
                 : r.Query["t"] == PkRankType.ToString() && r.Query["c"] == PkCategory.ToString() || rankList == null ? WithPlayer(r, PkRank) : rankList(r);

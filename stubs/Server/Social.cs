@@ -359,7 +359,8 @@ namespace GameServer
         // the first place's (UIRankForm.ShowFirstRank) has its main title before the guild.
         private JsonArray RankRow(Player player, int type, bool first)
         {
-            var row = new JsonArray(RankScore(player, type), player.Uid, player.Level, player.Name, 0, player.AvatarFrame, type == 4 ? RankScore(player, type) : 0, new JsonArray());
+            var score = RankScore(player, type);
+            var row = new JsonArray(score, player.Uid, player.Level, player.Name, 0, player.AvatarFrame, type == 4 ? score : 0, new JsonArray());
             if (first) row.Add(player.MainTitle);
             row.Add("0");
             return row;
@@ -384,7 +385,8 @@ namespace GameServer
                 var rows = new JsonArray(ranking.Select((p, i) => (JsonNode)RankRow(p, type, i == 0)).ToArray());
                 var models = new JsonArray((ranking.FirstOrDefault()?.RoleList() ?? new List<Role>())
                     .Select(role => (JsonNode)new JsonArray(role.Id, role.Career, role.SuitId, 0, 0, 0, 0, 0)).ToArray());
-                var me = new JsonArray(ranking.IndexOf(player) + 1, RankScore(player, type), type == 4 ? RankScore(player, type) : 0, "0");
+                var score = RankScore(player, type);
+                var me = new JsonArray(ranking.IndexOf(player) + 1, score, type == 4 ? score : 0, "0");
                 return Ok(new JsonObject { ["l"] = rows, ["t"] = models, ["m"] = me });
             });
         }

@@ -13,6 +13,8 @@ using Assets.Scripts.DCamera;
 using Assets.Scripts.UI.ModelStage;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Statistic;
+using Assets.Scripts.Core.Buffs;
+using Assets.Scripts.Core.Combat;
 
 [Collection("Boot")]
 public class CombatTests
@@ -224,5 +226,28 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         _game.Wait(2);
         Assert.Equal(0f, status.DamageBonus, 4);
         Assert.False(status.IsInvincible());
+    }
+
+    // The king weapon's config buff at level 2: DataFix's fixed attack and HP for the class, then Data's (type, value) pairs,
+    // every main attribute (attack, defence, HP) +4% and every sub attribute +2%, as the arena's weapon page shows them.
+    [Fact]
+    public void KingWeaponAddsItsFixedValuesThenItsPercentages()
+    {
+        var role = Fight.Team.MainPlayer.RoleData;
+        var level = role.KingWeaponLevel;
+        role.KingWeaponLevel = 2;
+        var buff = new KingWeaponBuff();
+        buff.Init(role);
+        role.KingWeaponLevel = level;
+        var attribute = SingletonObject<CombatAttributePool>.Instance.GetCombatAttribute();
+        attribute.Atk = 1000;
+        attribute.Def = 500;
+        attribute.MaxHp = 10000;
+        attribute.CrtNum = 100;
+        buff.DotBuff(ref attribute);
+        Assert.Equal(1248, (int)attribute.Atk);       // (1000 + 200) x 1.04
+        Assert.Equal(520, (int)attribute.Def);
+        Assert.Equal(11440L, (long)attribute.MaxHp);  // (10000 + 1000) x 1.04
+        Assert.Equal(102, (int)attribute.CrtNum);
     }
 }

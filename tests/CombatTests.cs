@@ -228,6 +228,21 @@ public class CombatLeaderTests : CombatPlay, IClassFixture<CombatLeaderGame>
         Assert.False(status.IsInvincible());
     }
 
+    // A stun stops the player's animator for its time; the state after it starts the animator again and he fights on.
+    [Fact]
+    public void AStunnedPlayerFightsOnAfterTheStun()
+    {
+        var player = Fight.Team.MainPlayer;
+        Animator animator = null;
+        Fight.Until(_game, () => (animator = player.GetComponentInChildren<Animator>()) != null);   // the model loaded
+        var mate = Fight.Team.GetPlayers().OfType<BasePlayer>().First(p => p != player).MainPlayerStatus;
+        var damage = DamageManager.Instance.GetFreeDamage();
+        damage.Reset(mate, mate.MainAttribute, 1, null, 0, 0, 1f);   // no damage, a second's stun
+        for (int i = 0; i < 20 && animator.enabled; i++) player.TakeDamage(damage);   // the player may dodge
+        Assert.False(animator.enabled);
+        Fight.Until(_game, () => animator.enabled);
+    }
+
     // The king weapon's config buff at level 2: DataFix's fixed attack and HP for the class, then Data's (type, value) pairs,
     // every main attribute (attack, defence, HP) +4% and every sub attribute +2%, as the arena's weapon page shows them.
     [Fact]

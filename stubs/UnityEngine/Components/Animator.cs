@@ -32,8 +32,10 @@ namespace UnityEngine
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
 
-        // Ready once it has been enabled on an active object.
-        public bool isInitialized { get { return isActiveAndEnabled; } }
+        // Ready once it has been enabled on an active object, and still while the component is disabled (the dizzy state
+        // disables it and the next state enables it again); not while its object is inactive.
+        private bool _initialized;
+        public bool isInitialized { get { _initialized |= isActiveAndEnabled; return _initialized && gameObject.activeInHierarchy; } }
 
         public void Play(string stateName) { Play(stateName, 0, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)

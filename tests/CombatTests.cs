@@ -14,7 +14,6 @@ using Assets.Scripts.UI.ModelStage;
 using Assets.Scripts.General;
 using Assets.Scripts.Core.Statistic;
 using Assets.Scripts.Core.Buffs;
-using Assets.Scripts.Core.Combat;
 
 [Collection("Boot")]
 public class CombatTests

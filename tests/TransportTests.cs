@@ -301,7 +301,7 @@ public class TransportTests
             var weak = Kept(servers, "守城学徒");
             Form(game, "UIActivityPrompt", "秒");
             Press(game, "Confirm");
-            game.RealTime = true;   // he dodges most blows: his death may take minutes, at a device's pace (SecurityGuard)
+            game.RealTime = true;   // the fight to his death at a device's pace (SecurityGuard counts fast frames)
             Assert.False(Fight(game, "UIDefenceVictoryForm", "UIDefenceDefeatForm"));
             game.RealTime = false;
             Assert.Contains("击败了", Form(game, "UIDefenceDefeatForm", "击败了"));

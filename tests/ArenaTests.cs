@@ -9,7 +9,8 @@ using Xunit;
 
 // Online PK, the ranked arena, the peak arena with its king weapons and shop, the king battle as a player plays them: one
 // boot for the class, logged in as the kept level-60 player arenahero (data/players.json), chairman of the guild 擂台盟
-// (data/guilds.json), each test starting and ending on the main screen.
+// (data/guilds.json), with his stage's waves done and the tutorials a player of his level has done, each test starting and
+// ending on the main screen.
 public sealed class ArenaGame : KeptPlayerGame
 {
     public ArenaGame() : base("arenahero", "arena123", true)   // its fights take minutes of game time
@@ -150,6 +151,7 @@ public class ArenaTests : IClassFixture<ArenaGame>
     public void ArenaWinClimbsAndHonourBuysInTheShop()
     {
         Home();
+        Play.Until(_game, "\"距离首领还有0波\"");   // the stage's waves done: the main screen's tutorials are not to reopen
         Press("Arena");
         var arena = Form("UIArenaForm");
         Assert.Contains("\"16\"", arena);   // the player joins below the fifteen robots

@@ -108,7 +108,7 @@ public class MainTests
     }
 
     [Fact]
-    public void AwayPlayerSeesTheDaysBannersThenWhatTheIdleFightBroughtAndMaySkipThemForTheDay()
+    public void AwayPlayerSeesTheDaysBannersThenWhatTheIdleFightBroughtThenPlaysOnAndMaySkipThemForTheDay()
     {
         Play.Run((game, servers) =>
         {
@@ -123,6 +123,8 @@ public class MainTests
             Assert.True(servers.PlayerNamed("挂机的法师").Gold >= 1000 + 194400);   // 8640 enemies, half of them 30-60 gold
             Assert.True(game.Press("Close"));
             Assert.Contains("red dots: Mail", Play.Until(game, "red dots:"));   // an unclaimed mail: the servers' red dot
+            Play.Press(game, "Mail", "ButtonReceive");                    // the main screen takes presses after the summary
+            Play.Until(game, "\"挂机的法师\"  \"150\"");                          // the mail's 50 diamonds
 
             var again = new Game();                                       // the same device, the same day: no banners
             again.Boot();

@@ -122,6 +122,7 @@ namespace Assets.Scripts.UI.Base
         public virtual void OnFormDiscover()
         {
             EnableFormCanvas();
+            EnableFormTouch();
             IsDiscover = true;
         }
 

@@ -92,6 +92,9 @@ public class ActivitiesTests
         Assert.True(done(), _game.Screen());
     }
 
+    // The team's power, as the main screen shows it.
+    private static long Power() => Assets.Scripts.Core.Player.PlayerController.Instance.CombatPower;
+
     private ActivityRecord Record(int activity)
     {
         return _hero.Activities.TryGetValue(activity, out var record) ? record : new ActivityRecord();
@@ -297,9 +300,12 @@ public class ActivitiesTests
         {
             Press("Suit");
             Form("UIArtifactForm", "通关第2关 已完成");
-            Press("Active");   // the cloth: level 10 and stage 2 reached
+            var power = Power();
+            Press("Active");   // the cloth: level 10 and stage 2 reached; its defence 300 (score 1 a point) adds to power
             Form("UIArtifactForm", "战士皮甲");
             Assert.Contains(101, _hero.RoleList()[0].Suits);
+            Assert.Contains("防御 +300", _game.Screen());
+            Assert.Equal(power + 300, Power());
             Press("WeaponTab");
             Form("UIArtifactForm", "使用魂石 已完成");
             Press("Active");   // the sword: level 20 and a soul stone, used up

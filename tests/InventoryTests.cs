@@ -427,10 +427,10 @@ public class InventoryTests
             Tap(game, "Close#2");
             Tap(game, "Close");
 
-            Tap(game, "Comrade");   // the mage, in its second suit
+            Tap(game, "Comrade");   // the mage, in its second suit (皮甲: defence 600 in its power)
             Tap(game, "Suit1");
             Tap(game, "Create");
-            Play.Until(game, "+ 7410");
+            Play.Until(game, "+ 8010");
             Assert.Equal(2, hero.Roles[1].Career);
             Assert.Equal(202, hero.Roles[1].SuitId);
             Tap(game, "PowerUp");

@@ -401,8 +401,12 @@ public class InventoryTests
     {
         Play.Run((game, servers) =>
         {
-            // The equipment tutorial opens the role form, equips the best of the bag and goes back to the main screen.
+            // The equipment tutorial opens the role form, equips the best of the bag and goes back to the main screen,
+            // each step at the press of its finger.
             var rookie = Enter(game, servers, "item_rookie", "见习勇者");
+            Tap(game, "Finger");
+            Tap(game, "Finger");
+            Tap(game, "Finger");
             Until(game, () => rookie.Roles[0].Slots[0] != 0 && rookie.Guides.Contains(3), "the tutorial's equipment");
             Form(game, "UIMainForm", "见习勇者");
             Tap(game, "Comrade");
@@ -439,6 +443,30 @@ public class InventoryTests
             Tap(game, "Captain2");
             Play.Until(game, "已将法师设为队长");
             Assert.Equal(2, hero.Captain);
+        });
+    }
+
+    [Fact]
+    public void TheSkillTutorialUpgradesTheSkillsOnlyAtThePressOfItsFinger()
+    {
+        Play.Run((game, servers) =>
+        {
+            var rookie = Enter(game, servers, "item_rookie", "见习勇者");
+            Tap(game, "Finger");   // the equipment tutorial's three steps first
+            Tap(game, "Finger");
+            Tap(game, "Finger");
+            Until(game, () => rookie.Guides.Contains(3), "the equipment tutorial done");
+            Tap(game, "PowerUp");
+            Tap(game, "SkillPage");
+            Form(game, "Finger");   // the first visit: the finger on upgrading all, nothing spent meanwhile
+            var gold = rookie.Gold;
+            game.Wait(3);
+            Assert.True(rookie.Gold >= gold);
+            Assert.Equal(1, rookie.Roles[0].Skills[0][0]);
+            Tap(game, "Finger");
+            Until(game, () => rookie.Roles[0].Skills[0][0] == 10, "the skills upgraded");
+            Assert.True(rookie.Gold < gold - 40000);
+            Until(game, () => rookie.Guides.Contains(10), "the skill tutorial done");
         });
     }
 

@@ -163,7 +163,9 @@ public class MainTests
             Play.LoginAs(game, "main_new");                              // one wave before stage 1's boss, tutorials to do
             Play.Until(game, "[UIStartNotificationForm]");
             Assert.True(game.Press("Close") && game.Press("Close"));
-            Play.Until(game, "[UIBattleListForm]");                      // the boss wave: the ChallengeBoss1 tutorial
+            Play.Until(game, "[Finger]");                                // the boss wave: the ChallengeBoss1 tutorial's finger
+            Assert.True(game.Press("Finger"));
+            Play.Until(game, "[UIBattleListForm]");
             var guides = servers.PlayerNamed("初来的猎人").Guides;
             for (int i = 0; i < 50 && !guides.Contains(2); i++) game.Wait(0.1f);
             Assert.Contains(2, guides);                                   // ChallengeBoss1 saved as done

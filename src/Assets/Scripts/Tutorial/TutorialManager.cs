@@ -4,8 +4,10 @@ using Assets.Scripts.Core.Data;
 using Assets.Scripts.Core.Manager;
 using Assets.Scripts.General;
 using Assets.Scripts.UI;
+using Assets.Scripts.UI.PopUp;
 using LitJson;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Assets.Scripts.Tutorial
 {
@@ -47,7 +49,7 @@ namespace Assets.Scripts.Tutorial
         private TutorialSection _section;
         private int _step;
         private Action _stepCallBack;
-        private Coroutine _stepCoroutine;
+        private GameObject _finger;
         private int _lastPlayerLevel;
 
         /// <summary>
@@ -56,7 +58,7 @@ namespace Assets.Scripts.Tutorial
         public bool HasMaster { get; private set; }
 
         /// <summary>
-        /// 是否正在播放引导步骤
+        /// 是否有引导步骤在等玩家点击
         /// </summary>
         public bool IsTutorialing { get; private set; }
 
@@ -166,7 +168,7 @@ namespace Assets.Scripts.Tutorial
         #region Step
 
         /// <summary>
-        /// 播放引导段落的第step步，播完执行callBack；段落的最后一步播完即完成该段落
+        /// 播放引导段落的第step步：手指指向按钮，等玩家点击后执行callBack；段落的最后一步点完即完成该段落
         /// </summary>
         public void LoadTutorial(TutorialSection section, int step, Action callBack)
         {
@@ -175,19 +177,25 @@ namespace Assets.Scripts.Tutorial
             _section = section;
             _step = step;
             _stepCallBack = callBack;
-            _stepCoroutine = StartCoroutine(PlayStep());
+            if (_finger == null)
+            {
+                _finger = new GameObject("Finger");
+                _finger.AddComponent<Button>().onClick.AddListener(PlayStep);
+            }
+            _finger.transform.SetParent(MonoBehaviourSingleton<UIManager>.Instance.transform.Find("PopUp"), false);
+            _finger.transform.SetAsLastSibling();
+            _finger.SetActive(true);
         }
 
-        private IEnumerator PlayStep()
+        /// <summary>
+        /// 玩家点击了手指：执行这一步，再关闭引导前的加载界面
+        /// </summary>
+        private void PlayStep()
         {
-            yield return null;
-            MonoBehaviourSingleton<UIManager>.Instance.HideForm(UIFormId.UILoadingForm);
             var callBack = _stepCallBack;
             var section = _section;
             int step = _step, lastStep;
-            _stepCallBack = null;
-            _stepCoroutine = null;
-            IsTutorialing = false;
+            Clear();
             if (callBack != null)
             {
                 callBack();
@@ -196,6 +204,11 @@ namespace Assets.Scripts.Tutorial
             {
                 CompleteSection(section);
             }
+            var loadingForm = MonoBehaviourSingleton<UIManager>.Instance.GetShowForm(UIFormId.UILoadingForm) as UILoadingForm;
+            if (loadingForm != null)
+            {
+                loadingForm.CloseLoadingForm();
+            }
         }
 
         /// <summary>
@@ -203,10 +216,9 @@ namespace Assets.Scripts.Tutorial
         /// </summary>
         public void Clear()
         {
-            if (_stepCoroutine != null)
+            if (_finger != null)
             {
-                StopCoroutine(_stepCoroutine);
-                _stepCoroutine = null;
+                _finger.SetActive(false);
             }
             _stepCallBack = null;
             IsTutorialing = false;

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // UIManager's show/hide rules, on real forms loaded as the game loads them (blank prefabs from Resources/UI).
-// UILoadingForm and UIConfirmForm are PopUp forms shown ReverseChange (BaseForm's defaults); UIMenuForm is shown Normal.
+// UIExitForm and UIConfirmForm are PopUp forms shown ReverseChange (BaseForm's defaults); UIMenuForm is shown Normal.
 [Collection("Boot")]
 public class UIManagerTests
 {
@@ -15,8 +15,8 @@ public class UIManagerTests
     {
         Engine.Reset();
         var ui = UIManager.Instance;
-        ui.ShowForm(UIFormId.UILoadingForm);
-        var below = ui.GetForm(UIFormId.UILoadingForm);
+        ui.ShowForm(UIFormId.UIExitForm);
+        var below = ui.GetForm(UIFormId.UIExitForm);
         ShowConfirm(ui);
         var top = ui.GetForm(UIFormId.UIConfirmForm);
 
@@ -25,7 +25,7 @@ public class UIManagerTests
         Assert.True(ui.HideForm(UIFormId.UIConfirmForm));
         Assert.Null(ui.GetShowForm(UIFormId.UIConfirmForm));
         Assert.True(below.IsDiscover);
-        Assert.Same(below, ui.GetShowForm(UIFormId.UILoadingForm));
+        Assert.Same(below, ui.GetShowForm(UIFormId.UIExitForm));
         Assert.Same(below, ui.GetTopPopUpForm());
     }
 
@@ -35,19 +35,19 @@ public class UIManagerTests
     public void HideOtherFormHidesTheShownFormsAndHidingItShowsThemAgain()
     {
         Engine.Reset();
-        var prefab = Resources.Load<GameObject>("UI/UILoadingForm").GetComponent<BaseForm>();
+        var prefab = Resources.Load<GameObject>("UI/UIExitForm").GetComponent<BaseForm>();
         prefab.FormType = UIFormType.Normal;
         prefab.ShowMode = UIShowFormMode.HideOther;
         var ui = UIManager.Instance;
         ui.ShowForm(UIFormId.UIMenuForm);
         var other = ui.GetForm(UIFormId.UIMenuForm);
 
-        ui.ShowForm(UIFormId.UILoadingForm);
+        ui.ShowForm(UIFormId.UIExitForm);
         Assert.False(other.IsDiscover);
         Assert.False(other.FormCanvas.enabled);
 
-        ui.HideForm(UIFormId.UILoadingForm);
-        Assert.Null(ui.GetShowForm(UIFormId.UILoadingForm));
+        ui.HideForm(UIFormId.UIExitForm);
+        Assert.Null(ui.GetShowForm(UIFormId.UIExitForm));
         Assert.True(other.IsDiscover);
         Assert.True(other.FormCanvas.enabled);
     }
@@ -58,10 +58,10 @@ public class UIManagerTests
         Engine.Reset();
         Resources.Load<GameObject>("UI/UIConfirmForm").GetComponent<BaseForm>().IsClearStack = true;
         var ui = UIManager.Instance;
-        ui.ShowForm(UIFormId.UILoadingForm);
+        ui.ShowForm(UIFormId.UIExitForm);
         ShowConfirm(ui);
 
-        Assert.Null(ui.GetShowForm(UIFormId.UILoadingForm));
+        Assert.Null(ui.GetShowForm(UIFormId.UIExitForm));
         ui.HideForm(UIFormId.UIConfirmForm);
         Assert.True(ui.IsStackClear());
     }

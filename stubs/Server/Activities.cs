@@ -676,13 +676,14 @@ namespace GameServer
                     var good = goods[index];
                     var limit = (int)good[activity.Type == 8 ? 4 : 3];
                     if (index < record.Record.Count && record.Record[index] >= limit) return Err(854);
-                    if (!Take(player, activity.Type == 8 ? (int)c["ItemId"] : (int)good[5], activity.Type == 8 ? (int)good[3] : (int)good[6])) return Err(811);
+                    var cost = activity.Type == 8 ? (int)c["ItemId"] : (int)good[5];
+                    var price = activity.Type == 8 ? (int)good[3] : (int)good[6];
+                    if (Amount(player, cost) < price) return Err(811);
                     Take(record, index, (index < record.Record.Count ? record.Record[index] : 0) + 1);
-                    return Ok(new JsonObject
-                    {
-                        ["d"] = Give(player, new[] { ((int)good[1], (long)(int)good[2]) }),
-                        ["y"] = new JsonArray(record.Record[index], activity.Type == 8 ? Amount(player, (int)c["ItemId"]) : 0),
-                    });
+                    // the tokens in "d" are those before the price is taken: the client's callbacks take it themselves
+                    var given = Give(player, new[] { ((int)good[1], (long)(int)good[2]) });
+                    Take(player, cost, price);
+                    return Ok(new JsonObject { ["d"] = given, ["y"] = new JsonArray(record.Record[index], activity.Type == 8 ? Amount(player, cost) : 0) });
             }
             return Err(800);
         }

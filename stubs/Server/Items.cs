@@ -577,8 +577,8 @@ namespace GameServer
 
         // ?r=<role>&i=<slot type>: makes the slot's red piece (EquipmentSlot.GetTargetRedEquip: a red one worn, the next band's;
         // else the band of the player's level, or of the reborn) of the role's class, 100000 above the plain piece's id, for the
-        // plain piece's Compose in red-equipment pieces (34), less a worn red piece's Decompose; the worn piece goes into it.
-        // ret {y: the pieces left, e: [the red piece, as a reward list's]}; 818 level too low, 811 not enough pieces.
+        // plain piece's Compose in red-equipment pieces (34), less a worn red piece's Decompose; a worn red piece goes into it, another
+        // comes back by mail. ret {y: the pieces left, e: [the red piece, as a reward list's], f: 1 when a piece was mailed}; 818 level too low, 811 not enough pieces.
         private JsonObject RedEquip(Player player, Request request)
         {
             var role = RoleOf(player, request.Query["r"]);
@@ -596,7 +596,11 @@ namespace GameServer
             if (worn != null) player.Equipments.Remove(worn);
             var red = NewGear(player, 100000 + plain, 6);
             role.Slots[slot - 1] = red.Id;
-            return Ok(new JsonObject { ["y"] = Amount(player, 34), ["e"] = new JsonArray(red.RewardJson()) });
+            var ret = new JsonObject { ["y"] = Amount(player, 34), ["e"] = new JsonArray(red.RewardJson()) };
+            if (worn == null || worn.Quality >= 6) return Ok(ret);
+            SendMail(player, 0, new string[0], new[] { new long[] { 2, worn.ItemId, worn.Quality } }, "装备返还", Text(Row("Infos", 4205), "Text"));
+            ret["f"] = 1;   // the piece worn before, returned by mail
+            return Ok(ret);
         }
 
         // The reborn's conditions (its Reborns Cond: [task type, target]...): [[type, progress, 1 done / 0]...]; progress of a

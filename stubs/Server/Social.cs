@@ -193,7 +193,10 @@ namespace GameServer
                 var mails = Mails(player).Where(m => (id == 0 || m.Id == id) && m.State != 2 && m.Items.Count > 0).ToList();
                 if (mails.Count == 0) return Err(MailNull);
                 foreach (var mail in mails) mail.State = 2;
-                var rewards = Give(player, mails.SelectMany(mail => mail.Items).Select(item => ((int)item[1], item[2])));
+                var items = mails.SelectMany(mail => mail.Items).ToList();
+                var rewards = Give(player, items.Where(item => item[0] != 2).Select(item => ((int)item[1], item[2])));
+                foreach (var item in items.Where(item => item[0] == 2))   // an equipment's [2, id, quality]: one piece of it
+                    rewards[2].AsArray().Add(NewGear(player, (int)item[1], (int)item[2]).RewardJson());
                 return Ok(new JsonObject { ["d"] = rewards, ["m"] = Player.Ints(mails.Select(mail => mail.Id)) });
             });
         }

@@ -63,10 +63,10 @@ namespace Assets.Scripts.UI.PopUp.Arena
         public void Buy(int index, int count)
         {
             DisableFormTouch();
-            ConnectServer.Instance.GetArenaShopBuy(index, count, BuyBack);
+            ConnectServer.Instance.GetArenaShopBuy(index, count, (code, jsonData) => BuyBack(code, jsonData, ShopArenaConfig.Get(index).Price[1] * count));
         }
 
-        private void BuyBack(int code, JsonData jsonData)
+        private void BuyBack(int code, JsonData jsonData, int price)
         {
             EnableFormTouch();
             if (code != 0)
@@ -82,6 +82,7 @@ namespace Assets.Scripts.UI.PopUp.Arena
             {
                 MonoBehaviourSingleton<InventoryManager>.Instance.AddItemByJson(jsonData["d"], true);
             }
+            MonoBehaviourSingleton<InventoryManager>.Instance.MinusItem(4, 9011, price);   // the tokens the answer carries hold no honour
             RefreshHonor();
         }
 

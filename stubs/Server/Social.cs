@@ -336,7 +336,7 @@ namespace GameServer
             });
         }
 
-        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. The arena's (4): his rank on its ladder.
+        // A player's score in a leaderboard (CommonRankType). The arena's (4): his rank on its ladder (0: not on it).
         private long RankScore(Player player, int type)
         {
             switch (type)
@@ -354,7 +354,8 @@ namespace GameServer
         private List<Player> Ranking(Player near, int type)
         {
             if (type == 4) return ArenaLadder().Select(Rival).Where(p => p != null).Take(RankSize).ToList();
-            return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created && RankScore(p, type) > 0)
+            // every role of the server, a score of 0 too: UIRankForm reads the first row of any list a head opens
+            return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created)
                 .OrderByDescending(p => RankScore(p, type)).ThenBy(p => p.Uid).Take(RankSize).ToList();
         }
 

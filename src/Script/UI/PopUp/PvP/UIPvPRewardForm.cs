@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Scripts.Core.Items;
 using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.PopUp.Arena;
@@ -46,6 +47,13 @@ namespace Assets.Scripts.UI.PopUp.PvP
         {
             base.OnFormShow(param);
             _rankText.text = GameConst.StringMyRankText + MonoBehaviourSingleton<PkManager>.Instance.ArenaRank;
+            for (var i = 0; i < _keys.Length; i++)   // a tier: the rivals' levels below its TopLevel, and a win's gold, exp and chest
+            {
+                DuelRewardConfig reward = DuelRewardConfig.Get(_keys[i]);
+                int from = i == 0 ? 1 : DuelRewardConfig.Get(_keys[i - 1]).TopLevel;
+                _arenaRewardBars[i].Init(string.Format(GameConst.StringPlayerLevelText, from + "-" + (reward.TopLevel - 1)),
+                    ItemTransformer.TransformItems(new[] { 4, 9001, reward.Gold, 4, 9003, reward.Exp, 3, reward.ChestID, 1 }));
+            }
 
             _gridLayoutGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _keys.Length * (_gridLayoutGroup.cellSize.y + _gridLayoutGroup.spacing.y));
             _scrollRect.verticalNormalizedPosition = 1f;
@@ -56,6 +64,8 @@ namespace Assets.Scripts.UI.PopUp.PvP
         {
             base.OnFormHide();
             _scrollRect.gameObject.SetActive(false);
+            for (var i = 0; i < _arenaRewardBars.Count; i++)
+                _arenaRewardBars[i].Recycle();
         }
 
         public override void OnClick(GameObject button)

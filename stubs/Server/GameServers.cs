@@ -421,7 +421,7 @@ namespace GameServer
             if (request.Session == null || request.Session.ServerId == 0) return Err(801);
             Player player;
             if (!_players.TryGetValue((request.Session.Account.Id, request.Session.ServerId), out player)) return Err(803);
-            player.LastSeen = Now();
+            player.LastSeen = player.LastOnline = Now();
             return answer(player);
         }
 
@@ -460,6 +460,7 @@ namespace GameServer
                 player.Uid = _nextUid++;
                 player.ServerId = ServerId;
                 player.Created = true;
+                player.LastOnline = Now();   // seen when the server started
                 KeepGears(player);
                 _players[(account.Id, ServerId)] = player;
             }

@@ -156,7 +156,6 @@ namespace GameServer
                 {
                     var player = PlayerByName((string)member[0]);
                     player.Guild = guild;
-                    player.LastOnline = Now();   // seen when the server started
                     guild.Members.Add((player.Uid, (int)member[1]));
                 }
                 foreach (var name in entry["Applicants"].AsArray()) guild.Applicants.Add(PlayerByName((string)name).Uid);

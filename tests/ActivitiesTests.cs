@@ -217,6 +217,9 @@ public class ActivitiesTests
             Press("ActivityBar(Clone)#8", "Good", "Confirm");   // the shop: 5 strengthening stones for 3000 gold
             Until(() => Record(10).Record.Count > 0 && Record(10).Record[0] == 1);
             Assert.Equal(new long[] { 9001, 3000 }, _hero.Spends.Last().Skip(1));
+            Press("Good(Clone)", "Confirm");   // 2 star stones for 30 diamonds: the shop shows the diamonds left once taken
+            Until(() => Record(10).Record.Count > 1 && Record(10).Record[1] == 1);
+            Form("UIActivityShopForm", ">" + _hero.Money + "</color>/30\"");
             CloseTop();
             Press("ActivityBar(Clone)#9");   // the board: its text, and its jump to the sign tab
             Form("UIActivityBoardForm", "开服七天内每天登录");

@@ -171,7 +171,20 @@ public class ArenaTests : IClassFixture<ArenaGame>
             Play.Until(_game, "强化石</color> x 5");
             Assert.Equal(stones + 5, _hero.Items[11]);
             Assert.Equal(0, _hero.Honor);
+            Play.Until(_game, "\"强化石\"  \"30\"  \"0\"");   // the honour shown after the buy
         }
+        Home();
+    }
+
+    // The arena's Reward: a row a DuelRewards tier, its rivals' levels and a win's gold, exp and chest.
+    [Fact]
+    public void ArenaRewardListsTheTiers()
+    {
+        Home();
+        Press("Arena");
+        Form("UIArenaForm");
+        Press("Reward");
+        Assert.Contains("\"1-29级\"  \"2000\"  \"500\"  \"1\"  \"30-59级\"  \"5000\"  \"1500\"  \"1\"  \"60-120级\"", Form("UIPvPRewardForm"));
         Home();
     }
 

@@ -198,7 +198,8 @@ public class GuildLeaderTests : GuildPlay, IClassFixture<GuildLeaderGame>
         Press("Guild_Requst");
         Form("UIMemberListForm", "\"见习法师\"");
         Press("Agree#6");   // the applicants' come after the 5 members'
-        Form("UIMemberListForm", "\"新手弓手\"  \"25000\"  \"0\"  \"成员\"");
+        var members = Form("UIMemberListForm", "\"新手弓手\"  \"25000\"  \"0\"  \"成员\"");
+        Assert.Matches("\"(在线|离线\\d+分钟)\"  \"0\"  \"25级\"  \"新手弓手\"", members);   // seen as the server started
         Press("Refuse");
         Gone("见习法师");
         Assert.Contains(Dragons.Members, m => m.Uid == Servers.PlayerNamed("新手弓手").Uid);

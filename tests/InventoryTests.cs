@@ -344,6 +344,7 @@ public class InventoryTests
             Form(game, "UIMakeEquipmentForm", "/50");
             Tap(game, "MakeButton");
             Play.Until(game, "红·龙鳞武器</color> x 1");
+            Play.Until(game, "装备已通过邮件返还");   // the blue weapon worn before
             var red = hero.GearById(role.Slots[0]);
             Assert.Equal(110601, red.ItemId);
             Assert.Equal(6, red.Quality);
@@ -351,6 +352,11 @@ public class InventoryTests
             Tap(game, "LevelUpButton");
             Play.Until(game, "等级不足");
             Assert.Equal(red.Id, role.Slots[0]);
+            Tap(game, "Close");
+            Tap(game, "Mail");
+            Tap(game, "ReceiveAll");
+            Play.Until(game, "钻石武器</color> x 1");
+            Assert.Contains(hero.Equipments, g => g.ItemId == 10501 && g.Quality == 3 && !hero.IsWorn(g));
         });
     }
 

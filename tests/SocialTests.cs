@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Scripts.Core.Pet;
 using Assets.Scripts.Core.Player;
 using Assets.Scripts.UI.PopUp.Trump;
@@ -143,6 +144,25 @@ public class SocialTests : IClassFixture<SocialGame>
         Press("RankPlayer");   // the second place's profile
         Assert.Contains("级 ", Form("UIUserCheckForm"));
         Press("Close#3", "Close#2", "Close");
+    }
+
+    // Each head opens its own board, every row of it (and the first place, the player's own) scored by that board; the
+    // wings' too, nobody having a wing.
+    [Fact]
+    public void EveryLeaderboardOpensWithItsOwnRows()
+    {
+        Press("Rank");
+        Play.Until(_game, "\"翅膀：0\"");
+        string[] titles = { "战力榜", "等级榜", "击杀榜", "竞技榜", "关卡榜", "翅膀榜" }, scores = { "战力", "等级", "击杀", "排名", "关卡", "翅膀" };
+        for (int i = 0; i < titles.Length; i++)
+        {
+            Press("Rank#" + (i + 2));
+            var list = Form("UIRankForm");
+            Assert.Contains("\"" + titles[i] + "\"", list);
+            Assert.All(Regex.Matches(list, "\"(\\w+)：").Select(m => m.Groups[1].Value), score => Assert.Equal(scores[i], score));
+            Press("Close#2");
+        }
+        Press("Close");
     }
 
     // The ranked arena's board: its ladder by rank (the DuelRobots robots first); the player, not on it yet, unranked.

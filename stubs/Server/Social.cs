@@ -193,7 +193,10 @@ namespace GameServer
                 var mails = Mails(player).Where(m => (id == 0 || m.Id == id) && m.State != 2 && m.Items.Count > 0).ToList();
                 if (mails.Count == 0) return Err(MailNull);
                 foreach (var mail in mails) mail.State = 2;
-                var rewards = Give(player, mails.SelectMany(mail => mail.Items).Select(item => ((int)item[1], item[2])));
+                var items = mails.SelectMany(mail => mail.Items).ToList();
+                var rewards = Give(player, items.Where(item => item[0] != 2).Select(item => ((int)item[1], item[2])));
+                foreach (var item in items.Where(item => item[0] == 2))   // an equipment's [2, id, quality]: one piece of it
+                    rewards[2].AsArray().Add(NewGear(player, (int)item[1], (int)item[2]).RewardJson());
                 return Ok(new JsonObject { ["d"] = rewards, ["m"] = Player.Ints(mails.Select(mail => mail.Id)) });
             });
         }
@@ -333,7 +336,7 @@ namespace GameServer
             });
         }
 
-        // A player's score in a leaderboard (CommonRankType); 0: not ranked in it. The arena's (4): his rank on its ladder.
+        // A player's score in a leaderboard (CommonRankType). The arena's (4): his rank on its ladder (0: not on it).
         private long RankScore(Player player, int type)
         {
             switch (type)
@@ -351,7 +354,8 @@ namespace GameServer
         private List<Player> Ranking(Player near, int type)
         {
             if (type == 4) return ArenaLadder().Select(Rival).Where(p => p != null).Take(RankSize).ToList();
-            return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created && RankScore(p, type) > 0)
+            // every role of the server, a score of 0 too: UIRankForm reads the first row of any list a head opens
+            return _players.Values.Where(p => p.ServerId == near.ServerId && p.Created)
                 .OrderByDescending(p => RankScore(p, type)).ThenBy(p => p.Uid).Take(RankSize).ToList();
         }
 

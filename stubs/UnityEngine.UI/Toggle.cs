@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off switch; each change of isOn (set by code or by a click on
 // the active, interactable toggle, which flips it) invokes onValueChanged with the new value. A toggle under an object
 // holding a ToggleGroup belongs to that group (as the prefabs set it): turning it on turns the others off first, and the
-// one on can't be switched off by a click unless the group allows it.
+// one on can't be switched off by a click unless the group allows it: as in Unity, such a click keeps it on and invokes
+// onValueChanged(true) again.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -36,7 +37,9 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActiveAndInteractable() && !(_isOn && group != null && !group.allowSwitchOff)) isOn = !isOn;
+            if (!IsActiveAndInteractable()) return;
+            if (_isOn && group != null && !group.allowSwitchOff) onValueChanged.Invoke(true);
+            else isOn = !isOn;
         }
     }
 

@@ -5,6 +5,7 @@
 // goes, as in Unity, to the nearest object from go upwards that has an enabled IPointerClickHandler, and to every
 // such handler on it (Button invokes onClick, Toggle flips isOn, EventTrigger gets OnPointerClick). Returns whether a
 // handler got it.
+// Type(go, text): the player's typing into the InputField on go, ended (its onValueChanged, then onEndEdit).
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -41,6 +42,7 @@ namespace UnityEngine.EventSystems
             var field = go == null ? null : go.GetComponent<InputField>();
             if (field == null || !field.isActiveAndEnabled || !field.interactable) return false;
             field.text = text;
+            field.onEndEdit.Invoke(field.text);
             return true;
         }
 

@@ -40,7 +40,7 @@ namespace Start
                 switch (words[0])
                 {
                     case "press":
-                        if (words.Length < 2 || !game.Press(string.Join(" ", words, 1, words.Length - 1))) error = "no active button or toggle of that name on the screen";
+                        if (words.Length < 2 || !game.Press(string.Join(" ", words, 1, words.Length - 1))) error = "no active button or toggle of that name on the screen, or a form over it takes the press";
                         break;
                     case "type":
                         if (words.Length < 2 || !game.Type(words[1], words.Length > 2 ? words[2] : "")) error = "no active input field of that name on the screen";

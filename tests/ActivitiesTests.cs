@@ -426,7 +426,7 @@ public class ActivitiesTests
             Press("SignIn", "Sign");
             Until(() => _hero.TodayCounts.GetValueOrDefault(15) == 1);
             _hero.TaskDate = DateTime.Now.Date.AddDays(-1).ToString("yyyy-MM-dd");   // the day turns
-            Press("Task");   // the form, still open from the sign, may turn to the tab its red dots choose after the press
+            Press("TaskToggle");   // the form, still open from the sign (over the main screen's Task): its task tab
             Until(() => Tab("TaskToggle") && _game.Screen().Contains("\"每日签到\"  \"完成1次签到\"  \"活跃度+20\"  \"0/1\""), 30);
             Assert.Equal(6, _hero.Missed[1].Count);   // yesterday's sign was done but not rewarded
             Assert.Equal(1, _hero.Counts[15]);

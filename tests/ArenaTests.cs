@@ -315,7 +315,7 @@ public class KingWeaponCharmTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "arena_king", "arena123");
+            Play.Enter(game, "arena_king", "arena123");
             var king = servers.PlayerNamed("王者剑客");
             var sword = king.RoleList().First();
             Play.Press(game, "ServerArena", "WeaponTab", "AddCharm", "Charm3");

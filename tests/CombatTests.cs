@@ -51,6 +51,7 @@ public class CombatGame : KeptPlayerGame
 {
     public CombatGame() : base("cbt_team", "secret123", true)   // waves come as fast as the servers answer, in real time
     {
+        Play.Notices(Game);
     }
 }
 

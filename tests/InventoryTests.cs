@@ -76,7 +76,7 @@ public class InventoryTests
         if (page != null)
         {
             Tap(game, "PowerUp");
-            Tap(game, page);
+            Tap(game, page + "#2");   // the PowerUp form's: the main screen's menu bar is under it
         }
         return servers.PlayerNamed(name);
     }
@@ -137,7 +137,7 @@ public class InventoryTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_saver");
+            Play.Enter(game, "shop_saver");
             var saver = servers.PlayerNamed("精打细算");
             Tap(game, "Shop");
             Form(game, "UIShopForm", "BuyItem");
@@ -363,7 +363,7 @@ public class InventoryTests
 
             // Its first skill (level 20) learns the first level of its first evolution: a skill book, 10000 gold.
             Tap(game, "PowerUp");
-            Tap(game, "SkillPage");
+            Tap(game, "SkillPage#2");
             Tap(game, "Evolution");
             long gold = player.Gold;
             Tap(game, "Get_Btn");
@@ -434,7 +434,7 @@ public class InventoryTests
             Assert.Equal(2, hero.Roles[1].Career);
             Assert.Equal(202, hero.Roles[1].SuitId);
             Tap(game, "PowerUp");
-            Tap(game, "RolePage");
+            Tap(game, "RolePage#2");
             Tap(game, "Leader");
             Tap(game, "Captain2");
             Play.Until(game, "已将法师设为队长");

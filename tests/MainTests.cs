@@ -35,7 +35,7 @@ public class MainTests
     {
         Play.Run(game =>
         {
-            var buttons = Buttons(Play.LoginAs(game, "hero60"), "UIMainForm");
+            var buttons = Buttons(Play.Enter(game, "hero60"), "UIMainForm");
             foreach (var name in LevelGated) Assert.Contains(" " + name + ",", buttons);
             foreach (var name in Always) Assert.Contains(" " + name + ",", buttons);
             Assert.DoesNotContain("ReBorn", buttons);

@@ -112,6 +112,26 @@ internal static class Play
         Assert.True(game.Press("Button_Login"));
         return Until(game, "[UIMainForm]");
     }
+
+    // The same, then closes the start notification: the main screen.
+    internal static string Enter(Game game, string userName, string password = "secret123")
+    {
+        LoginAs(game, userName, password);
+        return Notices(game);
+    }
+
+    // Closes the start notification that covers the main screen (a player past the tutorials has it at a new device's
+    // first login of the day), page by page.
+    internal static string Notices(Game game)
+    {
+        Until(game, "[UIStartNotificationForm]");
+        for (int i = 0; i < 50 && game.Screen().Contains("[UIStartNotificationForm]"); i++)
+        {
+            game.Press("Close");
+            game.Wait(0.5f);
+        }
+        return game.Screen();
+    }
 }
 
 // One boot for a test class (its fixture), logged in as a player the servers keep, with the servers' stand-in at hand.

@@ -102,7 +102,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_loser");   // level 6, no pay yet, at the boss of a stage whose wolf king is too strong
+            Play.Enter(game, "shop_loser");   // level 6, no pay yet, at the boss of a stage whose wolf king is too strong
             var player = servers.PlayerNamed("屡败的猎人");
             long diamonds = player.Money;
             Play.Press(game, "OpenMap", "Stage_2#2");
@@ -122,7 +122,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Press(game, "Shop");
             var shop = Form(game, "UIShopForm", "\"5000\"");   // the first refresh's price (ShopRefreshs row 1)
@@ -178,7 +178,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_saver");
+            Play.Enter(game, "shop_saver");
             var player = servers.PlayerNamed(Saver);
             Press(game, "Shop"); Press(game, "ConsumableTab");
             Form(game, "UIShopForm", "升星石*5");
@@ -211,7 +211,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             long gold = player.Gold, diamonds = player.Money;
             Press(game, "AddGold");
@@ -305,7 +305,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Press(game, "MonthCard");
             var card = Form(game, "UIMonthCardForm", "\"持续30天\"");
@@ -330,7 +330,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Press(game, "FirstPay");
             Form(game, "UIFirstPayForm", "\"200\"  \"50000\"  \"5\"");   // 200 diamonds, 50000 gold, 5 exp potions
@@ -353,7 +353,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Press(game, "Fund");
             Form(game, "UIFundForm", "\"98元\"  \"4700钻石\"");
@@ -383,7 +383,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Press(game, "LimitGift1");
             Form(game, "UILimitGiftForm", "\"30\"  \"98\"");   // the level-30 gift: 30 yuan, was 98
@@ -406,7 +406,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Press(game, "Ring");
             Form(game, "UIRingForm", "\"30元购买\"");
@@ -433,7 +433,7 @@ public class ShopTests
         Play.Run((game, servers) =>
         {
             servers.SetPayFree(Buyer, 40, 7 * 86400);   // this test's own call: the stand-in never gives credit by itself
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             OpenRecharge(game);
             Press(game, "ButtonBuy", "UIPayForm");   // 30 yuan
@@ -480,7 +480,7 @@ public class ShopTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_buyer");
+            Play.Enter(game, "shop_buyer");
             var player = servers.PlayerNamed(Buyer);
             Paid(servers, true);   // this test's own call: the gold card is paid
             Press(game, "MonthCard");

@@ -9,18 +9,6 @@ using Xunit;
 [Collection("Boot")]
 public class TransportTests
 {
-    // Logs in as a kept player and closes the start notifications: the main screen.
-    private static void Login(Game game, string name)
-    {
-        Play.LoginAs(game, name);
-        Play.Until(game, "[UIStartNotificationForm]");
-        for (int i = 0; i < 50 && game.Screen().Contains("[UIStartNotificationForm]"); i++)
-        {
-            game.Press("Close");
-            game.Wait(0.5f);
-        }
-    }
-
     // Presses each and lets the answers come.
     private static void Press(Game game, params string[] names)
     {
@@ -71,7 +59,7 @@ public class TransportTests
     {
         Play.Run((game, servers) =>
         {
-            Login(game, "esc_hero");
+            Play.Enter(game, "esc_hero");
             var hero = Kept(servers, "押镖新手");
             Press(game, "Transport");
             // The car that arrived meanwhile: the blue car's reward less what 押镖客甲 took (15%), and his robbery on the way.
@@ -98,7 +86,7 @@ public class TransportTests
     {
         Play.Run((game, servers) =>
         {
-            Login(game, "esc_hero");
+            Play.Enter(game, "esc_hero");
             var hero = Kept(servers, "押镖新手");
             Press(game, "Transport");
             Form(game, "UITransportFinishForm", "押镖客甲劫走了你的");
@@ -133,7 +121,7 @@ public class TransportTests
     {
         Play.Run((game, servers) =>
         {
-            Login(game, "esc_hero");
+            Play.Enter(game, "esc_hero");
             var hero = Kept(servers, "押镖新手");
             var owner = Kept(servers, "押镖客乙");
             Press(game, "Transport");
@@ -173,7 +161,7 @@ public class TransportTests
     {
         Play.Run((game, servers) =>
         {
-            Login(game, "esc_poor");
+            Play.Enter(game, "esc_poor");
             Press(game, "Transport");
             Form(game, "UITransportForm", "押镖客丙");
             Assert.Contains("\"0\"  \"0\"  \"3\"", game.Screen());
@@ -199,7 +187,7 @@ public class TransportTests
     {
         Play.Run((game, servers) =>
         {
-            Login(game, "esc_hero");
+            Play.Enter(game, "esc_hero");
             var hero = Kept(servers, "押镖新手");
             UnityEngine.AndroidBilling.Paid = true;   // this test's own call: the SDK and the billing side pay
             servers.BillingPaid = true;
@@ -232,7 +220,7 @@ public class TransportTests
         Play.Run((game, servers) =>
         {
             servers.OpenDefend(0);   // the operator's call: the event opens now
-            Login(game, "def_hero");
+            Play.Enter(game, "def_hero");
             var hero = Kept(servers, "守城新兵");
             Form(game, "UIActivityPrompt", "守卫家园已开启，是否立即前往");
             Press(game, "Confirm");
@@ -254,7 +242,7 @@ public class TransportTests
         Play.Run((game, servers) =>
         {
             servers.OpenDefend(0);
-            Login(game, "def_hero");
+            Play.Enter(game, "def_hero");
             var hero = Kept(servers, "守城新兵");
             Form(game, "UIActivityPrompt", "秒");
             Press(game, "Close", "Defend");
@@ -268,7 +256,7 @@ public class TransportTests
             var rank = Form(game, "UIDefenceRewardForm", "守城勇士丙");
             Assert.Contains("\"1\"  \"守城勇士甲\"  \"400\"  \"2\"  \"守城勇士乙\"  \"250\"", rank);
             Assert.Contains("\"第1名\"  \"200\"  \"500000\"", rank);   // a won event's rewards
-            Press(game, "SkipElite", "Close#2");                 // back in the lobby the skip is bought
+            Press(game, "Close#2", "SkipElite");                 // back in the lobby the skip is bought
             Form(game, "UIDefendHomeForm", "SkipElite(on)");
             Assert.Equal(1, hero.DefendSkip);
             Assert.Equal(200 - 20 - 20, hero.Money);
@@ -297,7 +285,7 @@ public class TransportTests
         {
             foreach (var other in new[] { "守城勇士甲", "守城勇士乙", "守城勇士丙" }) Kept(servers, other).DefendKills = 0;
             servers.OpenDefend(0);   // all 62 to kill: the weak one dies before the event is cleared
-            Login(game, "def_weak");
+            Play.Enter(game, "def_weak");
             var weak = Kept(servers, "守城学徒");
             Form(game, "UIActivityPrompt", "秒");
             Press(game, "Confirm");
@@ -321,7 +309,7 @@ public class TransportTests
         Play.Run((game, servers) =>
         {
             servers.OpenDefend(10);   // opens in ten minutes
-            Login(game, "def_hero");
+            Play.Enter(game, "def_hero");
             Assert.Contains("\"09:5", Form(game, "UIMainForm", "\"09:5"));   // the Defend button's count down
             Press(game, "Defend");
             Form(game, "UIDefendHomeForm", "Start");
@@ -338,7 +326,7 @@ public class TransportTests
         {
             servers.OpenDefend(0);
             Kept(servers, "守城新兵").Level = 9;   // the button's level gate (DefenceButton: 10)
-            Login(game, "def_hero");
+            Play.Enter(game, "def_hero");
             game.Wait(3);
             Assert.DoesNotContain(" Defend,", Form(game, "UIMainForm", "\"9级\""));
             Assert.DoesNotContain("[UIActivityPrompt]", game.Screen());

@@ -291,6 +291,9 @@ public class InventoryTests
             Tap(game, "Button_MaxLevel");
             Play.Until(game, "+ 960");
             Assert.True(skills.All(skill => skill[0] >= 20) && hero.Gold < 6300, "skills " + string.Join(",", skills.Select(s => s[0])));
+            Tap(game, "Button_MaxLevel");   // gold for none left: where gold comes from
+            Form(game, "NotEnoughMoneyForm", "钻石兑换金币");
+            Tap(game, "Close#2");
             Tap(game, "Evolution");
             Form(game, "UISkillEvolutionForm", "需要技能等级达到:10级");
             Tap(game, "Get_Btn");   // 10000 gold wanted
@@ -351,6 +354,20 @@ public class InventoryTests
             Tap(game, "LevelUpButton");
             Play.Until(game, "等级不足");
             Assert.Equal(red.Id, role.Slots[0]);
+        });
+        Play.Run((game, servers) =>
+        {
+            // No gem and 1000 gold (main_gear, his weapon worn): the quick buy of one is the code's "not enough".
+            var gear = Enter(game, servers, "main_gear", "换装的剑士");
+            Until(game, () => gear.Roles[0].Slots[4] != 0 && !game.Screen().Contains("[UIReplaceEquipForm]"), "the better pieces put on");
+            Tap(game, "PowerUp");   // (not while they are offered)
+            Tap(game, "EquipIntensityPage#2");
+            Tap(game, "StoneTab");
+            Tap(game, "Intensity");
+            Form(game, "UIItemObtainForm", "攻击宝石");
+            Tap(game, "Buy#2");
+            Form(game, "UInsufficientForm", "金币不足");
+            Assert.False(gear.Items.ContainsKey(21));
         });
     }
 
@@ -427,6 +444,8 @@ public class InventoryTests
             Tap(game, "Close#2");
             Tap(game, "Close");
 
+            Tap(game, "Comrade");   // closed and opened again: the first free class chosen again (its toggle, on, pressed again)
+            Tap(game, "Close");
             Tap(game, "Comrade");   // the mage, in its second suit
             Tap(game, "Suit1");
             Tap(game, "Create");

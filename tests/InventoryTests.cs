@@ -76,7 +76,7 @@ public class InventoryTests
         if (page != null)
         {
             Tap(game, "PowerUp");
-            Tap(game, page);
+            Tap(game, page + "#2");   // the PowerUp form's: the main screen's menu bar is under it
         }
         return servers.PlayerNamed(name);
     }
@@ -137,7 +137,7 @@ public class InventoryTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "shop_saver");
+            Play.Enter(game, "shop_saver");
             var saver = servers.PlayerNamed("精打细算");
             Tap(game, "Shop");
             Form(game, "UIShopForm", "BuyItem");
@@ -291,6 +291,9 @@ public class InventoryTests
             Tap(game, "Button_MaxLevel");
             Play.Until(game, "+ 960");
             Assert.True(skills.All(skill => skill[0] >= 20) && hero.Gold < 6300, "skills " + string.Join(",", skills.Select(s => s[0])));
+            Tap(game, "Button_MaxLevel");   // gold for none left: where gold comes from
+            Form(game, "NotEnoughMoneyForm", "钻石兑换金币");
+            Tap(game, "Close#2");
             Tap(game, "Evolution");
             Form(game, "UISkillEvolutionForm", "需要技能等级达到:10级");
             Tap(game, "Get_Btn");   // 10000 gold wanted
@@ -358,6 +361,20 @@ public class InventoryTests
             Play.Until(game, "钻石武器</color> x 1");
             Assert.Contains(hero.Equipments, g => g.ItemId == 10501 && g.Quality == 3 && !hero.IsWorn(g));
         });
+        Play.Run((game, servers) =>
+        {
+            // No gem and 1000 gold (main_gear, his weapon worn): the quick buy of one is the code's "not enough".
+            var gear = Enter(game, servers, "main_gear", "换装的剑士");
+            Until(game, () => gear.Roles[0].Slots[4] != 0 && !game.Screen().Contains("[UIReplaceEquipForm]"), "the better pieces put on");
+            Tap(game, "PowerUp");   // (not while they are offered)
+            Tap(game, "EquipIntensityPage#2");
+            Tap(game, "StoneTab");
+            Tap(game, "Intensity");
+            Form(game, "UIItemObtainForm", "攻击宝石");
+            Tap(game, "Buy#2");
+            Form(game, "UInsufficientForm", "金币不足");
+            Assert.False(gear.Items.ContainsKey(21));
+        });
     }
 
     [Fact]
@@ -369,7 +386,7 @@ public class InventoryTests
 
             // Its first skill (level 20) learns the first level of its first evolution: a skill book, 10000 gold.
             Tap(game, "PowerUp");
-            Tap(game, "SkillPage");
+            Tap(game, "SkillPage#2");
             Tap(game, "Evolution");
             long gold = player.Gold;
             Tap(game, "Get_Btn");
@@ -437,6 +454,8 @@ public class InventoryTests
             Tap(game, "Close#2");
             Tap(game, "Close");
 
+            Tap(game, "Comrade");   // closed and opened again: the first free class chosen again (its toggle, on, pressed again)
+            Tap(game, "Close");
             Tap(game, "Comrade");   // the mage, in its second suit (皮甲: defence 600 in its power)
             Tap(game, "Suit1");
             Tap(game, "Create");
@@ -444,7 +463,7 @@ public class InventoryTests
             Assert.Equal(2, hero.Roles[1].Career);
             Assert.Equal(202, hero.Roles[1].SuitId);
             Tap(game, "PowerUp");
-            Tap(game, "RolePage");
+            Tap(game, "RolePage#2");
             Tap(game, "Leader");
             Tap(game, "Captain2");
             Play.Until(game, "已将法师设为队长");

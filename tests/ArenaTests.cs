@@ -15,6 +15,7 @@ public sealed class ArenaGame : KeptPlayerGame
 {
     public ArenaGame() : base("arenahero", "arena123", true)   // its fights take minutes of game time
     {
+        Play.Notices(Game);
     }
 }
 

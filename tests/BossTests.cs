@@ -6,8 +6,8 @@ using Xunit;
 // one boot for each class, logged in as a kept player (data/players.json), each test starting and ending on the main screen.
 
 // The fights take minutes of game time: at a device's pace from the main screen on (SecurityGuard checks it).
-public sealed class RiftGame : GuildGame { public RiftGame() : base("boss_hero") { Game.RealTime = true; Play.Notices(Game); } }
-public sealed class TowerGame : GuildGame { public TowerGame() : base("boss_hero") { Game.RealTime = true; Play.Notices(Game); } }
+public sealed class RiftGame : GuildGame { public RiftGame() : base("boss_hero") { Game.RealTime = true; } }
+public sealed class TowerGame : GuildGame { public TowerGame() : base("boss_hero") { Game.RealTime = true; } }
 
 public abstract class BossPlay : GuildPlay
 {
@@ -212,7 +212,7 @@ public class TowerTests : BossPlay, IClassFixture<TowerGame>
 }
 
 // The others join without PK (GameConfigs 1207, 30% each by chance): one with PK on may kill the lord before the boss dies.
-public sealed class WorldBossGame : GuildGame { public WorldBossGame() : base("boss_lord") { Game.RealTime = true; GameConfigConfig.Get(1207).Value = 0; Play.Notices(Game); } }
+public sealed class WorldBossGame : GuildGame { public WorldBossGame() : base("boss_lord") { Game.RealTime = true; GameConfigConfig.Get(1207).Value = 0; } }
 
 // The world boss's tests follow its schedule on the stand-in (real time): in the order of their names.
 public sealed class ByName : Xunit.Sdk.ITestCaseOrderer

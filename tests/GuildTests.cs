@@ -26,6 +26,7 @@ public abstract class GuildGame : IDisposable
         Game.Boot();
         Play.LoginAs(Game, userName);
         Game.Wait(5);   // the main screen takes touches once the stage is under way
+        Play.Notices(Game);
     }
 
     public void Dispose()

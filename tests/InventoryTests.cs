@@ -482,7 +482,7 @@ public class InventoryTests
             Tap(game, "Finger");
             Until(game, () => rookie.Guides.Contains(3), "the equipment tutorial done");
             Tap(game, "PowerUp");
-            Tap(game, "SkillPage");
+            Tap(game, "SkillPage#2");
             Form(game, "Finger");   // the first visit: the finger on upgrading all, nothing spent meanwhile
             var gold = rookie.Gold;
             game.Wait(3);

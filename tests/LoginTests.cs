@@ -343,7 +343,7 @@ public class LoginTests
     {
         Play.Run(game =>
         {
-            Play.LoginAs(game, "guild_c_lead");
+            Play.Enter(game, "guild_c_lead");
             Play.Press(game, "Guild", "GuildBox");
             Play.Until(game, "[UIGuildBoxForm]");
             Play.Press(game, "Close#2");

@@ -86,14 +86,6 @@ internal static class Play
         return screen;
     }
 
-    // Closes the day's banners (UIStartNotificationForm) once they show, as a player who has done the tutorials sees them at login.
-    internal static void CloseBanners(Game game)
-    {
-        Until(game, "[UIStartNotificationForm]");
-        for (int i = 0; i < 100 && game.Screen().Contains("[UIStartNotificationForm]"); i++)
-            if (!game.Press("Close")) game.Wait(0.1f);
-    }
-
     // Presses the buttons in turn, each once it shows (one shown a moment later is waited for), half a second apart.
     internal static void Press(Game game, params string[] names)
     {

@@ -24,7 +24,7 @@ public sealed class SocialGame : IDisposable
         Play.Until(Game, "[UIChapterStoryForm]");   // stage 1's story, once
         Game.Press("Close");
         for (int i = 0; i < 100 && Game.Screen().Contains("[UIChapterStoryForm]"); i++) Game.Wait(0.1f);
-        Play.CloseBanners(Game);
+        Play.Notices(Game);
         Game.RealTime = true;   // the class's play takes over a minute of game time: at a device's pace (SecurityGuard)
     }
 
@@ -355,8 +355,7 @@ public class GuildRedPacketTests
     {
         Play.Run((game, servers) =>
         {
-            Play.LoginAs(game, "guild_vice");
-            Play.CloseBanners(game);
+            Play.Enter(game, "guild_vice");
             var vice = servers.PlayerNamed("影舞者");
             var sent = servers.PlayerNamed("疾风射手").SentPackets[0];
             var money = vice.Money;

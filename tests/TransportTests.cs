@@ -119,7 +119,9 @@ public class TransportTests
             Assert.Equal(1, hero.Items[51]);       // two orders
             Assert.Equal(1, hero.Escorts);
             Assert.DoesNotContain("Go,", hub);      // no Go while the car is on the road
-            Press(game, "Cancel");
+            Press(game, "MyCar");
+            Assert.Contains("\"60级 押镖新手\"", Form(game, "UITransportInfoForm", "蓝色镖车"));
+            Press(game, "Close#2", "Cancel");
             Form(game, "UIConfirmForm", "取消押镖不返还任何消耗");
             Press(game, "Confirm");
             Form(game, "UITransportForm", "Go");

@@ -198,16 +198,17 @@ namespace GameServer
             return 0;
         }
 
-        // ?i=<uid>: {i: [car, double, permille a rob brings (GetMin-GetMax)], d: [uid, level, name, vip, power, 0, [role, class,
-        // suit, god weapon, wing, by excalibur, excalibur], 0, guild]}.
+        // ?i=<uid>: {i: [car, double, permille a rob brings (GetMin-GetMax; the own car's: what the robbers left)], d: [uid, level,
+        // name, vip, power, 0, [role, class, suit, god weapon, wing, by excalibur, excalibur], 0, guild]}.
         private JsonObject EscortInfo(Request request, Player player)
         {
             long.TryParse(request.Query["i"], out var uid);
             var owner = _players.Values.FirstOrDefault(p => p.Uid == uid && p.Created);
-            var error = owner == null ? 972 : Robbable(player, Settled(owner));
+            var error = owner == null || Settled(owner).Escort == null ? 972 : owner == player ? 0 : Robbable(player, owner);
             if (error != 0 && error != 975 && error != 976) return Err(error);
             var row = Row("Escorts", owner.Escort.Car);
-            var ratio = (int)Math.Round(1000 * ((double)row["GetMin"] + _random.NextDouble() * ((double)row["GetMax"] - (double)row["GetMin"])));
+            var ratio = owner == player ? 1000 - owner.Escort.Lost
+                : (int)Math.Round(1000 * ((double)row["GetMin"] + _random.NextDouble() * ((double)row["GetMax"] - (double)row["GetMin"])));
             player.RobOffer = (uid, ratio);
             var role = owner.RoleList().FirstOrDefault();
             return Ok(new JsonObject

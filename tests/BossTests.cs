@@ -334,6 +334,43 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Assert.Equal(money - 10, Lord.Money);
         Home();
     }
+
+    // The rank boss's and then the damage boss's 15 minutes cut short on the stand-in: the damage boss's lobby shows its three
+    // tiers (its rows from its Id on, going down), and each fighter's mail pays the tier of his damage.
+    [Fact]
+    public void Boss6TheDamageBossShowsItsThreeTiersAndMailsTheTierOfEachDamage()
+    {
+        EndBoss();
+        for (int i = 0; i < 10 && !Game.Screen().Contains("\"混沌泰坦  60级\""); i++)   // the game learns of it from the servers' news
+        {
+            Home();
+            Press("Rift");
+            Home();
+            Press("LimitBoss");
+        }
+        Form("UIBossForm", "\"混沌泰坦  60级\"");
+        Press("Reward");
+        Form("UIBossDamageRewardForm", "\"50000以上\"  \"150\"  \"200000\"  \"10000-49999\"  \"50\"  \"100000\"  \"1-9999\"  \"50000\"");
+        Back();
+        for (int i = 0; i < 60 && !Game.Screen().Contains("[UIBossFightForm]"); i++)
+        {
+            Game.Press("Start");
+            Game.Wait(1);
+        }
+        Game.Wait(10);
+        EndBoss();
+        var end = Await("[UIBossEndForm]", 60);
+        var mail = Lord.Mails.Single(m => m.Pretype == 302);
+        Assert.Contains("\"" + mail.Items.Last()[2] + "\"", end.Substring(end.IndexOf("[UIBossEndForm]")));
+        Assert.Equal(new[] { 4L, 9001, 50000 }, Servers.PlayerNamed("屠龙勇士").Mails.Single(m => m.Pretype == 302).Items.Single());   // 8000
+        Home();
+    }
+
+    private void EndBoss()
+    {
+        var boss = typeof(GameServers).GetField("_worldBoss", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        ((WorldBossFight)boss.GetValue(Servers)).CloseAt = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+    }
 }
 
 public sealed class GuildBossGame : GuildGame { public GuildBossGame() : base("guild_lead") { } }

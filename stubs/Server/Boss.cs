@@ -392,14 +392,14 @@ namespace GameServer
 
         // The ended boss's rewards by mail: by place (a growth boss's Reward if killed, else RewardFail, times its
         // RewardRate; its killer also the row Tid/100*100+99) or by damage (BossInfiniteDamageRewards), the rows of a boss
-        // starting at its own Id (a growth boss's at Tid/100*100+1) up to where the places start again.
+        // starting at its own Id (a growth boss's at Tid/100*100+1) up to where the places (the damages: going down) start again.
         private void BossRewards(WorldBossFight boss)
         {
             var name = (string)Row("Monsters", (int)BossRow(boss)["BossId"])["MonsterName"];
             var ranking = boss.Ranking();
             var byDamage = boss.HpType == 1 && (int)BossRow(boss)["RewardType"] == 2;
             var table = boss.HpType == 2 ? "BossGrowthRankRewards" : byDamage ? "BossInfiniteDamageRewards" : "BossInfiniteRankRewards";
-            var rows = BossRewardRows(table, boss.HpType == 2 ? boss.Tid / 100 * 100 + 1 : boss.Tid, byDamage ? "DamageMin" : "RankMin");
+            var rows = BossRewardRows(table, boss.HpType == 2 ? boss.Tid / 100 * 100 + 1 : boss.Tid, byDamage ? "DamageMin" : "RankMin", byDamage ? -1 : 1);
             var rate = boss.HpType == 2 ? (double)BossRow(boss)["RewardRate"] : 1;
             for (int i = 0; i < ranking.Count; i++)
             {
@@ -415,11 +415,11 @@ namespace GameServer
             if (killer != null) SendMail(killer, 303, new[] { name }, BossRewardItems(Row(table, boss.Tid / 100 * 100 + 99)["Reward"], rate));
         }
 
-        // A boss's rows of a reward table: from its first row on, while the places (or damages) go up.
-        private List<JsonNode> BossRewardRows(string table, int first, string key)
+        // A boss's rows of a reward table: from its first row on, while the places go up (order 1; the damages down: -1).
+        private List<JsonNode> BossRewardRows(string table, int first, string key, int order)
         {
             var rows = _tables[table].AsArray().OrderBy(r => (int)r["Id"]).SkipWhile(r => (int)r["Id"] != first).ToList();
-            return rows.Take(1).Concat(rows.Zip(rows.Skip(1)).TakeWhile(p => (double)p.Second[key] > (double)p.First[key]).Select(p => p.Second)).ToList();
+            return rows.Take(1).Concat(rows.Zip(rows.Skip(1)).TakeWhile(p => order * (double)p.Second[key] > order * (double)p.First[key]).Select(p => p.Second)).ToList();
         }
 
         // [form, id, amount] triples as mail attachments [form, id, amount].

@@ -47,6 +47,14 @@ public class MainTests
             var main = Play.Until(game, "\"角色达到70级\"");
             Assert.Contains("\"5020\"", main);
             Assert.Contains("<color=#FF0000FF>60</color>/70", main);
+            Assert.True(game.Press("Pet"));
+            Play.Until(game, "[UIPetForm]");
+            game.Back();                                         // UIMainForm's only handling: the exit question, over the popup
+            var exit = Play.Until(game, "[UIExitForm]");
+            Assert.True(exit.IndexOf("[UIExitForm]") > exit.IndexOf("[UIPetForm]"));
+            var closes = Regex.Matches(game.Screen(), @"\bClose\b").Count;
+            Assert.True(game.Press("Close#" + closes) && game.Press("Close#" + (closes - 1)));   // the question's, then the pet form's
+            Assert.DoesNotContain("[UIPetForm]", game.Screen());
         });
     }
 

@@ -258,8 +258,9 @@ public class TransportTests
             var rank = Form(game, "UIDefenceRewardForm", "守城勇士丙");
             Assert.Contains("\"1\"  \"守城勇士甲\"  \"400\"  \"2\"  \"守城勇士乙\"  \"250\"", rank);
             Assert.Contains("\"第1名\"  \"200\"  \"500000\"", rank);   // a won event's rewards
-            Press(game, "Close#2", "SkipElite");                 // back in the lobby the skip is bought
+            Press(game, "Close#2", "SkipElite", "Rank#2", "Close#2");   // ticked in the lobby, bought once the lobby is back on top
             Form(game, "UIDefendHomeForm", "SkipElite(on)");
+            for (int i = 0; i < 50 && hero.DefendSkip == 0; i++) game.Wait(0.1f);   // the toggle shows on before the servers' answer
             Assert.Equal(1, hero.DefendSkip);
             Assert.Equal(200 - 20 - 20, hero.Money);
             Press(game, "Start");

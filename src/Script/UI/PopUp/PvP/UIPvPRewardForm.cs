@@ -47,12 +47,12 @@ namespace Assets.Scripts.UI.PopUp.PvP
         {
             base.OnFormShow(param);
             _rankText.text = GameConst.StringMyRankText + MonoBehaviourSingleton<PkManager>.Instance.ArenaRank;
-            for (var i = 0; i < _keys.Length; i++)   // a tier: the rivals' levels below its TopLevel, and a win's gold, exp and chest
+            for (int i = 0, from = 1; i < _keys.Length; i++)   // a tier: the rivals' levels from the last tier's TopLevel to below its own, and a win's gold, exp and chest
             {
                 DuelRewardConfig reward = DuelRewardConfig.Get(_keys[i]);
-                int from = i == 0 ? 1 : DuelRewardConfig.Get(_keys[i - 1]).TopLevel;
                 _arenaRewardBars[i].Init(string.Format(GameConst.StringPlayerLevelText, from + "-" + (reward.TopLevel - 1)),
                     ItemTransformer.TransformItems(new[] { 4, 9001, reward.Gold, 4, 9003, reward.Exp, 3, reward.ChestID, 1 }));
+                from = reward.TopLevel;
             }
 
             _gridLayoutGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _keys.Length * (_gridLayoutGroup.cellSize.y + _gridLayoutGroup.spacing.y));

@@ -41,6 +41,8 @@ public sealed class NoGuildGame : GuildGame { public NoGuildGame() : base("guild
 public sealed class GuildLeaderGame : GuildGame { public GuildLeaderGame() : base("guild_lead") { } }
 public sealed class GuildWarGame : GuildGame { public GuildWarGame() : base("guild_lead") { } }
 public sealed class GuildStoreGame : GuildGame { public GuildStoreGame() : base("guild_c_lead") { } }
+// The boss fights at a device's pace (SecurityGuard checks it).
+public sealed class GuildViceGame : GuildGame { public GuildViceGame() : base("guild_vice") { Game.RealTime = true; } }
 
 public abstract class GuildPlay
 {
@@ -125,7 +127,7 @@ public class NoGuildTests : GuildPlay, IClassFixture<NoGuildGame>
     public NoGuildTests(NoGuildGame guild) : base(guild) { }
 
     [Fact]
-    public void ListSearchApplyThenCreateRefusingBadNames()
+    public void ListSearchApplyThenCreateRefusingBadNamesAndDismiss()
     {
         var player = Servers.PlayerNamed("流浪剑客");
         Press("Guild");
@@ -157,6 +159,13 @@ public class NoGuildTests : GuildPlay, IClassFixture<NoGuildGame>
         Assert.Equal((player.Uid, 3), guild.Members.Single());
         Assert.Equal(300, player.Money);
         Assert.DoesNotContain(player.Uid, Servers.GuildNamed("星辰殿").Applicants);
+
+        Press("GuildMember", "Exit");   // alone in it, its chairman may dismiss it
+        Form("UITipsPopForm", "\"确定解散公会吗？\"  \"确定\"  \"取消\"");
+        Press("Confirm");
+        Play.Until(Game, "\"公会已解散\"");
+        Assert.Null(Servers.GuildNamed("风云阁"));
+        Assert.Null(player.Guild);
         Home();
     }
 }
@@ -395,6 +404,77 @@ public class GuildStoreTests : GuildPlay, IClassFixture<GuildStoreGame>
         Form("UIGuildBattleForm", "\"星辰之主\"  \"32000\"  \"3/3\"");
         Assert.Equal("星辰殿", flames.Enemy.Name);
         Assert.Equal(6500, flames.Money);
+        Home();
+    }
+}
+
+// The vice chairman: the guild bosses he calls, then his leaving, in the order of their names.
+[Collection("Boot")]
+[TestCaseOrderer("ByName", "Tests")]
+public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
+{
+    public GuildViceTests(GuildViceGame guild) : base(guild) { }
+
+    private Player Vice { get { return Servers.PlayerNamed("影舞者"); } }
+
+    // Calls the first boss not called yet and fights it, the stand-in's boss at hand.
+    private GuildBossFight Fight()
+    {
+        Open("GuildBoss");
+        Press("Call");
+        Enter("Challenge", "UIGuildBossForm");
+        Form("UIBossFightForm");
+        return Dragons.Bosses.Last();
+    }
+
+    [Fact]
+    public void Boss1KilledDiesAfterItsLiveTimeAndPaysTheWinRewardOnce()
+    {
+        var boss = Fight();
+        boss.Damages[Servers.PlayerNamed("龙骑士").Uid] = boss.Hp - 100;   // the chairman's, before
+        boss.CloseAt -= 280;   // as called 280 s before: dying 20 s more, to GameConfigs 1604 (300 s) after its call
+        boss.LiveUntil -= 280;
+        Play.Until(Game, "\"首领即将倒下");
+        Play.Until(Game, "\"首领已被讨伐\"");
+        Gone("[UIBossFightForm]");   // back at the stage, its last damage reports sent, the forms it left show again
+        Form("UIGuildBossForm", "\"狼王巢穴\"  \"首领已被击杀\"  \"30000\"  \"100\"  \"0%\"");
+        var gold = Vice.Gold;
+        Press("GetReward");
+        Form("UIRewardItemsForm", "\"30000\"");
+        Assert.Equal(gold + 30000, Vice.Gold);
+        Back();
+        Assert.Equal(0, Count(Form("UIGuildBossForm"), "GetReward"));
+        Home();
+    }
+
+    [Fact]
+    public void Boss2EscapedPaysTheJoinReward()
+    {
+        var boss = Fight();
+        boss.CloseAt = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5;   // its Time, cut short
+        Gone("[UIBossFightForm]");
+        Form("UIGuildBossForm", "\"熔岩魔窟\"  \"首领已被击杀\"");
+        var gold = Vice.Gold;
+        Press("GetReward");
+        Form("UIRewardItemsForm", "\"20000\"");
+        Assert.Equal(gold + 20000, Vice.Gold);
+        Home();
+    }
+
+    [Fact]
+    public void LeaveIsAskedThenTheGuildGoes()
+    {
+        Open("GuildMember");
+        Press("Exit");
+        Form("UITipsPopForm", "\"退出公会后1小时内不能加入其他公会，确定退出吗？\"");
+        Press("Cancel");
+        Gone("[UITipsPopForm]");
+        Assert.Contains(Dragons.Members, m => m.Uid == Vice.Uid);
+        Press("Exit", "Confirm");
+        Play.Until(Game, "\"已退出公会\"");
+        Assert.DoesNotContain(Dragons.Members, m => m.Uid == Vice.Uid);
+        Press("Guild");
+        Form("UINoGuildForm", "\"龙之谷\"  \"4/20\"");
         Home();
     }
 }

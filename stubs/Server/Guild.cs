@@ -36,16 +36,20 @@ namespace GameServer
         public readonly List<GuildBossFight> Bosses = new List<GuildBossFight>();   // the bosses called
     }
 
-    // A guild boss called (GuildDungeons Config): its fighters' damage, until its Time is up.
+    // A guild boss called (GuildDungeons Config): its fighters' damage, until its Time is up. Its Hp emptied, it is dying
+    // (still fought) until GameConfigs 1604 (GuildBossLiveTime) after its call, then dead.
     public class GuildBossFight
     {
         public int Id;
         public int Config;
         public long Hp;
         public long CloseAt;
+        public long LiveUntil;
         public readonly Dictionary<long, long> Damages = new Dictionary<long, long>();
 
         public long Total => Damages.Values.Sum();
+
+        public bool IsDead(long now) => CloseAt <= now || Total >= Hp && LiveUntil <= now;
     }
 
     public partial class Player
@@ -123,7 +127,7 @@ namespace GameServer
             _routes["/guild/boss"] = r => WithPlayer(r, p => InGuild(p, g => Ok(new JsonObject
             {
                 ["c"] = Now(),
-                ["d"] = new JsonArray(g.Bosses.Select(b => (JsonNode)new JsonArray(b.Id, b.Config, b.Total >= b.Hp ? 1 : 0, b.Total, b.CloseAt)).ToArray()),
+                ["d"] = new JsonArray(g.Bosses.Select(b => (JsonNode)new JsonArray(b.Id, b.Config, b.Total >= b.Hp ? 1 : b.CloseAt <= Now() ? 3 : 0, b.Total, b.CloseAt)).ToArray()),
             })));
             _routes["/guild/call"] = GuildBossCall;
             _routes["/guild/reward"] = GuildBossReward;
@@ -1002,16 +1006,16 @@ namespace GameServer
                 guild.Money -= (int)row["ConsumeFund"];
                 guild.Bosses.RemoveAll(b => b.Config == (int)row["Id"]);
                 foreach (var member in guild.Members) PlayerByUid(member.Uid).GuildBossRewards.Remove((int)row["Id"]);
-                var boss = new GuildBossFight { Id = _nextBossId++, Config = (int)row["Id"], Hp = (long)row["Hp"], CloseAt = Now() + (int)row["Time"] };
+                var boss = new GuildBossFight { Id = _nextBossId++, Config = (int)row["Id"], Hp = (long)row["Hp"], CloseAt = Now() + (int)row["Time"], LiveUntil = Now() + Config(1604) };
                 guild.Bosses.Add(boss);
                 Event(guild.Events, 11, player.Name, boss.Config);
                 return Ok(new JsonObject { ["y"] = new JsonArray(guild.Money, boss.Id) });
             }));
         }
 
-        // What BossProgress reads: {b: {t: GuildDungeons Id, h: 2 (limited hp), s: BossStatus (0 alive, 2 dead, 3 ended),
-        // d: its damage, c: seconds to its end}, p: [the player's place, damage, 0, 0], r: the first [uid, frame*10000+avatar,
-        // name, damage], n: now}.
+        // What BossProgress reads: {b: {t: GuildDungeons Id, h: 2 (limited hp), s: BossStatus (0 alive, 1 dying: its Hp
+        // emptied, 3 ended), d: its damage, c: seconds to its end, e: seconds of dying left}, p: [the player's place, damage,
+        // 0, 0], r: the first [uid, frame*10000+avatar, name, damage], n: now}.
         private JsonObject GuildBossInfo(Player player, GuildBossFight boss)
         {
             var ranking = boss.Damages.OrderByDescending(d => d.Value).Select(d => d.Key).ToList();
@@ -1020,8 +1024,8 @@ namespace GameServer
             {
                 ["b"] = new JsonObject
                 {
-                    ["t"] = boss.Config, ["h"] = 2, ["s"] = boss.Total >= boss.Hp ? 2 : boss.CloseAt <= Now() ? 3 : 0, ["d"] = boss.Total,
-                    ["c"] = Math.Max(0, boss.CloseAt - Now()),
+                    ["t"] = boss.Config, ["h"] = 2, ["s"] = boss.Total >= boss.Hp ? 1 : boss.CloseAt <= Now() ? 3 : 0, ["d"] = boss.Total,
+                    ["c"] = Math.Max(0, boss.CloseAt - Now()), ["e"] = Math.Max(0, boss.LiveUntil - Now()),
                 },
                 ["p"] = new JsonArray(ranking.IndexOf(player.Uid) + 1, boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0, 0, 0),
                 ["r"] = first == null ? null : new JsonArray(first.Uid, 10000 + first.Avatar, first.Name, boss.Damages[first.Uid]),
@@ -1036,7 +1040,7 @@ namespace GameServer
             return WithPlayer(request, player => InGuild(player, guild =>
             {
                 var boss = guild.Bosses.FirstOrDefault(b => b.Id.ToString() == request.Query["b"]);
-                if (boss == null || boss.CloseAt <= Now() || boss.Total >= boss.Hp) return Err(916);
+                if (boss == null || boss.IsDead(Now())) return Err(916);
                 if (player.GuildBossTimes < Config(1605)) player.GuildBossTimes++;
                 else if (Take(player, 9002, (long)(Math.Pow(Config(1609), player.GuildBossBought) * Config(1608)))) player.GuildBossBought++;
                 else return Err(810);
@@ -1047,8 +1051,8 @@ namespace GameServer
             }));
         }
 
-        // ?b=<boss id>&v=<damage>, the fight token in the "token" header: the damage dealt since the last report (the boss
-        // dies at its Hp). 847: not in its fight, 916: it takes no damage any more. ret {}.
+        // ?b=<boss id>&v=<damage>, the fight token in the "token" header: the damage dealt since the last report (counted
+        // while it is dying too). 847: not in its fight, 916: it is dead or gone. ret {}.
         private JsonObject GuildBossDamage(Request request)
         {
             return WithPlayer(request, player =>
@@ -1056,7 +1060,7 @@ namespace GameServer
                 var boss = GuildBoss(request);
                 if (boss == null || player.WarFight.Token == null || request.Headers["token"] != player.WarFight.Token
                     || !long.TryParse(request.Query["v"], out var damage) || damage <= 0) return Err(847);
-                if (boss.CloseAt <= Now() || boss.Total >= boss.Hp) return Err(916);
+                if (boss.IsDead(Now())) return Err(916);
                 boss.Damages[player.Uid] = (boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0) + damage;
                 return Ok(new JsonObject());
             });
@@ -1070,7 +1074,7 @@ namespace GameServer
             {
                 var config = int.Parse(request.Query["i"] ?? "0");
                 var boss = guild.Bosses.FirstOrDefault(b => b.Config == config);
-                if (boss == null || !boss.Damages.ContainsKey(player.Uid) || boss.CloseAt > Now() && boss.Total < boss.Hp) return Err(945);
+                if (boss == null || !boss.Damages.ContainsKey(player.Uid) || !boss.IsDead(Now())) return Err(945);
                 if (player.GuildBossRewards.Contains(config)) return Err(994);
                 player.GuildBossRewards.Add(config);
                 var reward = JsonNode.Parse((string)Row("GuildDungeons", config)[boss.Total >= boss.Hp ? "WinReward" : "JoinReward"]).AsArray();

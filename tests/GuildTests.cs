@@ -432,8 +432,8 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
     {
         var boss = Fight();
         boss.Damages[Servers.PlayerNamed("龙骑士").Uid] = boss.Hp - 100;   // the chairman's, before
-        boss.CloseAt -= 280;   // as called 280 s before: dying 20 s more, to GameConfigs 1604 (300 s) after its call
-        boss.LiveUntil -= 280;
+        boss.CloseAt -= 100;   // as called 100 s before: dying 20 s more, to GameConfigs 1604 (120 s) after its call
+        boss.LiveUntil -= 100;
         Play.Until(Game, "\"首领即将倒下");
         Play.Until(Game, "\"首领已被讨伐\"");
         Gone("[UIBossFightForm]");   // back at the stage, its last damage reports sent, the forms it left show again

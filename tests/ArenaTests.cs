@@ -134,10 +134,14 @@ public class ArenaTests : IClassFixture<ArenaGame>
     public void PkRankingRewardsAndRevengeList()
     {
         Home();
+        PkTries(10);
+        _hero.PkEnemies.Clear();
+        Press("Pk", "Enemy");
+        var none = Form("UIPvPEnemyForm");
+        Assert.True(none.Contains("\"暂无仇人\"") && !none.Contains("EnemyBar"), none);   // no row, the no-enemy text
+        Press("Close#2");
         var rival = _servers.PlayerNamed("擂台射手");
-        if (!_hero.PkEnemies.Contains(rival.Uid)) _hero.PkEnemies.Add(rival.Uid);   // he beat the player when he attacked him
-        Press("Pk");
-        Form("UIPvPForm");
+        _hero.PkEnemies.Add(rival.Uid);   // he beat the player when he attacked him
         Press("Rank#2");
         var rank = Form("UIPvPRankForm");
         Assert.True(rank.IndexOf("\"擂台剑圣\"") < rank.IndexOf("\"擂台法神\""), rank);   // 60 points before 40
@@ -145,6 +149,9 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Assert.Contains("\"第1名\"  \"500\"  \"100000\"  \"第2-3名\"", Form("UIRankRewardForm"));
         Press("Close#3", "Close#2", "Enemy");
         Assert.Contains("\"擂台射手\"  \"62级\"", Form("UIPvPEnemyForm"));
+        Press("EnemyBar");   // his row challenges him
+        Fight("UIPvPWinForm", "UIPvPFailedForm");
+        Assert.Equal(rival.Name, (string)_hero.PkRecords.Last()[2]);
         Home();
     }
 

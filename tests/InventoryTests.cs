@@ -352,9 +352,12 @@ public class InventoryTests
             Assert.Equal(110601, red.ItemId);
             Assert.Equal(6, red.Quality);
             Assert.Equal(70, hero.Items[34]);
+            Assert.DoesNotContain("\"龙鳞武器\"", Form(game, "UIMakeEquipmentForm", "星辰武器"));   // the made slot: its upgrade texts only
             Tap(game, "LevelUpButton");
             Play.Until(game, "等级不足");
             Assert.Equal(red.Id, role.Slots[0]);
+            Tap(game, "RedSlot2");
+            Assert.DoesNotContain("星辰武器", Form(game, "UIMakeEquipmentForm", "龙鳞戒指"));   // the ring to make: its make texts only
             Tap(game, "Close");
             Tap(game, "Mail");
             Tap(game, "ReceiveAll");

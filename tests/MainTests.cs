@@ -133,6 +133,12 @@ public class MainTests
             Assert.Contains("red dots: Mail", Play.Until(game, "red dots:"));   // an unclaimed mail: the servers' red dot
             Play.Press(game, "Mail", "ButtonReceive");                    // the main screen takes presses after the summary
             Play.Until(game, "\"挂机的法师\"  \"150\"");                          // the mail's 50 diamonds
+            Play.Press(game, "Close");                                    // the main screen asks the red dots again
+            game.Wait(2);                                                 // no mail left to claim: no dot
+            Assert.DoesNotContain(" Mail,", game.Screen().Split('\n').First(l => l.StartsWith("  red dots:")) + ",");
+            servers.PlayerNamed("挂机的法师").Mails.Add(new GameServer.Mail { Title = "补偿", Items = { new long[] { 4, 9002, 10 } } });
+            game.Wait(60);
+            Play.Until(game, "red dots: Mail");                           // a new one: the dot again at the next asking (every 60 s)
 
             var again = new Game();                                       // the same device, the same day: no banners
             again.Boot();

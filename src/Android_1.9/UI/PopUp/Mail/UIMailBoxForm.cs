@@ -5,6 +5,7 @@ using Assets.Scripts.General;
 using Assets.Scripts.UI.Base;
 using Assets.Scripts.UI.Customs;
 using Assets.Scripts.UI.Event;
+using Assets.Scripts.UI.RedDotTip;
 using Assets.Scripts.UI.Tips;
 using LitJson;
 using UnityEngine;
@@ -165,6 +166,8 @@ namespace Assets.Scripts.UI.PopUp.Mail
                 item.State = 2;
                 RefreshItem(item);
             }
+            if (!_mailItems.Exists(mail => mail.gameObject.activeSelf && mail.HaveAttachment))
+                MonoBehaviourSingleton<RedTipControl>.Instance.SetServerRedDotDirty(RedDotType.MailRed);   // off, and asked again
             ShowSelected();
         }
 

@@ -721,14 +721,14 @@ namespace GameServer
             });
         }
 
-        // Diamonds spent in the activity, ranked: {l: the first ten [uid, level, name, level, amount], m: [place (0: none), amount]}.
+        // Diamonds spent in the activity, ranked: {l: the first ten [uid, level, name, power, amount], m: [place (0: none), amount]}.
         private JsonObject ConsumeRanking(Player player, Activity activity)
         {
             var ranked = ConsumeRanked(activity);
             var place = ranked.FindIndex(e => e.Player == player) + 1;
             return new JsonObject
             {
-                ["l"] = new JsonArray(ranked.Take(10).Select(e => (JsonNode)new JsonArray(e.Player.Uid, e.Player.Level, e.Player.Name, e.Player.Level, e.Spent)).ToArray()),
+                ["l"] = new JsonArray(ranked.Take(10).Select(e => (JsonNode)new JsonArray(e.Player.Uid, e.Player.Level, e.Player.Name, Power(e.Player), e.Spent)).ToArray()),
                 ["m"] = new JsonArray(place, Spent(player, activity)),
             };
         }

@@ -152,6 +152,7 @@ public class ArenaTests : IClassFixture<ArenaGame>
         Press("EnemyBar");   // his row challenges him
         Fight("UIPvPWinForm", "UIPvPFailedForm");
         Assert.Equal(rival.Name, (string)_hero.PkRecords.Last()[2]);
+        Form("UIPvPForm");   // back to the hub
         Home();
     }
 

@@ -427,6 +427,21 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
         return Dragons.Bosses.Last();
     }
 
+    // Back at the stage after the fight (its last damage reports sent), the boss list it left shows again with the boss
+    // gone: its GetReward pays the gold once.
+    private void Rewarded(string boss, long gold)
+    {
+        Gone("[UIBossFightForm]");
+        Form("UIGuildBossForm", boss);
+        var before = Vice.Gold;
+        Press("GetReward");
+        Form("UIRewardItemsForm", "\"" + gold + "\"");
+        Assert.Equal(before + gold, Vice.Gold);
+        Back();
+        Assert.Equal(0, Count(Form("UIGuildBossForm"), "GetReward"));
+        Home();
+    }
+
     [Fact]
     public void Boss1KilledDiesAfterItsLiveTimeAndPaysTheWinRewardOnce()
     {
@@ -436,15 +451,7 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
         boss.LiveUntil -= 100;
         Play.Until(Game, "\"首领即将倒下");
         Play.Until(Game, "\"首领已被讨伐\"");
-        Gone("[UIBossFightForm]");   // back at the stage, its last damage reports sent, the forms it left show again
-        Form("UIGuildBossForm", "\"狼王巢穴\"  \"首领已被击杀\"  \"30000\"  \"100\"  \"0%\"");
-        var gold = Vice.Gold;
-        Press("GetReward");
-        Form("UIRewardItemsForm", "\"30000\"");
-        Assert.Equal(gold + 30000, Vice.Gold);
-        Back();
-        Assert.Equal(0, Count(Form("UIGuildBossForm"), "GetReward"));
-        Home();
+        Rewarded("\"狼王巢穴\"  \"首领已被击杀\"  \"30000\"  \"100\"  \"0%\"", 30000);
     }
 
     [Fact]
@@ -452,13 +459,7 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
     {
         var boss = Fight();
         boss.CloseAt = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5;   // its Time, cut short
-        Gone("[UIBossFightForm]");
-        Form("UIGuildBossForm", "\"熔岩魔窟\"  \"首领已被击杀\"");
-        var gold = Vice.Gold;
-        Press("GetReward");
-        Form("UIRewardItemsForm", "\"20000\"");
-        Assert.Equal(gold + 20000, Vice.Gold);
-        Home();
+        Rewarded("\"熔岩魔窟\"  \"首领已被击杀\"", 20000);   // the join reward
     }
 
     [Fact]

@@ -50,6 +50,9 @@ namespace GameServer
         public long Total => Damages.Values.Sum();
 
         public bool IsDead(long now) => CloseAt <= now || Total >= Hp && LiveUntil <= now;
+
+        // BossStatus as the client reads it: 0 alive, 1 its Hp emptied (dying, then dead by the client's clock), 3 ended.
+        public int Status(long now) => Total >= Hp ? 1 : CloseAt <= now ? 3 : 0;
     }
 
     public partial class Player
@@ -127,7 +130,7 @@ namespace GameServer
             _routes["/guild/boss"] = r => WithPlayer(r, p => InGuild(p, g => Ok(new JsonObject
             {
                 ["c"] = Now(),
-                ["d"] = new JsonArray(g.Bosses.Select(b => (JsonNode)new JsonArray(b.Id, b.Config, b.Total >= b.Hp ? 1 : b.CloseAt <= Now() ? 3 : 0, b.Total, b.CloseAt)).ToArray()),
+                ["d"] = new JsonArray(g.Bosses.Select(b => (JsonNode)new JsonArray(b.Id, b.Config, b.Status(Now()), b.Total, b.CloseAt)).ToArray()),
             })));
             _routes["/guild/call"] = GuildBossCall;
             _routes["/guild/reward"] = GuildBossReward;
@@ -1024,7 +1027,7 @@ namespace GameServer
             {
                 ["b"] = new JsonObject
                 {
-                    ["t"] = boss.Config, ["h"] = 2, ["s"] = boss.Total >= boss.Hp ? 1 : boss.CloseAt <= Now() ? 3 : 0, ["d"] = boss.Total,
+                    ["t"] = boss.Config, ["h"] = 2, ["s"] = boss.Status(Now()), ["d"] = boss.Total,
                     ["c"] = Math.Max(0, boss.CloseAt - Now()), ["e"] = Math.Max(0, boss.LiveUntil - Now()),
                 },
                 ["p"] = new JsonArray(ranking.IndexOf(player.Uid) + 1, boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0, 0, 0),

@@ -417,12 +417,17 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
 
     private Player Vice { get { return Servers.PlayerNamed("影舞者"); } }
 
-    // Calls the first boss not called yet and fights it, the stand-in's boss at hand.
+    // Calls the first boss not called yet and fights it (by a bought try once the day's are used), the stand-in's boss at hand.
     private GuildBossFight Fight()
     {
         Open("GuildBoss");
         Press("Call");
-        Enter("Challenge", "UIGuildBossForm");
+        for (int i = 0; i < 5 && Game.Screen().Contains("[UIGuildBossForm]"); i++)   // as BossPlay.Enter
+        {
+            Press("Challenge");
+            if (Game.Screen().Contains("[UIConfirmForm]")) Press("Confirm");
+            Game.Wait(1);
+        }
         Form("UIBossFightForm");
         return Dragons.Bosses.Last();
     }
@@ -455,11 +460,28 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
     }
 
     [Fact]
-    public void Boss2EscapedPaysTheJoinReward()
+    public void Boss2BoughtTryIsPaidOnScreenAndEscapedPaysTheJoinReward()
     {
+        Vice.GuildBossTimes = 3;   // the day's tries (GameConfigs 1605) used: the next is bought for 50 diamonds
+        var money = Vice.Money;
         var boss = Fight();
+        Assert.Equal(money - 50, Vice.Money);
+        Form("UIMainForm", "\"影舞者\"  \"" + (money - 50) + "\"");
         boss.CloseAt = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 5;   // its Time, cut short
         Rewarded("\"熔岩魔窟\"  \"首领已被击杀\"", 20000);   // the join reward
+    }
+
+    [Fact]
+    public void Boss3KilledByTheChairmanAlonePaysTheMemberWhoDidNotFightOnce()
+    {
+        var now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        var boss = new GuildBossFight { Id = 99, Config = 1, Hp = 200000, CloseAt = now + 3000, LiveUntil = now - 1 };
+        boss.Damages[Servers.PlayerNamed("龙骑士").Uid] = boss.Hp;   // called again by the chairman and killed alone
+        Dragons.Bosses.RemoveAll(b => b.Config == 1);
+        Vice.GuildBossRewards.Remove(1);
+        Dragons.Bosses.Add(boss);
+        Open("GuildBoss");
+        Rewarded("\"狼王巢穴\"  \"首领已被击杀\"", 30000);
     }
 
     [Fact]

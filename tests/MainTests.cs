@@ -136,7 +136,7 @@ public class MainTests
             Play.Press(game, "Close");                                    // the main screen asks the red dots again
             game.Wait(2);                                                 // no mail left to claim: no dot
             Assert.DoesNotContain(" Mail,", game.Screen().Split('\n').First(l => l.StartsWith("  red dots:")) + ",");
-            servers.PlayerNamed("挂机的法师").Mails.Add(new GameServer.Mail { Title = "补偿", Items = { new long[] { 4, 9002, 10 } } });
+            servers.PlayerNamed("挂机的法师").Mails.Add(new GameServer.Mail { Title = "公告", Content = "今晚维护。" });
             game.Wait(60);
             Play.Until(game, "red dots: Mail");                           // a new one: the dot again at the next asking (every 60 s)
 
@@ -148,6 +148,13 @@ public class MainTests
             again.Wait(5);
             Assert.DoesNotContain("[UIStartNotificationForm]", again.Screen());
             Assert.DoesNotContain("[UIOfflineRewardForm]", again.Screen());   // away for seconds only
+            Assert.Contains("red dots: Mail", again.Screen());           // the unread one
+            Play.Press(again, "Mail", "ButtonSelect#2");                  // read, the last unread: no dot at once
+            Play.Until(again, "\"今晚维护。\"");
+            Assert.DoesNotContain(" Mail,", again.Screen().Split('\n').First(l => l.StartsWith("  red dots:")) + ",");
+            Play.Press(again, "Close");
+            again.Wait(61);                                               // nor at the next asking
+            Assert.DoesNotContain(" Mail,", again.Screen().Split('\n').First(l => l.StartsWith("  red dots:")) + ",");
         });
     }
 

@@ -1037,7 +1037,7 @@ namespace GameServer
         }
 
         // ?b=<boss id>: a challenge of the player's guild's boss: GameConfigs 1605 a day, then each bought for 1608 * 1609^bought
-        // diamonds (counts for guild task 3). 916: not up, 810: too few diamonds. ret {t: fight token, z: tokens}.
+        // diamonds (counts for guild task 3). 916: not up, 810: too few diamonds. ret {t: fight token, d: [tokens]} (AddItemByJson's list).
         private JsonObject GuildBossEnter(Request request)
         {
             return WithPlayer(request, player => InGuild(player, guild =>
@@ -1050,7 +1050,7 @@ namespace GameServer
                 Progress(player, guild, 3);
                 player.WarFight = (0, new long[0], Guid.NewGuid().ToString("N"));
                 boss.Damages[player.Uid] = boss.Damages.TryGetValue(player.Uid, out var d) ? d : 0;
-                return Ok(new JsonObject { ["t"] = player.WarFight.Token, ["z"] = TokensJson(player) });
+                return Ok(new JsonObject { ["t"] = player.WarFight.Token, ["d"] = new JsonArray(TokensJson(player)) });
             }));
         }
 
@@ -1069,15 +1069,15 @@ namespace GameServer
             });
         }
 
-        // ?i=<GuildDungeons Id>: once the boss is dead or gone, the reward of one who fought it: WinReward if killed, else
-        // JoinReward. 945: none to claim, 994: claimed. ret {y: the bosses whose reward the player took, d: the reward list}.
+        // ?i=<GuildDungeons Id>: once the boss is dead or gone, the reward of each member of the guild: WinReward if killed,
+        // else JoinReward. 945: none to claim, 994: claimed. ret {y: the bosses whose reward the player took, d: the reward list}.
         private JsonObject GuildBossReward(Request request)
         {
             return WithPlayer(request, player => InGuild(player, guild =>
             {
                 var config = int.Parse(request.Query["i"] ?? "0");
                 var boss = guild.Bosses.FirstOrDefault(b => b.Config == config);
-                if (boss == null || !boss.Damages.ContainsKey(player.Uid) || !boss.IsDead(Now())) return Err(945);
+                if (boss == null || !boss.IsDead(Now())) return Err(945);
                 if (player.GuildBossRewards.Contains(config)) return Err(994);
                 player.GuildBossRewards.Add(config);
                 var reward = JsonNode.Parse((string)Row("GuildDungeons", config)[boss.Total >= boss.Hp ? "WinReward" : "JoinReward"]).AsArray();

@@ -136,6 +136,7 @@ namespace Assets.Scripts.UI.PopUp.Mail
             }
             _selected.State = (int)jsonData[1];
             RefreshItem(_selected);
+            RefreshRedDot();
             ShowSelected();
         }
 
@@ -166,9 +167,17 @@ namespace Assets.Scripts.UI.PopUp.Mail
                 item.State = 2;
                 RefreshItem(item);
             }
-            if (!_mailItems.Exists(mail => mail.gameObject.activeSelf && mail.HaveAttachment))
-                MonoBehaviourSingleton<RedTipControl>.Instance.SetServerRedDotDirty(RedDotType.MailRed);   // off, and asked again
+            RefreshRedDot();
             ShowSelected();
+        }
+
+        /// <summary>
+        /// 没有未读或未领取的邮件时，邮件红点熄灭并重新向服务器询问
+        /// </summary>
+        private void RefreshRedDot()
+        {
+            if (!_mailItems.Exists(mail => mail.gameObject.activeSelf && (mail.State == 0 || mail.HaveAttachment)))
+                MonoBehaviourSingleton<RedTipControl>.Instance.SetServerRedDotDirty(RedDotType.MailRed);   // off, and asked again
         }
 
         private void RemoveBack(int code, JsonData jsonData)

@@ -14,12 +14,13 @@ public abstract class BossPlay : GuildPlay
     protected BossPlay(GuildGame game) : base(game) { }
 
     // Presses the form's button that starts a fight until the form is gone: while the idle stage's request is on its
-    // way the game changes no mode (the code's tip says so).
+    // way the game changes no mode (the code's tip says so). A prompt to buy the try is confirmed.
     protected void Enter(string button, string form)
     {
         for (int i = 0; i < 5 && Game.Screen().Contains("[" + form + "]"); i++)
         {
             Press(button);
+            if (Game.Screen().Contains("[UIConfirmForm]")) Press("Confirm");
             Game.Wait(1);
         }
     }

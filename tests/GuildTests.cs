@@ -422,12 +422,7 @@ public class GuildViceTests : BossPlay, IClassFixture<GuildViceGame>
     {
         Open("GuildBoss");
         Press("Call");
-        for (int i = 0; i < 5 && Game.Screen().Contains("[UIGuildBossForm]"); i++)   // as BossPlay.Enter
-        {
-            Press("Challenge");
-            if (Game.Screen().Contains("[UIConfirmForm]")) Press("Confirm");
-            Game.Wait(1);
-        }
+        Enter("Challenge", "UIGuildBossForm");
         Form("UIBossFightForm");
         return Dragons.Bosses.Last();
     }

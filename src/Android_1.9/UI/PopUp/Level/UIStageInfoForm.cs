@@ -357,6 +357,7 @@ namespace Assets.Scripts.UI.PopUp.Level
                     break;
                 case 897:
                     Debug.LogError(code + " StageInfo JumpLevelID : " + ((int)MonoBehaviourSingleton<DataManager>.Instance.PlayerData.ReincarnationLevel * 10000 + StageLevelID) + " PlayerCompower : " + MonoBehaviourSingleton<PlayerController>.Instance.CombatPower);
+                    CloseForm();
                     break;
                 default:
                     Invoke("JumpLevel", 1);

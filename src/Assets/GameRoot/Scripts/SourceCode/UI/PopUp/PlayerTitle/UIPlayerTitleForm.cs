@@ -237,11 +237,13 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
             else if(MonoBehaviourSingleton<DataManager>.Instance.PlayerData.HasActiveTitle())
             {
                 _replaceButtonGameObject.SetActive(true);
+                _tipText.gameObject.SetActive(true);
                 _tipText.text = GameConst.StringWearable;
             }
             else
             {
                  _replaceButtonGameObject.SetActive(false);
+                _tipText.gameObject.SetActive(true);
                 _tipText.text = GameConst.StringHasNoTitle;
             }
         }
@@ -333,7 +335,7 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
             _noTitleGameObject.SetActive(false);
             GenerateTitleIcon();
             _inventoryGrid.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 
-                Mathf.Max(4, Mathf.CeilToInt(MonoBehaviourSingleton<InventoryManager>.Instance.GetTitleItemsCount()/4f)) * (_inventoryGrid.cellSize.y + _inventoryGrid.spacing.y));
+                Mathf.Max(4, Mathf.CeilToInt(_showKeys.Count/4f)) * (_inventoryGrid.cellSize.y + _inventoryGrid.spacing.y));
             _inventoryScrollRect.verticalNormalizedPosition = 1f;
             if (_showKeys.Count == 0)
             {

@@ -107,7 +107,7 @@ namespace Assets.Scripts.Core.Skill
                     break;
                 case PlayerSkillType.CrusaderThunderClap:
                     _player.SkillAttackEnemy(_player.CacheTransform.position, AttackRange, SkillName, MainPersent, 0F,
-                        false, LeechRate);
+                        false, EnableLeech ? LeechRate : (ObscuredFloat)0);
                     var enemies = MonoBehaviourSingleton<LevelManager>.Instance.GetEnemiesInDis(
                         _player.CacheTransform.position,
                         AttackRange,

@@ -120,7 +120,7 @@ namespace Assets.Scripts.Core.Items
                 return false;
             }
 
-            return DataManager.Instance.PlayerData.PlayerLevel > ItemChestConfig.Get(ItemId).Level && CurrentAmount > 0;
+            return DataManager.Instance.PlayerData.PlayerLevel >= ItemChestConfig.Get(ItemId).Level && CurrentAmount > 0;
         }
 
         public override bool IsRedDotActive()
@@ -135,7 +135,7 @@ namespace Assets.Scripts.Core.Items
             {
                 result = 1;
             }
-            else
+            else if (this.ItemId < other.ItemId)
             {
                 result = -1;
             }

@@ -189,7 +189,7 @@ namespace Assets.Scripts.Core.Items
             {
                 result = 1;
             }
-            else
+            else if (this.ItemId < other.ItemId)
             {
                 result = -1;
             }

@@ -149,6 +149,7 @@ namespace Assets.Scripts.Core.Manager
 
             //清除刷怪
             StopAllCoroutines();
+            CancelInvoke("SpawnNewWaveEnemies");
         }
 
         public void StopEnemy()
@@ -354,7 +355,8 @@ namespace Assets.Scripts.Core.Manager
                 yield return StartCoroutine(asset);
                 if (asset.IsDone())
                 {
-                    go = asset.GetAsset<GameObject>().GetComponent<BaseEnemy>();
+                    GameObject model = asset.GetAsset<GameObject>();
+                    go = model != null ? model.GetComponent<BaseEnemy>() : null;
                     if (go != null)
                     {
                         AddBossCache(modelId, go);
@@ -634,12 +636,17 @@ namespace Assets.Scripts.Core.Manager
                 AssetBundleLoadAssetOperation asset = ResourcesManager.Instance.LoadEnemyAsync(modelId);
                 if (asset == null)
                 {
+                    if (onLoadBack != null)
+                    {
+                        onLoadBack(mc.Id);
+                    }
                     yield break;
                 }
                 yield return StartCoroutine(asset);
                 if (asset.IsDone())
                 {
-                    go = asset.GetAsset<GameObject>().GetComponent<BaseEnemy>();
+                    GameObject model = asset.GetAsset<GameObject>();
+                    go = model != null ? model.GetComponent<BaseEnemy>() : null;
                     if (go != null)
                     {
                         _enemyModelGameObjects.Add(modelId, go);
@@ -674,7 +681,7 @@ namespace Assets.Scripts.Core.Manager
             GameObject go = ResourcesManager.Instance.Load<GameObject>(enemyPath + mc.MonsterSrc);
             if (go == null)
             {
-                AssetBundleLoadAssetOperation asset = ResourcesManager.Instance.LoadEnemyAsync(enemyId);
+                AssetBundleLoadAssetOperation asset = monsterType == DefenceMonsterType.Normal ? ResourcesManager.Instance.LoadEnemyAsync(mc.MonsterSrc) : ResourcesManager.Instance.LoadBossAsync(mc.MonsterSrc);
                 if (asset == null)
                 {
                     yield break;
@@ -693,7 +700,7 @@ namespace Assets.Scripts.Core.Manager
                         Debug.LogError("server not contains enemy: " + enemyId);
                     }
                     yield return null;
-                    AssetBundleManager.UnloadAssetBundle(enemyPath.ToLower() + enemyId + ".data");
+                    AssetBundleManager.UnloadAssetBundle(enemyPath.ToLower() + mc.MonsterSrc + ".data");
                 }
             }
             else
@@ -734,7 +741,7 @@ namespace Assets.Scripts.Core.Manager
             }
             
             //先加载模型，再刷怪
-            StartCoroutine(WaitForSpawnEnemy());
+            StartCoroutine("WaitForSpawnEnemy");
         }
         
         /// <summary>
@@ -779,7 +786,7 @@ namespace Assets.Scripts.Core.Manager
                     _enemySpawner.SpawnEnemy(baseEnemy);
                 }
             }
-            StopAllCoroutines();
+            StopCoroutine("WaitForSpawnEnemy");
         }
 
         #endregion

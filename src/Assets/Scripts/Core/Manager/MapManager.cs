@@ -53,6 +53,7 @@ namespace Assets.Scripts.Core.Manager
                 _nextMapGameObject = LoadDefaultMap();
             }
             _currentMapGameObject = Instantiate(_nextMapGameObject);
+            _nextMapGameObject = null;
         }
 
         private void DestroyMap(GameObject mapGameObject)

@@ -324,6 +324,13 @@ namespace Assets.Scripts.Core.Pet
                 SingletonObject<CombatAttributePool>.Instance.RecycleCombateAttribute(_petAttributes[_playerData.ActivePetKeys[i]]);
             }
             _petAttributes.Clear();
+            var data = _playerData as PlayerServerData;
+            if (data != null)
+            {
+                data.OnPetActived -= ActivePet;
+                data.OnPetLevelChanged -= PetLevelChanged;
+                data.OnEquipedPetIdChanged -= ShowPetModel;
+            }
             _playerData = null;
         }
 

@@ -13,12 +13,10 @@ namespace Assets.Scripts.Core.Pet
     public class PetCureBuff : MonoBehaviour
     {
         private ObscuredFloat _durationTime;
-        private float _duration;
 
         public void StartCurePlayer(List<IDamageable> players, ObscuredInt skillValue, ObscuredInt skillDuration)
         {
             _durationTime = (int)skillDuration;
-            _duration = 0;
             for (var i = 0; i < players.Count; i++)
             {
                 StartCoroutine(AutoCure(players[i], (long)(players[i].GetCombateAttribute().MaxHp * (int) skillValue * 0.01f)));
@@ -27,17 +25,19 @@ namespace Assets.Scripts.Core.Pet
 
         private IEnumerator AutoCure(IDamageable player, long hp)
         {
-            while (_duration < _durationTime)
+            var duration = 0f;
+            float durationTime = _durationTime;
+            while (duration < durationTime)
             {
-                _duration += Time.deltaTime;
-                if (_duration > 1)
+                duration += Time.deltaTime;
+                if (duration > 1)
                 {
                     if (player == null || (!player.IsAlive()))
                     {
                         yield break;
                     }
-                    _duration = 0;
-                    _durationTime--;
+                    duration = 0;
+                    durationTime--;
                     player.CureHp(hp);
                     var basePlayer = player as BasePlayer;
                     if (basePlayer != null)

@@ -359,6 +359,7 @@ namespace Assets.Scripts.Core.Player
                 _alivePlayers.Add(_players[i]);
             }
             SetMainPlayer(_players[0]);
+            _petContainer.SetHost(MainPlayer);
             ResetMainPlayerTitle();
         }
 
@@ -492,6 +493,7 @@ namespace Assets.Scripts.Core.Player
                             if (_alivePlayers[i].IsAlive())
                             {
                                 SetMainPlayer(_alivePlayers[i]);
+                                _petContainer.SetHost(MainPlayer);
                                 break;
                             }
                         }

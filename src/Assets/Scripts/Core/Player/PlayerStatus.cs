@@ -113,6 +113,18 @@ namespace Assets.Scripts.Core.Player
 
         public void Recycle()
         {
+            if (Camp == FightingCamp.Justice)
+            {
+                _playerData.OnShareCombatAttributeChange -= UpdateMainAttribute;
+                _playerData.OnGuildSkillChanged -= RefreshGuildSkill;
+                _playerData.OnGuildChanged -= RefreshGuildSkill;
+                _roleData.OnArtifactAndSuitChanged -= UpdateMainAttribute;
+                _roleData.OnSuperTreasureChanged -= UpdateMainAttribute;
+                _roleData.OnSuerperTreasureSkillChanged -= SuperTreasureSkillChanged;
+                _roleData.OnKingWeaponLevelChanged -= RefreshKingWeaponAttribute;
+                _petContainer.OnPetCombateAttributeChanged -= UpdateMainAttribute;
+                _playerData.OnOverlordStateChanged -= RefreshOverlordAttribute;
+            }
             Reset();
             _invincibleTime = 0;
             _hasReviveTimes = false;

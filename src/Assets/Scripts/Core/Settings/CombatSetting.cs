@@ -24,7 +24,7 @@ namespace Assets.Scripts.Core.Settings
         private static readonly Vector2[] PvPDamageRate =
         {
             new Vector2(0.05f, 0.5f),
-            new Vector2(0.2f, 8),
+            new Vector2(0.2f, 0.8f),
             new Vector2(0.33f, 1),
             new Vector2(0.5f, 1)
         };

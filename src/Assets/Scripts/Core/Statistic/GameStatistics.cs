@@ -194,6 +194,7 @@ namespace Assets.Scripts.Core.Statistic
 		{
             _isNewSample = true;
             float passLevelNum = (int)MonoBehaviourSingleton<DataManager>.Instance.PlayerData.PlayerLevelId - _lastLevel;
+            _lastLevel = (int)MonoBehaviourSingleton<DataManager>.Instance.PlayerData.PlayerLevelId;
             if(passLevelNum > 0)
             {
                 if(passLevelNum < 100)

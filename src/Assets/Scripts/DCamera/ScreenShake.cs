@@ -22,6 +22,7 @@ namespace Assets.Scripts.DCamera
                 }
                 else
                 {
+                    CacheTransform.position = _originPosition;
                     _isShake = false;
                 }
             }

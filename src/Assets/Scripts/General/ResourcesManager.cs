@@ -773,7 +773,8 @@ namespace Assets.Scripts.General
 
                     if (request.IsDone())
                     {
-                        model = request.GetAsset<GameObject>().GetComponent<BasePet>();
+                        GameObject go = request.GetAsset<GameObject>();
+                        model = go != null ? go.GetComponent<BasePet>() : null;
                         if (model != null)
                         {
                             AddPetModelCache(modelId, model);
@@ -893,7 +894,8 @@ namespace Assets.Scripts.General
 
                     if (request.IsDone())
                     {
-                        car = request.GetAsset<GameObject>().GetComponent<TransportCar>();
+                        GameObject go = request.GetAsset<GameObject>();
+                        car = go != null ? go.GetComponent<TransportCar>() : null;
                         if (car != null)
                         {
                             AddTransportCarModelCache(modelId, car);
@@ -1013,7 +1015,8 @@ namespace Assets.Scripts.General
 
                     if (request.IsDone())
                     {
-                        box = request.GetAsset<GameObject>().GetComponent<TreasureBox>();
+                        GameObject go = request.GetAsset<GameObject>();
+                        box = go != null ? go.GetComponent<TreasureBox>() : null;
                         if (box != null)
                         {
                             AddTreasureBoxModelCache(modelId, box);

@@ -72,7 +72,9 @@ public class UpdateClient : MonoBehaviourSingleton<UpdateClient> {
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError("error:" + www.error);
-            yield return 0;
+            UILoginForm.Instance.QuitGame();
+            Application.OpenURL(url);
+            yield break;
         }
 
         try

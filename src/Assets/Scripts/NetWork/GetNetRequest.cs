@@ -33,6 +33,12 @@ namespace Assets.Scripts.NetWork
             ResponseTimes++;
             if (string.IsNullOrEmpty(str))
             {
+                if (CallBack != null)
+                {
+                    CallBack.Invoke(-1, null);
+                    CallBack = null;
+                }
+                _isSending = false;
                 return;
             }
             try

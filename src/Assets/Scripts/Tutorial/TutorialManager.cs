@@ -180,6 +180,7 @@ namespace Assets.Scripts.Tutorial
             if (_finger == null)
             {
                 _finger = new GameObject("Finger");
+                _finger.AddComponent<Image>().color = Color.clear;
                 _finger.AddComponent<Button>().onClick.AddListener(PlayStep);
             }
             _finger.transform.SetParent(MonoBehaviourSingleton<UIManager>.Instance.transform.Find("PopUp"), false);

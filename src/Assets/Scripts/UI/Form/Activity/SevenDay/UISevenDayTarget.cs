@@ -388,9 +388,11 @@ namespace Assets.Scripts.UI.PopUp.Activity.SevenDay
             JsonData jsonData = data[2];
             int rewardCount = _config.StandardLevel.Length;
             InitList(RewardParent, rewardCount, 1);
-            for (int i = 0; i < RewardParent.childCount; i++)
+            for (int i = 0; i < _sevenDayRewardItems.Count; i++)
             {
                 SevenDayRewardItem item = _sevenDayRewardItems[i];
+                item.gameObject.SetActive(i < rewardCount);
+                if (i >= rewardCount) continue;
                 int state = 0;
                 if (IsNotOpenDay())
                 {
@@ -450,7 +452,8 @@ namespace Assets.Scripts.UI.PopUp.Activity.SevenDay
                 SevenDayOnSaleItem item = _sevenDayOnSaleItems[i];
                 if (item != null)
                 {
-                    item.gameObject.SetActive(true);
+                    item.gameObject.SetActive(i < onSaleCount);
+                    if (i >= onSaleCount) continue;
                     int state = 0;
                     if (IsNotOpenDay())
                     {
@@ -503,7 +506,8 @@ namespace Assets.Scripts.UI.PopUp.Activity.SevenDay
                 SevenDayRebateItem item = _sevenDayRebateItems[i];
                 if (item != null)
                 {
-                    item.gameObject.SetActive(true);
+                    item.gameObject.SetActive(i < rebateCount);
+                    if (i >= rebateCount) continue;
                     List<BaseItem> items = new List<BaseItem>(rebateContent[i].Count);
                     for (int j = 0; j < rebateContent[i].Count; j++)
                     {

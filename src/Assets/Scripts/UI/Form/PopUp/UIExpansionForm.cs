@@ -98,6 +98,7 @@ namespace Assets.Scripts.UI.PopUp
 			}
             MonoBehaviourSingleton<TipControl>.Instance.Tip_One(ErrorCode.TIP_EXPENDBAG, false);
 			CloseForm();
+			MonoBehaviourSingleton<UIManager>.Instance.GetForm(UIFormId.UIMenuForm).OnFormDiscover();
 		}
 		private void Refresh()
 		{

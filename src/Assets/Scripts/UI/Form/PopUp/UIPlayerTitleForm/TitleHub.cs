@@ -38,6 +38,10 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
                     var titleTransform = TitleManager.Instance.GetTitle(titleId);
                     if (titleTransform != null)
                     {
+                        if (_isLoading)
+                        {
+                            StopAllCoroutines();
+                        }
                         SetTitle(titleTransform);
                         _isInit = true;
                         _isLoading = false;
@@ -78,6 +82,12 @@ namespace Assets.Scripts.UI.PopUp.PlayerTitle
             else if (titleId == 0)
             {
                 ClearChild();
+                if (_isLoading)
+                {
+                    StopAllCoroutines();
+                    _isLoading = false;
+                    _lastTitleId = 0;
+                }
             }
         }
 

@@ -176,7 +176,7 @@ namespace Assets.Scripts.UI.Forms.Shop
 
 		private void CheckShopRedDot()
 		{
-			for (int i = 0; i < MonoBehaviourSingleton<DataManager>.Instance.PlayerShopData.ShopItemDatas[ShopTabs.Equipment].Count; i++)
+			for (int i = 0; i < _shopItems.Count && i < MonoBehaviourSingleton<DataManager>.Instance.PlayerShopData.ShopItemDatas[ShopTabs.Equipment].Count; i++)
 			{
 				_shopItems[i].RefreshRedDot();
 			}

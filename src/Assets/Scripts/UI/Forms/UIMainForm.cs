@@ -691,8 +691,10 @@ namespace Assets.Scripts.UI.Forms.Main {
                 int utcNow = GameConst.SwitchUTCTime( DateTime.Now);
                 if (_playerData.LimitGiftTimeList == null) {
                     _playerData.LimitGiftTimeList = new List<int>(1);
+                    _playerData.LimitGiftLevelList = new List<int>(1);
                     for (int i = 0; i < index; i++) {
                         _playerData.LimitGiftTimeList.Add(utcNow);
+                        _playerData.LimitGiftLevelList.Add((i + 1) * 10 + _playerData.ReincarnationLevel * 10000);
                     }
                 } else {
                     int count = 0;

@@ -60,7 +60,7 @@ namespace Assets.Scripts.UI.UserInFo
             LevelText.text = level.ToString();
             openLevelText.text = _skill.OpenLevel.ToString();
             string skillDesc = _skill.SkillDesc;
-            skillDesc = string.Format(skillDesc, (int)(((_skill.ParaA + _skill.ParaM * level) * 100f))/100, _skill.ParaB, _skill.ParaC, _skill.ParaD);
+            skillDesc = string.Format(skillDesc, (int)(((_skill.ParaA + _skill.ParaM * level) * 100f))/100f, _skill.ParaB, _skill.ParaC, _skill.ParaD);
             skillInFo.text = skillDesc;
             //技能适应
 

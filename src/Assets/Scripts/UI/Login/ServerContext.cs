@@ -88,7 +88,10 @@ namespace Assets.Scripts.UI.Login
                 {
                     LoginHistory[i] = FindServerIndex((int)jsonData[i]);
                 }
-                SetChooseServer(GetServerInfo(LoginHistory[0]));
+                if (LoginHistory.Length > 0)
+                {
+                    SetChooseServer(GetServerInfo(LoginHistory[0]));
+                }
             }
             else
             {

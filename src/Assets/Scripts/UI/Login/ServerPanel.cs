@@ -171,8 +171,11 @@ namespace Assets.Scripts.UI.Login
                 _serverPages.Add(GetServerPageItem(parent));
                 _serverPages[i].transform.SetSiblingIndex(_expondZoneIndex + i + 1);
             }
-            _serverPages[0].Init(_expondZoneIndex, 0
-                , ((serverCount + ServerMaxCount - 1) / ServerMaxCount - 1) * ServerMaxCount + 1 + "-" + serverCount + "服");
+            if (pageCount > 0)
+            {
+                _serverPages[0].Init(_expondZoneIndex, 0
+                    , ((serverCount + ServerMaxCount - 1) / ServerMaxCount - 1) * ServerMaxCount + 1 + "-" + serverCount + "服");
+            }
             for (int i = 1; i < _serverPages.Count; i++)
             {
                 int tmpIndex = (_serverPages.Count - 1 - i) * ServerMaxCount;
@@ -206,7 +209,7 @@ namespace Assets.Scripts.UI.Login
             // first page
             if (_currentPageIndex == 0)
             {
-                listCount = serverListCount - ((serverListCount + ServerMaxCount - 1) / ServerMaxCount - 1) * ServerMaxCount;
+                listCount = serverListCount == 0 ? 0 : serverListCount - ((serverListCount + ServerMaxCount - 1) / ServerMaxCount - 1) * ServerMaxCount;
 
                 for (int i = 0; i < _serverInfoItems.Count; i++)
                 {

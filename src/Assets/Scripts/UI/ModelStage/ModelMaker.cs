@@ -779,7 +779,7 @@ namespace Assets.Scripts.UI.ModelStage
             {
                 if (_defenceMonsterIds[i] == monsterIds[i])
                 {
-                    return;
+                    continue;
                 }
                 else if (_defenceMonsterTransforms[i].childCount == 1)
                 {
@@ -1374,8 +1374,8 @@ namespace Assets.Scripts.UI.ModelStage
             {
                 carTran.CacheTransform.SetParent(_transportStage.transform, false);
                 carTran.CacheTransform.localScale = GameConst.Vector3One;
-                _transportCars.Add(carTran);
-                _transportCarsModelIds.Add(modelId);
+                _transportCars.Insert(Math.Min(index, _transportCars.Count), carTran);
+                _transportCarsModelIds.Insert(Math.Min(index, _transportCarsModelIds.Count), modelId);
                 var animators = carTran.GetComponentsInChildren<Animator>();
                 for (int i = 0; i < animators.Length; i++)
                 {

@@ -49,7 +49,8 @@ namespace Assets.Scripts.UI.PopUp.Activity
 
             _rewardList.Init(baseItems);
 
-            float height = Mathf.CeilToInt(baseItems.Count / 4.0f) * _rewardList.GetComponent<GridLayoutGroup>().flexibleHeight + _baseHeight;
+            GridLayoutGroup grid = _rewardList.GetComponent<GridLayoutGroup>();
+            float height = Mathf.CeilToInt(baseItems.Count / 4.0f) * (grid.cellSize.y + grid.spacing.y) + _baseHeight;
             GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
             return height;
         }

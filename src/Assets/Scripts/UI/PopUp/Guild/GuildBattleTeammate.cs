@@ -233,6 +233,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
                 {
                     MonoBehaviourSingleton<InventoryManager>.Instance.RefreshServerToken(data["z"]);
                 }
+                StopCoroutine("CountTime");
                 RefreshState(MateBattleState.Normal);
                 InviteBtnOnClick();
             }

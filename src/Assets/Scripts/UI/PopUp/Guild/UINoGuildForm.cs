@@ -240,6 +240,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 
             if (data.Count > 0)
             {
+                CheckGuildListShow(true);
                 InitGuildList(data);
             }
             else

@@ -89,7 +89,7 @@ namespace Assets.Scripts.UI.PopUp
                 }
             }
             int count = _equimList.Count;
-            _pageNum = (count + (_equipmentSlot.HasEquipment() ? 3 : 2)) / 4;
+            _pageNum = (count + (_equipmentSlot.HasEquipment() ? 4 : 3)) / 4;
             if (_pageNum > 1)
             {
                 ActivePageGameObjects(true);

@@ -39,6 +39,10 @@ namespace Assets.Scripts.UI.PopUp.RedPacket
 
         private BaseForm _parentForm;
 
+        private long _recieveId;
+
+        private BaseForm _recieveForm;
+
         public RedPacketType Type
         {
             get { return _data == null ? RedPacketType.System : _data.Type; }
@@ -70,6 +74,8 @@ namespace Assets.Scripts.UI.PopUp.RedPacket
             _parentForm.DisableFormTouch();
             if (_data.State == 0 && (GameConst.UnixTimeStampToDateTime(_data.OverTime) - DateTime.Now).TotalSeconds > 0)
             {
+                _recieveId = _data.Id;
+                _recieveForm = _parentForm;
                 ConnectServer.Instance.GetRedPacketRecieve(_data.Id, RecieveBack);
             }
             else
@@ -80,7 +86,7 @@ namespace Assets.Scripts.UI.PopUp.RedPacket
 
         private void RecieveBack(int code, JsonData jsonData)
         {
-            long id = _data.Id;
+            long id = _recieveId;
             if (code == 0)
             {
                 if (jsonData != null && jsonData.Keys.Contains("z"))
@@ -93,6 +99,10 @@ namespace Assets.Scripts.UI.PopUp.RedPacket
             {
                 ErrorCode.RedPacketErrorTips(code);
                 MonoBehaviourSingleton<RedPacketManager>.Instance.RecieveOverPacket(id);
+            }
+            if (_parentForm == null && _recieveForm != null)
+            {
+                _recieveForm.EnableFormTouch();
             }
             ConnectServer.Instance.GetRedPacketInfo(id, InfoBack);
         }

@@ -270,6 +270,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
                 }
                 else
                 {
+                    currentLv = 0;
                     _parentForm.DisableFormTouch();
                     ConnectServer.Instance.GetKingWeaponCondition(_currentIndex + 1, ServerConditionBack);
                 }

@@ -21,6 +21,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
 		private int second;
 		private int secondDay;
 		private int openDay;
+		private DateTime countdownEnd;
 		[HideInInspector]
 		public bool OpenArena;
 
@@ -28,6 +29,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
 		{
 			OpenTimeText.gameObject.SetActive(true);
 			openDay = SysOpenLvConfig.Get(9).OpenDay;
+			countdownEnd = DateTime.Today.AddDays(1);
 			if (MonoBehaviourSingleton<DataManager>.Instance.ServerDay < openDay - 1)
 			{
 				CancelInvoke("UpdateOpenDay");
@@ -48,7 +50,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
 
 		private void UpdateOpenDay()
 		{
-			secondDay = 24 * 3600 - (int)DateTime.Now.TimeOfDay.TotalSeconds;
+			secondDay = (int)(countdownEnd - DateTime.Now).TotalSeconds;
 			if (secondDay <= 0)
 			{
 				MonoBehaviourSingleton<DataManager>.Instance.CheckServerDay();
@@ -59,12 +61,12 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
 
 		private void UpdateOpenTime()
 		{
-			second = 24 * 3600 - (int)DateTime.Now.TimeOfDay.TotalSeconds;
+			second = (int)(countdownEnd - DateTime.Now).TotalSeconds;
 			OpenTimeText.text = string.Format(GameConst.StringServerArenaHourTime, second / 3600, (second % 3600) / 60);
 			if (second <= 0)
 			{
 				OpenTimeText.gameObject.SetActive(false);
-				CancelInvoke("UpdateTime");
+				CancelInvoke("UpdateOpenTime");
 				OpenArena = true;
 			}
 		}

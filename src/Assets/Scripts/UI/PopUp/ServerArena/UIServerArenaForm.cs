@@ -422,6 +422,8 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
 
             CheckMyRank(MonoBehaviourSingleton<PkManager>.Instance.CrossServerArenaRank);
 
+            CancelInvoke("RefreshEndTimeText");
+            CancelInvoke("RefreshFightTimeText");
             InvokeRepeating("RefreshEndTimeText", 0, 1);
             InvokeRepeating("RefreshFightTimeText", 0, 1);
 

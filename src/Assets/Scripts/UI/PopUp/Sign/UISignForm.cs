@@ -265,7 +265,7 @@ namespace Assets.Scripts.UI.PopUp.Sign
                 _signItems[i].gameObject.SetActive(false);
             }
 
-            for (int i = 0; i < _signItems.Count; i++)
+            for (int i = 0; i < jsonStr.Count; i++)
             {
                 SignItem item = _signItems[i];
                 item.gameObject.SetActive(true);

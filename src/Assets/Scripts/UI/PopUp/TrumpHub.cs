@@ -26,7 +26,7 @@ namespace Assets.Scripts.UI.PopUp.Trump
 
         public void SetTrump(int trumpId)
         {
-            if (!_isInit)
+            if (!_isInit && _moveTween == null)
             {
                 _localPositionY = CacheTransform.GetLocalY();
             }
@@ -38,6 +38,10 @@ namespace Assets.Scripts.UI.PopUp.Trump
                     Transform trump = MonoBehaviourSingleton<TrumpManager>.Instance.GetTrump(trumpId);
                     if (trump != null)
                     {
+                        if (_isLoading)
+                        {
+                            StopAllCoroutines();
+                        }
                         SetTrump(trump);
                         _isInit = true;
                         _isLoading = false;
@@ -78,6 +82,12 @@ namespace Assets.Scripts.UI.PopUp.Trump
             else if (trumpId == 0)
             {
                 ClearChild();
+                if (_isLoading)
+                {
+                    StopAllCoroutines();
+                    _isLoading = false;
+                    _lastTrumpId = 0;
+                }
             }
         }
 

@@ -144,7 +144,7 @@ namespace Assets.Scripts.UI.PopUp.Recharge {
         }
 
         private void ShowForm(JsonData jsonStr) {
-            _items.Clear();
+            if (_items != null) _items.Clear();
             _items = MonoBehaviourSingleton<DropManager>.Instance.GetItemsFormJsonMail(jsonStr, 0);
             if (_items != null && _items.Count > 0) {
                 RewardList.Init(_items);

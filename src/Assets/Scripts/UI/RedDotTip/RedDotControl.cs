@@ -698,7 +698,7 @@ namespace Assets.Scripts.UI.RedDotTip
 				case 801:
 					ErrorCode.ErrorTip(code);
 					CancelInvoke();
-					break;
+					return;
 				case 832:
 					Debug.LogWarning(code);
 					break;

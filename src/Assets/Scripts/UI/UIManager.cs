@@ -397,6 +397,16 @@ namespace Assets.Scripts.UI
             _formDictionary.TryGetValue(formId, out form);
             if (form != null)
             {
+                if (_formStack.Contains(form))
+                {
+                    var tempStack = new List<BaseForm>(_formStack);
+                    tempStack.Remove(form);
+                    _formStack.Clear();
+                    for (var index = tempStack.Count - 1; index >= 0; index--)
+                    {
+                        _formStack.Push(tempStack[index]);
+                    }
+                }
                 while (_formStack.Count > 0)
                 {
                     var topForm = _formStack.Peek();
@@ -546,6 +556,12 @@ namespace Assets.Scripts.UI
         {
             if (_formStack != null && _formStack.Count > 0)
             {
+                foreach (var form in _formStack.ToArray())
+                {
+                    if (form == null) continue;
+                    form.OnFormHide();
+                    AddRecoveryForm(form.FormId);
+                }
                 _formStack.Clear();
                 return true;
             }

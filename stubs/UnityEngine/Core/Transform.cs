@@ -80,6 +80,7 @@ namespace UnityEngine
 
         // Moves along the object's own axes.
         public void Translate(Vector3 translation) { position += rotation * translation; }
+        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : rotation * translation; }
 
         // Turns about an axis of the object's own space.
         public void Rotate(Vector3 axis, float angle) { m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis); }
@@ -205,4 +206,7 @@ namespace UnityEngine
             if (rt != null) m_SizeDelta = rt.m_SizeDelta;
         }
     }
+
+    // The space Translate moves in: the world's axes or the object's own.
+    public enum Space { World, Self }
 }

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Core.Skill.WitchHunter
             _duration = duration;
             _enemy = enemy;
             CacheTransform.rotation = _player.CacheTransform.rotation;
-            _speed = CacheTransform.forward * Time.deltaTime * _SpeedStep;
+            _speed = CacheTransform.forward * _SpeedStep;
             ExtraTransform.SetY(CacheTransform, _player.GeTransform().GetComponent<CharacterController>().height * 0.5f);
             _flightTime = 0;
             StartCoroutine(Move());
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Core.Skill.WitchHunter
             while (_flightTime < _totalFlightTime)
             {
                 _flightTime += Time.deltaTime;
-                CacheTransform.Translate(_speed);
+                CacheTransform.Translate(_speed * Time.deltaTime, Space.World);
                 if (!_isAttacked && _enemy != null && _enemy.IsAlive() && _enemy.GeTransform() != null && Vector3.Distance(CacheTransform.position, _enemy.GeTransform().position) < _range)
                 {
                     _isAttacked = true;

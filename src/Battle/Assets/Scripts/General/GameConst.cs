@@ -37,7 +37,7 @@ namespace Assets.Scripts.General
         public const int IntThousand = 1000;
         public const int IntTenThousand = 10000;
         public const int IntHundredThousand = 100000;
-        public const int IntMillion = 10000000;
+        public const int IntMillion = 1000000;
         public const int IntTenMillion = 10000000;
         public const int IntHundredMillion = 100000000;
         public const long IntTenBillion = 100000000000;

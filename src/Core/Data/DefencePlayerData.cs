@@ -38,14 +38,15 @@ public class DefencePlayerData
         Score = (int)jsonData[3];
         Amount = (int)jsonData[4];
         Process = (int)jsonData[5];
-        DamageAddtionTime = (float)long.Parse(jsonData[6].ToString());
+        long damageAddtionEnd = long.Parse(jsonData[6].ToString());
+        DamageAddtionTime = (float)damageAddtionEnd;
         ClearCoolDownTime = long.Parse(jsonData[7].ToString());
         CurrentTime = long.Parse(jsonData[8].ToString());
         if (!isEnter)
         {
             if (DamageAddtionTime > 0)
             {
-                UpdateDamgageTime(DamageAddtionTime - CurrentTime);
+                UpdateDamgageTime(damageAddtionEnd - CurrentTime);
             }
             else
             {

@@ -184,6 +184,11 @@ namespace Assets.Scripts.Core.Data
 
                 for (int i = 0; i < idKeys.Length; ++i)
                 {
+                    if (leastRefreshData[i].Item.ItemId != int.Parse(idKeys[i]))
+                    {
+                        leastRefreshData[i].Item.Recycle();
+                        leastRefreshData[i] = new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ShopTabs.Pet, (int)petData[i]);
+                    }
                     leastRefreshData[i].Reset(i, ShopPetConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopPetConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)petData[i] / 10.0f), (int)ShopTabs.Pet, (int)petData[i]);
                 }
             }
@@ -244,6 +249,14 @@ namespace Assets.Scripts.Core.Data
                 for (int i = itemDatas.Count; i < trumpData.Count; ++i)
                 {
                     itemDatas.Add(new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)trumpData[i] / 10.0f), (int)ShopTabs.Trump, (int)trumpData[i]));
+                }
+            }
+            for (int i = 0; i < itemDatas.Count && i < idKeys.Length; ++i)
+            {
+                if (itemDatas[i].Item.ItemId != int.Parse(idKeys[i]))
+                {
+                    itemDatas[i].Item.Recycle();
+                    itemDatas[i] = new ShopItemData(SingletonObject<ItemPool>.Instance.GetConsumableItem(int.Parse(idKeys[i]), 1), i, ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[0], (long)Math.Floor(ShopTrumpConfig.Get(int.Parse(idKeys[i])).Price[1] * (int)trumpData[i] / 10.0f), (int)ShopTabs.Trump, (int)trumpData[i]);
                 }
             }
             for (int i = 0; i < itemDatas.Count; ++i)

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Core.Skill.Wizard
             _targetPos = enemy.GeTransform().position;
             _speed = _targetPos - this.CacheTransform.position;
             _speed.y = 0;
-            _speed = _speed.normalized*Time.deltaTime*_SpeedStep;
+            _speed = _speed.normalized*_SpeedStep;
             ExtraTransform.SetY(this.CacheTransform, enemy.GeTransform().GetComponent<CharacterController>().height*0.5f);
 
             _flightTime = 0;
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Core.Skill.Wizard
             {
                 _flightTime += Time.deltaTime;
 
-                this.CacheTransform.Translate(_speed);
+                this.CacheTransform.Translate(_speed*Time.deltaTime);
 
                 for (int i = enemies.Count - 1; i > -1; i--)
                 {

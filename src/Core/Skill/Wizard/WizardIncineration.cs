@@ -24,6 +24,7 @@ namespace Assets.Scripts.Core.Skill.Wizard
 
         public void Init(BasePlayer player , IDamageable enemy, string skillName, float damageBonus, float duration, float damageRate)
         {
+            _isDespawned = false;
             if(!enemy.IsAlive() || gameObject.activeInHierarchy==false)
             {
                 Recycle();

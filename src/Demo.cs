@@ -231,9 +231,10 @@ namespace Assets.Scripts.General
             }
             set
             {
-                if (_language != null && _language != value)
+                if (_language != value)
                 {
                     _language = value;
+                    mLanguageIndex = -1;
                 }
             }
         }
@@ -643,7 +644,7 @@ public class MeshWaver : MonoBehaviour
             PointDirect.Add(FixedPointType.左上, new Vector3(Nx, 0, z));
             PointDirect.Add(FixedPointType.左下, new Vector3(Nx, 0, Nz));
         }
-        else if (setZ)
+        else
         {
             PointDirect.Add(FixedPointType.右上, new Vector3(x, y, 0));
             PointDirect.Add(FixedPointType.右下, new Vector3(x, Ny, 0));

@@ -198,9 +198,9 @@ namespace Assets.Scripts.Core.Manager
             {
                 for (int i = 0; i < dropData[4].Count; i++)
                 {
-                    if (moreItem)
+                    if (moreItem && ((int) dropData[4][i][0] == 9001 || (int) dropData[4][i][0] == 9002))
                     {
-                        DropMoreItem(dropItems, 4, 9001, (int) dropData[4][i][1], _count);
+                        DropMoreItem(dropItems, 4, (int) dropData[4][i][0], (int) dropData[4][i][1], _count);
                     }
                     else
                     {

@@ -364,6 +364,10 @@ namespace Assets.Scripts.Core.Player
             switch (_currentState)
             {
                 case VirtualPlayerState.Born:
+                    if (_PlayerModel != null)
+                    {
+                        _PlayerModel.CacheGameObject.SetActive(true);
+                    }
                     break;
                 case VirtualPlayerState.Move:
                     if (_PlayerModel != null)

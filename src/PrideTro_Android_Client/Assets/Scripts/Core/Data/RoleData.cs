@@ -134,8 +134,8 @@ namespace Assets.Scripts.Core.Data
             SetSpecialRing(roleData[15]);
             SetEuqipedTreasure(roleData.Count < 17 || roleData[16] == null ? 0 : (int) roleData[16]);
 
-            HandKingWeapon = ((int) roleData[17] == 1);
-            KingWeaponLevel = (int) roleData[18];
+            HandKingWeapon = roleData.Count >= 18 && ((int) roleData[17] == 1);
+            KingWeaponLevel = roleData.Count < 19 ? 0 : (int) roleData[18];
 
             RefresArtifactAttribute();
             RefreshSuitAttribute();

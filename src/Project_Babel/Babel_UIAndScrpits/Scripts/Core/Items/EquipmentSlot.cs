@@ -113,6 +113,7 @@ namespace Assets.Scripts.Core.Items
         {
             Equipment readyDown = this.EquipedEquipment;
             this.EquipedEquipment = null;
+            this.ResetSlotAttribute();
             return readyDown;
         }
 

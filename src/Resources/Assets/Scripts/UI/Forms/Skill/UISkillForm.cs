@@ -114,6 +114,9 @@ namespace Assets.Scripts.UI.Forms.Skill
 
             ComputeAllLevelMoney();
 
+            MonoBehaviourSingleton<InventoryManager>.Instance.OnTokenChange -= OnTokenChange;
+            MonoBehaviourSingleton<DataManager>.Instance.PlayerData.OnPlayerLevelChanged -= ShowSkillInFo;
+            MonoBehaviourSingleton<PlayerController>.Instance.OnCombatPowerChanged -= UpdateAttackNum;
             MonoBehaviourSingleton<InventoryManager>.Instance.OnTokenChange += OnTokenChange;
             MonoBehaviourSingleton<DataManager>.Instance.PlayerData.OnPlayerLevelChanged += ShowSkillInFo;
             MonoBehaviourSingleton<PlayerController>.Instance.OnCombatPowerChanged += UpdateAttackNum;

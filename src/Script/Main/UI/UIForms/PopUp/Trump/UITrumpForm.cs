@@ -275,8 +275,15 @@ namespace Assets.Scripts.UI.PopUp.Trump
         /// <param name="page"></param>
         private void ShowFormPage(int page)
         {
-            OnFormDiscover();
-            _roleSelectBar.OnSelectRoleChange += OnHeadToggleChange;
+            if (_roleSelectBar == null)
+            {
+                ShowForm();
+            }
+            else
+            {
+                OnFormDiscover();
+                _roleSelectBar.OnSelectRoleChange += OnHeadToggleChange;
+            }
             switch (page)
             {
                 case 1: 
@@ -482,7 +489,7 @@ namespace Assets.Scripts.UI.PopUp.Trump
             {
                 _trumpItems[i].gameObject.SetActive(false);
             }
-            for (int i = 0; i < trumpItemParent.childCount; i++)
+            for (int i = 0; i < temp.Count; i++)
             {
                 var item = _trumpItems[i];
                 if (item != null)
@@ -537,7 +544,7 @@ namespace Assets.Scripts.UI.PopUp.Trump
                     item.Init(TrumpLinkConfig.Get(_currentData.ActiveResonanceKeys[i]), false, DataManager.Instance.PlayerData);
                 }
             }
-            for (int i = _currentData.ActiveResonanceKeys.Count; i < _trumpLinkItems.Count; i++)
+            for (int i = _currentData.ActiveResonanceKeys.Count; i < targetChildCount; i++)
             {
                 TrumpLinkItem item = _trumpLinkItems[i];
                 if (item != null)

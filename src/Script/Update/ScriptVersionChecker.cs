@@ -83,6 +83,13 @@ namespace Assets.Scripts.DllUpdate
                     }
                     else
                     {
+                        if (_errorTimes > 5)
+                        {
+                            Invoke("ShowFailedTip", 3);
+                            yield return new WaitForSeconds(5.0f);
+                            Application.Quit();
+                            yield break;
+                        }
                         callBack(2);
                         _errorTimes += 1;
                     }

@@ -156,7 +156,7 @@ namespace Assets.Scripts.Core.Manager
                 MonoBehaviourSingleton<UIManager>.Instance.HideForm(UIFormId.UIBossFightForm);
                 ExitBossDirectly();
             }
-            if (_bossProgresses[bossServerId].BossType == AcivityBossType.WorldBoss || MonoBehaviourSingleton<GameManager>.Instance.IsInGameMode(GameMode.MultiplayerBoss))
+            if (_bossProgresses[bossServerId].BossType == AcivityBossType.WorldBoss || _bossProgresses[bossServerId].BossType == AcivityBossType.MultiplayrBoss || MonoBehaviourSingleton<GameManager>.Instance.IsInGameMode(GameMode.MultiplayerBoss))
             {
                 if (OnWorldBossAcivityEnd != null)
                     OnWorldBossAcivityEnd.Invoke();
@@ -192,6 +192,7 @@ namespace Assets.Scripts.Core.Manager
         }
 
         private BossProgress _currentFightBossProgress;
+        private Coroutine _sendDamageCoroutine;
         //进入boss界面
         public void EnterBoss(int bossServerId, Action callBack, ConnectServer.BossEnterType type = ConnectServer.BossEnterType.Normal, bool showTip = true)
         {
@@ -227,7 +228,7 @@ namespace Assets.Scripts.Core.Manager
                     if (jsonData.Keys.Contains("d"))
                         MonoBehaviourSingleton<InventoryManager>.Instance.AddItemByJson(jsonData["d"], true);
                     _currentFightBossProgress.StartFight();
-                    StartCoroutine(SendPlayerDamge(_currentFightBossProgress));
+                    _sendDamageCoroutine = StartCoroutine(SendPlayerDamge(_currentFightBossProgress));
                     MonoBehaviourSingleton<UIManager>.Instance.ClearPopUpForm();
                     break;
                 case 916:
@@ -298,7 +299,11 @@ namespace Assets.Scripts.Core.Manager
 
         public void ExitBoss(BossProgress bossProgress, bool directly = false)
         {
-            StopCoroutine("SendPlayerDamge");
+            if (_sendDamageCoroutine != null)
+            {
+                StopCoroutine(_sendDamageCoroutine);
+                _sendDamageCoroutine = null;
+            }
             StartCoroutine(Exit(bossProgress, directly));
         }
 

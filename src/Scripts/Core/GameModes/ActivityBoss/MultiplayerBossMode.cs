@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Audio;
 using Assets.Scripts.Core.ActivityBoss;
 using Assets.Scripts.Core.Damage;
@@ -158,13 +159,13 @@ namespace Assets.Scripts.Core.GameModes.ActivityBoss
                     MonoBehaviourSingleton<ActivityBossManager>.Instance.ActivePlayerIds.Count > 10
                         ? 10
                         : MonoBehaviourSingleton<ActivityBossManager>.Instance.ActivePlayerIds.Count);
-            if (MonoBehaviourSingleton<ActivityBossManager>.Instance.BattlePlayerUid.Count <
-                MonoBehaviourSingleton<ActivityBossManager>.Instance.ActivePlayerIds.Count)
+            if (MonoBehaviourSingleton<ActivityBossManager>.Instance.ActivePlayerIds.Take(10).Any(id =>
+                !MonoBehaviourSingleton<ActivityBossManager>.Instance.BattlePlayerUid.Contains(id)))
             {
                 if (MonoBehaviourSingleton<ActivityBossManager>.Instance.BattlePlayerUid.Contains(
                     MonoBehaviourSingleton<ActivityBossManager>.Instance.ActivePlayerIds[randomId]))
                 {
-                    GetRandomPlayerId();
+                    return GetRandomPlayerId();
                 }
                 else
                 {

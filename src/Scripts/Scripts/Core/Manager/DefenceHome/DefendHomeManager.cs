@@ -368,7 +368,7 @@ namespace Assets.Scripts.Core.Manager
         private IEnumerator WaitDefendFightResult()
         {
             yield return _oneSeconds;
-            DefendFight(DefenceResult.Victory);
+            DefendFight(PlayerDefenceResult);
         }
         #endregion
 
@@ -486,6 +486,7 @@ namespace Assets.Scripts.Core.Manager
         private void DefendHomeEnd()
         {
             StopAllCoroutines();
+            CancelInvoke("UpdateProcessInfo");
             _defenceProgress = null;
             DefenceProgresses.Remove(CurrentDefendLevel);
             if (OnDefendHomeEnd != null)

@@ -86,7 +86,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
                 });
             }
 
-            _gridLayoutGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mathf.Max(4, IconListParent.childCount / 4) * (_gridLayoutGroup.cellSize.y + _gridLayoutGroup.spacing.y));
+            _gridLayoutGroup.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mathf.Max(4, (IconListParent.childCount + 3) / 4) * (_gridLayoutGroup.cellSize.y + _gridLayoutGroup.spacing.y));
             _scrollRect.verticalNormalizedPosition = 1f;
 
 

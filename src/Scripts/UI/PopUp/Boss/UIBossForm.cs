@@ -144,7 +144,7 @@ namespace Assets.Scripts.UI.PopUp.Boss
             {
                 _autoReviveToggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
             }
-            if (_bossProgress.IsAutoRevive)
+            if (_bossProgress.IsAutoRevive && _bossProgress.IsInCd())
             {
                 if (MonoBehaviourSingleton<InventoryManager>.Instance.IsTokenEnough(9002, 10))
                 {
@@ -153,7 +153,7 @@ namespace Assets.Scripts.UI.PopUp.Boss
                 }
                 else
                 {
-                    _autoReviveToggle.isOn = _bossProgress.IsAutoRevive;
+                    _autoReviveToggle.isOn = false;
                     MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIPayForm);
                 }
             }

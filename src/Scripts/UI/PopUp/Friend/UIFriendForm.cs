@@ -195,6 +195,10 @@ namespace Assets.Scripts.UI.PopUp.Friend
                 if (count == 0)
                 {
                     NoFriendTransform.gameObject.SetActive(true);
+                    for (int j = 0; j < _friendInfoItems.Count; j++)
+                    {
+                        _friendInfoItems[j].gameObject.SetActive(false);
+                    }
                     return;
                 }
                 //先填充

@@ -118,6 +118,7 @@ namespace Assets.Scripts.UI.PopUp.Guild
 						{
 							//判定Boss死亡或逃脱
 							_guildBossState = damage >= _config.Hp ? GuildBossState.Dead : GuildBossState.Escaped;
+							_damage = damage >= _config.Hp ? _config.Hp : damage;
 						}
 						break;
 					//击杀

@@ -58,7 +58,7 @@ namespace Assets.Scripts.UI.Tips
 
         private void CheckDisableCanvas()
         {
-            if (_isTipAttribute || _showingItemTipCount == 0)
+            if (_isTipAttribute || _showingItemTipCount != 0 || _showingInfoTipCount != 0)
                 return;
             transCanvas.enabled = false;
         }

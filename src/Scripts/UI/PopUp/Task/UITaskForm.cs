@@ -437,7 +437,8 @@ namespace Assets.Scripts.UI.PopUp.Task
                 EventTriggerListener.Get(item.GoTask).OnClick = OnClick;
                 EventTriggerListener.Get(item.GetTaskReward).OnClick = OnClick;
 
-                item.InitTaskItem(jsonStr[i]);
+                item.gameObject.SetActive(i < jsonStr.Count);
+                if (i < jsonStr.Count) item.InitTaskItem(jsonStr[i]);
             }
 
             for (var i = TaskParent.childCount - 1; i >= 0; i--)
@@ -490,7 +491,8 @@ namespace Assets.Scripts.UI.PopUp.Task
                 EventTriggerListener.Get(item.GoTask).OnClick = OnClick;
                 EventTriggerListener.Get(item.GetTaskReward).OnClick = OnClick;
 
-                item.InitAchievmentItem(jsonStr[i]);
+                item.gameObject.SetActive(i < jsonStr.Count);
+                if (i < jsonStr.Count) item.InitAchievmentItem(jsonStr[i]);
             }
 
             ResortAchivementList();
@@ -536,7 +538,7 @@ namespace Assets.Scripts.UI.PopUp.Task
             for (var i = 0; i < TaskParent.childCount; i++)
             {
                 var item = _taskItems[i];
-                if (item.TaskStatus == 0 && item.IsFinish)
+                if (item.gameObject.activeSelf && item.TaskStatus == 0 && item.IsFinish)
                 {
                     TaskRedPoint.SetActive(true);
                     _redDotInfo |= 1;
@@ -552,7 +554,7 @@ namespace Assets.Scripts.UI.PopUp.Task
             for (var i = 0; i < AchivementParent.childCount; i++)
             {
                 var item = _achievmentItems[i];
-                if (!item.IsFinish && item.CanRecieve)
+                if (item.gameObject.activeSelf && !item.IsFinish && item.CanRecieve)
                 {
                     AchievementRedPoint.SetActive(true);
                     _redDotInfo |= 2;

@@ -136,8 +136,11 @@ namespace Assets.Scripts.UI.PopUp.Transport
                 JsonData rewards = JsonMapper.ToObject(config.CarReward);
                 for (int i = 0; i < _rewardsMinusNums.Length; i++)
                 {
-                    _rewardsMinusNums[i].gameObject.SetActive((param > 0) ? true : false);
-                    _rewardsMinusNums[i].text = ((int)rewards[i][2] * (-param) / 1000).ToString();
+                    _rewardsMinusNums[i].gameObject.SetActive((param > 0 && i < rewards.Count) ? true : false);
+                    if (i < rewards.Count)
+                    {
+                        _rewardsMinusNums[i].text = ((int)rewards[i][2] * (-param) / 1000).ToString();
+                    }
                 }
             }
         }

@@ -147,8 +147,11 @@ namespace Assets.Scripts.UI.PopUp.Transport
                 JsonData rewards = JsonMapper.ToObject(config.CarReward);
                 for (int i = 0; i < _rewardMinus.Length; i++)
                 {
-                    _rewardMinus[i].gameObject.SetActive((param > 0) ? true : false);
-                    _rewardMinus[i].text = ((int)rewards[i][2] * (-param) / 1000).ToString();
+                    _rewardMinus[i].gameObject.SetActive((param > 0 && i < rewards.Count) ? true : false);
+                    if (i < rewards.Count)
+                    {
+                        _rewardMinus[i].text = ((int)rewards[i][2] * (-param) / 1000).ToString();
+                    }
                 }
             }
 

@@ -400,7 +400,7 @@ namespace Assets.Scripts.UI.PopUp.Transport
         public TransportCarInfo GetCarInfoByPlayerId(long playerId)
         {
             var index = GetCarInfoIndexByPlayerId(playerId);
-            if (index > 0)
+            if (index >= 0)
             {
                 return _transportCars[index];
             }

@@ -714,12 +714,12 @@ public class UseJsonData : MonoBehaviour
         switch (ServerData.channelType)
         {
             case ChannelType.TencentYybao:
-                SessionHeader.Add("channel", "80011049");
-                SessionHeader.Add("openid", ChannelControl.channelLogin.content.openid);
-                SessionHeader.Add("openkey", ChannelControl.channelLogin.content.paykey);
-                SessionHeader.Add("platform", ChannelControl.channelLogin.content.platform);
-                SessionHeader.Add("pf", ChannelControl.channelLogin.content.pf);
-                SessionHeader.Add("pfkey", ChannelControl.channelLogin.content.pfkey);
+                SessionHeader["channel"] = "80011049";
+                SessionHeader["openid"] = ChannelControl.channelLogin.content.openid;
+                SessionHeader["openkey"] = ChannelControl.channelLogin.content.paykey;
+                SessionHeader["platform"] = ChannelControl.channelLogin.content.platform;
+                SessionHeader["pf"] = ChannelControl.channelLogin.content.pf;
+                SessionHeader["pfkey"] = ChannelControl.channelLogin.content.pfkey;
                 break;
         }
 
@@ -889,6 +889,12 @@ public class UseJsonData : MonoBehaviour
                     if (errCode == 801)
                     {
                         Invoke("GameServerData", 1.5f);
+                    }
+                    else
+                    {
+                        ErrorCode.ErrorBackLogin(false);
+                        MonoBehaviourSingleton<TipControl>.Instance.Tip_Login(ErrorCode.TIP_NETSERVERERROR);
+                        return;
                     }
                 }
             }

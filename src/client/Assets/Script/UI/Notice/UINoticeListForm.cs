@@ -356,6 +356,8 @@ namespace Assets.Scripts.UI.Notice
 		#region ShowNoticePlayer
 		public void ShowNoticePlayer(JsonData jsonStr)
 		{
+			CancelInvoke("StartHide");
+			CancelInvoke("StartShow");
 			NoticePlayer.Clear();
 			InitNoticeList(jsonStr, NoticePlayer);
 			_noticePlayerCount = 0;

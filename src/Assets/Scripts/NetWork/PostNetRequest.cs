@@ -38,6 +38,12 @@ namespace Assets.Scripts.NetWork
             ResponseTimes++;
             if (string.IsNullOrEmpty(backData))
             {
+                if (CallBack != null)
+                {
+                    CallBack.Invoke(-1, null);
+                    CallBack = null;
+                }
+                _isSending = false;
                 return;
             }
             try

@@ -137,8 +137,8 @@ namespace Assets.Scripts.Core.GameModes
             var index = Random.Range(0, MonoBehaviourSingleton<DefendHomeManager>.Instance.ActivePlayerIds.Count > 10
                 ? 10
                 : MonoBehaviourSingleton<DefendHomeManager>.Instance.ActivePlayerIds.Count);
-            if (MonoBehaviourSingleton<DefendHomeManager>.Instance.BattlePlayerUid.Count <
-                MonoBehaviourSingleton<DefendHomeManager>.Instance.ActivePlayerIds.Count)
+            if (MonoBehaviourSingleton<DefendHomeManager>.Instance.ActivePlayerIds.Take(10).Any(id =>
+                !MonoBehaviourSingleton<DefendHomeManager>.Instance.BattlePlayerUid.Contains(id)))
             {
                 if (!MonoBehaviourSingleton<DefendHomeManager>.Instance.BattlePlayerUid.Contains(MonoBehaviourSingleton<DefendHomeManager>.Instance.ActivePlayerIds[index]))
                 {
@@ -146,7 +146,7 @@ namespace Assets.Scripts.Core.GameModes
                 }
                 else
                 {
-                    GetRandomPlayerId();
+                    return GetRandomPlayerId();
                 }
             }
             return -1;

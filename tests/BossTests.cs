@@ -250,6 +250,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Await("LimitBoss", 60);   // in the 10 minutes before the opening
         Press("LimitBoss");
         Form("UIBossForm", "\"远古巨龙  60级\"  \"100000/100000\"");
+        Press("AutoRevive");   // on: the lobby found again out of the cool-down clears none (no diamonds taken)
         Press("Reward");
         Form("UIBossGrowthRewardForm", "\"第1名\"  \"300\"  \"20\"");
         Press("Fail");
@@ -261,6 +262,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
         Press("AddBuff");
         Play.Until(Game, "\"活动尚未开启\"");
         Assert.Equal(3000, Lord.Money);
+        Press("AutoRevive");
     }
 
     [Fact]

@@ -66,6 +66,25 @@ public class UIManagerTests
         Assert.True(ui.IsStackClear());
     }
 
+    [Fact]
+    public void StackedFormShownAgainComesToTheTopOnceAndOneHideClosesIt()
+    {
+        Engine.Reset();
+        var ui = UIManager.Instance;
+        ui.ShowForm(UIFormId.UIExitForm);
+        ShowConfirm(ui);
+        var confirm = ui.GetForm(UIFormId.UIConfirmForm);
+        ui.ShowForm(UIFormId.UIExitForm);
+
+        Assert.Same(ui.GetForm(UIFormId.UIExitForm), ui.GetTopPopUpForm());
+        Assert.False(confirm.IsDiscover);
+        ui.HideForm(UIFormId.UIExitForm);
+        Assert.Null(ui.GetShowForm(UIFormId.UIExitForm));
+        Assert.True(confirm.IsDiscover);
+        ui.HideForm(UIFormId.UIConfirmForm);
+        Assert.True(ui.IsStackClear());
+    }
+
     private static void ShowConfirm(UIManager ui)
     {
         Action none = () => { };

@@ -76,6 +76,13 @@ public class ArenaTests : IClassFixture<ArenaGame>
         return _game.Screen().Split('\n').FirstOrDefault(line => line.StartsWith("  red dots:")) ?? string.Empty;
     }
 
+    // The peak arena's season count down on the screen, in seconds.
+    private int SeasonLeft()
+    {
+        var left = System.Text.RegularExpressions.Regex.Match(_game.Screen(), "赛季结束：(\\d+)天(\\d+)时(\\d+)分(\\d+)秒").Groups;
+        return ((int.Parse(left[1].Value) * 24 + int.Parse(left[2].Value)) * 60 + int.Parse(left[3].Value)) * 60 + int.Parse(left[4].Value);
+    }
+
     // The PK tries as the server has them, the client told.
     private void PkTries(int count)
     {
@@ -229,6 +236,18 @@ public class ArenaTests : IClassFixture<ArenaGame>
             Assert.Equal(gold + 20000, _hero.Gold);
             Assert.Equal(1, _hero.PeakBoxes[0]);
         }
+        var ladder = (List<long>)typeof(GameServers).GetField("_peakLadder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_servers);
+        ladder.Remove(_hero.Uid);
+        ladder.Insert(0, _hero.Uid);   // on top meanwhile: the ranks on the screen are old, the challenge's answer asks to reload
+        Press("Challenge");
+        Form("UIConfirmForm");
+        Press("Confirm");
+        _game.Wait(2);
+        var left = SeasonLeft();   // the season's count down still goes one a second
+        _game.Wait(5);
+        Assert.InRange(left - SeasonLeft(), 4, 6);
+        ladder.Remove(_hero.Uid);
+        ladder.Add(_hero.Uid);
         Home();
     }
 

@@ -378,7 +378,7 @@ public class WorldBossTests : BossPlay, IClassFixture<WorldBossGame>
 
 public sealed class GuildBossGame : GuildGame { public GuildBossGame() : base("guild_lead") { } }
 
-// The guild boss's fight (issue 16's boss, the boss fight forms of this area): from the guild's boss screen and back.
+// The guild boss's fight (the guild's boss, its fight forms): from the guild's boss screen and back.
 [Collection("Boot")]
 public class GuildBossFightTests : BossPlay, IClassFixture<GuildBossGame>
 {

@@ -9,7 +9,7 @@ using Start;
 using UnityEngine;
 using Xunit;
 
-// The login screen, the boot chain, the settings and the notices, as a player plays them (issue 11).
+// The login screen, the boot chain, the settings and the notices, as a player plays them.
 [Collection("Boot")]
 public class LoginTests
 {

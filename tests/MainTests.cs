@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Start;
 using Xunit;
 
-// The main screen, its popups and the world map (issue 10), played from the start as a player plays them.
+// The main screen, its popups and the world map, played from the start as a player plays them.
 [Collection("Boot")]
 public class MainTests
 {

@@ -29,8 +29,8 @@ public class UIManagerTests
         Assert.Same(below, ui.GetTopPopUpForm());
     }
 
-    // Fails today: BaseForm.OnFormHide disables the canvas and BaseForm.OnFormDiscover does not enable it again, so the
-    // forms a HideOther form hid stay invisible after it closes (UIManager.ExitFormsAndDisplayOther only calls OnFormDiscover).
+    // BaseForm.OnFormHide disables the canvas and BaseForm.OnFormDiscover enables it again, so the forms a HideOther form
+    // hid show again after it closes (UIManager.ExitFormsAndDisplayOther only calls OnFormDiscover).
     [Fact]
     public void HideOtherFormHidesTheShownFormsAndHidingItShowsThemAgain()
     {

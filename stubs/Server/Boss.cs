@@ -1,4 +1,4 @@
-// Stand-in for the game servers' world boss, rift dungeons and endless tower (issue 18): the players' attempts, cleared
+// Stand-in for the game servers' world boss, rift dungeons and endless tower: the players' attempts, cleared
 // stages and rewards, by the config tables of data/setting.json.
 using System;
 using System.Collections.Generic;

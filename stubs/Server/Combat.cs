@@ -1,4 +1,4 @@
-// Stand-in for the game servers (issue 20): combat core and infrastructure: the idle fight's kill speed that
+// Stand-in for the game servers: combat core and infrastructure: the idle fight's kill speed that
 // GameStatistics reports (/stage/speed), kept and handed back as the player's u[13] (PlayerServerData.PlayerVelocityPerHour).
 using System.Text.Json.Nodes;
 

@@ -97,17 +97,17 @@ namespace GameServer
             AddCombatRoutes();
         }
 
-        partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials (issue 10)
-        partial void AddLoginRoutes();      // Login.cs: login, boot chain, settings, notices (issue 11)
-        partial void AddItemRoutes();       // Items.cs: inventory, role, equipment, skills, reborn, forge (issue 12)
-        partial void AddShopRoutes();       // Shop.cs: shop, recharge, VIP, pay (issue 13)
-        partial void AddActivityRoutes();   // Activities.cs: activities, tasks, achievements, sign-in (issue 14)
-        partial void AddSocialRoutes();     // Social.cs: friends, mail, rank, red packets, titles, trump, pet (issue 15)
-        partial void AddGuildRoutes();      // Guild.cs: guild and guild battle (issue 16)
-        partial void AddArenaRoutes();      // Arena.cs: arena, PvP, cross-server arena, king battle (issue 17)
-        partial void AddBossRoutes();       // Boss.cs: world boss, rift, tower (issue 18)
-        partial void AddTransportRoutes();  // Transport.cs: escort and defend home (issue 19)
-        partial void AddCombatRoutes();     // Combat.cs: combat core and infrastructure (issue 20)
+        partial void AddMainRoutes();       // Main.cs: main screen, HUD, tutorials
+        partial void AddLoginRoutes();      // Login.cs: login, boot chain, settings, notices
+        partial void AddItemRoutes();       // Items.cs: inventory, role, equipment, skills, reborn, forge
+        partial void AddShopRoutes();       // Shop.cs: shop, recharge, VIP, pay
+        partial void AddActivityRoutes();   // Activities.cs: activities, tasks, achievements, sign-in
+        partial void AddSocialRoutes();     // Social.cs: friends, mail, rank, red packets, titles, trump, pet
+        partial void AddGuildRoutes();      // Guild.cs: guild and guild battle
+        partial void AddArenaRoutes();      // Arena.cs: arena, PvP, cross-server arena, king battle
+        partial void AddBossRoutes();       // Boss.cs: world boss, rift, tower
+        partial void AddTransportRoutes();  // Transport.cs: escort and defend home
+        partial void AddCombatRoutes();     // Combat.cs: combat core and infrastructure
 
         // url: the account server's address that the client's settings name (BuildSetting.UrlOffical): this machine.
         public void Start(Uri url)

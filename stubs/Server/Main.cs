@@ -1,4 +1,4 @@
-// Stand-in for the game servers (issue 10): the main screen's requests: the main-line goal, the online-time reward, the
+// Stand-in for the game servers: the main screen's requests: the main-line goal, the online-time reward, the
 // offline reward at /user/enter, the session-start activity boards and the red dots' values.
 using System;
 using System.Collections.Generic;

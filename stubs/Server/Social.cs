@@ -1,4 +1,4 @@
-// Stand-in for the game servers (see GameServers.cs): friends, mail, rank lists, red packets, titles, trump and pet (issue 15).
+// Stand-in for the game servers (see GameServers.cs): friends, mail, rank lists, red packets, titles, trump and pet.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;

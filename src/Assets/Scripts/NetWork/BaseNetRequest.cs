@@ -39,5 +39,16 @@ namespace Assets.Scripts.NetWork
         {
             return RequestTimes == ResponseTimes;
         }
+
+        // Hands the answer to the caller once and frees the request for the next one.
+        protected void Answer(int code, JsonData jsonData)
+        {
+            if (CallBack != null)
+            {
+                CallBack.Invoke(code, jsonData);
+                CallBack = null;
+            }
+            _isSending = false;
+        }
     }
 }

@@ -33,12 +33,7 @@ namespace Assets.Scripts.NetWork
             ResponseTimes++;
             if (string.IsNullOrEmpty(str))
             {
-                if (CallBack != null)
-                {
-                    CallBack.Invoke(-1, null);
-                    CallBack = null;
-                }
-                _isSending = false;
+                Answer(-1, null);
                 return;
             }
             try
@@ -67,12 +62,7 @@ namespace Assets.Scripts.NetWork
                     HttpClient.Instance.AddErrorTimes();
                 }
             }
-            if (CallBack != null)
-            {
-                CallBack.Invoke(code, jsonData);
-                CallBack = null;
-            }
-            _isSending = false;
+            Answer(code, jsonData);
         }
 
         public override void Recycle()

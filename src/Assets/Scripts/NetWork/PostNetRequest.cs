@@ -38,12 +38,7 @@ namespace Assets.Scripts.NetWork
             ResponseTimes++;
             if (string.IsNullOrEmpty(backData))
             {
-                if (CallBack != null)
-                {
-                    CallBack.Invoke(-1, null);
-                    CallBack = null;
-                }
-                _isSending = false;
+                Answer(-1, null);
                 return;
             }
             try
@@ -72,12 +67,7 @@ namespace Assets.Scripts.NetWork
                     HttpClient.Instance.AddErrorTimes();
                 }
             }
-            if (CallBack != null)
-            {
-                CallBack.Invoke(str, json);
-                CallBack = null;
-            }
-            _isSending = false;
+            Answer(str, json);
         }
 
         public override void Recycle()

@@ -55,7 +55,6 @@ namespace Assets.Scripts.Core.Player
             CalculateCombatPower();
 
             _playerData.OnPlayerWaveChanged += SupplyPlayer;
-            _petContainer.SetHost(MainPlayer);
             _petContainer.InitActivePet();
         }
 
@@ -143,7 +142,6 @@ namespace Assets.Scripts.Core.Player
                 if (_alivePlayers.Contains(_players[i]))
                 {
                     SetMainPlayer(_players[i]);
-                    _petContainer.SetHost(MainPlayer);
                     break;
                 }
             }
@@ -177,6 +175,7 @@ namespace Assets.Scripts.Core.Player
             {
                 OnMainPlayerChanged();
             }
+            _petContainer.SetHost(MainPlayer);
         }
 
         private void OnHpChanged(string hpStr, float persent)
@@ -359,7 +358,6 @@ namespace Assets.Scripts.Core.Player
                 _alivePlayers.Add(_players[i]);
             }
             SetMainPlayer(_players[0]);
-            _petContainer.SetHost(MainPlayer);
             ResetMainPlayerTitle();
         }
 
@@ -493,7 +491,6 @@ namespace Assets.Scripts.Core.Player
                             if (_alivePlayers[i].IsAlive())
                             {
                                 SetMainPlayer(_alivePlayers[i]);
-                                _petContainer.SetHost(MainPlayer);
                                 break;
                             }
                         }

@@ -56,7 +56,7 @@ namespace Assets.Scripts.Core.Manager
                 return GetLevelDropItems(index);
             }
 
-            return _dropDevice.GetDropItems(0);
+            return _dropDevice != null ? _dropDevice.GetDropItems(0) : null;
         }
 
         public List<BaseItem> GetLevelDropItems(int index = 0)

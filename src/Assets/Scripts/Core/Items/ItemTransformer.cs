@@ -53,6 +53,10 @@ namespace Assets.Scripts.Core.Items
         public static List<BaseItem> TransformItems(int[] data)
         {
             int Offset = data.Length % 3 == 0 ? 3 : 2;
+            for (int i = 0; Offset == 3 && data.Length % 2 == 0 && i < data.Length; i += 3)
+            {
+                if (data[i] < ConsumableItemIndex || data[i] > TitleItemIndex) Offset = 2;
+            }
             List<BaseItem> itemList = new List<BaseItem>(data.Length / Offset);
 
             for (int i = 0; i < data.Length / Offset; i++)

@@ -114,6 +114,7 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
             _parentForm.RefreshWorship();
             currentInventory -= buyCount;
             _inventoryText.text = currentInventory.ToString();
+            _parentForm.RefreshInventory(currentIndex, currentInventory);
         }
 
         public void Recycle()

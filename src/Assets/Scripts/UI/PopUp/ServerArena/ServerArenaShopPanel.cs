@@ -139,6 +139,11 @@ namespace Assets.Scripts.UI.PopUp.ServerArena
             MonoBehaviourSingleton<UIManager>.Instance.ShowForm(UIFormId.UIItemObtainForm,new object[]{ItemTransformer.TransformItem(4, tokenId, 1)});
         }
 
+        public void RefreshInventory(int index, int inventory)
+        {
+            _itemInventorys[index][3] = inventory;
+        }
+
         public void RefreshWorship()
         {
             _currentNum.text = NumberFormater.FormatNumber(MonoBehaviourSingleton<InventoryManager>.Instance.GetTokenAmount(9002));

@@ -134,6 +134,7 @@ namespace Assets.Scripts.UI.Login
                 catch (System.Exception e)
                 {
                     Debug.LogError("server list not contains serverId:" + tmpServerInfo.RealId + e);
+                    tmpServerInfo.RealId = 0;
                 }
                 serverInfo.SetRealServerInfo(tmpServerInfo);
             }

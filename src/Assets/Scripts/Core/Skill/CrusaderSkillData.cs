@@ -74,7 +74,7 @@ namespace Assets.Scripts.Core.Skill
                     MainPersent = (skillConfig.ParaA + skillConfig.ParaM * _player.RoleData.SkillsLevel[idx - 1] + EvolutionRate) * 0.01f;
                     break;
                 case PlayerSkillType.CrusaderDivineBlessing:
-                    MainValue = skillConfig.ParaA + skillConfig.ParaM * _player.RoleData.SkillsLevel[idx - 1];
+                    MainPersent = (skillConfig.ParaA + skillConfig.ParaM * _player.RoleData.SkillsLevel[idx - 1] + EvolutionRate) * 0.01f;
                     break;
             }
             

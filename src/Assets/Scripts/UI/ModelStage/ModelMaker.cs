@@ -922,16 +922,18 @@ namespace Assets.Scripts.UI.ModelStage
             {
                 Util.ClearChild(_MysteryShopTransforms[index]);
             }            
-            var item = LoadMystery(data,form);           
-            if (item != null)
+            LoadMystery(data, form, item =>
             {
-                item.SetParent(_MysteryShopTransforms[index],false);
-                item.localPosition = new Vector3(data.MysteryStoreData.Transform[0], data.MysteryStoreData.Transform[1], data.MysteryStoreData.Transform[2]);
-                item.localEulerAngles = new Vector3(data.MysteryStoreData.Transform[3], data.MysteryStoreData.Transform[4], data.MysteryStoreData.Transform[5]);
-                item.localScale = new Vector3(data.MysteryStoreData.Transform[6], data.MysteryStoreData.Transform[7], data.MysteryStoreData.Transform[8]);
-                _MysteryShopTransforms[index].gameObject.SetActive(true);
-                EnaleServerArenaCamera(true);
-            }           
+                if (item != null)
+                {
+                    item.SetParent(_MysteryShopTransforms[index], false);
+                    item.localPosition = new Vector3(data.MysteryStoreData.Transform[0], data.MysteryStoreData.Transform[1], data.MysteryStoreData.Transform[2]);
+                    item.localEulerAngles = new Vector3(data.MysteryStoreData.Transform[3], data.MysteryStoreData.Transform[4], data.MysteryStoreData.Transform[5]);
+                    item.localScale = new Vector3(data.MysteryStoreData.Transform[6], data.MysteryStoreData.Transform[7], data.MysteryStoreData.Transform[8]);
+                    _MysteryShopTransforms[index].gameObject.SetActive(true);
+                    EnaleServerArenaCamera(true);
+                }
+            });
         }
                
         public void ClearMysteryModel()
@@ -952,9 +954,11 @@ namespace Assets.Scripts.UI.ModelStage
             }
         }
 
-        public Transform LoadMystery(MysteryData data, BaseForm form)
+        /// <summary>
+        /// 预加载完成后把模型交给 onLoad（资源包的加载是异步的）
+        /// </summary>
+        public void LoadMystery(MysteryData data, BaseForm form, Action<Transform> onLoad)
         {
-            Transform showModel = null;
             switch (data.Type)
             {
                 case MysteryType.Suit:
@@ -966,7 +970,7 @@ namespace Assets.Scripts.UI.ModelStage
                         {
                             var model = ResourcesManager.Instance.GetPlayerModel((Occupation)suitConfig.Class, modelId);
                             model.SetWeapon((Occupation)suitConfig.Class, suitConfig.WeaponModel);
-                            showModel = model.CacheTransform;               
+                            onLoad(model.CacheTransform);               
                         }
                     });
                     break;
@@ -978,7 +982,7 @@ namespace Assets.Scripts.UI.ModelStage
                         if (form.FormCanvas.isActiveAndEnabled)
                         {
                             var weaponModel = ResourcesManager.Instance.GetWeaponModel((Occupation)artifactConfig.Class, modelId);                  
-                            showModel = weaponModel;                 
+                            onLoad(weaponModel);                 
                         }
                     });
                     break;
@@ -990,15 +994,13 @@ namespace Assets.Scripts.UI.ModelStage
                         if (form.FormCanvas.isActiveAndEnabled)
                         {
                             var petModel = ResourcesManager.Instance.GetPetModel(modelid);
-                            showModel = petModel.transform;
+                            onLoad(petModel.transform);
                         }
                     });
                     break;
                 case MysteryType.Trump:
                     break;
             }
-
-            return showModel;
         }
 
         private void RefreshSprite(int spriteId, SpriteRenderer sprite)

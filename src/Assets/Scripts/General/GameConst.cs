@@ -40,8 +40,8 @@ namespace Assets.Scripts.General
         public const int IntMillion = 1000000;
         public const int IntTenMillion = 10000000;
         public const int IntHundredMillion = 100000000;
-        public const long IntTenBillion = 100000000000;
-        public const long IntHundredBillion = 1000000000000;
+        public const long IntTenBillion = 10000000000;
+        public const long IntHundredBillion = 100000000000;
         public const int RebornLevelStander = 10000;
 
         public const string StringLineFeed = "\n";

@@ -1059,6 +1059,7 @@ namespace Assets.Scripts.UI.ModelStage
                         var model = ResourcesManager.Instance.GetPlayerModel((Occupation)suitConfig.Class, modelId);
                         model.SetWeapon((Occupation)suitConfig.Class, suitConfig.WeaponModel);
                         _mysteryDetailModel = model.CacheTransform;
+                        ShowDetailModel();
                     });
                     break;
                 case MysteryType.Weapon:
@@ -1068,6 +1069,7 @@ namespace Assets.Scripts.UI.ModelStage
                     {
                         var weaponModel = ResourcesManager.Instance.GetWeaponModel((Occupation)artifactConfig.Class, modelId);
                         _mysteryDetailModel = weaponModel;
+                        ShowDetailModel();
                     });
                     break;
                 case MysteryType.Pet:
@@ -1081,15 +1083,20 @@ namespace Assets.Scripts.UI.ModelStage
                 case MysteryType.Trump:
                     break;
             }
-            if (_mysteryDetailModel != null)
+
+            // 模型预加载完成（资源包的加载是异步的）后再摆放
+            void ShowDetailModel()
             {
-                ShowMysteryDetailAnim();
-                _mysteryDetailModel.SetParent(MysteryItemTransform, false);
-                _mysteryDetailModel.localPosition = new Vector3(data.MysteryStoreData.Transform[0], data.MysteryStoreData.Transform[1], data.MysteryStoreData.Transform[2]);
-                _mysteryDetailModel.localEulerAngles = new Vector3(data.MysteryStoreData.Transform[3], data.MysteryStoreData.Transform[4], data.MysteryStoreData.Transform[5]);
-                _mysteryDetailModel.localScale = new Vector3(data.MysteryStoreData.Transform[6], data.MysteryStoreData.Transform[7], data.MysteryStoreData.Transform[8]);
-                MysteryItemTransform.gameObject.SetActive(true);
-                EnableCamera(true);
+                if (_mysteryDetailModel != null)
+                {
+                    ShowMysteryDetailAnim();
+                    _mysteryDetailModel.SetParent(MysteryItemTransform, false);
+                    _mysteryDetailModel.localPosition = new Vector3(data.MysteryStoreData.Transform[0], data.MysteryStoreData.Transform[1], data.MysteryStoreData.Transform[2]);
+                    _mysteryDetailModel.localEulerAngles = new Vector3(data.MysteryStoreData.Transform[3], data.MysteryStoreData.Transform[4], data.MysteryStoreData.Transform[5]);
+                    _mysteryDetailModel.localScale = new Vector3(data.MysteryStoreData.Transform[6], data.MysteryStoreData.Transform[7], data.MysteryStoreData.Transform[8]);
+                    MysteryItemTransform.gameObject.SetActive(true);
+                    EnableCamera(true);
+                }
             }
         }
 

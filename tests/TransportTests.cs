@@ -208,10 +208,12 @@ public class TransportTests
             Press(game, "Auto");
             Form(game, "UIConfirmForm", "开启自动押镖后");
             Press(game, "Confirm");
+            for (int i = 0; i < 600 && !hero.EscortAuto; i++) game.Wait(0.1f);   // the stand-in's answer may come a moment later
             Assert.True(hero.EscortAuto);
             Press(game, "Auto");
             Form(game, "UIConfirmForm", "确定关闭自动押镖吗");
             Press(game, "Confirm");
+            for (int i = 0; i < 600 && hero.EscortAuto; i++) game.Wait(0.1f);
             Assert.False(hero.EscortAuto);
         });
     }
